@@ -1,0 +1,28 @@
+namespace Ai
+{
+	/// <summary>
+	/// None is 0; InteractionAIData and SwitchAIData keep their capitalised AI spelling as
+	/// declared.
+	/// </summary>
+	public enum AiDataType
+	{
+		None,
+		RootAiData,
+		RoamAiData,
+		TargetAiData,
+		TrackingAiData,
+		SiegeAiData,
+		AttackAiData,
+		VariableAiData,
+		RandomAiData,
+		AnimationAiData,
+		StackAiData,
+		ChangeAiData,
+		DisplayAiData,
+		TransitionAiData,
+		InteractionAIData,
+		SwitchAIData,
+		ZoneStackAiData,
+		ZoneSwitchAiData
+	}
+}

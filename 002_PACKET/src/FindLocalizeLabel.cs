@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class FindLocalizeLabel : MonoBehaviour
+{
+    void Awake()
+    {
+
+	}
+	
+    void Start()
+    {
+
+    }
+    void OnDestroy()
+    {
+	}
+	void OnEnable()
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component with no fields or behaviour of its own.
+/// </summary>
+public class Game2DBuffUI : MonoBehaviour
+{
+
+}

@@ -1,0 +1,10 @@
+using GameSetting;
+using GMDataBase;
+using UnityEngine;
+
+/// <summary>
+/// Mode controller that adds nothing to the base behaviour.
+/// </summary>
+public class NoneModeController : BaseModeController
+{
+}

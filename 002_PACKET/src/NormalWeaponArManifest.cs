@@ -1,0 +1,21 @@
+using UnityEngine;
+
+/// <summary>
+/// Column-index table for the NormalWeaponAr sheet. Each index is -1 until loaded.
+/// </summary>
+public class NormalWeaponArManifest {
+	
+	public NormalWeaponArManifest(){ }
+
+
+	public const string DATA_NAME = "NormalWeaponAr";
+
+	public static int UniqueID = -1;
+	public static int RewardType = -1;
+	public static int RewardID = -1;
+	public static int RewardCount = -1;
+	public static int Ratio = -1;
+	public static int IsPreview = -1;
+	public static int IsPickUp = -1;
+	public static int IsBonus = -1;
+}

@@ -1,0 +1,16 @@
+/// <summary>
+/// Popup type plus the party slot to revive.
+/// </summary>
+public class RecoverPopupParam
+{
+
+	public RECOVER_POPUP_TYPE popupType;
+
+	public int choicedActor;
+
+	public RecoverPopupParam(RECOVER_POPUP_TYPE eType, int choiceIndex)
+	{
+		this.popupType = eType;
+		this.choicedActor = choiceIndex;
+	}
+}

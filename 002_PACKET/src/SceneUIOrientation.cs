@@ -1,0 +1,8 @@
+/// <summary>
+/// Landscape is 0, so it is the default orientation.
+/// </summary>
+public enum SceneUIOrientation
+{
+	Landscape,
+	Portrait
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// OtherTeam is 0, so it is the default check.
+/// </summary>
+public enum TeamCheckType
+{
+	OtherTeam,
+	SameTeam,
+	AllTeam
+}
