@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Text;
-using GameFlowData;
-using CombatData;
 
 public abstract class Actor
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Ai;
-using Enums;
 using JetBrains.Annotations;
-using UnityUtility;
 
 /// <summary>
 ///     데이터 로드를 위한 클래스

@@ -1,5 +1,4 @@
 using UnityEngine;
-using xdelegate;
 using System;
 using System.Collections.Generic;
 

@@ -2,11 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Valtevik.GameInput;
-using Monster;
-using QuestData;
-using SmoothMoves;
 using UnityEngine;
-using GameEvent;
 
 /// <summary>
 /// 3D 카메라이동 컨트롤러

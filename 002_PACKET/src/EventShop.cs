@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using PaymentKit;
 using System;
 using System.Collections.Generic;
 

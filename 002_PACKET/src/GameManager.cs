@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.Serialization;
 using UnityEngine;
-using GameDataEditor;
-using Sampling;
 
 public class GameManager : MonoBehaviour
 {

@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using GLib;
 using GLog;
-using GLib.Sound;
 //--------------------------------
 // 게임 전체 설정
 // 하드 코딩을 지양하고 설정값으로 이동

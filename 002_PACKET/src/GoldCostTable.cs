@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Text;
 using System.Collections;
 using System.Collections.Generic;
-using GLib;
 using GLog;
 
 public class LevelUpGoldCostData

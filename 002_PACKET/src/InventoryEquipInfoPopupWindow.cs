@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
-using GameDB_Common;
 
 /// <summary>
 /// Popup for one piece of gear. Child widgets are found by path under this transform on first use

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using GameDB_Common;
 
 /// <summary>
 /// List row data; marks the item as new when the navigator still tracks its guid.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using GameDB_Common;
 
 /// <summary>
 /// Compares the current gear (Before) with the candidate (After) side by side; each side is given

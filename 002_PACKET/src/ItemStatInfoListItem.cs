@@ -1,4 +1,3 @@
-using ClientDataTable;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using JsonData;
 using System.Collections.Generic;
 using System.Text;
 

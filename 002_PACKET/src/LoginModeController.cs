@@ -1,16 +1,9 @@
 using UnityEngine;
-using GameDataEditor;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
-using UnityEngine.SocialPlatforms.GameCenter;
-using Snapshot;
-using Relay;
-using Metanetwork;
 using GameTable;
 using GameTable.Relay;
-using CrossLogin;
-using Packet;
 
 public class LoginModeController : BaseModeController
 {

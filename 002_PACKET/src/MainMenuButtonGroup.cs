@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using UnityEngine.UI;
 
 [WindowPrefab(WindowPrefabPath.M4_UI__Hud__MainMenuButtonGroup)]
 public class MainMenuButtonGroup : BaseSubWindow

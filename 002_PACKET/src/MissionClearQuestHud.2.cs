@@ -1,9 +1,5 @@
 using System;
 using UnityEngine;
-using DetectionData;
-using Item;
-using MonsterTable;
-using SkillTableInfo;
 
 public partial class MissionClearQuestHud : BattleHud
 {

@@ -2,72 +2,8 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
-public class MissionClearQuestHud : BattleHud
+public partial class MissionClearQuestHud : BattleHud
 {
-	//---------------------------------------
-	public static MissionClearQuestHud instance = null;
-
-	//---------------------------------------
-	private Transform _screenRestartUi = null;
-	private bool _ignoreRestartUI = false;
-
-	private Transform _screenMission = null;
-	private GameObject _missionWaveObj = null;
-	private UISprite _missionWaveStep = null;
-	private UISprite _missionWaveMax = null;
-	private GameObject _missionLastWaveObj = null;
-	private UILabel _missionTimeElapsedLabel = null;
-	private UILabel _missionTimeLimitLabel = null;
-	private GameObject _missionFailedObj = null;
-	private GameObject _missionFailedRewardObj = null;
-	private UIGrid _missionFailedGrid;
-	private UILabel _missionRevivalLabel = null;
-	private UISlider _missionDefenseTargetHp = null;
-	private GameObject _missionTypeDisplayEffectObject = null;
-	private GameObject _screenView0Obj = null;
-	private GameObject _screenView1Obj = null;
-	private GameObject _screenView2Obj = null;
-	private GameObject _missionPVPCountObj = null;
-	private UISprite _missionPVPCountSprite = null;
-	private GameObject _missionPVPStartObj;
-	private UILabel _missionPVPTimeLimitLabel;
-
-	private float _missionFailedBlindAlpha = 0.0f;
-
-	//---------------------------------------
-	private UISlider _chargingSlider = null;
-
-	//---------------------------------------
-	private ActorController _defenseTargetController = null;
-	private float prevDefenseTargetHpRatio = 1f;
-
-	//---------------------------------------
-	public MissionClearQuestModeController missionClearQuestModeController { get; set; }
-
-	public Transform screenRestartUi
-	{
-		get
-		{
-			return _screenRestartUi;
-		}
-	}
-
-	public Transform screenMission
-	{
-		get
-		{
-			return _screenMission;
-		}
-	}
-
-	public Transform showChargingUi
-	{
-		get
-		{
-			return _chargingSlider.transform;
-		}
-	}
-
 	//---------------------------------------
 	public void UpdateChargingActionInfo(ChargingActionType chargingType, ActorAnimation actorAnimation)
 	{

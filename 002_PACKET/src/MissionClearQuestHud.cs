@@ -2,14 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
 using Ai;
-using BaseDefine;
-using ch.sycoforge.Decal;
-using DefineType;
-using Effect;
-using Effect.Tween;
-using InfiniteList;
-using Item;
-using PaymentKit;
 
 public partial class MissionClearQuestHud : BattleHud
 {

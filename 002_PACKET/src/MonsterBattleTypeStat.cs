@@ -1,8 +1,5 @@
-using Protocols;
 
 using System.Xml.Serialization;
-using SwVec3 = SampleClassLibrary.Vector3D;
-using SwVec2 = SampleClassLibrary.Vector2D;
 
 /// <summary>
 /// Base stat row for one level and battle type; fields are public with no XmlAttribute, so

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Valtevik.Domi;
 using Valtevik;
 
 public class MonsterSpawnManager : MonoBehaviour

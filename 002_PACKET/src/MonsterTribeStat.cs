@@ -1,8 +1,5 @@
-using Protocols;
 
 using System.Xml.Serialization;
-using SwVec3 = SampleClassLibrary.Vector3D;
-using SwVec2 = SampleClassLibrary.Vector2D;
 
 /// <summary>
 /// Multipliers applied per stat; shared by tribe and grade rows so both carry the same rate fields

@@ -1,5 +1,3 @@
-using GameSetting;
-using GMDataBase;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Define;
 
 /// <summary>
 /// Popup that validates a new account name, asks for confirmation, sends it and applies the result

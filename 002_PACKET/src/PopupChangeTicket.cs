@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Define;
 
 /// <summary>
 /// Popup that exchanges one unit of the shown ticket for one default gacha ticket and shows the

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AccountManager;
 
 /// <summary>
 /// End-of-service notice showing the player's name and account code, with two links, a copy button,

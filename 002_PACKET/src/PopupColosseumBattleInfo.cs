@@ -1,5 +1,4 @@
 using UnityEngine;
-using PW;
 
 /// <summary>
 /// Popup for one chosen opponent: shows the name, tier icon and ranking points, and keeps the

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Meta;
 
 public class PopupItemBuyInfo : MonoBehaviour
 {

@@ -2,36 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Pages run in declared order; UpdateCharacterInfo advances with _page + 1, so CHARACTER must stay
-/// directly before CLOSE.
-/// </summary>
-public enum REWARD_PAGE
-{
-	ACCOUNT,
-	CHARACTER,
-	CLOSE,
-	END,
-}
-
-/// <summary>
-/// Steps are advanced with _step1++, so the declared order is the playback order; inserting a value
-/// shifts every later step.
-/// </summary>
-public enum REWARD_STEP1
-{
-	START,				// 텀...
-	CHAPTER_TITLE,		// 챕터이름
-	MISSION_TITLE,		// 스토리 이름
-	GET_GOLD,			// 골드
-	GET_CASH,			// 캐시
-	GET_EXP,			// 계정 exp, 계정 레벨업
-	CHANGE_MAX_AP,		// 체력 최대치 상승
-	CONTANTS_OPEN,		// 컨텐츠 개방
-	RANK_UP_EFF,		// 레어도 업 연출
-	GET_ITEM,			// 아이템 얻기, 슬롯 변경
-}
-
 // 계정, 아이템 관련 연출만 표시하고 있음
 public class QuestResultDialog : MonoBehaviour
 {

@@ -5,10 +5,8 @@ using System.Collections.Generic;
 using UnityEngine;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
-using PublicData;
 using GLog;
 using FlatBuffers;
-using Shared;
 using PACKET;
 
 public class RelayClient

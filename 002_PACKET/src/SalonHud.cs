@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 using UnityEngine;
-using ClientCommon;
 
 /// <summary>
 /// 미용실 씬 HUD

@@ -1,11 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
-using DBDef;
-using GameSetting;
-using GMDataBase;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using ViewManagement;
 
 /// <summary>
 /// Screen controller for the guild lounge. It loads the guild room scene, spawns the character, and

@@ -4,14 +4,9 @@ using System.Collections;
 using System.Text;
 using System.Collections.Generic;
 using GameDefine;
-using FENROVEL.GAME.NET;
 using wise.net;
 using Ai;
-using Common;
 using Newtonsoft.Json;
-using FENROVEL.GAME.CNT;
-using FENROVEL.GAME.LOC;
-using TRHashtable = FENROVEL.GAME.NET.TRHashtable;
 
 public class SimulationManager : MonoBehaviour
 {

@@ -1,9 +1,5 @@
-using DBDef;
 using UnityEngine;
-using GMDataBase;
-using GameSetting;
 using UnityEngine.SceneManagement;
-using ViewManagement;
 
 /// <summary>
 /// Controller that marks itself started on its first frame and adds nothing else.

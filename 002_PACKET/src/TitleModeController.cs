@@ -4,13 +4,9 @@ using System.IO;
 using System.Text;
 using UnityEngine;
 using UnityEngine.SceneManagement;
-using MetaPlugin;
-using GameSetting;
 using System;
-using BestHTTP;
 
 using AssetBundles;
-using GameELK;
 
 public class TitleModeController : BaseModeController
 {

@@ -1,11 +1,8 @@
-using ClientCommon;
 using CodeStage.AntiCheat.ObscuredTypes;
-using NGUI.UI_Extensions;
 using System.Text;
 using System.Collections.Generic;
 using UnityEngine;
 using GameTable;
-using InvenList;
 using System;
 
 public class UIHelper

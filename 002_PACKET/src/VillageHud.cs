@@ -1,13 +1,6 @@
-using MetaCommon;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Obnenix;
-using ProtocolBuffers;
-using Monster.GameMode;
-using Monster.StringTable;
-using GlobalDefine;
-using TableData = Monster.TableData;
 
 public class VillageHud : BattleHud
 {

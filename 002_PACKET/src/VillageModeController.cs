@@ -6,16 +6,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 using Valtevik.GameInput;
-using GameDataEnums;
-using MetaPacket;
-using PaymentKit;
-using StringPackData;
-using TheTextAssets;
-using UnityEngine.Timeline;
-using UnityEngine.Profiling;
 
-using UnityEngine.UI;
-using SendLog;
 
 using GLog;
 

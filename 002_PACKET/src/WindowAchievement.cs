@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 
-using GameDataEnum;
 using UnityEngine;
-using UnityEngine.UI;
 
 [WindowPrefab(WindowPrefabPath.M4_UI__WindowUI__WindowAchievement)]
 public class WindowAchievement : BaseMainWindow

@@ -1,6 +1,4 @@
-using GameDataEnum;
 
-using ResourcesMng;
 using UnityEngine;
 
 [WindowPrefab(WindowPrefabPath.M4_UI__WindowUI__WindowCharacterMenu)]

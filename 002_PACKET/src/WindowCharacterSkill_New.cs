@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 
-using TemplateData;
 
 /// <summary>
 /// Skill screen: the right side lists the skills and popups, the left side shows the command boxes

@@ -1,10 +1,8 @@
-using PaymentKit;
 using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 
-using GameDataEnum;
 
 [WindowPrefab(WindowPrefabPath.M4_UI__WindowUI__WindowColosseum)]
 public class WindowColosseum : BaseMainWindow

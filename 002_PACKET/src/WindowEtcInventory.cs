@@ -1,5 +1,3 @@
-using BestHTTP;
-using Define;
 using System.Collections.Generic;
 using UnityEngine;
 

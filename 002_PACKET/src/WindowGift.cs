@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using ApiParam;
 
 [WindowPrefab(WindowPrefabPath.M4_UI__WindowUI__WindowGift)]
 public class WindowGift : BaseSubWindow

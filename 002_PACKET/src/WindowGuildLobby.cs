@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using UI.Utils;
-using DG.Tweening;
 
 [WindowPrefab(WindowPrefabPath.M4_UI__WindowUI__WindowGuildLobby)]
 public class WindowGuildLobby : BaseMainWindow

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using LitJson;
 
 /// <summary>
 /// Guild menu window with four tabs: info, members, contribution ranking and join requests. Popups

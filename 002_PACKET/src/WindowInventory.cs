@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ch.sycoforge.Decal;
 
 [WindowPrefab(WindowPrefabPath.M4_UI__WindowUI__WindowEquipInventory)]
 public class WindowInventory : BaseUtilWindow

@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using System.Collections.Generic;
-using PublicEnum;
 
 [WindowPrefabAttribute(WindowPrefabPath.M4_UI__WindowUI__WindowLevelUp)]
 public class WindowLevelUp : BaseMainWindow {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using JsonData;
 
 [WindowPrefab(WindowPrefabPath.M4_UI__WindowUI__WindowLevelUpPackage)]
 public class WindowLevelUpPackage : BaseSubWindow

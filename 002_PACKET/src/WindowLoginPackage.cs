@@ -1,5 +1,4 @@
 using UnityEngine;
-using JsonData;
 
 [WindowPrefab(WindowPrefabPath.M4_UI__WindowUI__WindowLoginPackage)]
 public class WindowLoginPackage : BaseSubWindow

@@ -1,5 +1,3 @@
-using ClientCommon;
-using SaveData;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,9 +1,7 @@
-using pb;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.iOS;
 
 #region Window
 

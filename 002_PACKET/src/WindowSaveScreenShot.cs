@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 
 [WindowPrefab(WindowPrefabPath.M4_UI__WindowUI__WindowSaveScreenShot)]

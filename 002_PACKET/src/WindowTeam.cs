@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Evtevio;
 
 [WindowPrefab(WindowPrefabPath.M4_UI__WindowUI__WindowTeam)]
 public class WindowTeam : BaseUtilWindow

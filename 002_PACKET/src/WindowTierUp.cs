@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using SKIt;
 using UnityEngine.SceneManagement;
 
 [WindowPrefabAttribute(WindowPrefabPath.M4_UI__WindowUI__WindowTierUp)]

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Text;
 using System;
 using UnityEngine;
-using Extensions;
 
 [WindowPrefab(WindowPrefabPath.M4_UI__WindowUI__WindowTraining)]
 public class WindowTraining : BaseMainWindow

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using GameDB;
-using GameRule;
 using GLog.DebugSystem;
-using Event;
 
 namespace Ai
 {

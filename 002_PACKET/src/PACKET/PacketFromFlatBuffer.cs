@@ -9,7 +9,7 @@ namespace PACKET
 /// every access, so nothing is copied and the ByteBuffer must stay unchanged while this object is
 /// used.
 /// </summary>
-public sealed class ROOM_DATA : Table
+public sealed class ROOM_DATA : FlatBuffers.Table
 {
     public ROOM_DATA() { }
     public static ROOM_DATA GetRootAsROOM_DATA(ByteBuffer _bb) { return GetRootAsROOM_DATA(_bb, new ROOM_DATA()); }
@@ -88,7 +88,7 @@ public sealed class ROOM_DATA : Table
     }
 };
 
-public sealed class SLOT_INFO : Table {
+public sealed class SLOT_INFO : FlatBuffers.Table {
   public SLOT_INFO() {}
   public static SLOT_INFO GetRootAsSLOT_INFO(ByteBuffer _bb) { return GetRootAsSLOT_INFO(_bb, new SLOT_INFO()); }
   public static SLOT_INFO GetRootAsSLOT_INFO(ByteBuffer _bb, SLOT_INFO obj) { return (obj.__init(_bb.GetInt(_bb.Position) + _bb.Position, _bb)); }

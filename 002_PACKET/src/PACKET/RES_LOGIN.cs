@@ -2,7 +2,7 @@ using FlatBuffers;
 
 namespace PACKET
 {
-public sealed class RES_LOGIN : Table {
+public sealed class RES_LOGIN : FlatBuffers.Table {
   public RES_LOGIN() {}
   public static RES_LOGIN GetRootAsRES_LOGIN(ByteBuffer _bb) { return GetRootAsRES_LOGIN(_bb, new RES_LOGIN()); }
   /// <summary>
