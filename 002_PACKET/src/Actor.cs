@@ -251,7 +251,7 @@ public abstract class Actor
                                 if (playerActor != null)
                                 {
                                     playerActor.SetTargetActor(targetActor, targetTransform);
-                                    playerActor.actorAi.Execute();
+                                    playerActor.actorAi.Execute(0);
                                 }
                             }
                         }
@@ -822,7 +822,7 @@ public abstract class Actor
         // network pass bSimulated to avoid resending them.
         if (!bSimulated && GameTestProperty.bSimulationMode == true)
         {
-            SimulationManager.instance.SendStatusEffect(applierActor.GetGUID(), this.GetGUID(), statusEffectInfo.statusEffectID);
+            SimulationManager.instance.SendStatusEffect(applierActor.GetGUID(), this.GetGUID(), statusEffectInfo.statusEffectID, true);
         }
     }
     public virtual void OnRemoveStatusEffect()
@@ -870,7 +870,7 @@ public abstract class Actor
         return false;
     }
 
-    public virtual int GetIntStat(IntStatType statType, bool noBuff, Actor attackerActor = null, Actor defenderActor = null) { return 0; }
+    public virtual int GetIntStat(IntStatType statType, bool noBuff = false, Actor attackerActor = null, Actor defenderActor = null) { return 0; }
     public virtual float GetFloatStat(FloatStatType statType, Actor attackerActor = null, Actor defenderActor = null) { return 0.0f; }
 
     public void CloneBaseStat(ref BaseStat targetStat)
@@ -886,7 +886,7 @@ public abstract class Actor
         {
             targetStat._intStatType[i] = GetIntStat((IntStatType)i, false);
         }
-        for (int i = (int)FloatStatType.MaxHP; i < (int)FloatStatType.LAST; i++)
+        for (int i = (int)FloatStatType.Add_MAX_HP; i < (int)FloatStatType.LAST; i++)
         {
             targetStat._floatStatType[i] = GetFloatStat((FloatStatType)i);
         }        
@@ -1186,7 +1186,7 @@ public abstract class Actor
                     // Grades above KING, and NONE, fail every comparison. Other grades are
                     // compared as their integer values.
                     if (monsterGrade == MonsterGrade.NONE ||
-                       monsterGrade > MonsterGrade.KING)
+                       monsterGrade > MonsterGrade.BOSS)
                     {
                         return false;
                     }
@@ -1568,7 +1568,7 @@ public abstract class Actor
             {
                 if (SimulationManager.instance.bHost)
                 {
-                    SimulationManager.instance.SendDeadInfo( false, relayGUID, CharacterKeyType.DefaultValue );
+                    SimulationManager.instance.SendDeadInfo( false, relayGUID, CharacterKeyType.DefaultValue, 0, false );
                 }
             } 
         }
@@ -1662,6 +1662,7 @@ public abstract class Actor
     /// actorController.
     /// </summary>
     public Transform transform { get { return actorController.cachedTransform; } }
+    public GameObject gameObject { get { return actorController.gameObject; } }
     #endregion
 
     #region virtual function

@@ -167,7 +167,7 @@ public class ActorAi
         {
             // The pause timer only runs down while the current animation is a combat one;
             // otherwise the pause lasts indefinitely.
-            if(AniType.COMBAT == GameResource.AniKind2AniType(actor.actorController.GetAction().aniKind) )
+            if(ActionType.COMBAT == GameResource.AniKind2AniType(actor.actorController.GetAction().aniKind) )
                 pauseTime -= deltaTime;
 
             if (pauseTime < 0f)

@@ -1266,7 +1266,7 @@ public class ActorController : MonoBehaviour
             case ActionKind.DIE_END:
                 {
                     // 아군 부활하는곳
-                    if (actor.GetActorType() == ActorType.ARMY && actor.IsPvpPlayer() == false)
+                    if (actor.actorType == ActorType.ARMY && actor.IsPvpPlayer() == false)
                     {
                         // Runs on GameManager because this GameObject is deactivated right below,
                         // and a coroutine on an inactive object would stop.
@@ -1784,7 +1784,7 @@ public class ActorController : MonoBehaviour
     /// state (freeze, sleep, down) or a fallback, spends stamina, resets per-action state and
     /// starts the clip. The return value tells key-action code whether the switch happened.
     /// </summary>
-    public SetAnimationReturnType SetAnimation(ActionKind kind, int frame, float blend, float inStartTime = 0f, float inBreakTime = 0f, BaseSkillData baseSkill = null, AttributeSkillData attributeSkill = null, bool checkClearKeyId = true, bool sendNestPlayer = true)
+    public SetAnimationReturnType SetAnimation(ActionKind kind, int frame = 0, float blend = 0.1f, float inStartTime = 0f, float inBreakTime = 0f, BaseSkillData baseSkill = null, AttributeSkillData attributeSkill = null, bool checkClearKeyId = true, bool sendNestPlayer = true)
     {
         // In simulation, locally driven SIMULATE actors only change animation during cutscenes;
         // otherwise the relay messages drive them.
@@ -3988,7 +3988,7 @@ public class ActorController : MonoBehaviour
                                     if (GameManager.instance.questManager.IsClearMission() == false)
                                         continue;
 
-                                    if (GameManager.instance.questManager.processMissionInfo.missionType == GameDefine.MissionType.KILL_MONSTER &&
+                                    if (GameManager.instance.questManager.processMissionInfo.missionType == MissionType.KILL_MONSTER &&
                                     GameManager.instance.questManager.processMissionInfo.IsExistKillMonsterOfId(actor.GetMonsterId()) == false)
                                         continue;
 
@@ -4035,7 +4035,7 @@ public class ActorController : MonoBehaviour
                                 if (GameManager.instance.questManager.IsClearMission() == false)
                                     continue;
 
-                                if (GameManager.instance.questManager.processMissionInfo.missionType == GameDefine.MissionType.KILL_MONSTER &&
+                                if (GameManager.instance.questManager.processMissionInfo.missionType == MissionType.KILL_MONSTER &&
                                 GameManager.instance.questManager.processMissionInfo.IsExistKillMonsterOfId(actor.GetMonsterId()) == false)
                                 {
                                     continue;
@@ -5899,10 +5899,10 @@ public class ActorController : MonoBehaviour
 
         // Knockback is skipped between ordinary and elite monsters, and when a normal attacker
         // hits anything above elite.
-        if (attackMonster == MonsterGrade.NORMAL && (bantingMonster == MonsterGrade.NORMAL || bantingMonster == MonsterGrade.ELITE || bantingMonster == MonsterGrade.ELITE2))
+        if (attackMonster == MonsterGrade.NORMAL && (bantingMonster == MonsterGrade.NORMAL || bantingMonster == MonsterGrade.ELITE || bantingMonster == MonsterGrade.ELITE_NORMAL))
             return;
 
-        if (bantingMonster == MonsterGrade.NORMAL && (attackMonster != MonsterGrade.NORMAL && attackMonster != MonsterGrade.ELITE && attackMonster != MonsterGrade.ELITE2))
+        if (bantingMonster == MonsterGrade.NORMAL && (attackMonster != MonsterGrade.NORMAL && attackMonster != MonsterGrade.ELITE && attackMonster != MonsterGrade.ELITE_NORMAL))
             return;
 
 		// Static 상태는 넉백을 무시합니다.
@@ -5921,7 +5921,7 @@ public class ActorController : MonoBehaviour
         MonsterGrade attackMonster = actor.GetMonsterGrade();
         MonsterGrade bantingMonster = inAttacker.GetMonsterGrade();
 
-        if (bantingMonster == MonsterGrade.NORMAL && (attackMonster != MonsterGrade.NORMAL && attackMonster != MonsterGrade.ELITE && attackMonster != MonsterGrade.ELITE2))
+        if (bantingMonster == MonsterGrade.NORMAL && (attackMonster != MonsterGrade.NORMAL && attackMonster != MonsterGrade.ELITE && attackMonster != MonsterGrade.ELITE_NORMAL))
             return;
 
 		// Static 상태는 넉백을 무시합니다.
@@ -6357,12 +6357,12 @@ public class ActorController : MonoBehaviour
 		{
 			case ActorType.ARMY:
 				if (CameraController.camera3d != null)
-					CameraController.camera3d.PopSpeed(CameraSpeedType.ACTION_ARMY);
+					CameraController.camera3d.PopSpeed(CameraSpeedType.ACTION_ARMY, actor.GetGUID());
 				break;
 
 			case ActorType.MONSTER:
 				if (CameraController.camera3d != null)
-					CameraController.camera3d.PopSpeed(CameraSpeedType.ACTION_ENEMY);
+					CameraController.camera3d.PopSpeed(CameraSpeedType.ACTION_ENEMY, actor.GetGUID());
 				break;
         }
 

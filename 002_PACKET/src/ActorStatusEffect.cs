@@ -6,6 +6,13 @@ using System.Collections.Generic;
 //
 public class StatusEffectDataInfo
 {
+	// Whether a hard-mode effect is switched on in the stage info.
+	public enum Select
+	{
+		NonActive = 0,
+		Active = 1
+	}
+
 	public string							statusEffectID;
 	public string							statusEffectGroup;
 	public int								statusEffectLevelInGroup;

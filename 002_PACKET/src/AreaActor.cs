@@ -47,7 +47,7 @@ public class AreaActor : Actor
 
         var monster = new AreaActor();
         monster.monsterStat = stat;
-        monster.InitActor(Actor.ActorType.AREA);
+        monster.InitActor(ActorType.AREA);
         monster.controllerType = CharacterControllerType.NONE;
         monster.dontDestroyOnLoad = false;
 
@@ -91,7 +91,7 @@ public class AreaActor : Actor
 
         var monster = new AreaActor();
         monster.monsterStat = stat;
-        monster.InitActor(Actor.ActorType.AREA);
+        monster.InitActor(ActorType.AREA);
         monster.controllerType = CharacterControllerType.SIMULATE;
         monster.dontDestroyOnLoad = false;
 
@@ -234,7 +234,7 @@ public class AreaActor : Actor
     /// Stat indexes below 7 are scaled by the float stat at the same index, e.g. 100 with 0.2 gives
     /// (int)(100 * 1.2) = 120. Higher indexes return the raw value.
     /// </summary>
-    public override int GetIntStat(IntStatType statType, bool noBuff, Actor attackerActor = null, Actor defenderActor = null)
+    public override int GetIntStat(IntStatType statType, bool noBuff = false, Actor attackerActor = null, Actor defenderActor = null)
     {
         if (_useSelfStat == false && _summonerActor != null)
         {

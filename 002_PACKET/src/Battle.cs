@@ -28,6 +28,10 @@ public enum HitEffectType
 	Hit_Light = 14,
 	Hit_Dark = 15,
 	Hit_END = 16,
+	// Knock-back reactions, after the effect range that has prefabs.
+	FlyingDown = 17,
+	SmallBlowBack = 18,
+	MAX = Hit_END,
 	None = 99
 }
 
@@ -41,7 +45,10 @@ public enum HitId
 	HIT_SUPERARMOR_BREAK = 5,
 	HIT_PARTS_BREAK = 6,
 	HIT_STUN_DOWN = 7,
-	HIT_LAST = 8
+	HIT_LAST = 8,
+
+	// No hit reaction (a bullet without one).
+	None = NOT_HIT_ACTION
 }
 
 /// <summary>

@@ -1487,7 +1487,7 @@ public class Camera3DMove : Camera3DSpeed
         else
             _cameraLookAtAxisX = _cameraProperty.lookAtAxisX;
 
-        if (ActorAirStatus.GROUND != _player.actorController.hittedAirStatus)
+        if (ActorController.HittedAirStatusType.NONE != _player.actorController.hittedAirStatus)
         {
             _camHeightForce = CAMHEIGHT_FORCE.NONE;
         }
@@ -2364,7 +2364,7 @@ public class Camera3DMove : Camera3DSpeed
 
     public bool isLockOn { get { return _isLockOn; } }
 
-    public void SetLockOn(ActorController unit, Transform subLockOnTransform)
+    public void SetLockOn(ActorController unit, Transform subLockOnTransform = null)
     {
         // An active ET_SetLockOnToOff effect on the player blocks any new lock-on.
         if (ET_SetLockOnToOff.IsEnable(GameManager.instance.currentGameModeController.teamManager.GetPlayerControllerActor()))

@@ -142,6 +142,9 @@ public class Camera3DSpeed : Camera3DGizmos
 
 public class CameraController
 {
+    // Screen pixels per world unit at distance 1, used to turn a screen-height offset into camera height.
+    public const float PIXEL_TO_UNIT_SIZE = 100f;
+
     static CameraController _instance = null;
 
     static Camera3D _camera3d = null;

@@ -309,7 +309,7 @@ public class ChapterDownloader : MonoBehaviour
                 {
                     QuestInfo qi = chapterData.questList[j];
                     // Quest entries with the default icon type are skipped and add no bundles.
-                    if (qi.questType == default(CommonUtils.QuestIconType))
+                    if (qi.questType == default(QuestType))
                     {
                         continue;
                     }
@@ -366,7 +366,7 @@ public class ChapterDownloader : MonoBehaviour
                 for (int j = 0; j < chapterData.questList.Count; ++j)
                 {
                     QuestInfo qi = chapterData.questList[j];
-                    if (qi.questType == default(CommonUtils.QuestIconType))
+                    if (qi.questType == default(QuestType))
                     {
                         continue;
                     }
@@ -426,7 +426,7 @@ public class ChapterDownloader : MonoBehaviour
                 for (int j = 0; j < chapterData.questList.Count; ++j)
                 {
                     QuestInfo qi = chapterData.questList[j];
-                    if (qi.questType == default(CommonUtils.QuestIconType))
+                    if (qi.questType == default(QuestType))
                     {
                         continue;
                     }

@@ -112,7 +112,7 @@ public class ChapterInfoItem : MonoBehaviour
 		uiChaterNameLabel.SetTextByLocalizedString(_chapterData.chapterDescID);
 		uiChaterIDLabel.SetText("CHAPTER{0}", chapterData.chapterID);
 
-        if(chapterData.chapterProcess == QuestProcess.DISABLED)
+        if(chapterData.chapterProcess == QuestProcess.LOCKED)
         {
             LockedChapter();
         }

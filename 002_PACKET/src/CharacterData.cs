@@ -1868,7 +1868,7 @@ public class CharacterData : ITeamListData
                         // element. The slot is found by offsetting from AddElementalPower1 by the
                         // element value minus one, so element value 1 maps to AddElementalPower1
                         // and value 2 to the next slot. Two weapons of the same element add 0.25.
-                        _cachedStat._floatStatType[(int)FloatStatType.AddElementalPower1 + (int)temp.equipBaseTable.elementalType - 1] += 0.125f;
+                        _cachedStat._floatStatType[(int)FloatStatType.Attack_ElementalFire + (int)temp.equipBaseTable.elementalType - 1] += 0.125f;
 					break;
 				case CharacterEquipParts.Helmet:
 				case CharacterEquipParts.Armor:
@@ -1879,7 +1879,7 @@ public class CharacterData : ITeamListData
                         // element that BattleUtility.DefenseCounterElementalType returns. It uses
                         // the same offset-minus-one mapping, so five matching armor pieces add
                         // 0.25.
-                        _cachedStat._floatStatType[(int)FloatStatType.AddCounterDefenseElementalPower1 + (int)BattleUtility.DefenseCounterElementalType(temp.equipBaseTable.elementalType) - 1] += 0.05f;
+                        _cachedStat._floatStatType[(int)FloatStatType.Defense_ElementalFire + (int)BattleUtility.DefenseCounterElementalType(temp.equipBaseTable.elementalType) - 1] += 0.05f;
 					break;
 				}
 			}
@@ -1889,20 +1889,20 @@ public class CharacterData : ITeamListData
 		// class's attack type, then cleared. For example, 30 random points on a physical class add
 		// 30 to AddPhysicalAttackPoint and leave RandomAttackPoint at 0. For any other attack type
 		// the points are dropped.
-		if (_cachedStat._intStatType[(int)IntStatType.RandomAttackPoint] != 0)
+		if (_cachedStat._intStatType[(int)IntStatType.Universal_Attack] != 0)
 		{
 			CharacterCreateData createTable = TableManager.instance.GetTable<CharacterTable>().GetCharacterCreateData(classType);
 
 			switch (createTable.attackAttrType)
 			{
 			case AttackAttrType.PHYSICAL:
-                        _cachedStat._intStatType[(int)IntStatType.AddPhysicalAttackPoint] += _cachedStat._intStatType[(int)IntStatType.RandomAttackPoint];
+                        _cachedStat._intStatType[(int)IntStatType.Attack_Physical] += _cachedStat._intStatType[(int)IntStatType.Universal_Attack];
 				break;
 			case AttackAttrType.MAGICAL:
-                        _cachedStat._intStatType[(int)IntStatType.AddMagicalAttackPoint] += _cachedStat._intStatType[(int)IntStatType.RandomAttackPoint];
+                        _cachedStat._intStatType[(int)IntStatType.Attack_Magical] += _cachedStat._intStatType[(int)IntStatType.Universal_Attack];
 				break;
 			}
-			_cachedStat._intStatType[(int)IntStatType.RandomAttackPoint] = 0;
+			_cachedStat._intStatType[(int)IntStatType.Universal_Attack] = 0;
 		}
 
 		// Skill and trust options are rebuilt last because they read the set-option lists that
@@ -2536,32 +2536,32 @@ public class CharacterData : ITeamListData
 			switch(_nestEquipList[i].equipBaseTable.equipSlotType) {
 			case CharacterEquipParts.MainWeapon:
 			case CharacterEquipParts.SubWeapon:
-				_cachedStat._floatStatType[(int)FloatStatType.AddElementalPower1 + (int)_nestEquipList[i].equipBaseTable.elementalType - 1] += 0.125f;
+				_cachedStat._floatStatType[(int)FloatStatType.Attack_ElementalFire + (int)_nestEquipList[i].equipBaseTable.elementalType - 1] += 0.125f;
 				break;
 			case CharacterEquipParts.Helmet:
 			case CharacterEquipParts.Armor:
 			case CharacterEquipParts.Pants:
 			case CharacterEquipParts.Glove:
 			case CharacterEquipParts.Boots:
-				_cachedStat._floatStatType[(int)FloatStatType.AddCounterDefenseElementalPower1 + (int)BattleUtility.DefenseCounterElementalType(_nestEquipList[i].equipBaseTable.elementalType) - 1] += 0.05f;
+				_cachedStat._floatStatType[(int)FloatStatType.Defense_ElementalFire + (int)BattleUtility.DefenseCounterElementalType(_nestEquipList[i].equipBaseTable.elementalType) - 1] += 0.05f;
 				break;
 			}
 		}
 
-		if (_cachedStat._intStatType[(int)IntStatType.RandomAttackPoint] != 0)
+		if (_cachedStat._intStatType[(int)IntStatType.Universal_Attack] != 0)
 		{
 			CharacterCreateData createTable = TableManager.instance.GetTable<CharacterTable>().GetCharacterCreateData(classType);
 
 			switch (createTable.attackAttrType)
 			{
 			case AttackAttrType.PHYSICAL:
-				_cachedStat._intStatType[(int)IntStatType.AddPhysicalAttackPoint] += _cachedStat._intStatType[(int)IntStatType.RandomAttackPoint];
+				_cachedStat._intStatType[(int)IntStatType.Attack_Physical] += _cachedStat._intStatType[(int)IntStatType.Universal_Attack];
 				break;
 			case AttackAttrType.MAGICAL:
-				_cachedStat._intStatType[(int)IntStatType.AddMagicalAttackPoint] += _cachedStat._intStatType[(int)IntStatType.RandomAttackPoint];
+				_cachedStat._intStatType[(int)IntStatType.Attack_Magical] += _cachedStat._intStatType[(int)IntStatType.Universal_Attack];
 				break;
 			}
-			_cachedStat._intStatType[(int)IntStatType.RandomAttackPoint] = 0;
+			_cachedStat._intStatType[(int)IntStatType.Universal_Attack] = 0;
 		}
 
 		RefreshSkillTrustOption_Simulation();

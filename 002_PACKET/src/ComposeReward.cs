@@ -197,7 +197,7 @@ public class ComposeReward : MonoBehaviour {
                 else if(_colosseumShopData != null)
                     _priceSprite.spriteName = "icon_pvpcoin";
                 else
-                    _priceSprite.spriteName = UIHelper.instance.GetRewardEtcTypeSpriteIconName_DailyMission((int)RewardEtcType.CRYSTAL);
+                    _priceSprite.spriteName = UIHelper.instance.GetRewardEtcTypeSpriteIconName_DailyMission((int)UIHelper.DailyMissionEtcRewardType.CRYSTAL);
 			}
 		}
 		if (_minCount == null) {

@@ -147,7 +147,7 @@ public class ContentsTraceManager : MonoBehaviour
 			{
 				questInfo = TableManager.instance.GetTable<QuestTable>().GetQuestInfo( questID );
 				// An Undefined quest is not reachable yet, so the caller shows the toast.
-				if(questInfo.questProcess == QuestState.Undefined)
+				if(questInfo.questProcess == QuestProcess.LOCKED)
 				{
 					return false;
 				}
@@ -278,7 +278,7 @@ public class ContentsTraceManager : MonoBehaviour
 		else
 		{
 			// A locked quest shows the toast here, after GotoContents has already returned true.
-			if(TableManager.instance.GetTable<QuestTable>().GetNestQuestProcess(_nestQuestID) == QuestState.Undefined)
+			if(TableManager.instance.GetTable<QuestTable>().GetNestQuestProcess(_nestQuestID) == QuestProcess.LOCKED)
 			{
 				Overlay.instance.ActivateToastMessageLocalized ("GameUI_Popup_Toast_NotOpenYetContents");
 				return;

@@ -139,7 +139,7 @@ public class EquipMakeInfoItem : ListItem
 
             // Only EtcItem and Equip materials get a texture; other types show an active Icon with
             // whatever texture it already had.
-            if ((ItemType)equipMakeData.materialItemInfo[i].itemType == ItemType.EtcItem)
+            if ((ItemType)equipMakeData.materialItemInfo[i].itemType == ItemType.Etc)
             {
                 var etcitem = _itemTableList.GetEtcItem(equipMakeData.materialItemInfo[i].itemId);
                 itemTexture.mainTexture = jRes.LoadData_UI<Texture>(string.Format("Textures/M4_Textures/Icon_EtcItem/{0}", etcitem._2DIcon));

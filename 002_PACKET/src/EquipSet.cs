@@ -17,7 +17,7 @@ public class EquipSet : MonoBehaviour
             _equipItemList = new List<UIEquipIcon>();
 			// Parts run from WEAPON up to but not including SLAG; the icon list index is the part
 			// value minus WEAPON, so it must match the order of itemSet.partsList.
-			for (int i = (int)CharacterEquipParts.WEAPON; i < (int)CharacterEquipParts.SLAG; ++i)
+			for (int i = (int)CharacterEquipParts.Helmet; i < (int)CharacterEquipParts.Max; ++i)
             {
                 CharacterEquipParts parts = (CharacterEquipParts)i;
 
@@ -56,7 +56,7 @@ public class EquipSet : MonoBehaviour
                 EquipData equipData = GameManager.instance.playerData.GetEquipData(itemSet.partsList[i]);
                 if (equipData == null)
                 {
-                    GLog.LogError("not find equip data. " + itemSet.partsList[i]);
+                    GLog.Debug.LogError("not find equip data. " + itemSet.partsList[i]);
                     // One missing equip entry stops the whole update, so later parts keep what
                     // they showed before.
                     return;

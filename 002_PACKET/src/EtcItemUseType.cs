@@ -23,4 +23,5 @@ public enum EtcItemUseType
 	ExpUpTicket = 16,
 	PickUpTicket = 17,
 	ALL = 18,
+	ChangeEquipSetTicket = 19,
 }

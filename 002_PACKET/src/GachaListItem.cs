@@ -73,7 +73,7 @@ public class GachaListItem : ListItem
 
 		if( pickupSprite != null )
 		{
-			if( info.pickUpType != PickUpType.None )
+			if( info.pickUpType != PickUpType.none )
 			{
 				// The sprite name comes from the enum name, so each PickUpType other than None
 				// needs an atlas sprite named "icon_" plus that name.

@@ -84,8 +84,8 @@ public class Game3DObject : Camera3D
 	                                    EFFECT_DUMMY	dummyName,
 	                                    int		playCancel,
 	                                    string	transformName,
-	                                    int		attachObj,
-	                                    int		localRotate,
+	                                    int		attachObj = 0,
+	                                    int		localRotate = 0,
 	                                    int		indicate	= 0,
 	                                    int		ground		= 0,
 	                                    EFFECT_DESTROY_TYPE destroyType = EFFECT_DESTROY_TYPE.None,
@@ -1197,7 +1197,7 @@ public class Game3DObject : Camera3D
 
 					for ( int j=0; j<actor.actorController.skinnedMeshRendererList.Count; ++j )
 					{
-						SkinnedMeshRenderer smr = actor.actorController.skinnedMeshRendererList[j];
+						Renderer smr = actor.actorController.skinnedMeshRendererList[j];
 
 						// Renderers are disabled when darken is true and enabled when it is false.
 						// The shadow child is toggled the same way on every pass of this loop, so

@@ -63,7 +63,7 @@ public class GuildListItem : ListItem
 		{
 			// Only INSTANT_JOIN gets the free join button. Every other approve type asks for
 			// approval.
-			if (guildData.guildApproveType == GUILD_APPROVE_TYPE.INSTANT_JOIN)
+			if (guildData.guildApproveType == Guild_ApproveType.Auto)
 			{
 				SetFreeJoin();
 			}

@@ -7,7 +7,8 @@ public enum GachaType
 	Weapon = 1,
 	Armor = 2,
 	PandoraChest = 3,
-	Count = 4
+	Count = 4,
+	GemTicket = 5
 }
 
 public enum INVENTORY_CATEGORY_TYPE
@@ -17,6 +18,7 @@ public enum INVENTORY_CATEGORY_TYPE
 
 public enum INVENTORY_TYPE
 {
+	NONE = -1,
 	EQUIP = 0,
 	AVATAR = 1,
 	ETC = 2,

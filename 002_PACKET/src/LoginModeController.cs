@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
-using GameTable;
-using GameTable.Relay;
 
 public class LoginModeController : BaseModeController
 {
@@ -330,7 +328,7 @@ public class LoginModeController : BaseModeController
 	{
 		// A nickname is still needed while the account name is empty or still equals the default
 		// nickname from the GeneralSetting table.
-		if ((GameTable.TableManager.instance.GetTable<GeneralSetting>().default_player_nickname == GameManager.instance.playerData.accountName)
+		if ((TableManager.instance.GetTable<GeneralSetting>().default_player_nickname == GameManager.instance.playerData.accountName)
             || string.IsNullOrEmpty(GameManager.instance.playerData.accountName) == true )
 		{
 			return true;

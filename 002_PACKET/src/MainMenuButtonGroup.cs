@@ -320,7 +320,7 @@ public class MainMenuButtonGroup : BaseSubWindow
     public void OnGachaMenu()
     {
         WindowGachaShop shopMenu = WindowManager.instance.PushWindow<WindowGachaShop>();
-        shopMenu.Init();
+        shopMenu.Init(null);
         SetMenuOnOff(false);
     }
 

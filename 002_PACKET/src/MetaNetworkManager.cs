@@ -9,6 +9,15 @@ public class MetaNetworkManager
 	private static GameLogHandler.LogFunction emptyLogFunction;
 	
 	/// <summary>
+	/// Account kind, in the order of PlatformManager.EAuthType: a device (guest) account or a publisher account.
+	/// </summary>
+	public enum E_AuthType
+	{
+		GUEST,
+		GALNOVO
+	}
+
+	/// <summary>
 	/// The member names are sent as text through ToString in SendQuestRevival ("party", "one",
 	/// "nest"). Renaming a member changes the value sent to the server.
 	/// </summary>

@@ -459,7 +459,7 @@ public partial class MissionClearQuestHud : BattleHud {
         if (CanShowCapureWindow()) {
             WindowScreenShot window = WindowManager.instance.GetWindow<WindowScreenShot>();
             window.InitWindowScreenShot();
-            window.SetWindowActive(active: true);
+            window.SetWindowActive(true);
             window.OnClickCapture();
         }
         else {

@@ -2584,7 +2584,7 @@ public class MissionClearQuestModeController : BaseModeController
 			{
 				targetController.SetAnimation(ActionKind.IDLE);
 				targetController.RunEnd();
-				targetActor.actorAi.Execute();
+				targetActor.actorAi.Execute(0);
 			}
 		}
 		else

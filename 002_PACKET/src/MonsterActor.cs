@@ -1323,7 +1323,7 @@ public class MonsterActor : Actor
 		return monsterStat.elementalValue;
 	}
 
-	public override int GetIntStat(IntStatType statType, bool noBuff, Actor attackerActor = null, Actor defenderActor = null)
+	public override int GetIntStat(IntStatType statType, bool noBuff = false, Actor attackerActor = null, Actor defenderActor = null)
 	{
 		int idx = (int)statType;
 		// The first seven int stats have a matching float multiplier at the same index; for

@@ -1,4 +1,3 @@
-using GameTable;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;

@@ -85,7 +85,7 @@ public class PVPInfo
             if (allyCharacterJsonList[i] != null)
             {
                 PvpPlayerActor actor = StaticFunction.CreatePvpActorByNeighborData(allyCharacterJsonList[i], false);
-                GameManager.instance.currentGameModeController.teamManager.AddActor((int)ActorTeamKind.FIRST, actor);
+                GameManager.instance.currentGameModeController.teamManager.AddActor((int)TeamID.ALLY, actor);
 
                 MissionClearQuestHud.instance.AddArmyHp(actor);
 
@@ -121,7 +121,7 @@ public class PVPInfo
             if (enemyCharacterJsonList[i] != null)
             {
                 PvpPlayerActor actor = StaticFunction.CreatePvpActorByNeighborData(enemyCharacterJsonList[i], false);
-                GameManager.instance.currentGameModeController.teamManager.AddActor((int)ActorTeamKind.SECOND, actor);
+                GameManager.instance.currentGameModeController.teamManager.AddActor((int)TeamID.ENEMY, actor);
 
                 MissionClearQuestHud.instance.AddArmyHp(actor);
 
@@ -159,7 +159,7 @@ public class PVPInfo
             if (allyCharacterJsonList[i] != null)
             {
                 PvpPlayerActor actor = StaticFunction.CreatePvpActorByNeighborData(allyCharacterJsonList[i], false);
-                GameManager.instance.currentGameModeController.teamManager.AddActor((int)ActorTeamKind.FIRST, actor);
+                GameManager.instance.currentGameModeController.teamManager.AddActor((int)TeamID.ALLY, actor);
 
                 MissionClearQuestHud.instance.AddArmyHp(actor);
 
@@ -185,7 +185,7 @@ public class PVPInfo
             if (enemyCharacterJsonList[i] != null)
             {
                 PlayerActor actor = StaticFunction.CreatePvpActorByNeighborData(enemyCharacterJsonList[i], false);
-                GameManager.instance.currentGameModeController.teamManager.AddActor((int)ActorTeamKind.SECOND, actor);
+                GameManager.instance.currentGameModeController.teamManager.AddActor((int)TeamID.ENEMY, actor);
                 MissionClearQuestHud.instance.AddArmyHp(actor);
 
                 if (actor.actorController != null)
@@ -227,7 +227,7 @@ public class PVPInfo
 
         for (int i = 0; i < allyGuidList.Count; i++)
         {
-            PlayerActor army = teamManager.GetTeam((int)ActorTeamKind.FIRST).actorList.Find(x => x is PlayerActor && !x.dead && (x as PlayerActor).characterData.guid == allyGuidList[i]) as PlayerActor;
+            PlayerActor army = teamManager.GetTeam((int)TeamID.ALLY).actorList.Find(x => x is PlayerActor && !x.dead && (x as PlayerActor).characterData.guid == allyGuidList[i]) as PlayerActor;
             if (army != null)
             {
                 // A player-controlled ally wakes only when the HUD's auto mode is on and its AI
@@ -244,7 +244,7 @@ public class PVPInfo
 
         for (int i = 0; i < enemyGuidList.Count; i++)
         {
-            PlayerActor army = teamManager.GetTeam((int)ActorTeamKind.SECOND).actorList.Find(x => x is PlayerActor && !x.dead && (x as PlayerActor).characterData.guid == enemyGuidList[i]) as PlayerActor;
+            PlayerActor army = teamManager.GetTeam((int)TeamID.ENEMY).actorList.Find(x => x is PlayerActor && !x.dead && (x as PlayerActor).characterData.guid == enemyGuidList[i]) as PlayerActor;
             if (army != null)
             {
                 army.actorAi.ActiveAI();

@@ -209,11 +209,11 @@ public class PaymentKitManager : MonoBehaviour, IPaymentListener, IGacctListener
 					// platforms send the purchase data with its Android signature.
 					if (Application.platform == RuntimePlatform.IPhonePlayer)
 					{
-						MetaNetworkManager.SendBuyDiaShop(RecvRestoreBuyDiaShop, diaShopTable, purchaseDetail.iOSStoreReceipt, p.orderId, NO_SIGNATURE);
+						MetaNetworkManager.SendBuyDiaShop(RecvRestoreBuyDiaShop, diaShopTable, purchaseDetail.iOSStoreReceipt, p.orderId, NO_SIGNATURE, 1);
 					}
 					else
 					{
-						MetaNetworkManager.SendBuyDiaShop(RecvRestoreBuyDiaShop, diaShopTable, p.data, p.orderId, p.androidSignature);
+						MetaNetworkManager.SendBuyDiaShop(RecvRestoreBuyDiaShop, diaShopTable, p.data, p.orderId, p.androidSignature, 1);
 					}
 				}
 				else if (packageShopTable != null)
@@ -222,11 +222,11 @@ public class PaymentKitManager : MonoBehaviour, IPaymentListener, IGacctListener
 					m_processingRestorePurchase = true;
 					if (Application.platform == RuntimePlatform.IPhonePlayer)
 					{
-						MetaNetworkManager.SendBuyPackageShop(RecvRestoreBuyPackageItem, packageShopTable, purchaseDetail.iOSStoreReceipt, p.orderId, NO_SIGNATURE);
+						MetaNetworkManager.SendBuyPackageShop(RecvRestoreBuyPackageItem, packageShopTable, purchaseDetail.iOSStoreReceipt, p.orderId, NO_SIGNATURE, 1);
 					}
 					else
 					{
-						MetaNetworkManager.SendBuyPackageShop(RecvRestoreBuyPackageItem, packageShopTable, p.data, p.orderId, p.androidSignature);
+						MetaNetworkManager.SendBuyPackageShop(RecvRestoreBuyPackageItem, packageShopTable, p.data, p.orderId, p.androidSignature, 1);
 					}
 				}
 				else

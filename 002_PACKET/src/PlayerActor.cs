@@ -823,7 +823,7 @@ public class PlayerActor : Actor
             //익스트림 체크
             if ( QuestManager.instance.processQuestInfo != null )
             {
-                ChapterData chaterData = QuestManager.instance.GetCurrentChapterDataFromChapterID( QuestManager.instance.processQuestInfo.chapterID );
+                QuestTable.ChapterData chaterData = QuestManager.instance.GetCurrentChapterDataFromChapterID( QuestManager.instance.processQuestInfo.chapterID );
                 // The extreme prompt is used when the current quest is its chapter's nest quest.
                 QuestInfo nestLastQuest = chaterData.GetChapterNestQuestInfo();
                 if ( nestLastQuest.questID == QuestManager.instance.processQuestInfo.questID )
@@ -1361,10 +1361,10 @@ public class PlayerActor : Actor
     //
     // ========================================================================
 
-    public override int GetIntStat( IntStatType statType, bool noBuff, Actor attackerActor = null, Actor defenderActor = null )
+    public override int GetIntStat( IntStatType statType, bool noBuff = false, Actor attackerActor = null, Actor defenderActor = null )
     {
         int statCode = (int)statType;
-        if ( statCode < (int)IntStatType.Add_Damage )
+        if ( statCode < (int)IntStatType.StunGaugeValue )
         {
             if( noBuff )
             {
@@ -1402,7 +1402,7 @@ public class PlayerActor : Actor
         // The size counter-damage entries are laid out in species order, starting at
         // Add_DMG_Rate_VS_SIZE_Small for species value 1. NONE is filtered out above so the index
         // never drops below that entry.
-        if ( characterData.playerStat._floatStatType[ (int)FloatStatType.Add_DMG_Rate_VS_SIZE_Small + ( (int)species - 1 ) ] > 0f )
+        if ( characterData.playerStat._floatStatType[ (int)FloatStatType.Attack_Beast + ( (int)species - 1 ) ] > 0f )
             return true;
 
         return false;

@@ -200,7 +200,7 @@ public class PopItemMake : MonoBehaviour
 
             materialItemInfo = equipMakeData.materialItemInfo[i];
 
-            if (materialItemInfo.itemType == ItemType.ETC)
+            if (materialItemInfo.itemType == ItemType.Etc)
             {
                 itemData = GameManager.instance.playerData.GetEtcItemData(equipMakeData.materialItemInfo[i].itemId);
 
@@ -303,7 +303,7 @@ public class PopItemMake : MonoBehaviour
         for (int i=0; i< _equipMakeData.materialItemInfo.Count; i++)
         {
             MaterialItemInfo materialItemInfo = _equipMakeData.materialItemInfo[i];
-            if (materialItemInfo.itemType == ItemType.ETC)
+            if (materialItemInfo.itemType == ItemType.Etc)
             {
                 if (StaticFunction.CheckInventoryItem(materialItemInfo.itemType, materialItemInfo.itemId, materialItemInfo.itemAmount) == false)
                 {
@@ -377,7 +377,7 @@ public class PopItemMake : MonoBehaviour
         for (int i = 0; i < _equipMakeData.materialItemInfo.Count; i++)
         {
             MaterialItemInfo materialItemInfo = _equipMakeData.materialItemInfo[i];
-            if (materialItemInfo.itemType == ItemType.ETC)
+            if (materialItemInfo.itemType == ItemType.Etc)
             {
                 if (StaticFunction.CheckInventoryItem(materialItemInfo.itemType, materialItemInfo.itemId, materialItemInfo.itemAmount) == false)
                 {

@@ -850,7 +850,7 @@ public class PopupEtcItemInfo : MonoBehaviour
 	{
 		WindowEquipInfo windowEquipInfo = WindowManager.instance.GetWindow<WindowEquipInfo>();
 		windowEquipInfo.Init(equipData);
-		windowEquipInfo.SetWindowActive();
+		windowEquipInfo.SetWindowActive(true);
 	}
 
     public void FinishCardDirecting(List<EquipData> equipDatas, bool isEnd = true)

@@ -29,5 +29,6 @@ public enum PopupPrefabPath
 	M4_UI__PopupUI__PopupUseExpBook,
 	M4_UI__PopupUI__PopSelectItem,
 	M4_UI__PopupUI__PopupEndOk,
-	M4_UI__PopupUI__PopEndMsg
+	M4_UI__PopupUI__PopEndMsg,
+	M4_UI__PopupUI__PopupWindow0
 }

@@ -133,9 +133,9 @@ public class Popup_AttendanceReward : MonoBehaviour
 
 		switch(info._rewardType)
 		{
-			case DailyRewardType.EquipItem: SetEquipItem(info._rewardTypeId, info._rewardCount); break;
-			case DailyRewardType.EtcItem: SetEtcItem(info._rewardTypeId, info._rewardCount); break;
-			case DailyRewardType.Etc: SetEtc(info._rewardTypeId, info._rewardCount); break;
+			case PandoraChestRewardType.EquipItem: SetEquipItem(info._rewardTypeId, info._rewardCount); break;
+			case PandoraChestRewardType.EtcItem: SetEtcItem(info._rewardTypeId, info._rewardCount); break;
+			case PandoraChestRewardType.Etc: SetEtc(info._rewardTypeId, info._rewardCount); break;
 			default: return;
 		}
 

@@ -94,7 +94,7 @@ public class Popup_MergedRecover : BasePopup
         // Looks up the chosen party position's character to read its class name. "Unknown" is
         // returned when no character data is found.
         CharacterKeyType targetGuid = GameManager.instance.playerData.GetGuidByPartyPosition(actorIndex);
-        PlayerActor targetActor = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor(PlayerActor.PlayerActorType.PLAYER, targetGuid);
+        PlayerActor targetActor = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor((int)TeamID.ALLY, targetGuid);
         CharacterData targetCharacterData = GameManager.instance.playerData.GetCharacterData(targetActor.GetGUID());
 
         if (targetCharacterData != null)
@@ -574,7 +574,7 @@ public class Popup_MergedRecover : BasePopup
 
             CharacterKeyType targetGuid = GameManager.instance.playerData.GetGuidByPartyPosition(choicedActor);
             // Clears any special action on the chosen party position before the revival plays.
-            PlayerActor targetActor = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor(PlayerActor.PlayerActorType.PLAYER, targetGuid);
+            PlayerActor targetActor = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor((int)TeamID.ALLY, targetGuid);
             targetActor.SetPlayingSpecialAction(false);
 
             DoRevival((prevCash == GameManager.instance.playerData.cash));
@@ -601,7 +601,7 @@ public class Popup_MergedRecover : BasePopup
             pkt.ApplyPacketResponse();
 
             CharacterKeyType targetGuid = GameManager.instance.playerData.GetGuidByPartyPosition(choicedActor);
-            PlayerActor targetActor = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor(PlayerActor.PlayerActorType.PLAYER, targetGuid);
+            PlayerActor targetActor = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor((int)TeamID.ALLY, targetGuid);
             targetActor.SetPlayingSpecialAction(false);
 
             RecoverActor(choicedActor, (prevCash == GameManager.instance.playerData.cash), true);
@@ -655,7 +655,7 @@ public class Popup_MergedRecover : BasePopup
     void RecoverActor(int uiNumber, bool isItemRecover = false, bool isRecoverOne = false)
     {
         CharacterKeyType targetGuid = GameManager.instance.playerData.GetGuidByPartyPosition(uiNumber);
-        PlayerActor targetActor = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor(PlayerActor.PlayerActorType.PLAYER, targetGuid);
+        PlayerActor targetActor = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor((int)TeamID.ALLY, targetGuid);
 
         // A living or missing actor is left alone. This lets DoRevival loop over every position
         // without checking each one first.

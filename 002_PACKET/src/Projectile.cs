@@ -154,7 +154,7 @@ public class Projectile : MonoBehaviour
 		if (null != actorController && null != actorController.actor)
         {
 
-            actorController.actor.CloneBaseStat(out m_Stat);
+            actorController.actor.CloneBaseStat(ref m_Stat);
             m_ActorAction = actorController.GetAction();
             _teamId = actorController.actor.teamId;
             _actorController = actorController;
@@ -242,7 +242,7 @@ public class Projectile : MonoBehaviour
                     if (_actorProjectile.teamCheckType == TeamCheckType.SameTeam)
                         targetType = Ai.TargetType.Ally;
 
-                    actor = BattleUtility.FindRandomTarget(_actorController.actor, out lockOnBone, _actorProjectile.targetSelectParameter, targetType, TriggerType.NONE, string.Empty);
+                    actor = BattleUtility.FindRandomTarget(_actorController.actor, ref lockOnBone, _actorProjectile.targetSelectParameter, targetType, TriggerType.NONE, string.Empty);
                     break;
             }
 
@@ -252,7 +252,7 @@ public class Projectile : MonoBehaviour
                 Transform actorTransform = null;
                 ActorController target = BattleUtility.FindTarget(_actorController.cachedTransform.position,
                       _actorController.cachedTransform.forward, TeamCheckType.OtherTeam,
-                      _actorController.actor, out actorTransform);
+                      _actorController.actor, ref actorTransform);
 
                 if (target != null)
                 {
@@ -623,7 +623,7 @@ public class Projectile : MonoBehaviour
                     }
                     transform.localScale = Vector3.one;
 
-                    CameraController.game3d.CreateEffectDetail(explosionEffect, transform);
+                    CameraController.game3d.CreateEffectDetail(explosionEffect, transform, 0f, 0f, 0f, Vector3.zero, 1f, 0, EFFECT_DUMMY.None, 0, string.Empty, 0, 0);
 
                     transform.localScale = backupScale;
                     if (_actorProjectile.explosionLocalAxis == 0)

@@ -144,7 +144,7 @@ public class PvpPlayerActor : PlayerActor
         return maxStamina;
     }
 
-    public override int GetIntStat(IntStatType statType, bool noBuff, Actor attackerActor = null, Actor defenderActor = null)
+    public override int GetIntStat(IntStatType statType, bool noBuff = false, Actor attackerActor = null, Actor defenderActor = null)
     {
         int index = (int)statType;
 

@@ -81,7 +81,7 @@ public class QuestBox : MonoBehaviour
 		{
 			QuestInfo questInfo = _curQuestInfoList[i];
             // Locked quests get no item, so the button keys below may skip numbers.
-            if (questInfo.questProcess == Process.LOCK)
+            if (questInfo.questProcess == QuestProcess.LOCKED)
             {
                 continue;
             }

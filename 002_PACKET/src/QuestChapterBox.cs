@@ -90,7 +90,7 @@ public class QuestChapterBox : MonoBehaviour
             var item = enumerator.Current;
             // Locked chapters are skipped before index is advanced, so index counts shown chapters
             // only.
-            if(item.Value.chapterProcess == Process.LOCK)
+            if(item.Value.chapterProcess == QuestProcess.LOCKED)
             {
                 continue;   
             }

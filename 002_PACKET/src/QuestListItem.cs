@@ -279,7 +279,7 @@ public class QuestListItem : MonoBehaviour, IQuestlistItem
 			
 			// Cleared first so a rank of type NONE leaves no text from an earlier quest.
 			conditionLabel.text = string.Empty;
-            if (data.questClearRankList[i].type != CONDITION_TYPE.NONE)
+            if (data.questClearRankList[i].type != QuestRankType.None)
                 conditionLabel.SetTextByLocalizedString(string.Format("GameUI_QuestInfo_{0}", data.questClearRankList[i].type.ToString()));
         }
     }

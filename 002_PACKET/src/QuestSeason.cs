@@ -4,5 +4,6 @@
 public enum QuestSeason
 {
 	SEASON_1,
-	SEASON_2
+	SEASON_2,
+	HARD
 }

@@ -8,5 +8,9 @@ public enum QuestType
 	MIDDLEBOSS,
 	BOSS,
 	CHAPTERNEST,
-	EVENTNEST
+	EVENTNEST,
+	CHAPTER,
+	NONE,
+	// The main story quests.
+	Main = STORY
 }

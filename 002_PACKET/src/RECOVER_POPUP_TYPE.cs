@@ -11,5 +11,8 @@ public enum RECOVER_POPUP_TYPE
 	FOR_DARKLAIR,
 	FOR_PROMOTION,
 	FOR_USER_PVP,
-	count
+	count,
+	// Names used by the battle code for the chapter-nest (extreme) and the main-stage cases.
+	FOR_EXTREME = FOR_STAGE_CHAPTER_NEST,
+	FOR_MAIN = FOR_STAGE_ALL,
 }

@@ -4,5 +4,6 @@
 public enum SceneUIOrientation
 {
 	Landscape,
-	Portrait
+	Portrait,
+	LANDSCAPE = Landscape,
 }

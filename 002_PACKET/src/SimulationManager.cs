@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Text;
 using System.Collections.Generic;
-using GameDefine;
 using wise.net;
 using Ai;
 using Newtonsoft.Json;
@@ -1807,7 +1806,7 @@ public class SimulationManager : MonoBehaviour
         // count, or the indexer throws.
         if(_slotOpenInfo.Count == 0)
         {
-            for(int i = 0; i < (int)GameDefine.GamePlayProperty.MaxNestAllyNumber; ++i)
+            for(int i = 0; i < (int)GamePlayProperty.MaxNestAllyNumber; ++i)
             {
                 _slotOpenInfo.Add(true);
             }
@@ -3081,7 +3080,7 @@ public class SimulationManager : MonoBehaviour
             {
                 effect_owner.actor.EnterDeadAnimation();
 
-                effect_owner.SetAnimation(GameDefine.ActionKind.DIE, 0, 0.2f);
+                effect_owner.SetAnimation(ActionKind.DIE, 0, 0.2f);
             }
 
             if(effect_owner.actor.dead == false)
@@ -3108,7 +3107,7 @@ public class SimulationManager : MonoBehaviour
             {
                 effect_owner.actor.EnterDeadAnimation();
 
-                effect_owner.SetAnimation_Simulation(effect_owner.transform.eulerAngles.y, GameDefine.ActionKind.DIE, 0, 0.2f, 0, 0, 0, 0);
+                effect_owner.SetAnimation_Simulation(effect_owner.transform.eulerAngles.y, ActionKind.DIE, 0, 0.2f, 0, 0, 0, 0);
             }
         }
         else
@@ -3169,13 +3168,13 @@ public class SimulationManager : MonoBehaviour
 
                         if(inAttacker != _myInfo.guid)
                         {
-                            effect_owner.SetAnimation(GameDefine.ActionKind.DIE, 0, 0.0f, 0, 0, null, null, true, false);
+                            effect_owner.SetAnimation(ActionKind.DIE, 0, 0.0f, 0, 0, null, null, true, false);
                             // Reports other players' kills to the quest as the host sees them.
                             QuestManager.instance.MonsterDead(effect_owner.actor as MonsterActor);
                         }
                         else
                         {
-                            effect_owner.SetAnimation(GameDefine.ActionKind.DIE, 0, 0);
+                            effect_owner.SetAnimation(ActionKind.DIE, 0, 0);
                         }
                     }
                 }

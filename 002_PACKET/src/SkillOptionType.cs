@@ -11,5 +11,7 @@ public enum SkillOptionType
 	AniSpeedRatio,
 	BuffTimeRatio,
 	DebuffTimeRatio,
-	SkillOptionTypeAmount
+	SkillOptionTypeAmount,
+	// Outside the counted options.
+	AttackScale
 }

@@ -15,7 +15,7 @@ public class BaseSkillTableData
 	public List<float>			previewBreakTimeList = new List<float>();
 
 	public string				skillName;
-	public SkillCategory		category = SkillCategory.None;
+	public SkillCategory		category = SkillCategory.NONE;
 	public CharacterClassType 	classType = CharacterClassType.None;
 	public int					promotionLevel;
 	public int 					requireLevel;
@@ -32,29 +32,6 @@ public class BaseSkillTableData
 	public List<string>			staminaConsumption = new List<string>();
 };
 
-public class BaseSkillDataManifest : GenericDataManifest
-{
-	public static int Skill_ID;
-	public static int ChangeAniAttributeSkill;
-	public static int Animation_ID;
-	public static int AttributeConditional_Animation_ID;
-	public static int PreviewAniName;
-	public static int PreviewBreakTime;
-	public static int Skill_Name;
-	public static int Category;
-	public static int Class_ID;
-	public static int PromotionLevel;
-	public static int PromotionQuestID;
-	public static int Require_Level;
-	public static int Skill_Attribute1;
-	public static int Skill_Attribute_COUNT = 6;
-	public static int Skill_Explanation;
-	public static int Command_Img;
-	public static int Skill_Condition;
-	public static int Skill_Damage_Grade;
-	public static int Skill_Stun_Grade;
-	public static int Stamina_Consumption;
-};
 #endregion
 
 #region----------- 특성 스킬 테이블 --------------
@@ -98,47 +75,20 @@ public class AttributeSkillTableData
 
 	public string				perDamageStatusEffect;
 	public float				perDamageStatusEffectRatio;
+
+
+	public int GetSkillLevel()
+	{
+		return skillLevel;
+	}
+
+	// The levels of one attribute skill share its attribute id.
+	public int GetDefaultID()
+	{
+		return skillAttributeId;
+	}
 };
 
-public class AttributeSkillDataManifest : GenericDataManifest
-{
-	public static int Skill_ID;
-	public static int Skill_Attribute_ID;
-	public static int Base_Skill_ID;
-	public static int Skill_Name;
-	public static int Skill_Explanation;
-	public static int Class_ID;
-	public static int Skill_Level;
-	public static int Max__Attribute;
-	public static int Max__Achievement;
-	public static int PromotionLevel;
-	public static int Require_Level;
-	public static int Consume_Gold;
-	public static int Consume_SP;
-	public static int ChangeAniName;
-	public static int Command_Img;
-	public static int Skill_Condition;
-	public static int Skill_Damage_Grade;
-	public static int Skill_Stun_Grade;
-	public static int Stamina_Consumption;
-	public static int PreviewAniName;
-	public static int PreviewBreakTime;
-
-	public static int EffectType;
-	public static int EffectValue1;
-	public static int EffectValue2;
-	public static int Icon_Img;
-
-	public static int UnconditionalStatusEffect;
-
-	public static int PerHitStatusEffect;
-	public static int PerHitStatusEffectRatio;
-
-	public static int PerKillStatusEffect;
-
-	public static int PerDamageStatusEffect;
-	public static int PerDamageStatusEffectRatio;
-};
 #endregion
 
 #region------------------- 스페셜 스킬 -----------------------
@@ -165,26 +115,6 @@ public class SpecialSkillData
 	public List<string>			previewAniName = new List<string> ();
 }
 
-public class SpecialSkillDataManifest : GenericDataManifest
-{
-	public static int Skill_ID;
-	public static int Animation_ID;
-	public static int Skill_Name;
-	public static int PreviewAniName;
-	public static int PreviewBreakTime;
-	public static int Skill_Explanation;
-	public static int Category;
-	public static int Class_ID;
-	public static int Skill_Level;
-	public static int PromotionLevel;
-	public static int Icon_Img;
-	public static int Intro_Animation_ID;
-	public static int IntroCamPrefab;
-	public static int IntroCamAni;
-	public static int FaceMat1;
-	public static int FaceTime1;
-	public static int FaceMat2;
-}
 #endregion
 
 

@@ -4,5 +4,7 @@
 public enum SpecialSkillType
 {
 	None,
-	Charging
+	Charging,
+
+	NONE = None
 }

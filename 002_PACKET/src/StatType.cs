@@ -77,6 +77,10 @@ public enum FloatStatType
 	PVP_StunAttack_Rate = 70,
 	PVP_CriticalResist = 71,
 	FloatStatTypeAmount = 72,
+	// Counts under the names the stat code uses.
+	Max = FloatStatTypeAmount,
+	MAX = FloatStatTypeAmount,
+	LAST = FloatStatTypeAmount,
 	None = 73
 }
 
@@ -108,5 +112,9 @@ public enum IntStatType
 	MinusEquipCost = 20,
 	MAX_HITCOUNT = 21,
 	IntStatTypeAmount = 22,
+	// Counts under the names the stat code uses.
+	Max = IntStatTypeAmount,
+	MAX = IntStatTypeAmount,
+	LAST = IntStatTypeAmount,
 	None = 23
 }

@@ -9,7 +9,7 @@ using System.Collections.Generic;
 /// state (strBuilder, inventoryState, buyInventoryData, nextItemInfo), so they are meant to be
 /// called from the main thread one at a time.
 /// </summary>
-public class StaticFunction
+public static class StaticFunction
 {
     #region Static Variables
     public const string EQUIP_ICON_PREFAB_PATH = "UI/M4_UI/ItemUI/EquipIcon";
@@ -2221,7 +2221,7 @@ public class StaticFunction
         }
     }
 
-    public static T FindComponent<T>( Transform trans ) where T : Component
+    public static T FindComponent<T>( this Transform trans ) where T : Component
     {
         T target = null;
         if( null != trans )

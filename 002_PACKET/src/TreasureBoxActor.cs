@@ -137,7 +137,7 @@ public class TreasureBoxActor : Actor
     // ************************************************************************************** //
     // Stat
     // ************************************************************************************** //
-    public override int GetIntStat(IntStatType statType, bool noBuff, Actor attackerActor = null, Actor defenderActor = null)
+    public override int GetIntStat(IntStatType statType, bool noBuff = false, Actor attackerActor = null, Actor defenderActor = null)
     {
         int index = (int)statType;
 

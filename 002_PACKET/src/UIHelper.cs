@@ -2,7 +2,6 @@ using CodeStage.AntiCheat.ObscuredTypes;
 using System.Text;
 using System.Collections.Generic;
 using UnityEngine;
-using GameTable;
 using System;
 
 public class UIHelper
@@ -66,6 +65,8 @@ public class UIHelper
         DARKLAIRTICKET = 9,
         NESTTICKET = 10,
         MAX = 11,
+        AP = KEY,
+        HONORMEDAL = 12,
     }
 
     public bool IsShowIOSAppAppraisal { get { return _isShowIOSAppAppraisal; } }
@@ -581,7 +582,7 @@ public class UIHelper
         bool ticketType = false;
         // Item 11021 is checked for the item inventory and 11023 for any other type. Holding at
         // least one makes the purchase use a ticket instead of currency.
-        int itemID = (INVENTORY_TYPE.ITEM == _inventoryType) ? 11021 : 11023;
+        int itemID = (INVENTORY_TYPE.EQUIP == _inventoryType) ? 11021 : 11023;
         ItemData equipTicket = GameManager.instance.playerData.GetEtcItemData(itemID);
         if (null != equipTicket && 0 < equipTicket.itemCount)
         {
@@ -607,7 +608,7 @@ public class UIHelper
             return;
         }
         bool ticketType = false;
-        int itemID = (INVENTORY_TYPE.ITEM == _inventoryType) ? 11021 : 11023;
+        int itemID = (INVENTORY_TYPE.EQUIP == _inventoryType) ? 11021 : 11023;
         ItemData equipTicket = GameManager.instance.playerData.GetEtcItemData(itemID);
         if (null != equipTicket && 0 < equipTicket.itemCount)
         {

@@ -744,9 +744,9 @@ public class UILoadingBase : MonoBehaviour
 
             // The weapon slot is skipped in the loop; an empty slot falls back to the class
             // default part.
-            for (int j = (int)CharacterEquipParts.EQUIP_PARTS_WEAPON; j <= (int)CharacterEquipParts.EQUIP_PARTS_BELT; ++j)
+            for (int j = (int)CharacterEquipParts.None; j <= (int)CharacterEquipParts.Boots; ++j)
             {
-                if (j == (int)CharacterEquipParts.EQUIP_PARTS_WEAPON)
+                if (j == (int)CharacterEquipParts.None)
                     continue;
 
                 int partsId = 0;
@@ -977,9 +977,9 @@ public class UILoadingBase : MonoBehaviour
             GetAssetBundleName_ActorObject(actorObject, characterData, null, 0, fxObject, false);
 
             //Skip weapon part for parts_avatar
-            for (int j = (int)CharacterAvatarParts.AVATAR_PARTS_HEAD; j <= (int)CharacterAvatarParts.AVATAR_PARTS_PET; ++j)
+            for (int j = (int)CharacterAvatarParts.Hat; j <= (int)CharacterAvatarParts.Tail; ++j)
             {
-                if (j == (int)CharacterAvatarParts.AVATAR_PARTS_WEAPON)
+                if (j == (int)CharacterAvatarParts.DecoWeapon)
                     continue;
 
                 int itemId = characterData.GetAvatarItemID((CharacterAvatarParts)j);

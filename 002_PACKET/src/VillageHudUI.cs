@@ -917,7 +917,7 @@ public class VillageHudUI : MonoBehaviour
 					// The jump to the chapter happens only when no chapter-open effect is pending
 					// and the chapter is unlocked. Otherwise the world map opens so the effect can
 					// play there.
-					if (questTable == null && currentChapterDataFromChapterID != null && currentChapterDataFromChapterID.chapterProcess != QuestTable.LockState.LOCK)
+					if (questTable == null && currentChapterDataFromChapterID != null && currentChapterDataFromChapterID.chapterProcess != QuestProcess.LOCKED)
 					{
 						StartCoroutine(GotoChapter(result));
 						m_bDoingGotoChapter = true;

@@ -280,7 +280,7 @@ public class VillageModeController : BaseModeController
         });
         // The same zone-info prefab is instantiated by GetSpawnTrans above; NPCs are placed from
         // that instance through _spawnTrans.
-        GameManager.instance.playerData.CreateCharacters((int)TeamManager.UserTeamID.USER_TEAM_ID_1, spawnTrans);
+        GameManager.instance.playerData.CreateCharacters((int)TeamID.ALLY, spawnTrans);
 
         // 카메라 처음 등장 연출 개선
         CameraController.camera3d.InitCamera(CameraPropertyManager.CameraType.ARMY_FOCUS);
@@ -806,7 +806,7 @@ public class VillageModeController : BaseModeController
 
     void InitInput()
     {
-        List<Actor> listActor = _teamManager.GetTeamActorList((int)TeamManager.UserTeamID.USER_TEAM_ID_1);
+        List<Actor> listActor = _teamManager.GetTeamActorList((int)TeamID.ALLY);
         if (listActor != null)
         {
             for (int i = 0; i < listActor.Count; ++i)
@@ -848,7 +848,7 @@ public class VillageModeController : BaseModeController
     /// </summary>
     public void ChangeMainCharacter(CharacterKeyType leaderCharacterGUID)
     {
-        PlayerActor newLeaderPlayerActor = teamManager.GetPlayerActor((int)TeamManager.UserTeamID.USER_TEAM_ID_1, leaderCharacterGUID);
+        PlayerActor newLeaderPlayerActor = teamManager.GetPlayerActor((int)TeamID.ALLY, leaderCharacterGUID);
         if (newLeaderPlayerActor == null)
             return;
 
@@ -1042,7 +1042,7 @@ public class VillageModeController : BaseModeController
     PlayerActor CreateUserCharacter(JsonNeighbor neighbor)
     {
         PlayerActor playerActor = StaticFunction.CreateActorByNeighborData(neighbor);
-        GameManager.instance.currentGameModeController.teamManager.AddActor((int)TeamManager.UserTeamID.USER_TEAM_ID_1, playerActor);
+        GameManager.instance.currentGameModeController.teamManager.AddActor((int)TeamID.ALLY, playerActor);
 
         if (playerActor.actorController != null)
         {
@@ -1268,7 +1268,7 @@ public class VillageModeController : BaseModeController
       
         foreach (CharacterData characterData in GameManager.instance.playerData.characterDataList)
         {
-            PlayerActor actor = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor((int)TeamManager.UserTeamID.USER_TEAM_ID_1, characterData.guid);
+            PlayerActor actor = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor((int)TeamID.ALLY, characterData.guid);
             if (actor == null)
             {
                 continue;

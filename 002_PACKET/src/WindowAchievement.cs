@@ -462,7 +462,7 @@ public class WindowAchievement : BaseMainWindow
         traceButton.onClick.Clear();
         traceButton.onClick.Add(traceEventDelegate);
 
-        if (achievementIcon.contentsType == ContentsGoType.CTG_NONE)
+        if (achievementIcon.contentsType == ContentsTraceType.NONE)
         {
             traceButton.isEnabled = false;
         }
@@ -590,7 +590,7 @@ public class WindowAchievement : BaseMainWindow
 
         Transform rewardTransform = go.transform.Find("RewardItem");
 
-        if (dataInfo.rewardType != RewardType.RT_NONE)
+        if (dataInfo.rewardType != DailyMissionRewardType.None)
         {
             rewardTransform.gameObject.SetActive(true);
             rewardTransform.Find("Texture").GetComponent<UITexture>().mainTexture = jRes.LoadData_UI<Texture>(UIHelper.instance.GetRewardIconTexturePath(dataInfo.rewardType, dataInfo.rewardId));

@@ -193,7 +193,7 @@ public class WindowChapterWaitingRoom : WindowWaitingBase
 				
 				// Disabled quests are left out, so a chapter with none active adds nothing and the
 				// request may be empty.
-				if (questInfo != null && questInfo.questProcess != QuestProcessingType.DISABLED)
+				if (questInfo != null && questInfo.questProcess != QuestProcess.LOCKED)
 				{
 					questList.Add(questInfo.questID);
 				}
@@ -205,7 +205,7 @@ public class WindowChapterWaitingRoom : WindowWaitingBase
 					questInfo = QuestManager.instance.GetCurrentChapterDataFromChapterID(_chapterButtonList[i].index, QuestCategory.HARD).GetChapterNestQuestInfo();
 				}
 
-				if (questInfo != null && questInfo.questProcess != QuestProcessingType.DISABLED)
+				if (questInfo != null && questInfo.questProcess != QuestProcess.LOCKED)
 				{
 					questList.Add(questInfo.questID);
 				}

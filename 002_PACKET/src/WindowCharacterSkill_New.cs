@@ -1232,7 +1232,7 @@ public class WindowCharacterSkill_New : BaseMainWindow
                             break;
                         }
 
-                        List<ATTRIBUTE_SKILL_LEVEL_DATA> attributeSkillData = characterData.skillDataList[skillDataIndex].attributeSkillData;
+                        List<AttributeSkillData> attributeSkillData = characterData.skillDataList[skillDataIndex].attributeSkillData;
                         for (int attributeSkillIndex = 0; attributeSkillIndex < attributeSkillData.Count; ++attributeSkillIndex)
                         {
                             // Any attributeSkillId above 0 counts as a learned level. A reset
@@ -1288,7 +1288,7 @@ public class WindowCharacterSkill_New : BaseMainWindow
             selectedCharacterData.skillPoint = pkt.response.NewSkillPoint;
             for (int skillDataIndex = 0; skillDataIndex < selectedCharacterData.skillDataList.Count; ++skillDataIndex)
             {
-                List<ATTRIBUTE_SKILL_LEVEL_DATA> attributeSkillData = selectedCharacterData.skillDataList[skillDataIndex].attributeSkillData;
+                List<AttributeSkillData> attributeSkillData = selectedCharacterData.skillDataList[skillDataIndex].attributeSkillData;
                 for (int attributeSkillIndex = 0; attributeSkillIndex < attributeSkillData.Count; ++attributeSkillIndex)
                 {
                     attributeSkillData[attributeSkillIndex].Reset();

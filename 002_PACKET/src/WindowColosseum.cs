@@ -761,7 +761,7 @@ public class WindowColosseum : BaseMainWindow
 		List<CharacterData> characterDataList = GameManager.instance.playerData.characterDataList;
 		for (int i = 0; i < characterDataList.Count; i++)
 		{
-			PlayerActor playerActor = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor(JobManager.TeamType.ONE, characterDataList[i].guid);
+			PlayerActor playerActor = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor((int)TeamID.ALLY, characterDataList[i].guid);
 			if (!(playerActor == null))
 			{
 				if (!(playerActor.characterData == null))

@@ -290,7 +290,7 @@ public class WindowDailyMission : BaseSubWindow
 
             // The jump to content is only offered for unfinished missions that have a content
             // type.
-            if ( missionInfo.contentsType != MissionContentsType.None &&
+            if ( missionInfo.contentsType != ContentsTraceType.NONE &&
                  data.rewarded == false &&
                  data.complated == false ) {
                 EventDelegate traceDelegate = new EventDelegate( this, "OnClickDailyMissionTrace" );
@@ -299,7 +299,7 @@ public class WindowDailyMission : BaseSubWindow
             }
 
             Transform rewardItem = go.transform.Find( "Reward" );
-            if ( missionInfo.rewardType != RewardType.Invalid ) {
+            if ( missionInfo.rewardType != DailyMissionRewardType.None ) {
                 if ( data.rewarded == false ) {
                     rewardItem.transform.Find( "Icon_Reward_Item" ).GetComponent<UITexture>().mainTexture =
                         jRes.LoadData_UI<Texture>( UIHelper.instance.GetRewardIconTexturePath( missionInfo.rewardType, missionInfo.rewardId ) );

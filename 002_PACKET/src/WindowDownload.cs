@@ -6,6 +6,8 @@ using System;
 [WindowPrefabAttribute(WindowPrefabPath.M4_UI__WindowUI__WindowDownload)]
 public class WindowDownload : BaseSubWindow
 {
+    public const long MB_SIZE = 1024 * 1024;
+
     UIButton m_btnClose;
     UIButton m_btnStartDownload;
     UIButton m_btnStopDownload;

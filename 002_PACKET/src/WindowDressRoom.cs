@@ -97,7 +97,7 @@ public class WindowDressRoom : BaseMainWindow
 
             if (detailBtn == null) detailBtn = transform.Find("BtnItemInfo").GetComponent<UIButton>();
             if (playerActor == null)
-                playerActor = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor(TeamId.MY,GameManager.instance.playerData.GetSelectedCharacterData().guid);
+                playerActor = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor((int)TeamID.ALLY,GameManager.instance.playerData.GetSelectedCharacterData().guid);
         }
 
         /// <summary>
@@ -425,7 +425,7 @@ public class WindowDressRoom : BaseMainWindow
             return;
         }
 
-        playerActor = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor(TeamId.MY, _characterData.guid);
+        playerActor = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor((int)TeamID.ALLY, _characterData.guid);
 
         if (playerActor != null)
         {

@@ -205,7 +205,7 @@ public class WindowEquipInfo : BaseSubWindow
         _equipData = equipData;
         
         // 방어구가 아닌 경우 비활성
-        if (equipData.equipBaseTable.equipClass == EquipClass.Accessory)
+        if (equipData.equipBaseTable.equipClass == CharacterClassType.ACCESSORY)
         {
             _bg.SetActive(false);
             _levelBox.SetActive(false);

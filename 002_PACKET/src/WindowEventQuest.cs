@@ -120,7 +120,7 @@ public class WindowEventQuest : BaseMainWindow
         for (int i = 0; i < chapterData.questList.Count; i++)
         {
             // UNKNOWN quests get no list item, which leaves gaps in the indices.
-            if (chapterData.questList[i].questProcess == QuestProcessState.UNKNOWN)
+            if (chapterData.questList[i].questProcess == QuestProcess.LOCKED)
             {
                 continue;
             }

@@ -120,7 +120,7 @@ public class WindowEventWaitingRoom : WindowWaitingBase
 				if (questInfo.questType != QuestType.EVENTNEST)
 					continue;
 
-				if (questInfo != null && questInfo.questProcess != QuestProcessingType.DISABLED)
+				if (questInfo != null && questInfo.questProcess != QuestProcess.LOCKED)
 				{
 					questList.Add(questInfo.questID);
 				}

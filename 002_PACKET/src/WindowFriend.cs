@@ -480,7 +480,7 @@ public class WindowFriend : BaseMainWindow
 		_inboundGameObject.SetActive(false);
 		_searchBoxGameObject.SetActive(false);
 
-		MetaNetworkManager.SendRelayBroadcastFriends();
+		MetaNetworkManager.SendRelayBroadcastFriends(null);
 		// The loads run as a chain, each request starting in the previous one's callback: friends,
 		// then inbound requests, then outbound requests, then the block list. The lists are built
 		// only after all four have returned.

@@ -313,7 +313,7 @@ public class WindowFullScreenAd : BaseSubWindow
             {
                 WindowGachaShop.reservedShowGachaTypeStr = m_AdData.m_LinkValue;
                 var window = WindowManager.instance.PushWindow<WindowGachaShop>();
-                window.Init();
+                window.Init(null);
             }
             else if (linkType == "event")
             {

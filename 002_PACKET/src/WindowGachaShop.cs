@@ -874,7 +874,7 @@ public class WindowGachaShop : BaseMainWindow
 
         if (_pickupSprite != null)
         {
-            if (randomBoxItemData.pickUpType != PickUpType.None)
+            if (randomBoxItemData.pickUpType != PickUpType.none)
             {
                 _pickupSprite.spriteName = string.Format("icon_{0}", randomBoxItemData.pickUpType.ToString());
                 _pickupSprite.gameObject.SetActive(true);
@@ -2239,7 +2239,7 @@ public class WindowGachaShop : BaseMainWindow
             return;
         }
 
-        var actor = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor(TeamType.ALLIANCE, _characterData.guid);
+        var actor = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor((int)TeamID.ALLY, _characterData.guid);
         if (actor != null)
         {
             _showPreview = true;
@@ -2281,7 +2281,7 @@ public class WindowGachaShop : BaseMainWindow
         _characterData.GetActorBody().RefreshAvatarItemSet(avatarPartSet);
         _characterData.GetActorBody().RefreshEquipItemSet(_characterData.GetSelectEquipItemSet());
 
-        PlayerActor cashedActor = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor(TeamType.ALLIANCE, _characterData.guid);
+        PlayerActor cashedActor = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor((int)TeamID.ALLY, _characterData.guid);
         if(cashedActor != null)
         {
             cashedActor.actorController.SetAnimation(ActionKind.IDLE, 0, 0.1f);

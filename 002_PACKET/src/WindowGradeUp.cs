@@ -629,7 +629,7 @@ public class WindowGradeUp : BaseMainWindow
 
             //MAIN_WEAPON이면서 캐릭터 부착상태인경우 장착하고 있는 4장비 여부를 확인해서 장착하고 있지 않다면 변경을 시켜줌.
             if (_prevEquipData.equipBaseTable.equipSlotType == CharacterEquipParts.MainWeapon &&
-                _prevEquipData._characterGUID != (ObscuredString)CharacterKeyType.DefaultValue)//장착되어있다면 guid가 빈값이 아니다.
+                _prevEquipData._characterGUID != (ObscuredString)(string)CharacterKeyType.DefaultValue)//장착되어있다면 guid가 빈값이 아니다.
             {
                 CharacterData cd = GameManager.instance.playerData.GetCharacterData(_prevEquipData._characterGUID);
                 if (null != cd)

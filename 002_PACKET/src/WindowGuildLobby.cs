@@ -868,7 +868,7 @@ public class WindowGuildLobby : BaseMainWindow
 		{
 			GuildMemberData memberData = new GuildMemberData(packet.response.GuildMemberData[i]);
 
-			if (memberData.memberRank == Guild_Rank.GuildMaster)
+			if (memberData.memberRank == GUILD_MEMBER_RANK.MASTER)
 			{
 				// If several members have the guild master rank, the last one received is kept.
 				selectedGuildMasterData = memberData;

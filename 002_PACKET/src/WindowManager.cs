@@ -824,7 +824,7 @@ public class WindowManager : MonoBehaviour
         }
     }
 
-    public void RegisterNewSceneUIObject(GameObject uiObj, string NameKey, string transformPath, bool bErrorLog)
+    public void RegisterNewSceneUIObject(GameObject uiObj, string NameKey, string transformPath, bool bErrorLog = true)
     {
         if (uiObj != null)
         {
@@ -1422,7 +1422,7 @@ public class WindowManager : MonoBehaviour
     {
         string resourcePath = string.Empty;
         // Korean gets its own art and every other locale uses the Japanese set.
-        if (UIProperty.LocaleType == E_Locale_Type.KOREAN)
+        if (UIProperty.LocaleType == LocaleType.KOR)
         {
             resourcePath = "UI/LocalizedUI/Assets_KOR";
         }

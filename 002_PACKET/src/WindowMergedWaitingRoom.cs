@@ -219,7 +219,7 @@ public class WindowMergedWaitingRoom : MonoBehaviour
 	{
 		// The nest type reported by the server picks the window; an unknown type falls back to
 		// whichever window is currently showing.
-		if (roomData.nesttype == (int)NEST_TYPE.NORMAL_NEST)
+		if (roomData.nesttype == (int)NEST_TYPE.NEST)
 		{
 			return windowNormalNest;
 		}

@@ -284,7 +284,7 @@ public class WindowNestQuest : BaseMainWindow
         for (int i = 0; i < chapterInfo.questList.Count; i++)
         {
             // Quests whose process is None get no list item at all.
-            if( chapterInfo.questList[i].questProcess == QuestProcess.None)
+            if( chapterInfo.questList[i].questProcess == QuestProcess.LOCKED)
             {
                 continue;
             }

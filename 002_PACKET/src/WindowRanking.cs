@@ -66,7 +66,7 @@ public class WindowRanking : BaseMainWindow
 
     int _lastClass;
     string _selectedUserId = string.Empty;                      //선택한 유저 아이디
-    CharacterKeyType _selectedCharacterKeyType = CharacterKeyType.None;     //선택한 캐릭터 키
+    CharacterKeyType _selectedCharacterKeyType = CharacterKeyType.DefaultValue;     //선택한 캐릭터 키
     PlayerActor _detailCharacter = null;
 
     public class RankingListData : ListItemData

@@ -135,7 +135,7 @@ public class WindowResultColosseum : BaseWindow
         _currTime += Time.deltaTime;
         if (_currTime >= 1.0f)
         {
-            if (ColosseumManager.Instance.currColosseumState == COLOSSEUM_STATE.MATCH_RANK)
+            if (ColosseumManager.Instance.currColosseumState == ColosseumState.Match)
             {
                 _step = State.END;
                 return;
@@ -157,7 +157,7 @@ public class WindowResultColosseum : BaseWindow
     /// </summary>
     private void UpdateScreenPvpLose()
     {
-        if (ColosseumManager.Instance.currColosseumState == COLOSSEUM_STATE.MATCH_RANK)
+        if (ColosseumManager.Instance.currColosseumState == ColosseumState.Match)
         {
             _resultPvp.SetActive(true, false);
         }
@@ -168,7 +168,7 @@ public class WindowResultColosseum : BaseWindow
         _currTime += Time.deltaTime;
         if (_currTime >= 1.0f)
         {
-            if (ColosseumManager.Instance.currColosseumState == COLOSSEUM_STATE.MATCH_RANK)
+            if (ColosseumManager.Instance.currColosseumState == ColosseumState.Match)
             {
                 _step = State.END;
             }

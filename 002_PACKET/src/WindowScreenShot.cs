@@ -51,6 +51,16 @@ public class ExtraCameraParameter
         // Rounds toward zero, so 2.7 is stored as 2 and -2.7 as -2.
         extraParameter[name] = value>0? Mathf.FloorToInt(value): Mathf.CeilToInt(value);
     }
+
+    /// <summary>
+    /// A name never set reads as 0.
+    /// </summary>
+    public float GetFloatValue(string name)
+    {
+        float value;
+        extraParameter.TryGetValue(name, out value);
+        return value;
+    }
 };
 
 [WindowPrefabAttribute(WindowPrefabPath.M4_UI__WindowUI__WindowScreenShotR)]

@@ -122,7 +122,7 @@ public class WindowWeeklyQuest : BaseMainWindow
 
         for (int i = 0; i < weekDayChapterData.questList.Count; ++i)
         {
-			if (weekDayChapterData.questList[i].questProcess == QuestProcess.DISABLED)
+			if (weekDayChapterData.questList[i].questProcess == QuestProcess.LOCKED)
 			{
 				continue;
 			}

@@ -293,7 +293,7 @@ public class WindowWorldMap : BaseMainWindow
 
             // START chapters stay shown as locked. They are never counted as the last chapter and
             // never become the focus target.
-            if (chapterData.chapterProcess == QuestTable.ChapterProcessType.START)
+            if (chapterData.chapterProcess == QuestProcess.LOCKED)
             {
                 continue;
             }
@@ -634,7 +634,7 @@ public class WindowWorldMap : BaseMainWindow
             return;
         }
         
-        if(chapData.chapterProcess == QuestTable.ChapterProcessType.START)
+        if(chapData.chapterProcess == QuestProcess.LOCKED)
         {
             return;
         }

@@ -98,7 +98,7 @@ namespace Ai
             }               
 
             //타겟 확인 (타겟이 의도치 않게 변경될 가능성을 대비 하기위함)
-            if (TargetType.None != _aiData.checkRangeTargetType && _checkRangeCount < _aiData.checkRangeCount)
+            if (CheckRangeTargetType.None != _aiData.checkRangeTargetType && _checkRangeCount < _aiData.checkRangeCount)
             {
                 _checkRangeTime -= deltaTime;
                 if (0.0f > _checkRangeTime)
@@ -131,7 +131,7 @@ namespace Ai
                 }
             }
 
-            if (TargetType.None != _aiData.checkHpRateTargetType && _checkHpRateCount < _aiData.checkHpRateCount)
+            if (CheckHpRateTargetType.None != _aiData.checkHpRateTargetType && _checkHpRateCount < _aiData.checkHpRateCount)
             {
                 _checkHpRateTime -= deltaTime;
                 if (0.0f > _checkHpRateTime)

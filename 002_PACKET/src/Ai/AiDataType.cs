@@ -23,6 +23,10 @@ namespace Ai
 		InteractionAIData,
 		SwitchAIData,
 		ZoneStackAiData,
-		ZoneSwitchAiData
+		ZoneSwitchAiData,
+
+		// Kinds of the zone values shared between nest players (same as the data types).
+		ZONE_STACK = ZoneStackAiData,
+		ZONE_SWITCH = ZoneSwitchAiData
 	}
 }

@@ -102,6 +102,22 @@ public sealed class REQ_CREATE_NEST : Table {
   public ACC_FLOAT_STAT GetACCSTATSFLOAT(int j) { return GetACCSTATSFLOAT(new ACC_FLOAT_STAT(), j); }
   public ACC_FLOAT_STAT GetACCSTATSFLOAT(ACC_FLOAT_STAT obj, int j) { int o = __offset(52); return o != 0 ? obj.__init(__indirect(__vector(o) + j * 4), bb) : null; }
   public int ACCSTATSFLOATLength { get { int o = __offset(52); return o != 0 ? __vector_len(o) : 0; } }
+  // Field 25: the creator as one PLAYER_DATA_NEST, as the nest code sends it.
+  public PLAYER_DATA_NEST DATA { get { return GetDATA(new PLAYER_DATA_NEST()); } }
+  public PLAYER_DATA_NEST GetDATA(PLAYER_DATA_NEST obj) { int o = __offset(54); return o != 0 ? obj.__init(__indirect(o + bb_pos), bb) : null; }
+
+  public static Offset<REQ_CREATE_NEST> CreateREQ_CREATE_NEST(FlatBufferBuilder builder,
+      Offset<PLAYER_DATA_NEST> DATAOffset,
+      int QUESTID,
+      VectorOffset BLACKLISTOffset,
+      int NESTTYPE) {
+    builder.StartObject(26);
+    REQ_CREATE_NEST.AddDATA(builder, DATAOffset);
+    REQ_CREATE_NEST.AddBLACKLIST(builder, BLACKLISTOffset);
+    REQ_CREATE_NEST.AddNESTTYPE(builder, NESTTYPE);
+    REQ_CREATE_NEST.AddQUESTID(builder, QUESTID);
+    return REQ_CREATE_NEST.EndREQ_CREATE_NEST(builder);
+  }
 
   public static Offset<REQ_CREATE_NEST> CreateREQ_CREATE_NEST(FlatBufferBuilder builder,
       int QUEST_ID = 0,
@@ -194,6 +210,7 @@ public sealed class REQ_CREATE_NEST : Table {
   public static void AddACCSTATSFLOAT(FlatBufferBuilder builder, VectorOffset ACCSTATSFLOATOffset) { builder.AddOffset(24, ACCSTATSFLOATOffset.Value, 0); }
   public static VectorOffset CreateACCSTATSFLOATVector(FlatBufferBuilder builder, Offset<ACC_FLOAT_STAT>[] data) { builder.StartVector(4, data.Length, 4); for (int i = data.Length - 1; i >= 0; i--) builder.AddOffset(data[i].Value); return builder.EndVector(); }
   public static void StartACCSTATSFLOATVector(FlatBufferBuilder builder, int numElems) { builder.StartVector(4, numElems, 4); }
+  public static void AddDATA(FlatBufferBuilder builder, Offset<PLAYER_DATA_NEST> DATAOffset) { builder.AddOffset(25, DATAOffset.Value, 0); }
   public static Offset<REQ_CREATE_NEST> EndREQ_CREATE_NEST(FlatBufferBuilder builder) {
     int o = builder.EndObject();
     return new Offset<REQ_CREATE_NEST>(o);

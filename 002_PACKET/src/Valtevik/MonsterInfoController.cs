@@ -454,11 +454,11 @@ namespace Valtevik
                             if (monsterActor.actorController.GetAction(ActionKind.APPEAR) == null)
                             {
                                 GLog.Debug.LogError("ActionKind.APPEAR is not found in action list!");
-                                monsterActor.actorController.SetAnimation(Valtevik.ActionKind.IDLE);
+                                monsterActor.actorController.SetAnimation(ActionKind.IDLE);
                             }
                             else
                             {
-                                monsterActor.actorController.SetAnimation(Valtevik.ActionKind.APPEAR);
+                                monsterActor.actorController.SetAnimation(ActionKind.APPEAR);
                             }
 
                         }
@@ -468,7 +468,7 @@ namespace Valtevik
                         }
                         else
                         {
-                            monsterActor.actorController.SetAnimation(Valtevik.ActionKind.IDLE);
+                            monsterActor.actorController.SetAnimation(ActionKind.IDLE);
                         }
 
                         // Monsters with a custom animation never get the generic spawn effect.
@@ -508,7 +508,7 @@ namespace Valtevik
 
                 _monsterActors[i].SetGroupTarget(targetActor);
                 _monsterActors[i].actorAi.ResetCommandAnimation();
-                _monsterActors[i].actorAi.Execute();
+                _monsterActors[i].actorAi.Execute(0);
             }
         }
 

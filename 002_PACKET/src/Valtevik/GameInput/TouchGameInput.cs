@@ -2052,7 +2052,7 @@ namespace Valtevik.GameInput
             string popupMessage = "GameUI_Popup_YesNo_GiveUp";
             if (QuestManager.instance != null && QuestManager.instance.GetMissionMode() == QuestManager.EMissionMode.UserPVP)
             {
-                if (ColosseumManager.Instance.currColosseumState == ColosseumManager.eColosseumState.BATCH)
+                if (ColosseumManager.Instance.currColosseumState == ColosseumState.Batch)
                 {
                     popupMessage = "GameUI_WindowColosseum_Batch_PauseMsg";
                 }

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+
+/// <summary>
+/// Rewards a reply grants (items, currencies); the base of the clear/reward replies.
+/// </summary>
+public class AchievementData : PacketBase
+{
+    public List<EquipData> EquipmentData = new List<EquipData>();
+    public List<AvatarData> AvatarData = new List<AvatarData>();
+    public List<ItemData> ItemData = new List<ItemData>();
+    public int AdventurePoint;
+    public int Gold;
+    public int Cash;
+    public int Free_cash;
+}

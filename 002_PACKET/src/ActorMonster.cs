@@ -1,0 +1,6 @@
+/// <summary>
+/// A monster-only marker at frame.
+/// </summary>
+public class ActorMonster : ActorFrameEvent
+{
+}

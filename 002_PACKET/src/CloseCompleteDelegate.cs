@@ -1,0 +1,4 @@
+/// <summary>
+/// Called when a window opened with it has closed.
+/// </summary>
+public delegate void CloseCompleteDelegate();

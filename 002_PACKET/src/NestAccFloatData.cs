@@ -1,0 +1,8 @@
+/// <summary>
+/// A float accessory stat (stat index, value) of a nest party member.
+/// </summary>
+public class NestAccFloatData
+{
+    public int ID;
+    public float Value;
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Battle settings of stuns, held by GameManager.
+/// </summary>
+public class StunProperty
+{
+}

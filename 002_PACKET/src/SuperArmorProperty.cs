@@ -1,0 +1,6 @@
+/// <summary>
+/// Battle settings of super armor, held by GameManager.
+/// </summary>
+public class SuperArmorProperty
+{
+}

@@ -1,0 +1,99 @@
+// Stand-in for NGUI: UICamera, the UI event source. There is no raycasting here: input arrives
+// through Tap (and Drag), which deliver the messages NGUI sends for a touch on an object.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UICamera : MonoBehaviour
+{
+    public static readonly List<UICamera> list = new List<UICamera>();
+
+    // The camera delivering the current event (the first UI camera).
+    public static UICamera current;
+    // Screen position of the last touch or click.
+    public static Vector2 lastEventPosition;
+    // -1 for the left mouse button / first touch, as NGUI numbers them.
+    public static int currentTouchID = -1;
+    public static GameObject hoveredObject;
+
+    static GameObject mSelected;
+
+    // The selected object (an input field being typed into, for example); changing it sends OnSelect.
+    public static GameObject selectedObject
+    {
+        get { return mSelected; }
+        set
+        {
+            if (mSelected == value) return;
+            GameObject old = mSelected;
+            mSelected = value;
+            if (old != null) Notify(old, "OnSelect", false);
+            if (value != null) Notify(value, "OnSelect", true);
+        }
+    }
+
+    void OnEnable()
+    {
+        list.Add(this);
+    }
+
+    void OnDisable()
+    {
+        list.Remove(this);
+    }
+
+    static void Notify(GameObject go, string funcName, object arg)
+    {
+        if (go != null && go.activeInHierarchy) go.SendMessage(funcName, arg, SendMessageOptions.DontRequireReceiver);
+    }
+
+    static void Begin(GameObject go)
+    {
+        current = list.Count > 0 ? list[0] : null;
+        currentTouchID = -1;
+        hoveredObject = go;
+        lastEventPosition = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
+    }
+
+    // Whether a touch can hit the object: active, and its collider (if it has one) switched on.
+    static bool Hittable(GameObject go)
+    {
+        if (go == null || !go.activeInHierarchy) return false;
+        Collider col = NGUITools.Existing<Collider>(go);
+        return col == null || col.enabled;
+    }
+
+    // Touches are taken while a UI camera is enabled. With UI cameras present but all disabled (input locked) a
+    // touch is refused. With none at all (the scene holding it is not written) touches come through.
+    static bool Refused(string what, GameObject go)
+    {
+        if (list.Count > 0 || Object.FindObjectsOfType<UICamera>().Length == 0) return false;
+        Debug.Log("UICamera: " + what + " on " + (go != null ? go.name : "null") + " refused, no UI camera is enabled");
+        return true;
+    }
+
+    // A tap on the object: press, select, release, click.
+    public static void Tap(GameObject go)
+    {
+        if (Refused("tap", go) || !Hittable(go)) return;
+        Begin(go);
+        Notify(go, "OnPress", true);
+        selectedObject = go;
+        Notify(go, "OnPress", false);
+        Notify(go, "OnClick", null);
+        current = null;
+    }
+
+    // A drag on the object by delta (screen units): press, OnDragStart, OnDrag, release, OnDragEnd.
+    public static void Drag(GameObject go, Vector2 delta)
+    {
+        if (Refused("drag", go) || !Hittable(go)) return;
+        Begin(go);
+        Notify(go, "OnPress", true);
+        Notify(go, "OnDragStart", null);
+        Notify(go, "OnDrag", delta);
+        lastEventPosition += delta;
+        Notify(go, "OnPress", false);
+        Notify(go, "OnDragEnd", null);
+        current = null;
+    }
+}

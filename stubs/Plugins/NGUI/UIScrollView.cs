@@ -1,0 +1,230 @@
+// Stand-in for NGUI: UIScrollView, moves its content inside the clipped panel on the same object.
+// Moves happen at once (no momentum or spring), so a drag's end is also the stop.
+using UnityEngine;
+
+public class UIScrollView : MonoBehaviour
+{
+    public delegate void OnDragNotification();
+
+    public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
+    public UIScrollBar horizontalScrollBar;
+    public UIScrollBar verticalScrollBar;
+    public OnDragNotification onDragStarted;
+    public OnDragNotification onStoppedMoving;
+    // Whether the grid or table below, laying itself out (on its Start or repositionNow), brings the view back to
+    // its start point (ResetPosition). Off, the view stays where the game placed it.
+    public bool moveStartPoint = true;
+
+    internal UICenterOnChild centerOnChild;
+
+    UIPanel mPanel;
+    bool mDragging;
+    bool mPressed;
+
+    public UIPanel panel
+    {
+        get
+        {
+            if (mPanel == null) mPanel = GetComponent<UIPanel>();
+            return mPanel;
+        }
+    }
+
+    public bool isDragging
+    {
+        get { return mPressed && mDragging; }
+    }
+
+    // Bounds of all widgets under the scroll view, in its local space.
+    public Bounds bounds
+    {
+        get
+        {
+            Transform root = transform;
+            bool any = false;
+            Vector3 min = Vector3.zero, max = Vector3.zero;
+            foreach (UIWidget w in GetComponentsInChildren<UIWidget>())
+            {
+                if (!w.enabled) continue;
+                Vector4 d = w.drawingDimensions;
+                Vector3[] corners =
+                {
+                    new Vector3(d.x, d.y, 0f), new Vector3(d.x, d.w, 0f),
+                    new Vector3(d.z, d.w, 0f), new Vector3(d.z, d.y, 0f),
+                };
+                foreach (Vector3 c in corners)
+                {
+                    Vector3 p = root.InverseTransformPoint(w.transform.TransformPoint(c));
+                    if (!any) { min = p; max = p; any = true; }
+                    min = Vector3.Min(min, p);
+                    max = Vector3.Max(max, p);
+                }
+            }
+            return new Bounds((min + max) * 0.5f, max - min);
+        }
+    }
+
+    // Whether the content is larger than the view along x / y (only then can it move that way).
+    internal bool canMoveHorizontally
+    {
+        get { return panel == null || bounds.size.x > panel.GetViewSize().x; }
+    }
+
+    internal bool canMoveVertically
+    {
+        get { return panel == null || bounds.size.y > panel.GetViewSize().y; }
+    }
+
+    // Moves the content: the object moves by relative and the clip window the other way.
+    public void MoveRelative(Vector3 relative)
+    {
+        transform.localPosition += relative;
+        if (panel != null)
+        {
+            Vector2 co = panel.clipOffset;
+            co.x -= relative.x;
+            co.y -= relative.y;
+            panel.clipOffset = co;
+        }
+        UpdateScrollbars();
+    }
+
+    // Scrolls to a place in the content: x 0 = left edge, 1 = right edge; y 0 = top, 1 = bottom.
+    public void SetDragAmount(float x, float y, bool updateScrollbars)
+    {
+        if (panel == null) return;
+        Bounds b = bounds;
+        if (b.size.x == 0f && b.size.y == 0f) return;
+        Vector4 clip = panel.finalClipRegion;
+        float hx = clip.z * 0.5f;
+        float hy = clip.w * 0.5f;
+        float left = b.min.x + hx - clipSoftness.x;
+        float right = b.max.x - hx + clipSoftness.x;
+        float bottom = b.min.y + hy - clipSoftness.y;
+        float top = b.max.y - hy + clipSoftness.y;
+        float cx = Mathf.Lerp(left, right, x);
+        float cy = Mathf.Lerp(top, bottom, y);
+        Vector3 move = Vector3.zero;
+        if (canMoveHorizontally) move.x = clip.x - cx;
+        if (canMoveVertically) move.y = clip.y - cy;
+        MoveRelative(move);
+        if (updateScrollbars) UpdateScrollbars();
+    }
+
+    Vector2 clipSoftness
+    {
+        get { return panel != null && panel.hasClipping ? panel.clipSoftness : Vector2.zero; }
+    }
+
+    // Back to the content's pivot corner (top-left by default).
+    public void ResetPosition()
+    {
+        Vector2 pv = UIWidget.PivotOffset(contentPivot);
+        SetDragAmount(pv.x, 1f - pv.y, false);
+    }
+
+    // Brings the content back inside the view after its size changed.
+    public void UpdatePosition()
+    {
+        RestrictWithinBounds();
+        UpdateScrollbars();
+    }
+
+    // Nothing springs here: moves are immediate.
+    public void DisableSpring()
+    {
+        mDragging = false;
+    }
+
+    // A mouse-wheel step: delta is a share of the view (negative scrolls down / right).
+    public void Scroll(float delta)
+    {
+        if (panel == null || delta == 0f) return;
+        Vector2 view = panel.GetViewSize();
+        if (canMoveVertically) MoveRelative(new Vector3(0f, -delta * view.y, 0f));
+        else if (canMoveHorizontally) MoveRelative(new Vector3(delta * view.x, 0f, 0f));
+        RestrictWithinBounds();
+        if (onStoppedMoving != null) onStoppedMoving();
+    }
+
+    // Shows the view's place and size on the scroll bars.
+    public void UpdateScrollbars()
+    {
+        if (panel == null || (horizontalScrollBar == null && verticalScrollBar == null)) return;
+        Bounds b = bounds;
+        Vector4 clip = panel.finalClipRegion;
+        if (horizontalScrollBar != null)
+        {
+            float view = clip.z;
+            float content = Mathf.Max(b.size.x, view);
+            horizontalScrollBar.barSize = content > 0f ? view / content : 1f;
+            float range = content - view;
+            horizontalScrollBar.value = range > 0f ? Mathf.Clamp01((clip.x - view * 0.5f - b.min.x) / range) : 0f;
+        }
+        if (verticalScrollBar != null)
+        {
+            float view = clip.w;
+            float content = Mathf.Max(b.size.y, view);
+            verticalScrollBar.barSize = content > 0f ? view / content : 1f;
+            float range = content - view;
+            verticalScrollBar.value = range > 0f ? Mathf.Clamp01((b.max.y - (clip.y + view * 0.5f)) / range) : 0f;
+        }
+    }
+
+    // Moves the content back so it covers the view, along the axes where it is larger than the view.
+    void RestrictWithinBounds()
+    {
+        if (panel == null) return;
+        Bounds b = bounds;
+        Vector4 clip = panel.finalClipRegion;
+        Vector3 move = Vector3.zero;
+        float vx0 = clip.x - clip.z * 0.5f, vx1 = clip.x + clip.z * 0.5f;
+        float vy0 = clip.y - clip.w * 0.5f, vy1 = clip.y + clip.w * 0.5f;
+        if (b.size.x > clip.z)
+        {
+            if (b.min.x > vx0) move.x = vx0 - b.min.x;
+            else if (b.max.x < vx1) move.x = vx1 - b.max.x;
+        }
+        if (b.size.y > clip.w)
+        {
+            if (b.max.y < vy1) move.y = vy1 - b.max.y;
+            else if (b.min.y > vy0) move.y = vy0 - b.min.y;
+        }
+        if (move != Vector3.zero) MoveRelative(move);
+    }
+
+    // A grid or table under a scroll view laid itself out.
+    internal static void ContentLaidOut(Transform content)
+    {
+        UIScrollView sv = content.GetComponentInParent<UIScrollView>();
+        if (sv != null && sv.moveStartPoint) sv.ResetPosition();
+    }
+
+    // Touch from a UIDragScrollView under the scroll view.
+    internal void Press(bool pressed)
+    {
+        mPressed = pressed;
+        if (pressed)
+        {
+            mDragging = false;
+            return;
+        }
+        if (!mDragging) return;
+        mDragging = false;
+        RestrictWithinBounds();
+        if (centerOnChild != null) centerOnChild.Recenter();
+        if (onStoppedMoving != null) onStoppedMoving();
+    }
+
+    internal void Drag(Vector2 delta)
+    {
+        if (!mPressed) return;
+        if (!mDragging)
+        {
+            mDragging = true;
+            if (onDragStarted != null) onDragStarted();
+        }
+        Vector3 move = new Vector3(canMoveHorizontally ? delta.x : 0f, canMoveVertically ? delta.y : 0f, 0f);
+        if (move != Vector3.zero) MoveRelative(move);
+    }
+}

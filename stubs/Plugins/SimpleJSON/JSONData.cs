@@ -1,0 +1,26 @@
+// Stand-in for SimpleJSON: a JSON value kept as text (strings, numbers, true/false alike).
+using Newtonsoft.Json;
+
+namespace SimpleJSON
+{
+    public class JSONData : JSONNode
+    {
+        private string data;
+
+        public JSONData(string aData)
+        {
+            data = aData;
+        }
+
+        public override string Value
+        {
+            get { return data; }
+            set { data = value; }
+        }
+
+        internal override void Write(JsonWriter writer)
+        {
+            writer.WriteValue(data);
+        }
+    }
+}

@@ -1,0 +1,189 @@
+// Stand-in for SimpleJSON: a JSON tree read with Newtonsoft.Json; values are kept as text and read back with As*.
+using System;
+using System.Globalization;
+using System.IO;
+using Newtonsoft.Json;
+
+namespace SimpleJSON
+{
+    public abstract class JSONNode
+    {
+        public virtual JSONNode this[string aKey]
+        {
+            get { return null; }
+            set { }
+        }
+
+        public virtual JSONNode this[int aIndex]
+        {
+            get { return null; }
+            set { }
+        }
+
+        public virtual string Value
+        {
+            get { return string.Empty; }
+            set { }
+        }
+
+        public virtual int Count
+        {
+            get { return 0; }
+        }
+
+        public virtual int AsInt
+        {
+            get
+            {
+                int i;
+                if (int.TryParse(Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out i))
+                {
+                    return i;
+                }
+                double d;
+                return double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? (int)d : 0;
+            }
+        }
+
+        public virtual float AsFloat
+        {
+            get
+            {
+                float f;
+                return float.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : 0f;
+            }
+        }
+
+        public virtual double AsDouble
+        {
+            get
+            {
+                double d;
+                return double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0.0;
+            }
+        }
+
+        public virtual bool AsBool
+        {
+            get
+            {
+                bool b;
+                if (bool.TryParse(Value, out b))
+                {
+                    return b;
+                }
+                return !string.IsNullOrEmpty(Value) && Value != "0";
+            }
+        }
+
+        public virtual void Add(string aKey, JSONNode aItem)
+        {
+        }
+
+        public void Add(JSONNode aItem)
+        {
+            Add(string.Empty, aItem);
+        }
+
+        internal abstract void Write(JsonWriter writer);
+
+        public override string ToString()
+        {
+            StringWriter text = new StringWriter(CultureInfo.InvariantCulture);
+            using (JsonTextWriter writer = new JsonTextWriter(text))
+            {
+                Write(writer);
+            }
+            return text.ToString();
+        }
+
+        public static implicit operator string(JSONNode d)
+        {
+            return (d == null) ? null : d.Value;
+        }
+
+        public static implicit operator JSONNode(string s)
+        {
+            return new JSONData(s);
+        }
+
+        // A missing member reads as null, as SimpleJSON's placeholder node does.
+        public static bool operator ==(JSONNode a, object b)
+        {
+            bool aNull = ReferenceEquals(a, null) || a is JSONLazyCreator;
+            bool bNull = ReferenceEquals(b, null) || b is JSONLazyCreator;
+            if (aNull || bNull)
+            {
+                return aNull && bNull;
+            }
+            return ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(JSONNode a, object b)
+        {
+            return !(a == b);
+        }
+
+        public override bool Equals(object obj)
+        {
+            return this == obj;
+        }
+
+        public override int GetHashCode()
+        {
+            return base.GetHashCode();
+        }
+
+        /// <summary>Reads JSON text; numbers, true/false and null become text values.</summary>
+        public static JSONNode Parse(string aJSON)
+        {
+            using (JsonTextReader reader = new JsonTextReader(new StringReader(aJSON)))
+            {
+                reader.DateParseHandling = DateParseHandling.None;
+                reader.FloatParseHandling = FloatParseHandling.Decimal;
+                if (!reader.Read())
+                {
+                    return null;
+                }
+                return ReadNode(reader);
+            }
+        }
+
+        private static JSONNode ReadNode(JsonTextReader reader)
+        {
+            switch (reader.TokenType)
+            {
+                case JsonToken.StartObject:
+                {
+                    JSONClass obj = new JSONClass();
+                    while (reader.Read() && reader.TokenType != JsonToken.EndObject)
+                    {
+                        string key = (string)reader.Value;
+                        reader.Read();
+                        obj.Add(key, ReadNode(reader));
+                    }
+                    return obj;
+                }
+                case JsonToken.StartArray:
+                {
+                    JSONArray array = new JSONArray();
+                    while (reader.Read() && reader.TokenType != JsonToken.EndArray)
+                    {
+                        array.Add(ReadNode(reader));
+                    }
+                    return array;
+                }
+                case JsonToken.Boolean:
+                    return new JSONData((bool)reader.Value ? "true" : "false");
+                case JsonToken.Null:
+                case JsonToken.Undefined:
+                    return new JSONData("null");
+                case JsonToken.Integer:
+                case JsonToken.Float:
+                    return new JSONData(Convert.ToString(reader.Value, CultureInfo.InvariantCulture));
+                default:
+                    return new JSONData(reader.Value == null ? string.Empty : reader.Value.ToString());
+            }
+        }
+    }
+}

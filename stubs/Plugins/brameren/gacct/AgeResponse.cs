@@ -1,0 +1,7 @@
+// Stand-in for the publisher's account SDK (brameren.gacct): the answer to a Age request; this stand-in makes no such request.
+namespace brameren.gacct
+{
+    public class AgeResponse
+    {
+    }
+}

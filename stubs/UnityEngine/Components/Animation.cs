@@ -1,0 +1,182 @@
+// Stand-in for the Unity engine: legacy Animation (holds clips and their states; playing states advance with game time; no pose is applied).
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Animation : Behaviour, IEnumerable
+    {
+        List<AnimationState> m_States = new List<AnimationState>();
+
+        public Animation()
+        {
+            playAutomatically = true;
+        }
+
+        public AnimationClip clip { get; set; }
+        public bool playAutomatically { get; set; }
+        public WrapMode wrapMode { get; set; }
+
+        public AnimationState this[string name]
+        {
+            get { return Find(name); }
+        }
+
+        public bool isPlaying
+        {
+            get
+            {
+                CatchUp();
+                foreach (AnimationState s in m_States)
+                {
+                    if (s.enabled) return true;
+                }
+                return false;
+            }
+        }
+
+        AnimationState Find(string name)
+        {
+            CatchUp();
+            foreach (AnimationState s in m_States)
+            {
+                if (s.name == name) return s;
+            }
+            return null;
+        }
+
+        public int GetClipCount() { return m_States.Count; }
+
+        public AnimationClip GetClip(string name)
+        {
+            AnimationState s = Find(name);
+            return s != null ? s.clip : null;
+        }
+
+        public void AddClip(AnimationClip clip, string newName)
+        {
+            CatchUp();
+            if (clip == null) return;
+            RemoveClip(newName);
+            m_States.Add(new AnimationState(clip, newName, clip.wrapMode != WrapMode.Default ? clip.wrapMode : wrapMode));
+            if (this.clip == null) this.clip = clip;
+        }
+
+        public void RemoveClip(string clipName)
+        {
+            AnimationState s = Find(clipName);
+            if (s != null) m_States.Remove(s);
+        }
+
+        public void RemoveClip(AnimationClip clip)
+        {
+            m_States.RemoveAll(s => s.clip == clip);
+        }
+
+        public bool IsPlaying(string name)
+        {
+            AnimationState s = Find(name);
+            return s != null && s.enabled;
+        }
+
+        public bool Play()
+        {
+            if (clip == null) return false;
+            return Play(clip.name);
+        }
+
+        public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
+
+        public bool Play(PlayMode mode)
+        {
+            if (clip == null) return false;
+            return Play(clip.name, mode);
+        }
+
+        // Stops the others (same layer, or all) and plays this state at full weight; an already playing state keeps its time.
+        public bool Play(string animation, PlayMode mode)
+        {
+            AnimationState target = Find(animation);
+            if (target == null) return false;
+            foreach (AnimationState s in m_States)
+            {
+                if (s == target) continue;
+                if (mode == PlayMode.StopAll || s.layer == target.layer)
+                {
+                    s.enabled = false;
+                    s.weight = 0f;
+                    s.time = 0f;
+                }
+            }
+            target.enabled = true;
+            target.weight = 1f;
+            return true;
+        }
+
+        public void CrossFade(string animation) { Play(animation); }
+        public void CrossFade(string animation, float fadeLength) { Play(animation); }
+        public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
+
+        public void Stop()
+        {
+            CatchUp();
+            foreach (AnimationState s in m_States)
+            {
+                s.enabled = false;
+                s.time = 0f;
+            }
+        }
+
+        public void Stop(string name)
+        {
+            AnimationState s = Find(name);
+            if (s == null) return;
+            s.enabled = false;
+            s.time = 0f;
+        }
+
+        // Applies the enabled states' pose at their current time; there is no pose here.
+        public void Sample() { }
+
+        // Iterates over a copy, so states may be removed while iterating.
+        public IEnumerator GetEnumerator()
+        {
+            CatchUp();
+            return new List<AnimationState>(m_States).GetEnumerator();
+        }
+
+        // Playing states advance with game time. The time passed since the last look is applied
+        // whenever the component is used, so states read between frames are up to date.
+        float m_LastTime = -1f;
+
+        void CatchUp()
+        {
+            float now = Time.time;
+            float dt = m_LastTime < 0f ? 0f : now - m_LastTime;
+            m_LastTime = now;
+            if (dt <= 0f) return;
+            foreach (AnimationState s in m_States.ToArray())
+            {
+                if (!s.enabled) continue;
+                s.time += dt * s.speed;
+                WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
+                if ((mode == WrapMode.Once || mode == WrapMode.Default) && s.time >= s.length)
+                {
+                    s.enabled = false;
+                    s.weight = 0f;
+                    s.time = 0f;
+                }
+                else if (mode == WrapMode.ClampForever && s.time > s.length)
+                {
+                    s.time = s.length;
+                }
+            }
+        }
+
+        internal override void OnAttached()
+        {
+            CatchUp();
+            if (playAutomatically && clip != null) Play(clip.name);
+        }
+    }
+}

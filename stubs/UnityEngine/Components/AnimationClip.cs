@@ -1,0 +1,17 @@
+// Stand-in for the Unity engine: AnimationClip (a blank clip: name, length, frame rate, wrap mode).
+namespace UnityEngine
+{
+    public class AnimationClip : Object
+    {
+        public AnimationClip()
+        {
+            frameRate = 30f;
+            legacy = true;
+        }
+
+        public float length { get; set; }
+        public float frameRate { get; set; }
+        public WrapMode wrapMode { get; set; }
+        public bool legacy { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for the Unity engine: RuntimeAnimatorController (a blank controller asset).
+namespace UnityEngine
+{
+    public class RuntimeAnimatorController : Object
+    {
+        public AnimationClip[] animationClips { get { return new AnimationClip[0]; } }
+    }
+}

@@ -1,0 +1,228 @@
+// Stand-in for the Unity engine: blank objects standing where an unwritten prefab or scene object would be.
+// A placeholder's script is the MonoBehaviour named after the path's last part; failing that, the one marked with the
+// path (an attribute holding an enum value whose name, "__" read as "/", is the path past its first folders, see
+// TypeLookup.ByPrefabPath). A script added to a placeholder by these rules gets the references its prefab would wire:
+// each null serialized field (public or [SerializeField], declared by the game's classes) of type GameObject,
+// Transform or a concrete Component gets a blank child named after the field (less a leading "_" or "m_") carrying
+// that component; a field typed as a game script already on the object or above it gets that one. Null serialized
+// arrays and lists become empty. Children made so are wired in turn, to a depth of 3.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    internal static class Placeholders
+    {
+        private static string LastPart(string path)
+        {
+            string p = path.Replace('\\', '/').TrimEnd('/');
+            int slash = p.LastIndexOf('/');
+            return slash >= 0 ? p.Substring(slash + 1) : p;
+        }
+
+        // A prefab asset (not in any scene) named after the path's last part, carrying the script of that name.
+        internal static GameObject MakePrefab(string path)
+        {
+            string name = LastPart(path);
+            GameObject go = new GameObject(name, true);
+            go.m_IsPlaceholder = true;
+            AddScript(go, ScriptFor(path));
+            return go;
+        }
+
+        // A scene object for GameObject.Find: the root and every missing segment are made, the last one carrying its script.
+        internal static GameObject MakeScenePath(string path)
+        {
+            string[] parts = path.Replace('\\', '/').Trim('/').Split('/');
+            if (parts.Length == 0 || parts[0].Length == 0)
+            {
+                return null;
+            }
+            GameObject root = EngineLoop.FindRoot(parts[0]);
+            bool made = false;
+            if (root == null)
+            {
+                root = new GameObject(parts[0], false);
+                root.m_IsPlaceholder = true;
+                made = true;
+            }
+            Transform current = root.transform;
+            for (int i = 1; i < parts.Length; i++)
+            {
+                if (parts[i].Length == 0)
+                {
+                    continue;
+                }
+                Transform next = null;
+                foreach (Transform child in current.m_Children)
+                {
+                    if (child.name == parts[i] && !child.m_Destroyed)
+                    {
+                        next = child;
+                        break;
+                    }
+                }
+                if (next == null)
+                {
+                    next = MakeChild(current, parts[i]);
+                    made = true;
+                }
+                current = next;
+            }
+            if (made)
+            {
+                AddScript(current.gameObject, ScriptFor(current.name));
+            }
+            return current.gameObject;
+        }
+
+        // A blank child placeholder under a placeholder.
+        internal static Transform MakeChild(Transform parent, string name)
+        {
+            GameObject go = new GameObject(name, parent.gameObject.m_IsAsset);
+            go.m_IsPlaceholder = true;
+            go.layer = parent.gameObject.layer;
+            go.transform.SetParent(parent, false);
+            return go.transform;
+        }
+
+        // The script of a placeholder made for this path (see the file's head).
+        private static Type ScriptFor(string path)
+        {
+            string name = LastPart(path);
+            if (name.EndsWith("(Clone)"))
+            {
+                name = name.Substring(0, name.Length - "(Clone)".Length);
+            }
+            return TypeLookup.ByName(name, typeof(MonoBehaviour)) ?? TypeLookup.ByPrefabPath(path);
+        }
+
+        private static void AddScript(GameObject go, Type t)
+        {
+            if (t == null)
+            {
+                return;
+            }
+            foreach (Component c in go.m_Components)
+            {
+                if (t.IsInstanceOfType(c))
+                {
+                    return;
+                }
+            }
+            go.AddComponent(t, true);
+        }
+
+        private const int WireDepth = 3;
+
+        // Fills the null serialized references of a script just added to a placeholder (see the file's head).
+        internal static void Wire(Component c)
+        {
+            GameObject go = c.gameObject;
+            if (!go.m_IsPlaceholder || go.m_PlaceholderDepth >= WireDepth)
+            {
+                return;
+            }
+            Assembly engine = typeof(Placeholders).Assembly;
+            for (Type t = c.GetType(); t != null && t != typeof(object); t = t.BaseType)
+            {
+                if (t.Assembly == engine || t.Assembly.GetName().Name == "Plugins")
+                {
+                    break;
+                }
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsLiteral || !Cloner.IsSerialized(f) || f.GetValue(c) != null)
+                    {
+                        continue;
+                    }
+                    object value = WiredValue(go, f);
+                    if (value != null)
+                    {
+                        f.SetValue(c, value);
+                    }
+                }
+            }
+        }
+
+        private static object WiredValue(GameObject go, FieldInfo f)
+        {
+            Type ft = f.FieldType;
+            if (ft.IsArray)
+            {
+                return Array.CreateInstance(ft.GetElementType(), 0);
+            }
+            if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                return Activator.CreateInstance(ft);
+            }
+            if (ft != typeof(GameObject) && !IsWirable(ft))
+            {
+                return null;
+            }
+            if (ft != typeof(GameObject) && ft != typeof(Transform) && !IsStandIn(ft))
+            {
+                for (Transform t = go.transform; t != null; t = t.m_Parent)
+                {
+                    foreach (Component c in t.gameObject.m_Components)
+                    {
+                        if (ft.IsInstanceOfType(c) && !c.m_Destroyed)
+                        {
+                            return c;
+                        }
+                    }
+                }
+            }
+            Transform child = WiredChild(go.transform, FieldObjectName(f.Name));
+            if (ft == typeof(GameObject))
+            {
+                return child.gameObject;
+            }
+            if (ft == typeof(Transform))
+            {
+                return child;
+            }
+            return child.gameObject.GetComponent(ft);
+        }
+
+        private static bool IsWirable(Type t)
+        {
+            return typeof(Component).IsAssignableFrom(t) && !t.IsAbstract && !t.IsInterface && !t.ContainsGenericParameters
+                && t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null;
+        }
+
+        private static bool IsStandIn(Type t)
+        {
+            return t.Assembly == typeof(Placeholders).Assembly || t.Assembly.GetName().Name == "Plugins";
+        }
+
+        private static string FieldObjectName(string field)
+        {
+            if (field.StartsWith("m_") && field.Length > 2)
+            {
+                return field.Substring(2);
+            }
+            if (field.StartsWith("_") && field.Length > 1)
+            {
+                return field.Substring(1);
+            }
+            return field;
+        }
+
+        // The child of that name (two fields naming one object share it), else a new placeholder one level deeper.
+        private static Transform WiredChild(Transform parent, string name)
+        {
+            foreach (Transform child in parent.m_Children)
+            {
+                if (child.name == name && !child.m_Destroyed)
+                {
+                    return child;
+                }
+            }
+            Transform made = MakeChild(parent, name);
+            made.gameObject.m_PlaceholderDepth = parent.gameObject.m_PlaceholderDepth + 1;
+            return made;
+        }
+    }
+}

@@ -1,0 +1,116 @@
+// Stand-in for the Unity engine: SceneManager. Scenes are not written: every scene loads blank.
+using System.Collections.Generic;
+
+namespace UnityEngine.SceneManagement
+{
+    public static class SceneManager
+    {
+        internal const int DontDestroyOnLoadHandle = -1;
+
+        private sealed class SceneLoad : AsyncOperation
+        {
+            public string Name;
+            public LoadSceneMode Mode;
+            private int m_Frames;
+
+            internal override void Advance()
+            {
+                m_Frames++;
+                if (progress < 0.9f)
+                {
+                    progress = 0.9f;
+                }
+                else if (allowSceneActivation && m_Frames >= 2)
+                {
+                    Load(Name, Mode);
+                    Finish();
+                }
+            }
+        }
+
+        private static readonly Dictionary<int, string> s_Loaded = new Dictionary<int, string>();
+        private static int s_NextHandle;
+        private static Scene s_Active;
+        private static SceneLoad s_Pending;
+
+        static SceneManager()
+        {
+            ResetScenes();
+        }
+
+        internal static int ActiveHandle
+        {
+            get { return s_Active.m_Handle; }
+        }
+
+        internal static void ResetScenes()
+        {
+            s_Loaded.Clear();
+            s_Pending = null;
+            s_NextHandle = 0;
+            s_Active = NewScene("Main");
+        }
+
+        private static Scene NewScene(string name)
+        {
+            Scene s = new Scene { m_Handle = ++s_NextHandle, m_Name = name };
+            s_Loaded[s.m_Handle] = name;
+            return s;
+        }
+
+        public static Scene GetActiveScene()
+        {
+            return s_Active;
+        }
+
+        // As in the engine, a plain LoadScene takes effect at the start of the next frame.
+        public static void LoadScene(string sceneName)
+        {
+            LoadScene(sceneName, LoadSceneMode.Single);
+        }
+
+        public static void LoadScene(string sceneName, LoadSceneMode mode)
+        {
+            s_Pending = new SceneLoad { Name = sceneName, Mode = mode };
+        }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName)
+        {
+            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
+        }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
+        {
+            SceneLoad op = new SceneLoad { Name = sceneName, Mode = mode };
+            EngineLoop.AddAsync(op);
+            return op;
+        }
+
+        internal static void ProcessPendingLoad()
+        {
+            SceneLoad pending = s_Pending;
+            if (pending == null)
+            {
+                return;
+            }
+            s_Pending = null;
+            Load(pending.Name, pending.Mode);
+            pending.Finish();
+        }
+
+        private static void Load(string name, LoadSceneMode mode)
+        {
+            if (mode == LoadSceneMode.Single)
+            {
+                EngineLoop.UnloadScenes(h => h != DontDestroyOnLoadHandle);
+                s_Loaded.Clear();
+                s_Active = NewScene(name);
+                Time.LevelLoaded();
+            }
+            else
+            {
+                NewScene(name);
+            }
+        }
+    }
+}
