@@ -743,6 +743,14 @@ public class ABDownloader : MonoBehaviour
     }
 
     /// <summary>
+    /// Loads an asset from its (already loaded) bundle; yield on the result, then GetAsset.
+    /// </summary>
+    public AssetBundleLoadAssetOperation LoadAssetAsync<T>(string assetPath, bool unloadBundle) where T : UnityEngine.Object
+    {
+        return LoadDataAssetAsync<T>(assetPath, unloadBundle);
+    }
+
+    /// <summary>
     /// Loads the asset's bundle if needed, then hands the asset to the listener (null when it is
     /// missing).
     /// </summary>

@@ -12,4 +12,12 @@ public class AchievementData : PacketBase
     public int Gold;
     public int Cash;
     public int Free_cash;
+    public PlayerKeyType GUID;
+    public string AccountName;
+    public int AccountLevel;
+    public int AccountExp;
+    public int Crystal;
+    public int HonorMedal;
+    public int HeroPoint;
+    public List<GachaCount> GachaCount;
 }

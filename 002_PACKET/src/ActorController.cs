@@ -4622,7 +4622,7 @@ public class ActorController : MonoBehaviour
 		SetAnimation(inAniKind, 0, inBlend, 0f, 0f, null, null, true, true);
 	}
 
-    public void SetMode(ActionKind kind, int frame, float blend)
+    public void SetMode(ActionKind kind, int frame, float blend = 0.1f)
 	{
         if(GameTestProperty.bSimulationMode && actor.controllerType != CharacterControllerType.SIMULATE)
         {

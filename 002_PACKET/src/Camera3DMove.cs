@@ -1098,7 +1098,7 @@ public class Camera3DMove : Camera3DSpeed
         transform.rotation = Quaternion.LookRotation(dir, Vector3.up);
     }
 
-    public void SetCameraProperty(CameraPropertyManager.CameraProperty cameraProperty, bool lockAngle)
+    public void SetCameraProperty(CameraPropertyManager.CameraProperty cameraProperty, bool lockAngle = false)
     {
         // Once MISSION_CLEAR is set, no property change replaces it through this method.
         if (_cameraProperty.cameraType == CameraPropertyManager.CameraType.MISSION_CLEAR)

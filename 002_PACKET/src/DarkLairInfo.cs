@@ -66,7 +66,7 @@ public class DarkLairInfo
     public void OpenDarkLair(int darkLairID, string savedState)
     {
         DarkLairTable table = TableManager.instance.GetTable<DarkLairTable>();
-        DarkLairSettingData setting = table.GetDarkLairSetting(darkLairID);
+        DarkLairSettingData setting = table != null ? table.GetDarkLairSetting(darkLairID) : null;
         if (setting == null)
         {
             GLog.Debug.LogError("DarkLairInfo: no setting for dark lair " + darkLairID);

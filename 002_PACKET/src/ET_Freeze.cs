@@ -41,9 +41,9 @@ public class ET_Freeze : EffectTypeBase
     /// <summary>
     /// At 0 points the freeze breaks.
     /// </summary>
-    public void SetFreezePoint(int point)
+    public void SetFreezePoint(float point)
     {
-        _freezePoint = point;
+        _freezePoint = (int)point;
         if (_freezePoint <= 0 && owner != null)
             owner.RemoveStatusEffect(statusEffectId);
     }

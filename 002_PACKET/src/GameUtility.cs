@@ -192,7 +192,7 @@ public static class GameUtility
     /// <summary>
     /// As GetComponentsInChildren, including inactive children.
     /// </summary>
-    public static List<T> GetComponentsInChildrenEx<T>(Transform t) where T : Component
+    public static List<T> GetComponentsInChildrenEx<T>(this Transform t) where T : Component
     {
         List<T> result = new List<T>();
         Collect(t, result, true);

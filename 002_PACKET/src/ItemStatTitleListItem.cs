@@ -324,13 +324,13 @@ public class ItemStatTitleListItem : MonoBehaviour
 	/// Both setters write the same panel field, so whichever ran last decides which panel both
 	/// buttons open. The info button is shown only when a panel is given.
 	/// </summary>
-	public void SetOptionListInfoObj( GameObject obj )
+	public void SetOptionListInfoObj( GameObject obj = null )
 	{
 		_optionInfoObj = obj;
 		optionListInfoObj.SetActive(_optionInfoObj != null);
 	}
 	
-	public void SetRandomOptionObj( GameObject obj )
+	public void SetRandomOptionObj( GameObject obj = null )
 	{
 		_optionInfoObj = obj;
 		randomOptionInfoObj.SetActive(_optionInfoObj != null);

@@ -111,7 +111,7 @@ public class LevelResultBox
 	/// explain label are exclusive: the explain label shows only when the item is at max level and
 	/// not every option is at max growth.
 	/// </summary>
-	public void SetData(EquipData baseData, List<EquipData> expCardList)
+	public void SetData(EquipData baseData, List<EquipData> expCardList = null)
 	{
 		if (baseData == null)
 		{

@@ -355,7 +355,7 @@ public class MetaNetworkManager
 	}
 
 	//각성
-	public static void SendRarityUp(ApiClient.OnRecvHandler onReceive, EquipmentKeyType baseCard, List<int> ingredientList, int Protect)
+	public static void SendRarityUp(ApiClient.OnRecvHandler onReceive, EquipmentKeyType baseCard, List<int> ingredientList, int Protect = 0)
 	{
 		MetaNetworkManager.Log("SendRarityUp");
 		RarityUP req = new RarityUP(baseCard, ingredientList, Protect);

@@ -38,6 +38,7 @@ public enum MissionType
 {
 	NONE = -1,
 	NORMAL = 0,
+	KILL_MONSTER = NORMAL,
 	NEST = 1,
 	WAVE = 2,
 	SURVIVE = 3,

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 public partial class MissionClearQuestHud : BattleHud
 {
-	public void ShowGameUI(bool show, bool dontShowAgain = false)
+	public void ShowGameUI(bool show = true, bool dontShowAgain = false)
 	{
 		// Passing dontShowAgain makes the hide permanent for this HUD: later ShowGameUI(true)
 		// calls return before touching any panel.

@@ -370,7 +370,7 @@ public partial class MissionClearQuestHud : BattleHud
             player.UseFatalSkill();
 
             // For the FATALITY type the button is hidden after use. Other types keep it.
-            if (player.characterData.playerStat.specialSkillType == PlayerStat.SPECIAL_SKILL.FATALITY)
+            if (player.characterData.playerStat.specialSkillType == SpecialSkillType.NONE)
                 fatalSkillButtonPortrait.gameObject.SetActive(false);
 
             EventManager.Instance.LatentTriggerCustomEvent("CUSTOMEVENT_USE_FATAL_SKILL");

@@ -231,6 +231,13 @@ public partial class MissionClearQuestHud : BattleHud
 		_missionLastWaveObj.SetActive(false);
 	}
 
+	// A new zone starts with no wave banner showing (the mission screen may not be built yet).
+	public void ClearWaveProgressBar()
+	{
+		if (_missionWaveObj != null)
+			HideMissionWave();
+	}
+
 	//---------------------------------------
 	public void ShowMissionFailed()
 	{

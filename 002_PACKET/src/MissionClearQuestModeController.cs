@@ -2500,7 +2500,7 @@ public class MissionClearQuestModeController : BaseModeController
 	
 	//=================
 
-	public bool ChangePlayerCharacter(int clickId, bool IsDeadPlayer, out bool refusedTarget, out bool refusedPlayer, out PlayerActor outTargetActor, bool ignoreConfuse)
+	public bool ChangePlayerCharacter(int clickId, bool IsDeadPlayer, out bool refusedTarget, out bool refusedPlayer, out PlayerActor outTargetActor, bool ignoreConfuse = false)
 	{
 		refusedTarget = false;
 		refusedPlayer = false;

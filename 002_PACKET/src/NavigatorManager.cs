@@ -24,6 +24,10 @@ public class NavigatorManager : MonoBehaviour
 		GUILD_OPENBOX			= 1 << 14,
 		REQUEST_JOB				= 1 << 15,
 		TRAINING				= 1 << 16,
+
+		// Combined marks for the buttons that lead to several of the above.
+		CHALLENGE				= CHALLENGE_NEST | CHALLENGE_WEEKLYQUEST | CHALLENGE_DARKLAIR | CHALLENGE_EVENT,
+		CHARACTER_SKILL			= CHARACTER_EQUIP | SKILL,
 	}
 
 	public enum NAVIGATOR_VIEW_TYPE

@@ -42,6 +42,13 @@ public class OptionManager : MonoBehaviour {
     public int optionAntiAliasing { get; set; }
     public int optionGraphics { get; set; }
 
+    // optionGraphics values: 0 high, 1 normal, 2 low (see ApplyGraphics).
+    public static class GraphicsOption
+    {
+        public const int NORMAL = 1;
+        public const int LOW = 2;
+    }
+
     public int villageUserCount { get; private set; }
 
 	// 모든 초기화가 이루어지기 전에 호출된다. 

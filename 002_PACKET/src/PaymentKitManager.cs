@@ -518,7 +518,7 @@ public class PaymentKitManager : MonoBehaviour, IPaymentListener, IGacctListener
         TryGetUserAge();
 		m_processingPayment = true;
 		m_currentProductName = diaTable.ProductId;
-		m_currntBuyPrice = diaTable.BuyPrice;
+		m_currntBuyPrice = (long)diaTable.BuyPrice;
         m_StartPaymentDelegate = () =>
         {
             PaymentKitManager.Log("### call payment delegate, productId = " + diaTable.ProductId);

@@ -49,7 +49,8 @@ public class PlayerData
 	public int adventurePointNext;
 	/// <summary>Seconds between two points.</summary>
 	public int adventurePointCooltime;
-	public int adventurePointRegen;
+	/// <summary>When the server last regenerated points, as it sends it.</summary>
+	public string adventurePointRegen = string.Empty;
 
 	public int nestTicketCount;
 	public int nestCharge;
@@ -738,8 +739,8 @@ public class PlayerData
 	}
 
 	/// <summary>
-	/// One level-1 character per creatable class, in class order (index = class - 1), for the
-	/// creation screen and the tutorial. Built once; clear the list to build it again.
+	/// One level-1 character per creatable main class, in class order (index = main class - 1), for
+	/// the creation screen and the tutorial. Built once; clear the list to build it again.
 	/// </summary>
 	public void InitDefaultCharacterDatas()
 	{
@@ -749,9 +750,10 @@ public class PlayerData
 		}
 
 		CharacterTable characterTable = TableManager.instance.GetTable<CharacterTable>();
-		for (int classIndex = (int)CharacterClassType.WARRIOR_ALL; classIndex < (int)CharacterClassType.MAX; ++classIndex)
+		for (int mainClass = (int)CharacterClassType.WARRIOR_ALL; mainClass < (int)CharacterClassType.MAX; ++mainClass)
 		{
-			CharacterClassType classType = (CharacterClassType)classIndex;
+			// The first job of the main class (101 for the warrior).
+			CharacterClassType classType = (CharacterClassType)(mainClass * 100 + 1);
 			if (characterTable != null && characterTable.GetCharacterCreateData(classType) == null)
 			{
 				break;
@@ -760,17 +762,14 @@ public class PlayerData
 			JsonCharacter json = new JsonCharacter();
 			json.GUID = CharacterKeyType.DefaultValue;
 			json.CharacterName = string.Empty;
-			json.Class = classIndex;
+			json.Class = (int)classType;
 			json.Level = 1;
 			json.PromotionLevel = 1;
 			json.BaseSkillData = new List<BaseSkillData>();
 			json.PassiveSkillData = new List<PassiveSkillData>();
 			json.EquipItemData = new List<List<EquipmentKeyType>>();
 			json.AvatarData = new List<List<AvatarKeyType>>();
-			json.EyeColor = "#FFFFFF";
-			json.HairColor1 = "#FFFFFF";
-			json.HairColor2 = "#FFFFFF";
-			json.HairColor3 = "#FFFFFF";
+			SetDefaultCustomizing(json, classType);
 			json.PartyPos = -1;
 			json.OpenCustomizeIDs = new List<int>();
 
@@ -780,10 +779,53 @@ public class PlayerData
 		}
 	}
 
+	/// <summary>
+	/// The class's first look of each kind from the customizing table.
+	/// </summary>
+	private static void SetDefaultCustomizing(JsonCharacter json, CharacterClassType classType)
+	{
+		CharacterCustomizingTable table = TableManager.instance.GetTable<CharacterCustomizingTable>();
+		if (table == null)
+		{
+			return;
+		}
+
+		CharacterCustomizingData hairStyle = table.GetDefaultCustomizingData(classType, CustomizingType.HairStyle);
+		if (hairStyle != null)
+		{
+			json.HairType = hairStyle.hairPrefab;
+		}
+		CharacterCustomizingData hairColor = table.GetDefaultCustomizingData(classType, CustomizingType.HairColor);
+		if (hairColor != null)
+		{
+			json.HairColor1 = hairColor.hairColor[0];
+			json.HairColor2 = hairColor.hairColor[1];
+			json.HairColor3 = hairColor.hairColor[2];
+			json.HairShininess = hairColor.hairShininess;
+			json.HairIntensity = hairColor.hairIntensity;
+		}
+		CharacterCustomizingData eyesColor = table.GetDefaultCustomizingData(classType, CustomizingType.EyesColor);
+		if (eyesColor != null)
+		{
+			json.EyeColor = eyesColor.eyeColor;
+		}
+		CharacterCustomizingData eyesForm = table.GetDefaultCustomizingData(classType, CustomizingType.EyesForm);
+		if (eyesForm != null)
+		{
+			json.EyesForm = eyesForm.eyesFormPath;
+		}
+		CharacterCustomizingData makeup = table.GetDefaultCustomizingData(classType, CustomizingType.Makeup);
+		if (makeup != null)
+		{
+			json.Makeup = makeup.makeupPath;
+		}
+	}
+
 	public CharacterData GetDefaultCharacterData(CharacterClassType classType)
 	{
 		InitDefaultCharacterDatas();
-		return defaultCharacterDataList.Find(x => x.classType == classType);
+		// Asked by job (101) or by main class (1).
+		return defaultCharacterDataList.Find(x => x.classType == classType || x.mainClassType == classType);
 	}
 
 	public AvatarShowFlagSet GetSelectEquipShowFlagSet()
@@ -1038,7 +1080,7 @@ public class PlayerData
 
 	private PlayerActor SpawnCharacter(int teamId, CharacterData characterData, CharacterControllerType controllerType, string aiId, Transform spawnTransform, int slot, bool forVillage)
 	{
-		string path = forVillage ? CharacterData.GetVillageCharacterPrefabName(characterData.classType) : CharacterData.GetCharacterPrefabName(characterData.classType);
+		string path = forVillage ? CharacterData.GetVillageCharacterPrefabName(characterData.mainClassType) : CharacterData.GetCharacterPrefabName(characterData.mainClassType);
 		PlayerActor actor = PlayerActor.Create(teamId, characterData.guid, controllerType, path, aiId);
 		if (actor == null)
 		{
@@ -1150,6 +1192,14 @@ public class PlayerData
 			}
 		}
 		return null;
+	}
+
+	/// <summary>
+	/// The first owned avatar with the table ID.
+	/// </summary>
+	public AvatarData GetAvatarData(int avatarId)
+	{
+		return inventoryAvatarItemList.Find(x => x.avatartId == avatarId);
 	}
 
 	public void AddAvatarData(AvatarData avatarData)

@@ -978,7 +978,7 @@ public class PopupEtcItemInfo : MonoBehaviour
         PopupManager.instance.ShowTwobuttonPopup(message, TableManager.instance.GetTable<String2Table>().GetStringData("GameUI_Common_Yes"), 
             () =>
             {
-                MetaNetworkManager.SendBuykeyShop(RecvBuykeyShop);
+                MetaNetworkManager.SendBuykeyShop(RecvBuykeyShop, true);
             } , TableManager.instance.GetTable<String2Table>().GetStringData("GameUI_Common_No"));
 
         gameObject.SetActive(false);

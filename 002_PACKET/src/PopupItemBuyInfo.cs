@@ -43,12 +43,12 @@ public class PopupItemBuyInfo : MonoBehaviour
 		// holds neither, nothing is sent.
 		if(gameShopItem.GetPeriodShopData() != null)
 		{
-			int nShopId = gameShopItem.GetPeriodShopData().ShopId;
+			string nShopId = gameShopItem.GetPeriodShopData().ShopId;
 			MetaNetworkManager.SendBuyPeriodShopItem(onBuyOK, nShopId);
 		}
 		else if(gameShopItem.GetColosseumShopData() != null)
 		{
-			int nShopId = gameShopItem.GetColosseumShopData().ShopId;
+			string nShopId = gameShopItem.GetColosseumShopData().ShopId;
 			MetaNetworkManager.SendBuyColosseumShopItem(onBuyOK, nShopId);
 		}
 	}

@@ -671,6 +671,17 @@ public class PopupManager : MonoBehaviour
         }
     }
 
+    public void ShowPopupMaterialIteminfo(EquipData equipData)
+    {
+        string name = equipData != null ? equipData.GetNameString() : string.Empty;
+        GameObject obj = ShowGenericPopup(PopupPrefabPath.M4_UI__PopupUI__PopMaterialItemInfo, name, string.Empty,
+            Localize("GameUI_Common_Ok"), null, null, null);
+        if (obj != null && equipData != null)
+        {
+            SetLabel(obj, "Window/LabelCount", "Lv." + equipData.level);
+        }
+    }
+
     public void ShowPopupChapterClear(QuestTable.ChapterData chapterData, EventDelegate.Callback callBack)
     {
         string chapterName = chapterData != null ? Localize(chapterData.chapterNameID) : string.Empty;

@@ -290,7 +290,7 @@ public class Popup_CharacterAllRecover : BasePopup
         CharacterKeyType guid = GameManager.instance.playerData.GetGuidByPartyPosition(uiNumber);
 
         PlayerActor component = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor(1, guid);
-        if (component is not { dead: true })
+        if (component == null || !component.dead)
         {
             GLog.Debug.Log("CharacterRecover::OnClickRecoverButton1 - 일어날수 없는 경우.");
             return;

@@ -152,7 +152,7 @@ public class Popup_CharacterRecover : BasePopup
 		CharacterKeyType guid = GameManager.instance.playerData.GetGuidByPartyPosition(choicedActor);
 
 		PlayerActor component = GameManager.instance.currentGameModeController.teamManager.GetPlayerActor(1, guid);
-		if (component is not { dead: true })
+		if (component == null || !component.dead)
 		{
 			GLog.Debug.Log("CharacterRecover::OnClickRecoverButton1 - 일어날수 없는 경우.");
 			return;

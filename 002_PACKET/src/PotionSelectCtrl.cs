@@ -80,7 +80,7 @@ public class PotionSelectCtrl : MonoBehaviour
 			// Ids are one-based and two digits, e.g. index 0 becomes NEW_TEAM_SELECT_ETC_ITEM_01.
 			sceneUIObj.Initialize( string.Format( "NEW_TEAM_SELECT_ETC_ITEM_{0:00}", (i + 1) ) );
 			// Unregistered first above so re-initialising does not register the same object twice.
-			sceneUIObj.RegisterUIObject( screenOut: true );
+			sceneUIObj.RegisterUIObject( bNoError: true );
 		}
 	}
 

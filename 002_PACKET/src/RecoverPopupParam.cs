@@ -8,7 +8,7 @@ public class RecoverPopupParam
 
 	public int choicedActor;
 
-	public RecoverPopupParam(RECOVER_POPUP_TYPE eType, int choiceIndex)
+	public RecoverPopupParam(RECOVER_POPUP_TYPE eType, int choiceIndex = -1)
 	{
 		this.popupType = eType;
 		this.choicedActor = choiceIndex;

@@ -28,7 +28,7 @@ public class ScenarioControlMgr : MonoBehaviour
         }
     }
 
-    private sScenarioInfo ActiveScenarioData = null;
+    private sScenarioInfo ActiveScenarioData;
     private List<sScenarioInfo> ScenarioDataList = new List<sScenarioInfo>();
     int ScenarioEventIndex = 0;
     private int _ActiveScenarioIndex = -1;

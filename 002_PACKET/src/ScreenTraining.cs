@@ -44,7 +44,7 @@ public class ScreenTraining : MonoBehaviour
 	private bool m_isMonsterAINormal = true;
 
 	// Data
-	private MissionClearQuestModeController.TrainingZoneSettingData m_trainingData = null;
+	private MissionClearQuestModeController.TrainingZoneSettingData m_trainingData;
 
 	// 플레이어 오브젝트
 	private PlayerActor m_playerActor = null;

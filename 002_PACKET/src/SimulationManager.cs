@@ -3785,7 +3785,7 @@ public class SimulationManager : MonoBehaviour
         }
 
         // An invite to an unknown quest is dropped without any answer.
-        if(TableManager.instance.GetTable<QuestTable>().GetNestQuestProcess(questID) == QuestCategory.NONE)
+        if(TableManager.instance.GetTable<QuestTable>().GetNestQuestProcess(questID) == QuestProcess.LOCKED)
         {
             return;
         }
@@ -4522,17 +4522,17 @@ public class SimulationManager : MonoBehaviour
             case AiDataType.ZONE_STACK:
                 {
                     if (isAdd)
-                        AICommandVariable.AddZoneStack((string)_myInfo.guid, dataKey, value);
+                        AICommandVariable.AddZoneStack((string)_myInfo.guid, dataKey, value, 0, false);
                     else
-                        AICommandVariable.SetZoneStack((string)_myInfo.guid, dataKey, value);
+                        AICommandVariable.SetZoneStack((string)_myInfo.guid, dataKey, value, 0, false);
                 }
                 break;
             case AiDataType.ZONE_SWITCH:
                 {
                     if (isAdd)
-                        AICommandVariable.AddZoneSwitch((string)_myInfo.guid, dataKey, value);
+                        AICommandVariable.AddZoneSwitch((string)_myInfo.guid, dataKey, value, 0, false);
                     else
-                        AICommandVariable.SetZoneSwitch((string)_myInfo.guid, dataKey, value);
+                        AICommandVariable.SetZoneSwitch((string)_myInfo.guid, dataKey, value, 0, false);
                 }
                 break;            
         }

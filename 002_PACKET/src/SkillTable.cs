@@ -87,6 +87,13 @@ public class AttributeSkillTableData
 	{
 		return skillAttributeId;
 	}
+
+	// True when skillId is a level of this attribute skill.
+	public bool IsSkillGroup(int skillId)
+	{
+		AttributeSkillTableData other = TableManager.instance.GetTable<SkillTable>().GetAttributeSkillData(classType, skillId);
+		return other != null && other.skillAttributeId == skillAttributeId && other.baseSkillID == baseSkillID;
+	}
 };
 
 #endregion

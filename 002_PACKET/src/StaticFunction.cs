@@ -1546,7 +1546,7 @@ public static class StaticFunction
     /// Returns true only on the frame the touch begins. An index at or above touchCount returns
     /// false.
     /// </summary>
-    public static bool TouchDown( int _touchIndex )
+    public static bool TouchDown( int _touchIndex = 0 )
     {
         if( Input.touchCount > _touchIndex )
             if( Input.GetTouch( _touchIndex ).phase == TouchPhase.Began )
@@ -1556,7 +1556,7 @@ public static class StaticFunction
 
         return false;
     }
-    public static bool TouchUp( int _touchIndex )
+    public static bool TouchUp( int _touchIndex = 0 )
     {
         if( Input.touchCount > _touchIndex )
         {
@@ -1573,7 +1573,7 @@ public static class StaticFunction
     /// There is no count check here, unlike TouchDown and TouchUp. The caller must make sure the
     /// index exists.
     /// </summary>
-    public static Vector3 TouchPosition( int _touchIndex )
+    public static Vector3 TouchPosition( int _touchIndex = 0 )
     {
         return Input.GetTouch( _touchIndex ).position;
     }

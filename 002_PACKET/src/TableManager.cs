@@ -161,14 +161,14 @@ public class TableManager
     }
 
     /// <summary>
-    /// Text of a UI string id; the id itself when there is no string table or no such string.
+    /// Text of a UI string id, formatted with args when given; the id itself when there is no string
+    /// table or no such string.
     /// </summary>
-    public string GetStringData(string id)
+    public string GetStringData(string id, params object[] args)
     {
         String2Table stringTable = GetTable<String2Table>();
-        if (stringTable == null)
-            return id;
-        return stringTable.GetStringData(id);
+        string text = stringTable == null ? id : stringTable.GetStringData(id);
+        return args.Length == 0 || text == null ? text : string.Format(text, args);
     }
 
     /// <summary>

@@ -77,6 +77,20 @@ public class UIEtcItemIcon : UIItemIconToolTip
         UpdateItemData(new ItemData(itemId, itemCount));
     }
 
+    // With a selection: the icon is marked and shows "selected/owned".
+    public void UpdateItemData(ItemData data, int selectedCount)
+    {
+        UpdateItemData(data);
+        if (data == null)
+            return;
+        SetActiveSelectIcon(selectedCount > 0);
+        if (itemDoubleCountLabel != null)
+        {
+            itemDoubleCountLabel.gameObject.SetActive(selectedCount > 0);
+            itemDoubleCountLabel.text = string.Format("{0}/{1}", selectedCount, data.itemCount);
+        }
+    }
+
     public void UpdateItemData(ItemData data)
     {
         BindChildren();

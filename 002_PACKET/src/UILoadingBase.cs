@@ -798,7 +798,7 @@ public class UILoadingBase : MonoBehaviour
 	
 	            for (int j = 0; j < baseSkillTableData.attributeSkillList.Count; ++j)
 	            {
-	                uint attrSkillId = baseSkillTableData.attributeSkillList[j];
+	                int attrSkillId = baseSkillTableData.attributeSkillList[j];
 	                AttributeSkillTableData attrSkillTableData = TableManager.instance.GetTable<SkillTable>().GetAttributeSkillData(characterData.classType, attrSkillId);
 	                if (attrSkillTableData == null)
 	                    continue;
@@ -807,7 +807,7 @@ public class UILoadingBase : MonoBehaviour
 	                    UseSkillKindList.Add(attrSkillTableData.changeAniName);
 	            }
 	
-	            uint specialSkillId = characterData.playerStat.specialSkillID;
+	            int specialSkillId = characterData.playerStat.specialSkillID;
 	            SpecialSkillData specialSkillData = TableManager.instance.GetTable<SkillTable>().GetSpecialSkillData(characterData.classType, specialSkillId);
 	            if (specialSkillData != null && !string.IsNullOrEmpty(specialSkillData.aniKind) && !UseSkillKindList.Contains(specialSkillData.aniKind))
 	                UseSkillKindList.Add(specialSkillData.aniKind);
@@ -1019,7 +1019,7 @@ public class UILoadingBase : MonoBehaviour
         }
     }
 
-    public void GetAssetBundleName_Monster(string monsterId, int monsterLevel, bool isSummon)
+    public void GetAssetBundleName_Monster(string monsterId, int monsterLevel, bool isSummon = false)
     {
         // The key includes the level, so the same monster at two levels is processed twice, while
         // repeats at one level and summon loops stop here.

@@ -79,7 +79,7 @@ public class UIPartsIcon : UIItemIconToolTip
 			return;
 		}
 
-		NavigatorManager.Instance.SetVisiableNavigatorObj(NavigatorManager.NAVIGATOR_VIEW_TYPE.MARK, obj);
+		NavigatorManager.Instance.SetVisiableNavigatorObj(NavigatorManager.NAVIGATOR_VIEW_TYPE.MARK, obj, false);
 		var window = WindowManager.instance.GetWindow<WindowEquipInfo>() as WindowEquipInfo;
 		// Reads equipment data from a UIEquipIcon on the held object, so the hold action expects
 		// that component to be present alongside this one.

@@ -289,7 +289,7 @@ public class VillageHud : BattleHud
 	}
 
 	Camera _3dCamera = null;
-	public void Hide3dCamera(bool hide)
+	public void Hide3dCamera(bool hide = true)
 	{
 		// The early return keeps _3dCamera consistent. A repeated hide would save a disabled
 		// camera, and an unhide without a prior hide would dereference null.

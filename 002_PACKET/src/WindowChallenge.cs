@@ -180,7 +180,7 @@ public class WindowChallenge : BaseMainWindow
     {
         // No bundle downloader is created while a tutorial widget is showing. Downloads then start
         // only when the menu is opened later without the tutorial.
-        if (GameManager.instance.IsTutorialWidgetActive(arrow : false) == true)
+        if (GameManager.instance.IsTutorialWidgetActive(fullyCheck : false) == true)
         {
             return;
         }

@@ -13,7 +13,7 @@ public class WindowChangeMainCharacter : BaseMainWindow
         // The select window is activated before Init, so Init runs on an active object.
         WindowCharacterSelect window = WindowManager.instance.GetWindow<WindowCharacterSelect>();
         window.SetWindowActive(true);
-        window.Init(param : typeof(WindowCharacterSelect));
+        window.Init(init : typeof(WindowCharacterSelect));
     }
 
     private void HideCharacterSelect()

@@ -111,7 +111,7 @@ public class WindowEvent : BaseSubWindow
 	/// <summary>
 	/// Passing -1 selects the first running event.
 	/// </summary>
-	public void InitEvent(int showUniqueId)
+	public void InitEvent(int showUniqueId = -1)
 	{
 		this.RefreshEventList(showUniqueId);
 	}

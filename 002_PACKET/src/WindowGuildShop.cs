@@ -326,17 +326,17 @@ public class WindowGuildShop : BaseSubWindow
 			GameManager.instance.playerData.UpdateAdventurePoint(response.AdventurePoint);
 			eventAction = "AdventurePoint";
 		}
-		if (0UL < response.Gold)
+		if (0 < response.Gold)
 		{
 			GameManager.instance.playerData.UpdateGold(response.Gold);
 			eventAction = "Gold";
 		}
-		if (0UL < response.Cash)
+		if (0 < response.Cash)
 		{
 			GameManager.instance.playerData.UpdatePayCash(response.Cash);
 			eventAction = "Cash";
 		}
-		if (0UL < response.Free_cash)
+		if (0 < response.Free_cash)
 		{
 			GameManager.instance.playerData.UpdateFreeCash(response.Free_cash);
 			eventAction = "Free_cash";

@@ -253,23 +253,23 @@ public class WindowItemMenu : BaseMainWindow
       switch (type)
       {
         case ItemMenuType.LEVELUP:
-          window.GetInventoryBox().SetInventoryItem((ItemData) null, CharacterEquipParts.None, CharacterClassType.NONE, IconDisplayType.LEVEL, ElementalType.NONE, true);
+          window.GetInventoryBox().SetInventoryItem(null, CharacterEquipParts.None, CharacterClassType.NONE, IconDisplayType.LEVEL, ElementalType.NONE, true);
           break;
         case ItemMenuType.GRADEUP:
-          window.GetInventoryBox().SetInventoryItem((ItemData) null, CharacterEquipParts.None, CharacterClassType.NONE, IconDisplayType.GRADE, ElementalType.NONE, true);
+          window.GetInventoryBox().SetInventoryItem(null, CharacterEquipParts.None, CharacterClassType.NONE, IconDisplayType.GRADE, ElementalType.NONE, true);
           break;
         case ItemMenuType.RARITYUP:
-          window.GetInventoryBox().SetInventoryItem((ItemData) null, CharacterEquipParts.None, CharacterClassType.NONE, IconDisplayType.RARITY, ElementalType.NONE, true);
+          window.GetInventoryBox().SetInventoryItem(null, CharacterEquipParts.None, CharacterClassType.NONE, IconDisplayType.RARITY, ElementalType.NONE, true);
           break;
         case ItemMenuType.PROMOTIONUP:
-          window.GetInventoryBox().SetInventoryItem((ItemData) null, CharacterEquipParts.None, CharacterClassType.NONE, IconDisplayType.RARITY, ElementalType.NONE, true);
+          window.GetInventoryBox().SetInventoryItem(null, CharacterEquipParts.None, CharacterClassType.NONE, IconDisplayType.RARITY, ElementalType.NONE, true);
           break;
         case ItemMenuType.SOCKET:
-          window.GetInventoryBox().SetInventoryItem((ItemData) null, CharacterEquipParts.None, CharacterClassType.NONE, IconDisplayType.SOCKET, ElementalType.NONE, true);
+          window.GetInventoryBox().SetInventoryItem(null, CharacterEquipParts.None, CharacterClassType.NONE, IconDisplayType.SOCKET, ElementalType.NONE, true);
           break;
         default:
           // PROMOTIONUP and any unlisted type, such as EQUIP_SELL, show rarity icons.
-          window.GetInventoryBox().SetInventoryItem((ItemData) null, CharacterEquipParts.None, CharacterClassType.NONE, IconDisplayType.RARITY, ElementalType.NONE, true);
+          window.GetInventoryBox().SetInventoryItem(null, CharacterEquipParts.None, CharacterClassType.NONE, IconDisplayType.RARITY, ElementalType.NONE, true);
           break;
       }
       window.SetWindowActive(true);
@@ -283,7 +283,7 @@ public class WindowItemMenu : BaseMainWindow
       window.GetInventoryBox().selectMaxCount = 8;
       window.SetInventory(type);
       // Every avatar mode except selling passes true for this flag.
-      window.GetInventoryBox().SetAvatarInventoryItem((ItemData) null, CharacterAvatarParts.None, CharacterClassType.NONE, IconDisplayType.RARITY, type != ItemMenuType.AVATAR_SELL, true);
+      window.GetInventoryBox().SetAvatarInventoryItem(null, CharacterAvatarParts.None, CharacterClassType.NONE, IconDisplayType.RARITY, type != ItemMenuType.AVATAR_SELL, true);
       window.SetWindowActive(true);
       this.m_LastItemMenuType = type;
       this.SetWindowActive(false);

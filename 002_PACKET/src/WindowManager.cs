@@ -824,7 +824,7 @@ public class WindowManager : MonoBehaviour
         }
     }
 
-    public void RegisterNewSceneUIObject(GameObject uiObj, string NameKey, string transformPath, bool bErrorLog = true)
+    public void RegisterNewSceneUIObject(GameObject uiObj, string NameKey, string transformPath = null, bool bErrorLog = true)
     {
         if (uiObj != null)
         {

@@ -134,6 +134,42 @@ public class ZoneData
     }
 
     /// <summary>
+    /// Adds the event monster groups the quest start granted to this zone (EventMonsterTable
+    /// groups, by spawn id). Earlier event groups are dropped first.
+    /// </summary>
+    public void AddEventSpawnGroups(List<JsonZoneReward> zoneRewards)
+    {
+        RemoveEventSpawnGroups();
+
+        EventMonsterTable table = TableManager.instance.GetTable<EventMonsterTable>();
+        if (table == null || zoneRewards == null)
+            return;
+
+        for (int i = 0; i < zoneRewards.Count; ++i)
+        {
+            if (FindSpawnGroup(zoneRewards[i].SpawnID) != null)
+                continue;
+
+            EventMonsterGroupData group = table.GetEventMonsterGroup(zoneRewards[i].SpawnID);
+            if (group == null)
+                continue;
+
+            SpawnGroup spawnGroup = new SpawnGroup(this);
+            spawnGroup.LoadEventMonsterData(group);
+            for (int j = 0; j < group.m_MonsterDataList.Count; ++j)
+                spawnGroup.AddEventSpawnMonsterInfo(group.m_MonsterDataList[j]);
+
+            if (spawnGroup.monsterInfos.Count > 0)
+                spawnGroupList.Add(spawnGroup);
+        }
+    }
+
+    public void RemoveEventSpawnGroups()
+    {
+        spawnGroupList.RemoveAll(x => x.isEventSpawn);
+    }
+
+    /// <summary>
     /// The number of waves in this zone (0 when no group is bound to a wave).
     /// </summary>
     public int GetWaveCount()
@@ -285,6 +321,7 @@ public class ZoneData
     {
         int monsterLevel = QuestManager.instance.GetCurrentQuestMonsterLevel();
         int waveCount = GetWaveCount();
+        QuestManager.instance.currentWave = 0;
 
         foreach (SpawnGroup spawnGroup in AllSpawnGroups())
         {

@@ -454,7 +454,7 @@ public class jRes
 	/// Font entries are not reachable here, because TAG_FONT is looked up in m_DataTable, where
 	/// fonts are never stored.
 	/// </summary>
-	public static bool FreeData( string path, string tag )
+	public static bool FreeData( string path, string tag = NoTag )
 	{
 		Dictionary<string, ResInfo> dataTable = null;
 		if( tag == NoTag )

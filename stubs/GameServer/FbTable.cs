@@ -94,11 +94,61 @@ internal sealed class FbReader
         int p = Field(index);
         return p == 0 ? null : new FbReader(_buf, p + (int)U32(_buf, p));
     }
+
+    /// <summary>Ints of a vector field (empty when absent).</summary>
+    public int[] IntVector(int index)
+    {
+        int p = Field(index);
+        if (p == 0)
+        {
+            return new int[0];
+        }
+        int v = p + (int)U32(_buf, p);
+        int[] result = new int[U32(_buf, v)];
+        for (int i = 0; i < result.Length; ++i)
+        {
+            result[i] = (int)U32(_buf, v + 4 + i * 4);
+        }
+        return result;
+    }
+
+    /// <summary>
+    /// The object a field points at (string, vector or table), to be written again unchanged as
+    /// it stands in this buffer; null when absent.
+    /// </summary>
+    public FbRef Ref(int index)
+    {
+        int p = Field(index);
+        return p == 0 ? null : new FbRef(_buf, p + (int)U32(_buf, p));
+    }
+
+    /// <summary>This table itself, to be written again unchanged.</summary>
+    public FbRef Self
+    {
+        get { return new FbRef(_buf, _table); }
+    }
 }
 
 /// <summary>
-/// A table to write: field values by index. A value is an int, bool, string, FbTable, string[] or
-/// FbTable[]; null leaves the field absent.
+/// An object inside a received buffer. Writing it copies the whole source buffer after the
+/// pointing field and points into the copy, so every offset inside stays valid.
+/// </summary>
+internal sealed class FbRef
+{
+    public readonly byte[] Buffer;
+    public readonly int Position;
+
+    public FbRef(byte[] buffer, int position)
+    {
+        Buffer = buffer;
+        Position = position;
+    }
+}
+
+/// <summary>
+/// A table to write: field values by index. A value is an int (a float goes as its bits), bool,
+/// string, FbTable, FbRef or object[] (a vector of strings, tables or refs); null leaves the field
+/// absent.
 /// </summary>
 internal sealed class FbTable
 {
@@ -114,7 +164,9 @@ internal sealed class FbTable
     {
         List<byte> buf = new List<byte>();
         Put32(buf, 0);
-        int root = WriteTable(buf, this);
+        // Source buffers of FbRef values already copied in, with their start.
+        Dictionary<byte[], int> copies = new Dictionary<byte[], int>();
+        int root = WriteTable(buf, this, copies);
         Set32(buf, 0, (uint)root);
         return buf.ToArray();
     }
@@ -151,7 +203,7 @@ internal sealed class FbTable
 
     // Writes the vtable, then the table (every inline field 4 bytes wide), then the objects its
     // offset fields point at; returns the table position.
-    private static int WriteTable(List<byte> b, FbTable t)
+    private static int WriteTable(List<byte> b, FbTable t, Dictionary<byte[], int> copies)
     {
         int n = t.Fields.Length;
         int[] fieldOff = new int[n];
@@ -211,13 +263,13 @@ internal sealed class FbTable
                 continue;
             }
             int at = table + fieldOff[i];
-            int target = WriteObject(b, v);
+            int target = WriteObject(b, v, copies);
             Set32(b, at, (uint)(target - at));
         }
         return table;
     }
 
-    private static int WriteObject(List<byte> b, object v)
+    private static int WriteObject(List<byte> b, object v, Dictionary<byte[], int> copies)
     {
         string s = v as string;
         if (s != null)
@@ -227,7 +279,20 @@ internal sealed class FbTable
         FbTable t = v as FbTable;
         if (t != null)
         {
-            return WriteTable(b, t);
+            return WriteTable(b, t, copies);
+        }
+        FbRef r = v as FbRef;
+        if (r != null)
+        {
+            int start;
+            if (!copies.TryGetValue(r.Buffer, out start))
+            {
+                Align(b, 8);
+                start = b.Count;
+                b.AddRange(r.Buffer);
+                copies[r.Buffer] = start;
+            }
+            return start + r.Position;
         }
         object[] items = v as object[];
         if (items == null)
@@ -244,7 +309,7 @@ internal sealed class FbTable
         for (int i = 0; i < items.Length; ++i)
         {
             int at = vec + 4 + i * 4;
-            int target = WriteObject(b, items[i]);
+            int target = WriteObject(b, items[i], copies);
             Set32(b, at, (uint)(target - at));
         }
         return vec;

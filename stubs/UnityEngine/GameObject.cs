@@ -193,7 +193,7 @@ namespace UnityEngine
             {
                 return null;
             }
-            return AddComponent(type, true);
+            return Placeholders.AddGrown(this, type);
         }
 
         public T GetComponent<T>()

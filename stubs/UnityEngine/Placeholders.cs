@@ -4,8 +4,9 @@
 // TypeLookup.ByPrefabPath). A script added to a placeholder by these rules gets the references its prefab would wire:
 // each null serialized field (public or [SerializeField], declared by the game's classes) of type GameObject,
 // Transform or a concrete Component gets a blank child named after the field (less a leading "_" or "m_") carrying
-// that component; a field typed as a game script already on the object or above it gets that one. Null serialized
-// arrays and lists become empty. Children made so are wired in turn, to a depth of 3.
+// that component; a field typed as a game script the placeholder already holds (on the object, above it, else
+// anywhere in it) gets that one. Null serialized arrays and lists become empty. Children made so are wired in turn, to
+// a depth of 3. A blank script whose wiring or wake-up asks these rules for another of its own type gets none.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -111,7 +112,28 @@ namespace UnityEngine
                     return;
                 }
             }
-            go.AddComponent(t, true);
+            AddGrown(go, t);
+        }
+
+        // Types being added by these rules (wired and woken) right now.
+        private static readonly HashSet<Type> s_Adding = new HashSet<Type>();
+
+        // Adds a component by a placeholder rule, wired before it wakes. A script whose wiring or wake-up leads,
+        // through these rules, to a blank one of its own type again gets none there (a cycle would never end).
+        internal static Component AddGrown(GameObject go, Type t)
+        {
+            if (!s_Adding.Add(t))
+            {
+                return null;
+            }
+            try
+            {
+                return go.AddComponent(t, true);
+            }
+            finally
+            {
+                s_Adding.Remove(t);
+            }
         }
 
         private const int WireDepth = 3;
@@ -163,15 +185,10 @@ namespace UnityEngine
             }
             if (ft != typeof(GameObject) && ft != typeof(Transform) && !IsStandIn(ft))
             {
-                for (Transform t = go.transform; t != null; t = t.m_Parent)
+                Component existing = ExistingScript(go, ft);
+                if (existing != null)
                 {
-                    foreach (Component c in t.gameObject.m_Components)
-                    {
-                        if (ft.IsInstanceOfType(c) && !c.m_Destroyed)
-                        {
-                            return c;
-                        }
-                    }
+                    return existing;
                 }
             }
             Transform child = WiredChild(go.transform, FieldObjectName(f.Name));
@@ -184,6 +201,55 @@ namespace UnityEngine
                 return child;
             }
             return child.gameObject.GetComponent(ft);
+        }
+
+        // A game script of that type already on the object or above it, else anywhere under the top of the run of
+        // placeholders above it (a field of a game script's type points at the one the prefab holds).
+        private static Component ExistingScript(GameObject go, Type type)
+        {
+            Transform top = go.transform;
+            bool chain = true;
+            for (Transform t = go.transform; t != null; t = t.m_Parent)
+            {
+                Component c = FirstOn(t.gameObject, type);
+                if (c != null)
+                {
+                    return c;
+                }
+                chain = chain && t.gameObject.m_IsPlaceholder;
+                if (chain)
+                {
+                    top = t;
+                }
+            }
+            Queue<Transform> queue = new Queue<Transform>();
+            queue.Enqueue(top);
+            while (queue.Count > 0)
+            {
+                Transform t = queue.Dequeue();
+                Component c = FirstOn(t.gameObject, type);
+                if (c != null)
+                {
+                    return c;
+                }
+                foreach (Transform child in t.m_Children)
+                {
+                    queue.Enqueue(child);
+                }
+            }
+            return null;
+        }
+
+        private static Component FirstOn(GameObject go, Type type)
+        {
+            foreach (Component c in go.m_Components)
+            {
+                if (type.IsInstanceOfType(c) && !c.m_Destroyed)
+                {
+                    return c;
+                }
+            }
+            return null;
         }
 
         private static bool IsWirable(Type t)

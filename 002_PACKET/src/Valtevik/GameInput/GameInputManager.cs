@@ -20,7 +20,7 @@ namespace Valtevik.GameInput
 		/// Creates and initialises the input only on first add; a repeat call for the same actor
 		/// and type only changes its active flag.
 		/// </summary>
-		public void AddInput<T> (Actor actor, bool active) where T : BaseGameInput, new()
+		public void AddInput<T> (Actor actor, bool active = false) where T : BaseGameInput, new()
 		{
 			Dictionary<Type, BaseGameInput> dicInputs;
 			if (!_actorInputs.TryGetValue(actor, out dicInputs)) {

@@ -1,0 +1,165 @@
+// Stand-in for the game's server: reads the game's shipped data tables (tab-separated text under
+// Xmls/Tables, column names from DataManifest.txt) that seed the players' state: classes and their
+// starting equipment, equipment slots, item stacks, quests and their rewards.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+
+internal sealed class DataTables
+{
+    public sealed class Row
+    {
+        private readonly Dictionary<string, string> _values;
+
+        public Row(Dictionary<string, string> values)
+        {
+            _values = values;
+        }
+
+        public string Str(string column)
+        {
+            string v;
+            return _values.TryGetValue(column, out v) ? v : string.Empty;
+        }
+
+        public int Int(string column)
+        {
+            int v;
+            return int.TryParse(Str(column), NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : 0;
+        }
+
+        public long Long(string column)
+        {
+            long v;
+            return long.TryParse(Str(column), NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : 0;
+        }
+    }
+
+    /// <summary>Starting equipment ids per class id (101 warrior, 201 archer, ...).</summary>
+    public readonly Dictionary<int, List<int>> DefaultParts = new Dictionary<int, List<int>>();
+    public readonly Dictionary<int, Row> Equipment = new Dictionary<int, Row>();
+    public readonly Dictionary<int, Row> EtcItems = new Dictionary<int, Row>();
+    public readonly Dictionary<long, Row> Quests = new Dictionary<long, Row>();
+    public readonly Dictionary<int, Row> Rewards = new Dictionary<int, Row>();
+
+    private readonly Dictionary<string, string[]> _manifest = new Dictionary<string, string[]>();
+    private readonly string _folder;
+
+    public DataTables(string dataFolder)
+    {
+        _folder = string.IsNullOrEmpty(dataFolder) ? null : Path.Combine(dataFolder, "Xmls", "Tables");
+        if (_folder == null || !Directory.Exists(_folder))
+        {
+            Console.Error.WriteLine("GameServer: no data tables at " + (_folder ?? "(none)") + "; players start empty");
+            _folder = null;
+            return;
+        }
+
+        foreach (string[] row in ReadRows("DataManifest"))
+        {
+            if (row.Length > 1)
+            {
+                string[] columns = new string[row.Length - 1];
+                Array.Copy(row, 1, columns, 0, columns.Length);
+                _manifest[row[0]] = columns;
+            }
+        }
+
+        // CharacterTable has no manifest entry; its 8th column lists the starting parts, e.g.
+        // 101001|101002|..., whose ids start with the class id (101).
+        foreach (string[] row in ReadRows("CharacterTable"))
+        {
+            if (row.Length < 8)
+            {
+                continue;
+            }
+            List<int> parts = new List<int>();
+            foreach (string p in row[7].Split('|'))
+            {
+                int id;
+                if (int.TryParse(p.Trim(), out id))
+                {
+                    parts.Add(id);
+                }
+            }
+            if (parts.Count > 0)
+            {
+                DefaultParts[parts[0] / 1000] = parts;
+            }
+        }
+
+        foreach (Row r in Named("EquipBaseTable", "EquipBaseData"))
+        {
+            Equipment[r.Int("EquipmentID")] = r;
+        }
+        foreach (Row r in Named("EtcItemTable", "EtcItemData"))
+        {
+            EtcItems[r.Int("ItemID")] = r;
+        }
+        foreach (Row r in Named("QuestTable", "QuestInfoData"))
+        {
+            Quests[r.Long("QuestID")] = r;
+        }
+        foreach (Row r in Named("RewardTable", "RewardData"))
+        {
+            Rewards[r.Int("RewardID")] = r;
+        }
+    }
+
+    /// <summary>
+    /// Data rows of a table file: the first line (the table name) is skipped, reading stops at the
+    /// "NAME END" line.
+    /// </summary>
+    private IEnumerable<string[]> ReadRows(string file)
+    {
+        if (_folder == null)
+        {
+            yield break;
+        }
+        string path = Path.Combine(_folder, file + ".txt");
+        if (!File.Exists(path))
+        {
+            yield break;
+        }
+        string[] lines = File.ReadAllLines(path);
+        for (int i = 1; i < lines.Length; ++i)
+        {
+            string line = lines[i].TrimEnd('\r');
+            if (line.EndsWith(" END", StringComparison.Ordinal) && line.IndexOf('\t') < 0)
+            {
+                yield break;
+            }
+            if (line.Length == 0)
+            {
+                continue;
+            }
+            yield return line.Split('\t');
+        }
+    }
+
+    private IEnumerable<Row> Named(string file, string sheet)
+    {
+        string[] columns;
+        if (!_manifest.TryGetValue(sheet, out columns))
+        {
+            yield break;
+        }
+        foreach (string[] row in ReadRows(file))
+        {
+            Dictionary<string, string> values = new Dictionary<string, string>();
+            for (int i = 0; i < columns.Length && i < row.Length; ++i)
+            {
+                values[columns[i]] = row[i];
+            }
+            yield return new Row(values);
+        }
+    }
+
+    /// <summary>Equipment slot (0-based: helmet, armor, pants, glove, boots, main and sub weapon).</summary>
+    public int SlotOf(int equipmentId)
+    {
+        Row r;
+        return Equipment.TryGetValue(equipmentId, out r) ? Math.Max(0, r.Int("EquipSlotType") - 1) : 0;
+    }
+}

@@ -1,0 +1,354 @@
+// Stand-in for the game's server: one player's account kept in memory (characters, equipment,
+// items, currencies, cleared quests, mail), written out in the JSON shapes the game's reply
+// classes read (MyData, JsonCharacter, EquipData, ItemData, ...).
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+
+internal sealed class PlayerState
+{
+    public const int SlotCount = 7;
+    public const int EquipSetCount = 3;
+    public const int AvatarSetCount = 3;
+
+    public sealed class Character
+    {
+        public string Guid;
+        public string Name = string.Empty;
+        public int Class;
+        public int Level = 1;
+        public int Exp;
+        public int SkillPoint;
+        public int PromotionLevel = 1;
+        public int PartyPos = -1;
+        public int EquipSetIndex = 0;
+        public string[][] EquipSets;
+        public int AvatarSetIndex = 0;
+        public string EyeColor = "#FFFFFFFF";
+        public string HairColor1 = "#FFFFFFFF";
+        public string HairColor2 = "#FFFFFFFF";
+        public string HairColor3 = "#FFFFFFFF";
+        public float HairShininess;
+        public float HairIntensity;
+        public string FaceType = string.Empty;
+        public string HairType = string.Empty;
+
+        public Character()
+        {
+            EquipSets = new string[EquipSetCount][];
+            for (int i = 0; i < EquipSetCount; ++i)
+            {
+                EquipSets[i] = new string[SlotCount];
+                for (int s = 0; s < SlotCount; ++s)
+                {
+                    EquipSets[i][s] = "0";
+                }
+            }
+        }
+    }
+
+    public sealed class Equipment
+    {
+        public string Guid;
+        public int EquipmentId;
+        public int Level = 1;
+        public int Exp = 0;
+        public int Grade = 1;
+        public int Rarity = 0;
+        public int Tier = 1;
+        public string CharacterGuid = "0";
+        public bool Lock;
+    }
+
+    public sealed class Item
+    {
+        public string Guid;
+        public int ItemId;
+        public int Count;
+    }
+
+    public sealed class Mail
+    {
+        public long MailId;
+        public string Title = string.Empty;
+        public string Sender = string.Empty;
+        public string RewardType = "Gold";   // Gold, Cash, AdventurePoint or Item
+        public int RewardId;
+        public int RewardCount;
+        public DateTime Sent = DateTime.UtcNow;
+    }
+
+    public sealed class ClearedQuest
+    {
+        public int ChapterId;
+        public long QuestId;
+        public List<int> Score = new List<int>();
+    }
+
+    public string UserId;
+    public string Guid;
+    public string AccountName = string.Empty;
+    public string UserCode;
+    public bool Created;
+    public int AccountLevel = 1;
+    public int AccountExp;
+    public int Gold;
+    public int Cash = 0;
+    public int FreeCash;
+    public int Crystal;
+    public int HonorMedal = 0;
+    public int AdventurePoint;
+    public int AdventurePointMax = 50;
+    public string TutorialSteps = string.Empty;
+    public bool MiniGameComplete;
+    public bool MiniGameRewarded = false;
+    public DateTime LastNicknameChange = DateTime.MinValue;
+    public string ActiveQuestKey;
+    public long ActiveQuestId;
+    public int ActiveChapterId;
+
+    public readonly List<Character> Characters = new List<Character>();
+    public readonly List<Equipment> Equipments = new List<Equipment>();
+    public readonly List<Item> Items = new List<Item>();
+    public readonly List<Mail> Mails = new List<Mail>();
+    public readonly Dictionary<long, ClearedQuest> ClearedQuests = new Dictionary<long, ClearedQuest>();
+
+    private long _nextKey = 1;
+
+    public PlayerState(string userId, long number)
+    {
+        UserId = userId;
+        Guid = (1000000 + number).ToString();
+        UserCode = "U" + (100000 + number).ToString();
+        _nextKey = number * 10000000;
+    }
+
+    public string NewKey()
+    {
+        return (++_nextKey).ToString();
+    }
+
+    public Character FindCharacter(string guid)
+    {
+        return Characters.Find(c => c.Guid == guid);
+    }
+
+    public Equipment FindEquipment(string guid)
+    {
+        return Equipments.Find(e => e.Guid == guid);
+    }
+
+    public Item FindItem(string guid)
+    {
+        return Items.Find(i => i.Guid == guid);
+    }
+
+    public Equipment AddEquipment(int equipmentId)
+    {
+        Equipment e = new Equipment();
+        e.Guid = NewKey();
+        e.EquipmentId = equipmentId;
+        Equipments.Add(e);
+        return e;
+    }
+
+    /// <summary>Adds to the stack of that item (a new stack if none), returns the stack.</summary>
+    public Item AddItem(int itemId, int count)
+    {
+        Item it = Items.Find(i => i.ItemId == itemId);
+        if (it == null)
+        {
+            it = new Item();
+            it.Guid = NewKey();
+            it.ItemId = itemId;
+            Items.Add(it);
+        }
+        it.Count += count;
+        return it;
+    }
+
+    // ---- JSON shapes -----------------------------------------------------------------------
+
+    public static JObject EquipmentJson(Equipment e)
+    {
+        // EquipData's serialized fields.
+        JObject o = new JObject();
+        o["_equipmentId"] = e.EquipmentId;
+        o["_guid"] = e.Guid;
+        o["_level"] = e.Level;
+        o["_exp"] = e.Exp;
+        o["_grade"] = e.Grade;
+        o["_rarity"] = e.Rarity;
+        o["_tier"] = e.Tier;
+        o["_equipOptions"] = new JArray();
+        o["_gemOptions"] = new JArray();
+        o["_characterGUID"] = e.CharacterGuid;
+        o["_count"] = 1;
+        o["_lock"] = e.Lock;
+        return o;
+    }
+
+    public static JObject ItemJson(Item i)
+    {
+        // ItemData / JsonItem: GUID, ItemID, ItemCount.
+        JObject o = new JObject();
+        o["GUID"] = i.Guid;
+        o["ItemID"] = i.ItemId;
+        o["ItemCount"] = i.Count;
+        return o;
+    }
+
+    public JObject CharacterJson(Character c)
+    {
+        JObject o = new JObject();
+        o["GUID"] = c.Guid;
+        o["CharacterName"] = c.Name;
+        o["Class"] = c.Class;
+        o["Level"] = c.Level;
+        o["EXP"] = c.Exp;
+        o["SkillPoint"] = c.SkillPoint;
+        o["PromotionLevel"] = c.PromotionLevel;
+        JArray sets = new JArray();
+        JArray equipFlags = new JArray();
+        foreach (string[] set in c.EquipSets)
+        {
+            sets.Add(new JArray(set));
+            JArray flags = new JArray();
+            for (int s = 0; s < SlotCount; ++s)
+            {
+                flags.Add(1);
+            }
+            equipFlags.Add(flags);
+        }
+        o["EquipItemData"] = sets;
+        o["EquipmentSetIndex"] = c.EquipSetIndex;
+        JArray avatarSets = new JArray();
+        JArray avatarFlags = new JArray();
+        for (int i = 0; i < AvatarSetCount; ++i)
+        {
+            JArray set = new JArray();
+            JArray flags = new JArray();
+            for (int s = 0; s < SlotCount; ++s)
+            {
+                set.Add("0");
+                flags.Add(1);
+            }
+            avatarSets.Add(set);
+            avatarFlags.Add(flags);
+        }
+        o["AvatarData"] = avatarSets;
+        o["AvatarShowFlags"] = avatarFlags;
+        o["AvatarSetIndex"] = c.AvatarSetIndex;
+        o["EquipShowFlags"] = equipFlags;
+        o["BaseSkillData"] = new JArray();
+        o["PassiveSkillData"] = new JArray();
+        o["EyeColor"] = c.EyeColor;
+        o["HairColor1"] = c.HairColor1;
+        o["HairColor2"] = c.HairColor2;
+        o["HairColor3"] = c.HairColor3;
+        o["HairShininess"] = c.HairShininess;
+        o["HairIntensity"] = c.HairIntensity;
+        o["FaceType"] = c.FaceType;
+        o["HairType"] = c.HairType;
+        o["EyesForm"] = string.Empty;
+        o["Makeup"] = string.Empty;
+        o["PartyPos"] = c.PartyPos;
+        o["OpenCustomizeIDs"] = new JArray();
+        return o;
+    }
+
+    public JArray EquipmentListJson()
+    {
+        JArray a = new JArray();
+        foreach (Equipment e in Equipments)
+        {
+            a.Add(EquipmentJson(e));
+        }
+        return a;
+    }
+
+    public JArray ItemListJson()
+    {
+        JArray a = new JArray();
+        foreach (Item i in Items)
+        {
+            if (i.Count > 0)
+            {
+                a.Add(ItemJson(i));
+            }
+        }
+        return a;
+    }
+
+    /// <summary>The account totals as the AchievementData-based replies carry them.</summary>
+    public void AddTotalsJson(JObject o)
+    {
+        o["AccountLevel"] = AccountLevel;
+        o["AccountExp"] = AccountExp;
+        o["Gold"] = Gold;
+        o["Cash"] = Cash;
+        o["Free_cash"] = FreeCash;
+        o["Crystal"] = Crystal;
+        o["HonorMedal"] = HonorMedal;
+        o["HeroPoint"] = 0;
+        o["AdventurePoint"] = AdventurePoint;
+    }
+
+    /// <summary>The whole account as MyData (the /player/load and /player/create reply).</summary>
+    public JObject MyDataJson()
+    {
+        JObject o = Api.Ok();
+        o["GUID"] = Guid;
+        o["UserID"] = UserId;
+        o["AccountName"] = AccountName;
+        o["UserCode"] = UserCode;
+        AddTotalsJson(o);
+        o["EquipmentData"] = EquipmentListJson();
+        o["AvatarData"] = new JArray();
+        o["ItemData"] = ItemListJson();
+        JArray chars = new JArray();
+        foreach (Character c in Characters)
+        {
+            chars.Add(CharacterJson(c));
+        }
+        o["CharacterData"] = chars;
+        o["DailyMissionData"] = new JArray();
+        o["AchievementData"] = new JArray();
+        JObject box = new JObject();
+        box["FreeNormal"] = 0;
+        box["CooltimeNormal"] = 0;
+        box["FreePremium"] = 0;
+        box["CooltimePremium"] = 0;
+        o["RandomBoxInfo"] = box;
+        o["WeeklyQuest"] = new JArray();
+        o["EventQuest"] = new JArray();
+        o["NestQuest"] = new JArray();
+        o["EventBuff"] = new JArray();
+        o["DarkLairQuest"] = new JArray();
+        JObject darkLairTicket = new JObject();
+        darkLairTicket["Count"] = 0;
+        darkLairTicket["RegenTime"] = Api.Time(DateTime.UtcNow);
+        o["DarkLairTicket"] = darkLairTicket;
+        JObject nestTicket = new JObject();
+        nestTicket["Count"] = 0;
+        nestTicket["RegenTime"] = Api.Time(DateTime.UtcNow);
+        nestTicket["Charge"] = 0;
+        o["NestTicket"] = nestTicket;
+        o["TutorialSteps"] = TutorialSteps;
+        o["DarkLairState"] = string.Empty;
+        JObject slots = new JObject();
+        slots["equipment"] = 0;
+        slots["item"] = 0;
+        slots["avatar"] = 0;
+        slots["friend"] = 0;
+        JObject achievement = new JObject();
+        achievement["addslot"] = slots;
+        o["Achievement"] = achievement;
+        o["EventData"] = new JArray();
+        o["ReceivedJobData"] = new JArray();
+        o["CountdownAttendance"] = new JArray();
+        o["GachaCount"] = new JArray();
+        o["EquipmentLockRank"] = 0;
+        return o;
+    }
+}
