@@ -1,10 +1,11 @@
 /// <summary>
 /// Server state carried by the /version reply (server_state) and handed on to
-/// GameManager.OnGetCDNConfigFile.
+/// GameManager.OnGetCDNConfigFile, which reads 0 as down, -1 as a config error and any other
+/// value as open.
 /// </summary>
 public enum EServerState
 {
-    Ok = 0,
-    Maintenance = 1,
-    Cdn_error = 2,
+    Cdn_error = -1,
+    Maintenance = 0,
+    Ok = 1,
 }

@@ -102,7 +102,7 @@ internal sealed partial class Api
     private JObject Version(Ctx ctx)
     {
         JObject o = Ok();
-        o["server_state"] = 0; // EServerState.Ok
+        o["server_state"] = 1; // open (GameManager.OnGetCDNConfigFile: 0 down, -1 config error)
         o["service_message"] = string.Empty;
         o["version_min"] = 1;
         o["version_current"] = 1;

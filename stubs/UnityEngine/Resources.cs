@@ -45,6 +45,23 @@ namespace UnityEngine
             return asset;
         }
 
+        // Every asset of the type in a folder of the data folder (the text files there, as MoonSharp's Unity loader asks).
+        public static Object[] LoadAll(string path, Type systemTypeInstance)
+        {
+            var assets = new List<Object>();
+            string folder = Path.Combine(EngineLoop.DataFolder, path.Replace('\\', '/').Trim('/'));
+            if (Directory.Exists(folder))
+            {
+                foreach (string file in Directory.GetFiles(folder))
+                {
+                    string rel = Path.Combine(path, Path.GetFileNameWithoutExtension(file));
+                    Object asset = Load(rel, systemTypeInstance);
+                    if (asset != null) assets.Add(asset);
+                }
+            }
+            return assets.ToArray();
+        }
+
         public static ResourceRequest LoadAsync(string path)
         {
             return LoadAsync(path, typeof(Object));
