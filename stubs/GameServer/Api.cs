@@ -105,9 +105,10 @@ internal sealed partial class Api
         HttpReply reply = new HttpReply();
         if (req.Path.StartsWith("/patch/", StringComparison.Ordinal))
         {
-            // No patch files are served: asset bundles stay local.
-            reply.Status = 404;
-            reply.ContentType = "text/plain";
+            // No patch files are served (asset bundles stay local); a movie is a blank placeholder.
+            bool movie = req.Path.EndsWith(".mp4", StringComparison.OrdinalIgnoreCase);
+            reply.Status = movie ? 200 : 404;
+            reply.ContentType = movie ? "video/mp4" : "text/plain";
             reply.Body = string.Empty;
             return reply;
         }

@@ -5,8 +5,10 @@
 // each null serialized field (public or [SerializeField], declared by the game's classes) of type GameObject,
 // Transform or a concrete Component gets a blank child named after the field (less a leading "_" or "m_") carrying
 // that component; a field typed as a game script the placeholder already holds (on the object, above it, else
-// anywhere in it) gets that one. Null serialized arrays and lists become empty. Children made so are wired in turn, to
-// a depth of 3. A blank script whose wiring or wake-up asks these rules for another of its own type gets none.
+// anywhere in it) gets that one. Null serialized lists become empty, and so do arrays, except arrays of objects,
+// transforms or engine/NGUI components, which get WiredArrayLength blank children. Children made so are wired in turn, to
+// a depth of 3. A blank script whose wiring or wake-up asks these rules for another of its own type gets none, and a
+// prefab loaded by the script it is named after carries no copy of that script.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -28,8 +30,35 @@ namespace UnityEngine
             string name = LastPart(path);
             GameObject go = new GameObject(name, true);
             go.m_IsPlaceholder = true;
-            AddScript(go, ScriptFor(path));
+            Type script = ScriptFor(path);
+            if (!OnCallStack(script))
+            {
+                AddScript(go, script);
+            }
             return go;
+        }
+
+        // A script loading the prefab named after itself is loading what it shows, not another copy of itself.
+        private static bool OnCallStack(Type t)
+        {
+            if (t == null)
+            {
+                return false;
+            }
+            foreach (System.Diagnostics.StackFrame frame in new System.Diagnostics.StackTrace(false).GetFrames())
+            {
+                MethodBase method = frame.GetMethod();
+                Type owner = method == null ? null : method.DeclaringType;
+                while (owner != null && owner != t)
+                {
+                    owner = owner.DeclaringType;
+                }
+                if (owner == t)
+                {
+                    return true;
+                }
+            }
+            return false;
         }
 
         // A scene object for GameObject.Find: the root and every missing segment are made, the last one carrying its script.
@@ -138,6 +167,10 @@ namespace UnityEngine
 
         private const int WireDepth = 3;
 
+        // A serialized array of objects, transforms or engine/NGUI components on a placeholder holds this many blanks
+        // (the prefab would have sized it; code indexes into such arrays, e.g. one sprite a digit).
+        private const int WiredArrayLength = 8;
+
         // Fills the null serialized references of a script just added to a placeholder (see the file's head).
         internal static void Wire(Component c)
         {
@@ -173,7 +206,15 @@ namespace UnityEngine
             Type ft = f.FieldType;
             if (ft.IsArray)
             {
-                return Array.CreateInstance(ft.GetElementType(), 0);
+                Type et = ft.GetElementType();
+                bool blanks = et == typeof(GameObject) || et == typeof(Transform) || (IsWirable(et) && IsStandIn(et));
+                Array array = Array.CreateInstance(et, blanks ? WiredArrayLength : 0);
+                for (int i = 0; i < array.Length; i++)
+                {
+                    Transform element = WiredChild(go.transform, FieldObjectName(f.Name) + i);
+                    array.SetValue(et == typeof(GameObject) ? (object)element.gameObject : et == typeof(Transform) ? (object)element : element.gameObject.GetComponent(et), i);
+                }
+                return array;
             }
             if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>))
             {

@@ -1,0 +1,77 @@
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Battle
+{
+    // A warrior and a level-1 goblin (MonsterStatTable; the shipped pfWarrior and Goblin action data) on the tables the
+    // game loads, in a plain mode whose TeamManager updates them each frame. The warrior is built as a co-op party
+    // member is (from its class): the account's own paths go through CharacterData, which the shipped empty
+    // AttributeSkill table breaks (see the report). Placeholder prefabs hold no animation clips, so action frames
+    // never advance: the swing's hit code is called as ActorController.OnAnimationAttack calls it.
+    public class BattleTests
+    {
+        private static void Field(out PlayerActor hero, out MonsterActor goblin)
+        {
+            GameWorld.OpenWithTables();
+            var member = new NestPartyInfo { classType = CharacterClassType.WARRIOR, level = 1, promotionlevel = 1, accountName = "hero" };
+            hero = PlayerActor.Create_Simulation(1, CharacterKeyType.DefaultValue, "Units/Army/pfWarrior/pfWarrior", member);
+            goblin = MonsterActor.CreatePreset(2, "Units/Enemy/Goblin/pfGoblin", 1, false, false);
+            hero.actorController.transform.position = Vector3.zero;
+            hero.actorController.transform.rotation = Quaternion.identity;
+            goblin.actorController.transform.position = new Vector3(0f, 0f, 1f);
+            EngineLoop.RunFrame(); // Start: each takes up its first action
+        }
+
+        [Fact]
+        public void WarriorsFirstSwingHitsTheGoblinInReachOnceAndItsBlowsKillIt()
+        {
+            PlayerActor hero;
+            MonsterActor goblin;
+            Field(out hero, out goblin);
+            ActorAttack swing = hero.actorController.GetAction(ActionKind.ATTACK_01).attackList[0];
+            Assert.Equal(500, goblin.GetHp());
+
+            Assert.Equal(1, BattleUtility.Attack(hero.actorController, swing, swing.frameStart));
+            int afterOne = goblin.GetHp();
+            Assert.InRange(afterOne, 1, 499);
+            // The same swing does not hit the same target twice.
+            Assert.Equal(0, BattleUtility.Attack(hero.actorController, swing, swing.frameStart + 1));
+            Assert.Equal(afterOne, goblin.GetHp());
+
+            // Out of the swing's reach (2.5) nothing is hit.
+            hero.actorController.attackList.Clear();
+            goblin.actorController.transform.position = new Vector3(0f, 0f, 4f);
+            Assert.Equal(0, BattleUtility.Attack(hero.actorController, swing, swing.frameStart));
+
+            goblin.actorController.transform.position = new Vector3(0f, 0f, 1f);
+            for (int i = 0; i < 100 && !goblin.dead; i++)
+            {
+                hero.actorController.attackList.Clear();
+                BattleUtility.Attack(hero.actorController, swing, swing.frameStart);
+            }
+            Assert.True(goblin.dead);
+            Assert.Equal(0, goblin.GetHp());
+            hero.actorController.attackList.Clear();
+            Assert.Equal(0, BattleUtility.Attack(hero.actorController, swing, swing.frameStart));
+        }
+
+        [Fact]
+        public void StatusEffectEndsWhenItsLifeTimeRunsOutAndReapplyingRenewsIt()
+        {
+            PlayerActor hero;
+            MonsterActor goblin;
+            Field(out hero, out goblin);
+            var slow = new StatusEffectDataInfo { statusEffectID = "T_Slow", buffType = ActorStatusEffect.BuffType.Debuff, lifeTime = 1f };
+            TableManager.instance.GetTable<StatusEffectTable>().statusEffectList["T_Slow"] = slow;
+
+            Assert.True(hero.ApplyStatusEffect("T_Slow", goblin));
+            EngineLoop.RunFrames(18); // 0.6 s
+            Assert.True(hero.statusEffect.FindStatusEffect("T_Slow"));
+            Assert.True(hero.ApplyStatusEffect("T_Slow", goblin));
+            EngineLoop.RunFrames(18);
+            Assert.True(hero.statusEffect.FindStatusEffect("T_Slow"));
+            EngineLoop.RunFrames(18);
+            Assert.False(hero.statusEffect.FindStatusEffect("T_Slow"));
+        }
+    }
+}
