@@ -143,18 +143,25 @@ public static class GameUtility
             ApplyLayer(t.GetChild(i), layer);
     }
 
+    // The component the object already has, if any.
+    private static T FirstComponent<T>(Transform t) where T : Component
+    {
+        T[] found = t.GetComponents<T>();
+        return found.Length > 0 ? found[0] : null;
+    }
+
     /// <summary>
-    /// Searches the transform and its parents, active or not.
+    /// Searches the transform and its parents, active or not; with none there, asks the transform itself.
     /// </summary>
     public static T GetComponentInParent<T>(Transform t) where T : Component
     {
         for (Transform cur = t; cur != null; cur = cur.parent)
         {
-            T component = cur.GetComponent<T>();
+            T component = FirstComponent<T>(cur);
             if (component != null)
                 return component;
         }
-        return null;
+        return t != null ? t.GetComponent<T>() : null;
     }
 
     /// <summary>
@@ -165,13 +172,19 @@ public static class GameUtility
         if (t == null)
             return null;
 
-        T component = t.GetComponent<T>();
+        T found = FindInChildren<T>(t);
+        return found != null ? found : t.GetComponent<T>();
+    }
+
+    private static T FindInChildren<T>(Transform t) where T : Component
+    {
+        T component = FirstComponent<T>(t);
         if (component != null)
             return component;
 
         for (int i = 0; i < t.childCount; ++i)
         {
-            component = GetComponentInChildren<T>(t.GetChild(i));
+            component = FindInChildren<T>(t.GetChild(i));
             if (component != null)
                 return component;
         }

@@ -15,14 +15,20 @@ namespace Tests.Ui
             gm.guild.guildInfo = new GuildData();
             gm.guild.guildInfo.guildName = "Lions";
 
+            // As WindowGuildMenu.OnClickGuildDismiss opens it.
             WindowGuildDismiss window = WindowManager.instance.GetWindow<WindowGuildDismiss>();
+            window.SetWindowActive(true);
 
-            Assert.True(window != null);
             Assert.Equal("Screen2D/WindowList", window.transform.parent.parent.name + "/" + window.transform.parent.name);
+            Assert.Equal(RotationManager.Instance.uirootWidth, window.transform.Find("BackGround").GetComponent<UISprite>().width);
             UIInput input = window.transform.Find("InputBox/Input_GuildName").GetComponent<UIInput>();
             input.value = "lions";
             UICamera.Tap(window.transform.Find("InputBox/Btn_Ok").gameObject);
             Assert.Contains("[Toast]", log.ToString());
+            Assert.True(window.gameObject.activeSelf);
+
+            UICamera.Tap(window.transform.Find("InputBox/Btn_Cancel").gameObject);
+            Assert.False(window.gameObject.activeSelf);
         }
 
         [Fact]
