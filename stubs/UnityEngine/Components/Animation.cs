@@ -19,7 +19,7 @@ namespace UnityEngine
 
         public AnimationState this[string name]
         {
-            get { return Find(name); }
+            get { return FindOrBlank(name); }
         }
 
         public bool isPlaying
@@ -49,8 +49,22 @@ namespace UnityEngine
 
         public AnimationClip GetClip(string name)
         {
-            AnimationState s = Find(name);
+            AnimationState s = FindOrBlank(name);
             return s != null ? s.clip : null;
+        }
+
+        // On a placeholder model (its prefab is not written) a clip asked for by name is a blank clip of BlankClipLength.
+        private const float BlankClipLength = 1f;
+
+        AnimationState FindOrBlank(string name)
+        {
+            AnimationState s = Find(name);
+            if (s == null && !string.IsNullOrEmpty(name) && gameObject.m_IsPlaceholder)
+            {
+                AddClip(new AnimationClip { name = name, length = BlankClipLength }, name);
+                s = Find(name);
+            }
+            return s;
         }
 
         public void AddClip(AnimationClip clip, string newName)
