@@ -325,12 +325,22 @@ public static class GameUtility
 
     #region scene loading
 
+    private const string LOADING_SCENE_NAME = "Loading";
+
+    // The loading scene's screens under its UILoadingSelector, by LOAD_SCREEN_TYPE.
+    private static readonly string[] LOADING_SCREEN_PATHS = { "UILoadingSelector/UILoading", "UILoadingSelector/UINestLoading", "UILoadingSelector/UIPvpLoading" };
+
     /// <summary>
-    /// Run before a scene change: frees unused assets and, if asked (and bundles are in use),
-    /// unloads the asset bundles that are not kept.
+    /// Run before a scene change: opens the loading scene with the screen of the type asked
+    /// (UILoadingBase.Instance, kept until RemoveLoadingScene), frees unused assets and, if asked
+    /// (and bundles are in use), unloads the asset bundles that are not kept.
     /// </summary>
     public static IEnumerator PrepareLoadingScene(bool unloadAssetBundle = false)
     {
+        yield return UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(LOADING_SCENE_NAME);
+        GameObject.Find(LOADING_SCREEN_PATHS[(int)UILoadingSelector.loadScreenType]);
+        UILoadingSelector.loadScreenType = UILoadingSelector.LOAD_SCREEN_TYPE.NORMAL;
+
         if (unloadAssetBundle && GameManager.IsUsingBundle())
             ABDownloader.Instance.UnloadAllAssetBundle(false);
 

@@ -277,6 +277,9 @@ public class PlayerData
 		LoadNestTicket(data.NestTicket);
 		LoadDarkLairTicket(data.DarkLairTicket);
 
+		// The tutorial save text the server keeps; the village's event state starts from it.
+		VillageHud.SaveTutorialSaveText(data.TutorialSteps ?? string.Empty);
+
 		needToUpdate = true;
 	}
 

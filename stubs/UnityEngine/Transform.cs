@@ -279,6 +279,11 @@ namespace UnityEngine
 
         public Transform GetChild(int index)
         {
+            // A placeholder has the children its prefab would have had: missing ones are made blank, as Find does.
+            while (index >= m_Children.Count && gameObject.m_IsPlaceholder)
+            {
+                Placeholders.MakeChild(this, "Child" + m_Children.Count);
+            }
             if (index < 0 || index >= m_Children.Count)
             {
                 throw new UnityException("Transform child out of bounds");
