@@ -1,5 +1,4 @@
-// Stand-in for the Unity engine: SceneManager. Scenes are not written: every scene loads blank, less the objects
-// its Scenes/<name> data file lists.
+// Stand-in for the Unity engine: SceneManager. Scenes are not written: every scene loads blank.
 using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
@@ -111,26 +110,6 @@ namespace UnityEngine.SceneManagement
             else
             {
                 NewScene(name);
-            }
-            MakeSceneObjects(name);
-        }
-
-        // A scene's objects that no code looks up but that must exist (scripts that register themselves when they
-        // wake): the data folder's Scenes/<name> lists their hierarchy paths, one a line, made as placeholders.
-        private static void MakeSceneObjects(string name)
-        {
-            string file = Resources.FindFile("Scenes/" + name);
-            if (file == null)
-            {
-                return;
-            }
-            foreach (string line in System.IO.File.ReadAllLines(file))
-            {
-                string path = line.Trim();
-                if (path.Length > 0 && !path.StartsWith("#"))
-                {
-                    Placeholders.MakeScenePath(path);
-                }
             }
         }
     }
