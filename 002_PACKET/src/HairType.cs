@@ -1,28 +1,6 @@
-using UnityEngine;
-
 /// <summary>
-/// Character creation: the row of hair choices. Init selects the first one.
+/// Character creation: the row of hair choices.
 /// </summary>
-public class HairType : MonoBehaviour
+public class HairType : CustomizeChoiceRow
 {
-    public int selectIndex = 0;
-
-    public void Init()
-    {
-        Select(0);
-    }
-
-    /// <summary>Marks choice index (its "Select" child) and unmarks the others.</summary>
-    public void Select(int index)
-    {
-        selectIndex = index;
-        for (int i = 0; i < transform.childCount; ++i)
-        {
-            Transform mark = transform.GetChild(i).Find("Select");
-            if (mark != null)
-            {
-                mark.gameObject.SetActive(i == index);
-            }
-        }
-    }
 }
