@@ -236,34 +236,19 @@ public static class BattleUtility
     /// </summary>
     public static ActorController FindTarget(Vector3 position, Vector3 forward, TeamCheckType teamCheckType, Actor me, ref Transform lockOnBone)
     {
-        ActorController found = null;
-        float best = float.MaxValue;
-        List<Actor> list = AllActors();
-        for (int i = 0; i < list.Count; ++i)
-        {
-            Actor actor = list[i];
-            if (IsLockOnCandidate(position, teamCheckType, me, actor) == false)
-                continue;
-
-            float angle;
-            float score = ScoreInFront(position, forward, actor, out angle);
-            if (angle > FIND_TARGET_HALF_ANGLE)
-                continue;
-            if (score < best)
-            {
-                best = score;
-                found = actor.actorController;
-            }
-        }
-        if (found != null)
-            lockOnBone = GetLockOnTransform(found.actor);
-        return found;
+        return FindBestInFront(position, forward, teamCheckType, me, FIND_TARGET_HALF_ANGLE, ref lockOnBone);
     }
 
     /// <summary>
     /// The nearest enemy towards forward, any angle (the first lock-on of a battle).
     /// </summary>
     public static ActorController FindTarget_FirstLockOnInfo(Vector3 position, Vector3 forward, TeamCheckType teamCheckType, Actor me, ref Transform lockOnBone)
+    {
+        return FindBestInFront(position, forward, teamCheckType, me, float.MaxValue, ref lockOnBone);
+    }
+
+    // The lock-on candidate with the lowest ScoreInFront within maxAngle of forward.
+    private static ActorController FindBestInFront(Vector3 position, Vector3 forward, TeamCheckType teamCheckType, Actor me, float maxAngle, ref Transform lockOnBone)
     {
         ActorController found = null;
         float best = float.MaxValue;
@@ -276,6 +261,8 @@ public static class BattleUtility
 
             float angle;
             float score = ScoreInFront(position, forward, actor, out angle);
+            if (angle > maxAngle)
+                continue;
             if (score < best)
             {
                 best = score;
