@@ -320,8 +320,8 @@ internal sealed partial class Api
             p.Created = true;
             p.Gold = 10000;
             p.AdventurePoint = p.AdventurePointMax;
-            // Tutorial save header of an account that has not played the intro tutorial ("i" 0).
-            p.TutorialSteps = "\"v\":\"3\",\"t\":\"\",\"i\":\"0\",\"a\":\"0\"";
+            // No tutorial record yet: the game's own EventManager reads "[NONE]" as that.
+            p.TutorialSteps = "[NONE]";
             // A new account finds one welcome mail waiting (1000 gold).
             AddMail(p, "Gold", 0, 1000);
         }

@@ -134,18 +134,22 @@ namespace SimpleJSON
             return base.GetHashCode();
         }
 
-        /// <summary>Reads JSON text; numbers, true/false and null become text values.</summary>
+        /// <summary>Reads JSON text; numbers, true/false and null become text values. Like SimpleJSON it does not
+        /// throw on malformed text (the game parses "{[NONE]}"): that gives an empty object.</summary>
         public static JSONNode Parse(string aJSON)
         {
             using (JsonTextReader reader = new JsonTextReader(new StringReader(aJSON)))
             {
                 reader.DateParseHandling = DateParseHandling.None;
                 reader.FloatParseHandling = FloatParseHandling.Decimal;
-                if (!reader.Read())
+                try
                 {
-                    return null;
+                    return reader.Read() ? ReadNode(reader) : null;
                 }
-                return ReadNode(reader);
+                catch (JsonReaderException)
+                {
+                    return new JSONClass();
+                }
             }
         }
 
