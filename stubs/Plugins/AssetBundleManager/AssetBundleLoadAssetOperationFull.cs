@@ -29,11 +29,6 @@ public class AssetBundleLoadAssetOperationFull : AssetBundleLoadAssetOperation
         return asset as T;
     }
 
-    public override bool Update()
-    {
-        return !IsDone();
-    }
-
     public override bool IsDone()
     {
         return request == null || request.isDone;

@@ -17,8 +17,5 @@ public abstract class AssetBundleLoadOperation : IEnumerator
     {
     }
 
-    /// <summary>Advances the load; false once there is nothing left to do.</summary>
-    public abstract bool Update();
-
     public abstract bool IsDone();
 }

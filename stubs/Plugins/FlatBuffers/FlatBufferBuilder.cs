@@ -21,8 +21,6 @@ namespace FlatBuffers
             _space = initialSize;
         }
 
-        public ByteBuffer DataBuffer { get { return _bb; } }
-
         public int Offset() { return _bb.Length - _space; }
 
         private void Pad(int size)

@@ -11,7 +11,6 @@ public class MediaPlayerCtrl : MonoBehaviour
 
     public VideoEnd OnEnd;
 
-    private float volume = 1f;
     private bool playing;
 
     void OnEnable()
@@ -27,9 +26,9 @@ public class MediaPlayerCtrl : MonoBehaviour
         playing = false;
     }
 
+    // No sound plays, so the volume is not kept.
     public void SetVolume(float fVolume)
     {
-        volume = Mathf.Clamp01(fVolume);
     }
 
     /// <summary>Starts the movie. There is no picture to show: a looped movie plays on, any other ends on the next frame.</summary>

@@ -9,44 +9,17 @@ public class EventDelegate
 {
     public delegate void Callback();
 
-    // One argument of a method called by name: a fixed value, or a field/property read off obj.
+    // One argument of a method called by name: a fixed value.
     [Serializable]
     public class Parameter
     {
-        public UnityEngine.Object obj;
-        public string field;
-        public Type expectedType = typeof(void);
-
-        object mValue;
+        public object value;
 
         public Parameter() { }
 
         public Parameter(object val)
         {
-            mValue = val;
-        }
-
-        public object value
-        {
-            get
-            {
-                if (mValue != null) return mValue;
-                if (obj != null && !string.IsNullOrEmpty(this.field))
-                {
-                    const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-                    Type t = obj.GetType();
-                    FieldInfo fi = t.GetField(this.field, flags);
-                    if (fi != null) return fi.GetValue(obj);
-                    PropertyInfo pi = t.GetProperty(this.field, flags);
-                    if (pi != null) return pi.GetValue(obj, null);
-                    return null;
-                }
-                return obj;
-            }
-            set
-            {
-                mValue = value;
-            }
+            value = val;
         }
     }
 
@@ -124,7 +97,6 @@ public class EventDelegate
         for (int i = 0; i < pis.Length; i++)
         {
             mParameters[i] = new Parameter();
-            mParameters[i].expectedType = pis[i].ParameterType;
         }
     }
 

@@ -1,4 +1,5 @@
 // Stand-in for NGUI: NGUITools, helpers for building and tearing down UI hierarchies.
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class NGUITools
@@ -89,5 +90,41 @@ public static class NGUITools
         if (go == null) return null;
         T[] found = go.GetComponents<T>();
         return found != null && found.Length > 0 ? found[0] : null;
+    }
+
+    // Bounds of the enabled widgets under t (its own included) in t's local space; zero size when there are none.
+    internal static Bounds WidgetBounds(Transform t)
+    {
+        bool any = false;
+        Vector3 min = Vector3.zero, max = Vector3.zero;
+        foreach (UIWidget w in t.GetComponentsInChildren<UIWidget>())
+        {
+            if (!w.enabled) continue;
+            Vector4 d = w.drawingDimensions;
+            Vector3[] corners =
+            {
+                new Vector3(d.x, d.y, 0f), new Vector3(d.x, d.w, 0f),
+                new Vector3(d.z, d.w, 0f), new Vector3(d.z, d.y, 0f),
+            };
+            foreach (Vector3 c in corners)
+            {
+                Vector3 p = t.InverseTransformPoint(w.transform.TransformPoint(c));
+                if (!any) { min = p; max = p; any = true; }
+                min = Vector3.Min(min, p);
+                max = Vector3.Max(max, p);
+            }
+        }
+        return new Bounds((min + max) * 0.5f, max - min);
+    }
+
+    // The active children of t in child order: the ones a grid or table lays out (inactive ones take no place).
+    internal static List<Transform> ActiveChildren(Transform t)
+    {
+        List<Transform> list = new List<Transform>();
+        foreach (Transform child in t)
+        {
+            if (child.gameObject.activeSelf) list.Add(child);
+        }
+        return list;
     }
 }

@@ -1,33 +1,18 @@
 // Stand-in for NGUI: TweenScale, scales the object's local scale from -> to.
 using UnityEngine;
 
-public class TweenScale : UITweener
+public class TweenScale : TweenVector3
 {
-    public Vector3 from = Vector3.one;
-    public Vector3 to = Vector3.one;
-
-    public Vector3 value
+    protected override Vector3 vector
     {
         get { return transform.localScale; }
         set { transform.localScale = value; }
     }
 
-    // A new tween starts and ends where the object is, until told otherwise.
-    void Awake()
-    {
-        from = transform.localScale;
-        to = from;
-    }
-
-    protected override void OnUpdate(float factor, bool isFinished)
-    {
-        value = from * (1f - factor) + to * factor;
-    }
-
     public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
     {
         TweenScale comp = Begin<TweenScale>(go, duration);
-        comp.from = comp.value;
+        comp.from = comp.vector;
         comp.to = scale;
         if (duration <= 0f)
         {

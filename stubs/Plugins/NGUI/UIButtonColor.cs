@@ -1,4 +1,4 @@
-// Stand-in for NGUI: UIButtonColor, tints the target widget by button state (normal, hover, pressed, disabled).
+// Stand-in for NGUI: UIButtonColor, tints the target widget by button state (normal, pressed, disabled; nothing hovers here).
 using UnityEngine;
 
 public class UIButtonColor : MonoBehaviour
@@ -12,7 +12,6 @@ public class UIButtonColor : MonoBehaviour
     }
 
     public GameObject tweenTarget;
-    public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
     public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
     public Color disabledColor = Color.grey;
 
@@ -71,7 +70,6 @@ public class UIButtonColor : MonoBehaviour
         if (w == null) return;
         switch (mState)
         {
-            case State.Hover: w.color = hover; break;
             case State.Pressed: w.color = pressed; break;
             case State.Disabled: w.color = disabledColor; break;
             default: w.color = mDefaultColor; break;

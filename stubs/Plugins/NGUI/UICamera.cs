@@ -7,13 +7,10 @@ public class UICamera : MonoBehaviour
 {
     public static readonly List<UICamera> list = new List<UICamera>();
 
-    // The camera delivering the current event (the first UI camera).
-    public static UICamera current;
     // Screen position of the last touch or click.
     public static Vector2 lastEventPosition;
     // -1 for the left mouse button / first touch, as NGUI numbers them.
     public static int currentTouchID = -1;
-    public static GameObject hoveredObject;
 
     static GameObject mSelected;
 
@@ -46,11 +43,9 @@ public class UICamera : MonoBehaviour
         if (go != null && go.activeInHierarchy) go.SendMessage(funcName, arg, SendMessageOptions.DontRequireReceiver);
     }
 
-    static void Begin(GameObject go)
+    static void Begin()
     {
-        current = list.Count > 0 ? list[0] : null;
         currentTouchID = -1;
-        hoveredObject = go;
         lastEventPosition = new Vector2(Screen.width * 0.5f, Screen.height * 0.5f);
     }
 
@@ -75,25 +70,23 @@ public class UICamera : MonoBehaviour
     public static void Tap(GameObject go)
     {
         if (Refused("tap", go) || !Hittable(go)) return;
-        Begin(go);
+        Begin();
         Notify(go, "OnPress", true);
         selectedObject = go;
         Notify(go, "OnPress", false);
         Notify(go, "OnClick", null);
-        current = null;
     }
 
     // A drag on the object by delta (screen units): press, OnDragStart, OnDrag, release, OnDragEnd.
     public static void Drag(GameObject go, Vector2 delta)
     {
         if (Refused("drag", go) || !Hittable(go)) return;
-        Begin(go);
+        Begin();
         Notify(go, "OnPress", true);
         Notify(go, "OnDragStart", null);
         Notify(go, "OnDrag", delta);
         lastEventPosition += delta;
         Notify(go, "OnPress", false);
         Notify(go, "OnDragEnd", null);
-        current = null;
     }
 }

@@ -28,8 +28,6 @@ public class UIGrid : MonoBehaviour
     public int maxPerLine;
     public float cellWidth = 200f;
     public float cellHeight = 200f;
-    // Inactive children take no cell (the grids of this game are set up that way).
-    public bool hideInactive = true;
 
     bool mReposition;
 
@@ -55,13 +53,7 @@ public class UIGrid : MonoBehaviour
     // Children taking part in the layout, in layout order.
     public List<Transform> GetChildList()
     {
-        Transform t = transform;
-        List<Transform> list = new List<Transform>();
-        for (int i = 0; i < t.childCount; i++)
-        {
-            Transform child = t.GetChild(i);
-            if (!hideInactive || child.gameObject.activeSelf) list.Add(child);
-        }
+        List<Transform> list = NGUITools.ActiveChildren(transform);
         // Stable sorts: children that compare equal keep their order.
         if (sorting == Sorting.Alphabetic) return list.OrderBy(c => c.name, StringComparer.CurrentCulture).ToList();
         if (sorting == Sorting.Horizontal) return list.OrderBy(c => c.localPosition.x).ToList();
@@ -72,6 +64,12 @@ public class UIGrid : MonoBehaviour
     public Transform GetChild(int index)
     {
         List<Transform> list = GetChildList();
+        // A placeholder grid has the children its prefab had (e.g. an item template): missing ones are made blank.
+        for (int made = 0; index >= list.Count && made <= index && EngineLoop.IsPlaceholder(gameObject); made++)
+        {
+            transform.GetChild(transform.childCount);
+            list = GetChildList();
+        }
         return index >= 0 && index < list.Count ? list[index] : null;
     }
 

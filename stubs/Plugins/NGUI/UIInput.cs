@@ -4,9 +4,6 @@ using UnityEngine;
 
 public class UIInput : MonoBehaviour
 {
-    // The input whose onChange / onSubmit is running.
-    public static UIInput current;
-
     public UILabel label;
     public int characterLimit;
     public List<EventDelegate> onChange = new List<EventDelegate>();
@@ -50,7 +47,7 @@ public class UIInput : MonoBehaviour
             if (v == mValue) return;
             mValue = v;
             UpdateLabel();
-            Notify(onChange);
+            EventDelegate.Execute(onChange);
         }
     }
 
@@ -80,20 +77,6 @@ public class UIInput : MonoBehaviour
     // Ends typing: runs onSubmit.
     public void Submit()
     {
-        Notify(onSubmit);
-    }
-
-    void Notify(List<EventDelegate> list)
-    {
-        UIInput previous = current;
-        current = this;
-        try
-        {
-            EventDelegate.Execute(list);
-        }
-        finally
-        {
-            current = previous;
-        }
+        EventDelegate.Execute(onSubmit);
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for NGUI: UIScrollBar, a slider whose thumb size (barSize) shows the visible share of a scroll view.
+// Stand-in for NGUI: UIScrollBar, a slider with a thumb size (barSize) that the game sets.
 using UnityEngine;
 
 public class UIScrollBar : UISlider

@@ -7,8 +7,6 @@ public class UIScrollView : MonoBehaviour
     public delegate void OnDragNotification();
 
     public UIWidget.Pivot contentPivot = UIWidget.Pivot.TopLeft;
-    public UIScrollBar horizontalScrollBar;
-    public UIScrollBar verticalScrollBar;
     public OnDragNotification onDragStarted;
     public OnDragNotification onStoppedMoving;
     // Whether the grid or table below, laying itself out (on its Start or repositionNow), brings the view back to
@@ -38,30 +36,7 @@ public class UIScrollView : MonoBehaviour
     // Bounds of all widgets under the scroll view, in its local space.
     public Bounds bounds
     {
-        get
-        {
-            Transform root = transform;
-            bool any = false;
-            Vector3 min = Vector3.zero, max = Vector3.zero;
-            foreach (UIWidget w in GetComponentsInChildren<UIWidget>())
-            {
-                if (!w.enabled) continue;
-                Vector4 d = w.drawingDimensions;
-                Vector3[] corners =
-                {
-                    new Vector3(d.x, d.y, 0f), new Vector3(d.x, d.w, 0f),
-                    new Vector3(d.z, d.w, 0f), new Vector3(d.z, d.y, 0f),
-                };
-                foreach (Vector3 c in corners)
-                {
-                    Vector3 p = root.InverseTransformPoint(w.transform.TransformPoint(c));
-                    if (!any) { min = p; max = p; any = true; }
-                    min = Vector3.Min(min, p);
-                    max = Vector3.Max(max, p);
-                }
-            }
-            return new Bounds((min + max) * 0.5f, max - min);
-        }
+        get { return NGUITools.WidgetBounds(transform); }
     }
 
     // Whether the content is larger than the view along x / y (only then can it move that way).
@@ -86,7 +61,6 @@ public class UIScrollView : MonoBehaviour
             co.y -= relative.y;
             panel.clipOffset = co;
         }
-        UpdateScrollbars();
     }
 
     // Scrolls to a place in the content: x 0 = left edge, 1 = right edge; y 0 = top, 1 = bottom.
@@ -108,7 +82,6 @@ public class UIScrollView : MonoBehaviour
         if (canMoveHorizontally) move.x = clip.x - cx;
         if (canMoveVertically) move.y = clip.y - cy;
         MoveRelative(move);
-        if (updateScrollbars) UpdateScrollbars();
     }
 
     Vector2 clipSoftness
@@ -127,7 +100,6 @@ public class UIScrollView : MonoBehaviour
     public void UpdatePosition()
     {
         RestrictWithinBounds();
-        UpdateScrollbars();
     }
 
     // Nothing springs here: moves are immediate.
@@ -147,28 +119,9 @@ public class UIScrollView : MonoBehaviour
         if (onStoppedMoving != null) onStoppedMoving();
     }
 
-    // Shows the view's place and size on the scroll bars.
+    // No scroll bar is linked to a scroll view here (the game links none), so there is none to update.
     public void UpdateScrollbars()
     {
-        if (panel == null || (horizontalScrollBar == null && verticalScrollBar == null)) return;
-        Bounds b = bounds;
-        Vector4 clip = panel.finalClipRegion;
-        if (horizontalScrollBar != null)
-        {
-            float view = clip.z;
-            float content = Mathf.Max(b.size.x, view);
-            horizontalScrollBar.barSize = content > 0f ? view / content : 1f;
-            float range = content - view;
-            horizontalScrollBar.value = range > 0f ? Mathf.Clamp01((clip.x - view * 0.5f - b.min.x) / range) : 0f;
-        }
-        if (verticalScrollBar != null)
-        {
-            float view = clip.w;
-            float content = Mathf.Max(b.size.y, view);
-            verticalScrollBar.barSize = content > 0f ? view / content : 1f;
-            float range = content - view;
-            verticalScrollBar.value = range > 0f ? Mathf.Clamp01((b.max.y - (clip.y + view * 0.5f)) / range) : 0f;
-        }
     }
 
     // Moves the content back so it covers the view, along the axes where it is larger than the view.

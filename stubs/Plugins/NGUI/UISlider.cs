@@ -23,7 +23,6 @@ public class UISlider : MonoBehaviour
             }
             return mForeground;
         }
-        set { mForeground = value; }
     }
 
     public float value

@@ -10,7 +10,6 @@ public class UIToggle : MonoBehaviour
     public static UIToggle current;
 
     public int group;
-    public bool optionCanBeNone;
     public List<EventDelegate> onChange = new List<EventDelegate>();
 
     bool mValue;
@@ -40,8 +39,8 @@ public class UIToggle : MonoBehaviour
     public void Set(bool state)
     {
         if (mValue == state) return;
-        // The last checked toggle of a group stays checked unless the group may have none.
-        if (!state && group != 0 && !optionCanBeNone && !AnotherInGroupChecked()) return;
+        // The last checked toggle of a group stays checked.
+        if (!state && group != 0 && !AnotherInGroupChecked()) return;
         mValue = state;
         if (state && group != 0)
         {

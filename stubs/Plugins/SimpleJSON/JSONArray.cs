@@ -8,30 +8,6 @@ namespace SimpleJSON
     {
         private readonly List<JSONNode> items = new List<JSONNode>();
 
-        public override JSONNode this[int aIndex]
-        {
-            get
-            {
-                return (aIndex < 0 || aIndex >= items.Count) ? new JSONLazyCreator() : items[aIndex];
-            }
-            set
-            {
-                if (aIndex < 0 || aIndex >= items.Count)
-                {
-                    items.Add(value);
-                }
-                else
-                {
-                    items[aIndex] = value;
-                }
-            }
-        }
-
-        public override int Count
-        {
-            get { return items.Count; }
-        }
-
         public override void Add(string aKey, JSONNode aItem)
         {
             items.Add(aItem);

@@ -27,30 +27,6 @@ namespace SimpleJSON
                 int i = IndexOf(aKey);
                 return i >= 0 ? members[i].Value : new JSONLazyCreator();
             }
-            set
-            {
-                Add(aKey, value);
-            }
-        }
-
-        public override JSONNode this[int aIndex]
-        {
-            get
-            {
-                return (aIndex < 0 || aIndex >= members.Count) ? null : members[aIndex].Value;
-            }
-            set
-            {
-                if (aIndex >= 0 && aIndex < members.Count)
-                {
-                    members[aIndex] = new KeyValuePair<string, JSONNode>(members[aIndex].Key, value);
-                }
-            }
-        }
-
-        public override int Count
-        {
-            get { return members.Count; }
         }
 
         /// <summary>Adds the member, or replaces the value of a member with that key.</summary>

@@ -5,7 +5,7 @@ namespace SimpleJSON
 {
     public class JSONData : JSONNode
     {
-        private string data;
+        private readonly string data;
 
         public JSONData(string aData)
         {
@@ -15,7 +15,6 @@ namespace SimpleJSON
         public override string Value
         {
             get { return data; }
-            set { data = value; }
         }
 
         internal override void Write(JsonWriter writer)

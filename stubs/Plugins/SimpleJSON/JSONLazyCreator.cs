@@ -8,7 +8,6 @@ namespace SimpleJSON
         public override JSONNode this[string aKey]
         {
             get { return new JSONLazyCreator(); }
-            set { }
         }
 
         internal override void Write(JsonWriter writer)

@@ -1,4 +1,4 @@
-// Stand-in for SimpleJSON: a JSON tree read with Newtonsoft.Json; values are kept as text and read back with As*.
+// Stand-in for SimpleJSON: a JSON tree read with Newtonsoft.Json; values are kept as text and read back as Value or AsInt.
 using System;
 using System.Globalization;
 using System.IO;
@@ -11,24 +11,11 @@ namespace SimpleJSON
         public virtual JSONNode this[string aKey]
         {
             get { return null; }
-            set { }
-        }
-
-        public virtual JSONNode this[int aIndex]
-        {
-            get { return null; }
-            set { }
         }
 
         public virtual string Value
         {
             get { return string.Empty; }
-            set { }
-        }
-
-        public virtual int Count
-        {
-            get { return 0; }
         }
 
         public virtual int AsInt
@@ -42,37 +29,6 @@ namespace SimpleJSON
                 }
                 double d;
                 return double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? (int)d : 0;
-            }
-        }
-
-        public virtual float AsFloat
-        {
-            get
-            {
-                float f;
-                return float.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : 0f;
-            }
-        }
-
-        public virtual double AsDouble
-        {
-            get
-            {
-                double d;
-                return double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out d) ? d : 0.0;
-            }
-        }
-
-        public virtual bool AsBool
-        {
-            get
-            {
-                bool b;
-                if (bool.TryParse(Value, out b))
-                {
-                    return b;
-                }
-                return !string.IsNullOrEmpty(Value) && Value != "0";
             }
         }
 
@@ -100,11 +56,6 @@ namespace SimpleJSON
         public static implicit operator string(JSONNode d)
         {
             return (d == null) ? null : d.Value;
-        }
-
-        public static implicit operator JSONNode(string s)
-        {
-            return new JSONData(s);
         }
 
         // A missing member reads as null, as SimpleJSON's placeholder node does.

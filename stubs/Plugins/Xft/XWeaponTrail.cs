@@ -5,23 +5,18 @@ namespace Xft
 {
     public class XWeaponTrail : MonoBehaviour
     {
-        private bool inited;
         private bool fading;
         private float fadeTime;
         private float fadeElapsed;
 
+        // Nothing is drawn, so there is nothing to set up.
         public void Init()
         {
-            inited = true;
         }
 
         /// <summary>Shows the trail: the object is switched on and any fade is cancelled.</summary>
         public void Activate()
         {
-            if (!inited)
-            {
-                Init();
-            }
             gameObject.SetActive(true);
             fading = false;
             fadeElapsed = 0f;

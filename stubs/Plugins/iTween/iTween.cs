@@ -187,8 +187,8 @@ public class iTween : MonoBehaviour
         tween.ignoreTimeScale = GetBool(args, "ignoretimescale", false);
         tween.duration = GetFloat(args, "time", 1f);
         tween.delay = GetFloat(args, "delay", 0f);
-        tween.easeType = GetEase(args);
-        tween.loopType = GetLoop(args);
+        tween.easeType = GetEnum(args, "easetype", EaseType.easeOutExpo);
+        tween.loopType = GetEnum(args, "looptype", LoopType.none);
     }
 
     private static void StepTowards(GameObject target, Hashtable rawArgs, Kind kind)
@@ -483,74 +483,38 @@ public class iTween : MonoBehaviour
         return 0.5f * ((2f * p1) + (-p0 + p2) * u + (2f * p0 - 5f * p1 + 4f * p2 - p3) * (u * u) + (-p0 + 3f * p1 - 3f * p2 + p3) * (u * u * u));
     }
 
-    private static bool GetBool(Dictionary<string, object> args, string key, bool fallback)
+    private delegate bool Parser<T>(string text, out T value);
+
+    // The argument under key, given as a T or as text that parse reads; the fallback when it is missing or unreadable.
+    private static T Get<T>(Dictionary<string, object> args, string key, T fallback, Parser<T> parse)
     {
         object value;
+        T parsed;
         if (!args.TryGetValue(key, out value) || value == null)
         {
             return fallback;
         }
-        if (value is bool)
+        if (value is T)
         {
-            return (bool)value;
+            return (T)value;
         }
-        bool parsed;
-        return bool.TryParse(value.ToString(), out parsed) ? parsed : fallback;
+        return parse(value.ToString(), out parsed) ? parsed : fallback;
+    }
+
+    private static bool GetBool(Dictionary<string, object> args, string key, bool fallback)
+    {
+        return Get(args, key, fallback, bool.TryParse);
     }
 
     private static float GetFloat(Dictionary<string, object> args, string key, float fallback)
     {
-        object value;
-        if (!args.TryGetValue(key, out value) || value == null)
-        {
-            return fallback;
-        }
-        if (value is float)
-        {
-            return (float)value;
-        }
-        float parsed;
-        return float.TryParse(value.ToString(), System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out parsed) ? parsed : fallback;
+        return Get(args, key, fallback, (string text, out float f) => float.TryParse(text, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out f));
     }
 
-    private static EaseType GetEase(Dictionary<string, object> args)
+    // An EaseType / LoopType given as itself or by name (any case).
+    private static T GetEnum<T>(Dictionary<string, object> args, string key, T fallback) where T : struct
     {
-        object value;
-        if (args.TryGetValue("easetype", out value) && value != null)
-        {
-            if (value is EaseType)
-            {
-                return (EaseType)value;
-            }
-            try
-            {
-                return (EaseType)Enum.Parse(typeof(EaseType), value.ToString(), true);
-            }
-            catch (ArgumentException)
-            {
-            }
-        }
-        return EaseType.easeOutExpo;
-    }
-
-    private static LoopType GetLoop(Dictionary<string, object> args)
-    {
-        object value;
-        if (args.TryGetValue("looptype", out value) && value != null)
-        {
-            if (value is LoopType)
-            {
-                return (LoopType)value;
-            }
-            try
-            {
-                return (LoopType)Enum.Parse(typeof(LoopType), value.ToString(), true);
-            }
-            catch (ArgumentException)
-            {
-            }
-        }
-        return LoopType.none;
+        return Get(args, key, fallback, (string text, out T e) => Enum.TryParse(text, true, out e));
     }
 
     // ---- easing, t from 0 to 1 ----

@@ -16,7 +16,6 @@
 // on the game's thread, once per break.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Net.Sockets;
 using System.Threading;
 
@@ -284,24 +283,19 @@ namespace wise.net
             private void ReadLoop()
             {
                 byte[] header = new byte[HeaderSize];
+                // The stream's ReadExactly throws at the end of the stream, which ends the loop.
                 try
                 {
                     while (open)
                     {
-                        if (!ReadExactly(header, HeaderSize))
-                        {
-                            break;
-                        }
+                        stream.ReadExactly(header, 0, HeaderSize);
                         uint length = ReadUInt32(header, 0);
                         if (length > MaxPayload)
                         {
                             break;
                         }
                         byte[] payload = new byte[length];
-                        if (length > 0 && !ReadExactly(payload, (int)length))
-                        {
-                            break;
-                        }
+                        stream.ReadExactly(payload, 0, (int)length);
                         owner.OnReceived(this, new BufferPacketData(ReadUInt32(header, 4), ReadUInt32(header, 8), payload));
                     }
                 }
@@ -309,21 +303,6 @@ namespace wise.net
                 {
                 }
                 Lost();
-            }
-
-            private bool ReadExactly(byte[] buffer, int count)
-            {
-                int done = 0;
-                while (done < count)
-                {
-                    int n = stream.Read(buffer, done, count - done);
-                    if (n <= 0)
-                    {
-                        return false;
-                    }
-                    done += n;
-                }
-                return true;
             }
         }
     }
