@@ -10,6 +10,7 @@ public static class BattleUtility
     // Widest angle (degrees either side) a forward search accepts.
     private const float FIND_TARGET_HALF_ANGLE = 90f;
     private const float CRITICAL_DAMAGE_RATE = 1.5f;
+    private const float DEATH_LAUNCH_HEIGHT = 1.5f;
 
     private static List<Actor> AllActors()
     {
@@ -659,6 +660,8 @@ public static class BattleUtility
         defender.PlayHit(totalDamage, effectType, attacker, hit.hitSP);
         if (defender.dead == false)
             PlayHitReaction(defender, hit.hitAction, hit.hitDistance, attacker);
+        else
+            LaunchKilledMonster(defender);
 
         if (hit.hitWaitTimes > 0f)
         {
@@ -696,6 +699,23 @@ public static class BattleUtility
 
         defender.actorController.OnHitEvent(attackerController, projectile != null, totalDamage);
         return totalDamage;
+    }
+
+    /// <summary>
+    /// A killing blow in a mission throws the monster up; on landing ActorController runs its
+    /// death (the drop, the kill count), so the body goes into the air hit even where hits are
+    /// ignored. Outside a mission monsters take no hits (MonsterActor.PlayHit).
+    /// </summary>
+    private static void LaunchKilledMonster(Actor defender)
+    {
+        ActorController controller = defender.actorController;
+        if (defender.actorType != ActorType.MONSTER || controller.GetAction(ActionKind.HIT_IN_AIR) == null)
+            return;
+        if ((GameManager.instance.currentGameModeController is MissionClearQuestModeController) == false)
+            return;
+
+        controller.SetAnimation(ActionKind.HIT_IN_AIR, 0, 0.05f);
+        controller.JumpSpeed(DEATH_LAUNCH_HEIGHT, 0f);
     }
 
     /// <summary>
