@@ -136,8 +136,8 @@ public class ApiClient : MonoBehaviour
     }
 
     /// <summary>
-    /// Queues the request. With activeIndicator the loading indicator is raised for it (the
-    /// handler lowers it). With hideToast a failed connection shows no toast.
+    /// Queues the request. With activeIndicator the loading indicator is raised for it until its
+    /// reply is in. With hideToast a failed connection shows no toast.
     /// </summary>
     public void SendPacket(APIRequest req, OnRecvHandler onReceive, OnRecvHandler onError, bool activeIndicator, bool hideToast)
     {
@@ -308,6 +308,12 @@ public class ApiClient : MonoBehaviour
         else
         {
             yield return StartCoroutine(req.HandleResponse(this));
+        }
+
+        // The reply is in: its indicator comes down before the handler runs (handlers that lower it find it gone).
+        if (req.activeIndicator)
+        {
+            Overlay.instance.DeactivateLoadingIndicatorReq(req);
         }
 
         OnRecvHandler handler = req.IsError() && req.onError != null ? req.onError : req.onReceive;

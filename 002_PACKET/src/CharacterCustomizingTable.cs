@@ -87,11 +87,14 @@ public class CharacterCustomizingTable : Table
         return list;
     }
 
+    /// <summary>
+    /// Asked by job (101) or by main class (1, matching its jobs' rows).
+    /// </summary>
     public CharacterCustomizingData GetCharacterCustomizingData(CharacterClassType classType, CustomizingType type, int index)
     {
         foreach (CharacterCustomizingData item in _customizingDataList.Values)
         {
-            if (item.classType == classType && item.type == type && item.index == index)
+            if (StaticFunction.CompareCharacterClassType(classType, item.classType) && item.type == type && item.index == index)
                 return item;
         }
         return null;

@@ -52,12 +52,22 @@ public class CharacterTable : Table
     }
 
     /// <summary>
-    /// Null for a class without a row.
+    /// Asked by job (101) or by main class (1, the row of that class). Null for a class without a row.
     /// </summary>
     public CharacterCreateData GetCharacterCreateData(CharacterClassType classType)
     {
         CharacterCreateData createData;
-        _characterCreateDataList.TryGetValue(classType, out createData);
-        return createData;
+        if (_characterCreateDataList.TryGetValue(classType, out createData))
+        {
+            return createData;
+        }
+        foreach (KeyValuePair<CharacterClassType, CharacterCreateData> row in _characterCreateDataList)
+        {
+            if (StaticFunction.CompareCharacterClassType(classType, row.Key))
+            {
+                return row.Value;
+            }
+        }
+        return null;
     }
 }

@@ -33,7 +33,8 @@ public static class PathUtility
     }
 
     /// <summary>
-    /// Finds a transform by name anywhere under root (root included), depth first; null when absent.
+    /// The transform at that path under root (as Transform.Find), else the first of that name anywhere
+    /// under root (root included), depth first; null when absent.
     /// </summary>
     public static Transform FindPath(Transform root, string name)
     {
@@ -41,13 +42,23 @@ public static class PathUtility
         {
             return null;
         }
+        Transform atPath = root.Find(name);
+        if (atPath != null)
+        {
+            return atPath;
+        }
+        return FindByName(root, name);
+    }
+
+    private static Transform FindByName(Transform root, string name)
+    {
         if (root.name == name)
         {
             return root;
         }
         for (int i = 0; i < root.childCount; ++i)
         {
-            Transform found = FindPath(root.GetChild(i), name);
+            Transform found = FindByName(root.GetChild(i), name);
             if (found != null)
             {
                 return found;

@@ -772,6 +772,20 @@ public class PlayerData
 			json.PassiveSkillData = new List<PassiveSkillData>();
 			json.EquipItemData = new List<List<EquipmentKeyType>>();
 			json.AvatarData = new List<List<AvatarKeyType>>();
+			json.AvatarShowFlags = new List<List<int>>();
+			// Avatar sets as a character from the server has them: an empty key and a shown flag per avatar part.
+			for (int set = 0; set < TableManager.instance.GetTable<GameSetupTable>().MaxCharacterAvatarItemSet; ++set)
+			{
+				List<AvatarKeyType> parts = new List<AvatarKeyType>();
+				List<int> flags = new List<int>();
+				for (int part = (int)CharacterAvatarParts.Hat; part < (int)CharacterAvatarParts.Max; ++part)
+				{
+					parts.Add(AvatarKeyType.DefaultValue);
+					flags.Add(1);
+				}
+				json.AvatarData.Add(parts);
+				json.AvatarShowFlags.Add(flags);
+			}
 			SetDefaultCustomizing(json, classType);
 			json.PartyPos = -1;
 			json.OpenCustomizeIDs = new List<int>();

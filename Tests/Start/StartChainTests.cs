@@ -1,100 +1,106 @@
 using System;
 using System.IO;
-using System.Threading;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 namespace Tests.Start
 {
     // The start as a person drives it: the server stand-in on 127.0.0.1, the first scene's GameManager from the start
-    // program, and the typed commands of the README's example session.
+    // program, and the typed commands of the README's example session; the test stands in for the village and creation
+    // scenes (StandInScenes) as a Unity test scene would.
     public class StartChainTests : IDisposable
     {
-        private readonly GameServer _server = new GameServer();
-        private readonly StringWriter _log = new StringWriter();
-        private readonly StringWriter _serverLog = new StringWriter();
-        private readonly TextWriter _console = Console.Out;
+        private const string NameBox = "Screen2D/WindowList/WindowChangeAccountName/InputBox/";
+        private readonly StartSession _session;
 
         public StartChainTests()
         {
-            // The game finds its server through BuildSettings: a copy of the data names this test's server.
-            string data = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
-            CopyTree(Path.Combine(AppContext.BaseDirectory, "Resources"), data);
-            Console.SetOut(TextWriter.Synchronized(_serverLog));
-            _server.Verbose = true; // each request it serves, on the console
-            _server.Start(0, data);
-            File.WriteAllText(Path.Combine(data, "Settings", "BuildSettings.txt"),
-                "localeType: INT\nbaseHost: http://127.0.0.1:" + _server.Port + "\nrelayHost: 127.0.0.1\nrelayGameHost: 127.0.0.1\n");
-            EngineLoop.Reset();
-            EngineLoop.LogWriter = _log;
-            Player.Program.Boot(data, data + "-save");
+            StandInScenes.Install();
+            _session = new StartSession();
         }
 
         public void Dispose()
         {
-            EngineLoop.Reset();
-            EngineLoop.LogWriter = null;
-            _server.Stop();
-            Console.SetOut(_console);
+            _session.Dispose();
+            StandInScenes.Uninstall();
+            VillageHud.ResetForLogout();
         }
 
         [Fact]
-        public void DeviceAccountSignsInAndPlaysThroughThePrologueMiniGame()
+        public void NewAccountSignsInArrivesInTheVillageNamesItselfAndCreatesACharacter()
         {
-            Frames(300);
-            Assert.True(Player.Program.Find("Overlay/WebView/BtnAccept") != null, "the terms web view opens after sign-in");
-            Tap("Overlay/WebView/BtnAccept");
-            Frames(60);
-            Tap("Screen2D/PopupList/PopupYesNo/button1");
-            Frames(200);
-            Tap("Screen2D/PopupList/PopupYesNo/button1");
-            Frames(200);
-            Assert.True(Player.Program.Find("MiniGame/2DRoot") != null, "the prologue mini-game runs");
-            Player.Program.Run("touch 20", TextWriter.Null);
-            Frames(3400);
-            // Its timer has run out; the result shows once its sounds have played (audio keeps real time).
-            for (int i = 0; i < 10 && Player.Program.Find("MiniGame/2DRoot/Result_Fail") == null; i++)
-            {
-                Player.Program.RunFrames(30);
-            }
-            Tap("MiniGame/2DRoot/Result_Fail/Window/BtnOk");
-            Frames(100);
-
-            string log = _serverLog.ToString();
+            _session.PlayThroughMiniGame();
             foreach (string uri in new[] { "/gauth/register", "/login", "/player/create", "/version", "/player/completeminigame" })
             {
-                Assert.Contains(uri, log);
+                Assert.Contains(uri, _session.ServerLog.ToString());
             }
+            _session.Frames(300);
+            _session.Tap("UI Root/Intro/Fade/Background");
+
+            // The village begins with its HUD (its loads take real time on a busy machine: up to 9000 frames).
+            Assert.True(_session.FramesUntil(() => VillageBegun() && HudBegun(), 9000), "the village begins\n" + StartSession.Tree());
+            Assert.NotNull(CameraController.camera3d);
+            Assert.Empty(GameManager.instance.playerData.characterDataList);
+            Assert.Null(Player.Program.Find("UILoadingSelector"));
+            string[] arrival = { "/new/neighbor/load", "/ranking/update/classes", "/mail/list" };
+            Assert.True(_session.FramesUntil(() => !Overlay.instance.IsActiveLoadingIndicator()
+                && arrival.All(uri => _session.ServerLog.ToString().Contains(uri)), 3000),
+                "the arrival calls are answered and the loading indicator goes off\n" + _session.ServerLog);
+            GameObject gold = Player.Program.Find("Screen2D/VillageHud/VillageHud/TopUi/MoneyBox/GoldBox/LabelGoldCount");
+            Assert.Equal("10000", new string(gold.GetComponent<UILabel>().text.Where(char.IsDigit).ToArray()));
+            Assert.True(LoginModeController.NeedToEnterAccountName());
+
+            // The day's notice opens on entry; closed.
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Overlay/WebView/BtnClose") != null, 300), "the notice shows");
+            _session.Tap("Overlay/WebView/BtnClose");
+
+            // An empty name is refused with a toast, and nothing is sent; a name is taken.
+            _session.Tap("Screen2D/VillageHud/VillageHud/TopUi/AccountInfo/BtnChangeAccountName");
+            _session.Tap(NameBox + "Btn_Ok");
+            Assert.True(Player.Program.Find("Overlay/Toast") != null, "the toast asks for a name");
+            Assert.DoesNotContain("/player/changenickname", _session.ServerLog.ToString());
+            Player.Program.Run("type " + NameBox + "Input_AccountName Aria", TextWriter.Null);
+            _session.Tap(NameBox + "Btn_Ok");
+            _session.Frames(10);
+            _session.Tap("Screen2D/PopupList/PopupYesNo/button1");
+            Assert.True(_session.FramesUntil(() => GameManager.instance.playerData.accountName == "Aria", 600), "the name is taken");
+            Assert.False(LoginModeController.NeedToEnterAccountName());
+
+            // The call of the character menu's create button (WindowCharacterMenu.OnClickCreateCharacter; the button is
+            // wired in the unwritten prefab, and the menu shows only a player who has a character).
+            GameManager.instance.ChangeMode(GameManager.GameMode.CREATE_CHARACTER);
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("CharacterCreate/CharacterNameInput") != null, 600), "creation shows");
+            Player.Program.Run("type CharacterCreate/CharacterNameInput Brann", TextWriter.Null);
+            _session.Tap("CharacterCreate/Anchor_Bottom/Button_Create");
+            Assert.True(_session.FramesUntil(VillageBegun, 9000), "back in the village");
+
+            CharacterData created = GameManager.instance.playerData.characterDataList.Single();
+            Assert.Equal("Brann", created.name);
+            Assert.Equal(CharacterClassType.WARRIOR, created.classType);
+            Assert.Equal(created.guid, GameManager.instance.playerData.leaderCharacterGuid);
+            Assert.Equal(6, created.GetEquipItemSet(0).partsList.Count(key => key.IsValid()));
+            Assert.Equal(created.guid, GameManager.instance.currentGameModeController.teamManager.GetPlayerControllerActor().characterData.guid);
+            Assert.Contains("/character/create", _session.ServerLog.ToString());
+            Assert.DoesNotContain("unknown api", _session.ServerLog.ToString());
             Assert.Empty(EngineLoop.Exceptions);
         }
 
-        // Frames as fast as the replies allow: the game waits for HTTP within frames, so each frame gives the network a moment.
-        private static void Frames(int n)
+        // VillageModeController.Start has run through: characters, NPCs, input and the neighbor load are done.
+        private static bool VillageBegun()
         {
-            for (int i = 0; i < n; i++)
-            {
-                EngineLoop.RunFrame();
-                Thread.Sleep(1);
-            }
+            VillageModeController village = GameManager.instance.villageController;
+            return village != null && (bool)typeof(BaseModeController).GetField("_started",
+                BindingFlags.Instance | BindingFlags.NonPublic).GetValue(village);
         }
 
-        private static void Tap(string path)
+        // VillageHud.OnBeginVillageHud has run: the HUD follows the screen's orientation from then on.
+        private static bool HudBegun()
         {
-            GameObject target = Player.Program.Find(path);
-            var tree = new StringWriter();
-            Player.Program.Run("tree", tree);
-            Assert.True(target != null, "no object at " + path + "\n" + tree);
-            UICamera.Tap(target);
-            Frames(1);
-        }
-
-        private static void CopyTree(string from, string to)
-        {
-            foreach (string dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))
-                Directory.CreateDirectory(dir.Replace(from, to));
-            Directory.CreateDirectory(to);
-            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
-                File.Copy(file, file.Replace(from, to));
+            Delegate listeners = RotationManager.Instance.OnOrientationChanged;
+            return VillageHud.instance != null && listeners != null
+                && listeners.GetInvocationList().Any(d => ReferenceEquals(d.Target, VillageHud.instance));
         }
     }
 }

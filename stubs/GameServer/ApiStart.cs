@@ -348,20 +348,47 @@ internal sealed partial class Api
         return null;
     }
 
+    /// <summary>
+    /// With UseItem "True" (the inventory's rename popup) one rename ticket (an etc item of use type
+    /// AccountReNameTicket) is spent, and its stack comes back in ItemData; without a ticket the change is refused.
+    /// </summary>
     private JObject UpdateNickname(Ctx ctx)
     {
+        PlayerState p = ctx.Player;
         string name = ctx.Form("AccountName");
-        string err = CheckNickname(ctx.Player, name);
+        string err = CheckNickname(p, name);
         if (err != null)
         {
             return Error(err);
         }
-        ctx.Player.AccountName = name;
+        JArray items = new JArray();
+        if (ctx.Form("UseItem") == "True")
+        {
+            PlayerState.Item ticket = p.Items.Find(it => it.Count > 0 && IsRenameTicket(it.ItemId));
+            if (ticket == null)
+            {
+                return Error("No rename ticket");
+            }
+            ticket.Count--;
+            items.Add(PlayerState.ItemJson(ticket));
+            p.Items.RemoveAll(it => it.Count <= 0);
+        }
+        p.AccountName = name;
         JObject o = Ok();
-        o["ItemData"] = new JArray();
+        o["ItemData"] = items;
         return o;
     }
 
+    private bool IsRenameTicket(int itemId)
+    {
+        DataTables.Row row;
+        return _tables.EtcItems.TryGetValue(itemId, out row) && row.Str("UseType") == "AccountReNameTicket";
+    }
+
+    /// <summary>
+    /// The first name is free; a later change waits the GeneralSetting cool time, answered as the game reads it
+    /// (success, err "change cool time" and the last change's time).
+    /// </summary>
     private JObject ChangeNickname(Ctx ctx)
     {
         string name = ctx.Form("AccountName");
@@ -370,9 +397,18 @@ internal sealed partial class Api
         {
             return Error(err);
         }
+        JObject o;
+        if (ctx.Player.LastNicknameChange != DateTime.MinValue
+            && DateTime.UtcNow < ctx.Player.LastNicknameChange.AddDays(_tables.NicknameCoolDays))
+        {
+            o = Ok();
+            o["err"] = "change cool time";
+            o["LastChangedAt"] = Time(ctx.Player.LastNicknameChange);
+            return o;
+        }
         ctx.Player.AccountName = name;
         ctx.Player.LastNicknameChange = DateTime.UtcNow;
-        JObject o = Ok();
+        o = Ok();
         o["LastChangedAt"] = Time(ctx.Player.LastNicknameChange);
         return o;
     }

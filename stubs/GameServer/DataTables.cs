@@ -42,6 +42,8 @@ internal sealed class DataTables
     public readonly Dictionary<int, Row> EtcItems = new Dictionary<int, Row>();
     public readonly Dictionary<long, Row> Quests = new Dictionary<long, Row>();
     public readonly Dictionary<int, Row> Rewards = new Dictionary<int, Row>();
+    /// <summary>Days between account name changes (GeneralSetting change_nickname_cooltime).</summary>
+    public readonly int NicknameCoolDays;
 
     private readonly Dictionary<string, string[]> _manifest = new Dictionary<string, string[]>();
     private readonly string _folder;
@@ -86,6 +88,15 @@ internal sealed class DataTables
             if (parts.Count > 0)
             {
                 DefaultParts[parts[0] / 1000] = parts;
+            }
+        }
+
+        // GeneralSetting rows: key, group, value.
+        foreach (string[] row in ReadRows("GeneralSetting"))
+        {
+            if (row.Length > 2 && row[0] == "change_nickname_cooltime")
+            {
+                int.TryParse(row[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out NicknameCoolDays);
             }
         }
 

@@ -33,6 +33,7 @@ internal static class ReplyDefaults
         { "/event/nestquest/list", "{\"success\":true,\"err\":\"\",\"NestQuest\":[]}" }, // JsonNestQuestData
         { "/event/nestquest/play", "{\"success\":true,\"err\":\"\"}" }, // Response
         { "/event/weeklyquest/open", "{\"success\":true,\"err\":\"\",\"WeeklyQuest\":[]}" }, // PktOpenWeeklyQuest.Response
+        { "/friend/fellowrecord", "{\"success\":true,\"err\":\"\",\"FellowRecord\":[]}" }, // JsonFellowRecord
         { "/friend/fellowupdate", "{\"success\":true,\"err\":\"\",\"FellowRecord\":[]}" }, // JsonFellowRecord
         { "/friend/list", "{\"success\":true,\"err\":\"\",\"FriendList\":[]}" }, // JsonFriendList
         { "/friend/one", "{\"success\":true,\"err\":\"\",\"FriendList\":[]}" }, // JsonFriendList
@@ -194,6 +195,7 @@ internal static class ReplyDefaults
         "/customer/support",
         "/event/eventquest/list",
         "/event/nestquest/list",
+        "/friend/fellowrecord",
         "/friend/list",
         "/friend/one",
         "/friend/recommendlist",

@@ -176,6 +176,13 @@ namespace UnityEngine
         public static void ReleaseMouse(int button) { Input.Release(KeyCode.Mouse0 + button); }
         public static void SetTouches(params Touch[] touches) { Input.s_Touches = touches ?? new Touch[0]; }
 
+        /// <summary>Whether the object is a placeholder for an unwritten prefab or scene object (see Placeholders),
+        /// so stand-in libraries can give it what its prefab would have held.</summary>
+        public static bool IsPlaceholder(GameObject go)
+        {
+            return go != null && go.m_IsPlaceholder;
+        }
+
         // ---- registries ----
 
         internal static void RegisterObject(GameObject go)

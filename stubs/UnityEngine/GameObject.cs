@@ -185,11 +185,13 @@ namespace UnityEngine
             return types;
         }
 
-        // A placeholder (stand-in for an unwritten prefab or scene object) grows the concrete component asked for.
+        // A placeholder (stand-in for an unwritten prefab or scene object) grows the concrete component asked for,
+        // unless the caller adds it itself when missing (then the prefab did not carry it).
         private Component AddForPlaceholder(Type type)
         {
             if (!m_IsPlaceholder || m_Destroyed || type.IsAbstract || type.IsInterface || type.ContainsGenericParameters
-                || !typeof(Component).IsAssignableFrom(type) || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+                || !typeof(Component).IsAssignableFrom(type) || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null
+                || Placeholders.CallerAddsItself(type))
             {
                 return null;
             }
@@ -306,9 +308,15 @@ namespace UnityEngine
             }
         }
 
+        // Under a placeholder, the game's code asking for a concrete T above finds one (its prefab had it): if none is
+        // there, a blank one is added to the object itself. The stand-ins' own lookups get none.
         public T GetComponentInParent<T>()
         {
             Component c = GetComponentInParent(typeof(T));
+            if (c == null && m_IsPlaceholder && activeInHierarchy && !Placeholders.CallerIsStandIn())
+            {
+                c = AddForPlaceholder(typeof(T));
+            }
             return c != null ? (T)(object)c : default(T);
         }
 

@@ -8,7 +8,9 @@
 // anywhere in it) gets that one. Null serialized lists become empty, and so do arrays, except arrays of objects,
 // transforms or engine/NGUI components, which get WiredArrayLength blank children. Children made so are wired in turn, to
 // a depth of 3. A blank script whose wiring or wake-up asks these rules for another of its own type gets none, and a
-// prefab loaded by the script it is named after carries no copy of that script.
+// prefab loaded by the script it is named after carries no copy of that script. GetComponent<T> on a placeholder grows
+// a blank T unless the asking method tests it for null and adds a T itself (the prefab did not carry that one); the game's
+// GetComponentInParent<T> finding none above a placeholder gets a blank T on it.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -291,6 +293,179 @@ namespace UnityEngine
                 }
             }
             return null;
+        }
+
+        private static readonly Dictionary<KeyValuePair<MethodBase, Type>, bool> s_AddsItself = new Dictionary<KeyValuePair<MethodBase, Type>, bool>();
+        private static Dictionary<short, System.Reflection.Emit.OpCode> s_OpCodes;
+
+        // The first method on the stack outside the engine: the code asking.
+        private static MethodBase Caller()
+        {
+            Assembly engine = typeof(Placeholders).Assembly;
+            foreach (System.Diagnostics.StackFrame frame in new System.Diagnostics.StackTrace(false).GetFrames())
+            {
+                MethodBase m = frame.GetMethod();
+                if (m != null && m.DeclaringType != null && m.DeclaringType.Assembly != engine)
+                {
+                    return m;
+                }
+            }
+            return null;
+        }
+
+        // Whether the code asking is a stand-in library's (not the game's).
+        internal static bool CallerIsStandIn()
+        {
+            MethodBase caller = Caller();
+            return caller == null || IsStandIn(caller.DeclaringType);
+        }
+
+        // Whether the code asking for a component adds it itself when it is missing: the prefab did not carry it, so a
+        // placeholder gives none and the caller adds its own.
+        internal static bool CallerAddsItself(Type type)
+        {
+            MethodBase caller = Caller();
+            if (caller == null)
+            {
+                return false;
+            }
+            KeyValuePair<MethodBase, Type> key = new KeyValuePair<MethodBase, Type>(caller, type);
+            lock (s_AddsItself)
+            {
+                bool known;
+                if (s_AddsItself.TryGetValue(key, out known))
+                {
+                    return known;
+                }
+            }
+            bool adds = CallsAddComponent(caller, type);
+            lock (s_AddsItself)
+            {
+                s_AddsItself[key] = adds;
+            }
+            return adds;
+        }
+
+        // The asking method tests a GetComponent<T> result against null right away (== null, != null, or as a bool)
+        // and also calls AddComponent<T>: it adds its own when the object has none.
+        private static bool CallsAddComponent(MethodBase method, Type type)
+        {
+            MethodBody body = method.GetMethodBody();
+            byte[] il = body == null ? null : body.GetILAsByteArray();
+            if (il == null)
+            {
+                return false;
+            }
+            Dictionary<short, System.Reflection.Emit.OpCode> codes = OpCodeTable();
+            bool adds = false;
+            bool tests = false;
+            for (int i = 0; i < il.Length; )
+            {
+                System.Reflection.Emit.OpCode op;
+                if (!ReadOpCode(codes, il, i, out op))
+                {
+                    return false;
+                }
+                i += op.Size;
+                MethodInfo called = CalledMethod(method, op, il, i);
+                if (called != null && called.IsGenericMethod && called.DeclaringType.Assembly == typeof(Placeholders).Assembly
+                    && called.GetGenericArguments()[0] == type)
+                {
+                    if (called.Name == "AddComponent")
+                    {
+                        adds = true;
+                    }
+                    else if (called.Name == "GetComponent" && TestsForNull(method, codes, il, i + 4))
+                    {
+                        tests = true;
+                    }
+                }
+                i += OperandSize(op, il, i);
+            }
+            return adds && tests;
+        }
+
+        // At the instruction after a GetComponent call: "ldnull; call op_Equality/op_Inequality" or "call op_Implicit".
+        private static bool TestsForNull(MethodBase method, Dictionary<short, System.Reflection.Emit.OpCode> codes, byte[] il, int at)
+        {
+            System.Reflection.Emit.OpCode op;
+            if (at < il.Length && il[at] == System.Reflection.Emit.OpCodes.Ldnull.Value)
+            {
+                at++;
+            }
+            if (!ReadOpCode(codes, il, at, out op))
+            {
+                return false;
+            }
+            MethodInfo called = CalledMethod(method, op, il, at + op.Size);
+            return called != null && (called.Name == "op_Equality" || called.Name == "op_Inequality" || called.Name == "op_Implicit");
+        }
+
+        private static bool ReadOpCode(Dictionary<short, System.Reflection.Emit.OpCode> codes, byte[] il, int i, out System.Reflection.Emit.OpCode op)
+        {
+            op = default(System.Reflection.Emit.OpCode);
+            if (i >= il.Length)
+            {
+                return false;
+            }
+            short value = il[i] == 0xFE && i + 1 < il.Length ? (short)(0xFE00 | il[i + 1]) : il[i];
+            return codes.TryGetValue(value, out op);
+        }
+
+        // The method a call/callvirt at that operand calls, if it resolves.
+        private static MethodInfo CalledMethod(MethodBase method, System.Reflection.Emit.OpCode op, byte[] il, int operand)
+        {
+            if ((op.Value != System.Reflection.Emit.OpCodes.Call.Value && op.Value != System.Reflection.Emit.OpCodes.Callvirt.Value) || operand + 4 > il.Length)
+            {
+                return null;
+            }
+            try
+            {
+                Type[] typeArgs = method.DeclaringType.IsGenericType ? method.DeclaringType.GetGenericArguments() : null;
+                Type[] methodArgs = method.IsGenericMethod ? method.GetGenericArguments() : null;
+                return method.Module.ResolveMethod(BitConverter.ToInt32(il, operand), typeArgs, methodArgs) as MethodInfo;
+            }
+            catch (ArgumentException)
+            {
+                return null;
+            }
+        }
+
+        private static int OperandSize(System.Reflection.Emit.OpCode op, byte[] il, int at)
+        {
+            switch (op.OperandType)
+            {
+                case System.Reflection.Emit.OperandType.InlineNone:
+                    return 0;
+                case System.Reflection.Emit.OperandType.ShortInlineBrTarget:
+                case System.Reflection.Emit.OperandType.ShortInlineI:
+                case System.Reflection.Emit.OperandType.ShortInlineVar:
+                    return 1;
+                case System.Reflection.Emit.OperandType.InlineVar:
+                    return 2;
+                case System.Reflection.Emit.OperandType.InlineI8:
+                case System.Reflection.Emit.OperandType.InlineR:
+                    return 8;
+                case System.Reflection.Emit.OperandType.InlineSwitch:
+                    return 4 + 4 * BitConverter.ToInt32(il, at);
+                default:
+                    return 4;
+            }
+        }
+
+        private static Dictionary<short, System.Reflection.Emit.OpCode> OpCodeTable()
+        {
+            if (s_OpCodes == null)
+            {
+                Dictionary<short, System.Reflection.Emit.OpCode> codes = new Dictionary<short, System.Reflection.Emit.OpCode>();
+                foreach (FieldInfo f in typeof(System.Reflection.Emit.OpCodes).GetFields(BindingFlags.Public | BindingFlags.Static))
+                {
+                    System.Reflection.Emit.OpCode op = (System.Reflection.Emit.OpCode)f.GetValue(null);
+                    codes[op.Value] = op;
+                }
+                s_OpCodes = codes;
+            }
+            return s_OpCodes;
         }
 
         private static bool IsWirable(Type t)

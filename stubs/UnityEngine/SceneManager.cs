@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine: SceneManager. Scenes are not written: every scene loads blank.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement
@@ -37,6 +38,10 @@ namespace UnityEngine.SceneManagement
         {
             ResetScenes();
         }
+
+        // As in the engine, raised once a scene has loaded (its objects are awake, none has started yet). Unity's
+        // delegate type is UnityAction<Scene, LoadSceneMode>, of the same shape.
+        public static event Action<Scene, LoadSceneMode> sceneLoaded;
 
         internal static int ActiveHandle
         {
@@ -106,10 +111,32 @@ namespace UnityEngine.SceneManagement
                 s_Loaded.Clear();
                 s_Active = NewScene(name);
                 Time.LevelLoaded();
+                Loaded(s_Active, mode);
             }
             else
             {
-                NewScene(name);
+                Loaded(NewScene(name), mode);
+            }
+        }
+
+        private static void Loaded(Scene scene, LoadSceneMode mode)
+        {
+            Action<Scene, LoadSceneMode> handlers = sceneLoaded;
+            if (handlers == null)
+            {
+                return;
+            }
+            // As in the engine, a handler that throws is logged and the others still run.
+            foreach (Action<Scene, LoadSceneMode> handler in handlers.GetInvocationList())
+            {
+                try
+                {
+                    handler(scene, mode);
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
             }
         }
     }

@@ -1,0 +1,113 @@
+using System;
+using System.IO;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Start
+{
+    // The start as a person drives it: the server stand-in on 127.0.0.1 over a copy of the data whose BuildSettings
+    // names it, the first scene's GameManager from the start program, and the typed commands of the README's session.
+    internal sealed class StartSession : IDisposable
+    {
+        private readonly GameServer _server = new GameServer();
+        private readonly TextWriter _console = Console.Out;
+
+        public readonly StringWriter Log = new StringWriter();
+        public readonly StringWriter ServerLog = new StringWriter();
+
+        public StartSession()
+        {
+            // The game finds its server through BuildSettings: a copy of the data names this test's server.
+            string data = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
+            CopyTree(Path.Combine(AppContext.BaseDirectory, "Resources"), data);
+            Console.SetOut(TextWriter.Synchronized(ServerLog));
+            _server.Verbose = true; // each request it serves, on the console
+            _server.Start(0, data);
+            File.WriteAllText(Path.Combine(data, "Settings", "BuildSettings.txt"),
+                "localeType: INT\nbaseHost: http://127.0.0.1:" + _server.Port + "\nrelayHost: 127.0.0.1\nrelayGameHost: 127.0.0.1\n");
+            EngineLoop.Reset();
+            // One process runs several sessions: the per-account statics an earlier session left (first village
+            // entry, tutorial save) go back to a fresh start's values through the game's own logout reset.
+            VillageHud.ResetForLogout();
+            EngineLoop.LogWriter = Log;
+            Player.Program.Boot(data, data + "-save");
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            EngineLoop.LogWriter = null;
+            _server.Stop();
+            Console.SetOut(_console);
+        }
+
+        // From the title through sign-in, the terms, the download popups and the prologue mini-game (README session).
+        public void PlayThroughMiniGame()
+        {
+            Frames(300);
+            Assert.True(Player.Program.Find("Overlay/WebView/BtnAccept") != null, "the terms web view opens after sign-in");
+            Tap("Overlay/WebView/BtnAccept");
+            Frames(60);
+            Tap("Screen2D/PopupList/PopupYesNo/button1");
+            Frames(200);
+            Tap("Screen2D/PopupList/PopupYesNo/button1");
+            Frames(200);
+            Assert.True(Player.Program.Find("MiniGame/2DRoot") != null, "the prologue mini-game runs");
+            Player.Program.Run("touch 20", TextWriter.Null);
+            Frames(3400);
+            // Its timer has run out; the result shows once its sounds have played (audio keeps real time).
+            for (int i = 0; i < 10 && Player.Program.Find("MiniGame/2DRoot/Result_Fail") == null; i++)
+            {
+                Player.Program.RunFrames(30);
+            }
+            Tap("MiniGame/2DRoot/Result_Fail/Window/BtnOk");
+            Frames(100);
+        }
+
+        // Frames as fast as the replies allow: the game waits for HTTP within frames, so each frame gives the network a moment.
+        public void Frames(int n)
+        {
+            for (int i = 0; i < n; i++)
+            {
+                EngineLoop.RunFrame();
+                Thread.Sleep(1);
+            }
+        }
+
+        // Frames until the condition holds (at most n); whether it does.
+        public bool FramesUntil(Func<bool> done, int n)
+        {
+            for (int i = 0; i < n && !done(); i++)
+            {
+                EngineLoop.RunFrame();
+                Thread.Sleep(1);
+            }
+            return done();
+        }
+
+        public void Tap(string path)
+        {
+            GameObject target = Player.Program.Find(path);
+            Assert.True(target != null, "no object at " + path + "\n" + Tree());
+            UICamera.Tap(target);
+            Frames(1);
+        }
+
+        public static string Tree()
+        {
+            var tree = new StringWriter();
+            Player.Program.Run("tree", tree);
+            return tree.ToString();
+        }
+
+        private static void CopyTree(string from, string to)
+        {
+            foreach (string dir in Directory.GetDirectories(from, "*", SearchOption.AllDirectories))
+                Directory.CreateDirectory(dir.Replace(from, to));
+            Directory.CreateDirectory(to);
+            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+                File.Copy(file, file.Replace(from, to));
+        }
+    }
+}
