@@ -16,26 +16,23 @@ internal sealed partial class Api
 
     internal sealed class Ctx
     {
-        public HttpRequestData Req;
+        public DataTables.Row Fields; // the request's form fields, read as a table row
         public HttpReply Reply;
         public PlayerState Player;
 
         public string Form(string name)
         {
-            string v;
-            return Req.Form.TryGetValue(name, out v) ? v : string.Empty;
+            return Fields.Str(name);
         }
 
         public int FormInt(string name)
         {
-            int v;
-            return int.TryParse(Form(name), NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : 0;
+            return Fields.Int(name);
         }
 
         public long FormLong(string name)
         {
-            long v;
-            return long.TryParse(Form(name), NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : 0;
+            return Fields.Long(name);
         }
     }
 
@@ -120,7 +117,7 @@ internal sealed partial class Api
             if (_routes.TryGetValue(req.Path, out route))
             {
                 Ctx ctx = new Ctx();
-                ctx.Req = req;
+                ctx.Fields = new DataTables.Row(req.Form);
                 ctx.Reply = reply;
                 ctx.Player = SessionPlayer(req);
                 if (route.NeedsPlayer && ctx.Player == null)

@@ -49,32 +49,39 @@ internal sealed partial class Api
         return o;
     }
 
+    private static JObject ItemCount(int itemId, int count)
+    {
+        JObject it = new JObject();
+        it["ItemID"] = itemId;
+        it["ItemCount"] = count;
+        return it;
+    }
+
+    // A RewardTable row's item stacks (EtcItemID1..12, EtcCount1..12).
+    private static JArray RewardItems(DataTables.Row r)
+    {
+        JArray items = new JArray();
+        for (int i = 1; i <= 12; ++i)
+        {
+            int id = r.Int("EtcItemID" + i);
+            int count = r.Int("EtcCount" + i);
+            if (id > 0 && count > 0)
+            {
+                items.Add(ItemCount(id, count));
+            }
+        }
+        return items;
+    }
+
     private JObject RewardJson(int rewardId)
     {
         DataTables.Row r;
         JObject o = new JObject();
-        JArray items = new JArray();
-        if (_tables.Rewards.TryGetValue(rewardId, out r))
-        {
-            o["Player"] = PlayerReward(r.Int("Gold"), r.Int("Cash"), r.Int("AccountEXP"), r.Int("CharacterEXP"), r.Int("CharacterSP"));
-            for (int i = 1; i <= 12; ++i)
-            {
-                int id = r.Int("EtcItemID" + i);
-                int count = r.Int("EtcCount" + i);
-                if (id > 0 && count > 0)
-                {
-                    JObject it = new JObject();
-                    it["ItemID"] = id;
-                    it["ItemCount"] = count;
-                    items.Add(it);
-                }
-            }
-        }
-        else
-        {
-            o["Player"] = PlayerReward(0, 0, 0, 0, 0);
-        }
-        o["ItemData"] = items;
+        bool found = _tables.Rewards.TryGetValue(rewardId, out r);
+        o["Player"] = found
+            ? PlayerReward(r.Int("Gold"), r.Int("Cash"), r.Int("AccountEXP"), r.Int("CharacterEXP"), r.Int("CharacterSP"))
+            : PlayerReward(0, 0, 0, 0, 0);
+        o["ItemData"] = found ? RewardItems(r) : new JArray();
         o["EquipmentData"] = new JArray();
         return o;
     }
@@ -156,18 +163,10 @@ internal sealed partial class Api
                         c.SkillPoint += r.Int("CharacterSP");
                     }
                 }
-                for (int i = 1; i <= 12; ++i)
+                rewards = RewardItems(r);
+                foreach (JToken it in rewards)
                 {
-                    int id = r.Int("EtcItemID" + i);
-                    int count = r.Int("EtcCount" + i);
-                    if (id > 0 && count > 0)
-                    {
-                        p.AddItem(id, count);
-                        JObject it = new JObject();
-                        it["ItemID"] = id;
-                        it["ItemCount"] = count;
-                        rewards.Add(it);
-                    }
+                    p.AddItem((int)it["ItemID"], (int)it["ItemCount"]);
                 }
             }
 
@@ -241,15 +240,7 @@ internal sealed partial class Api
         o["AdventurePoint"] = m.RewardType == "AdventurePoint" ? m.RewardCount : 0;
         o["Crystal"] = 0;
         o["HonorMedal"] = 0;
-        JArray items = new JArray();
-        if (m.RewardType == "Item")
-        {
-            JObject it = new JObject();
-            it["ItemID"] = m.RewardId;
-            it["ItemCount"] = m.RewardCount;
-            items.Add(it);
-        }
-        o["Items"] = items;
+        o["Items"] = m.RewardType == "Item" ? new JArray(ItemCount(m.RewardId, m.RewardCount)) : new JArray();
         o["Equipments"] = new JArray();
         o["Avatars"] = new JArray();
         return o;
@@ -378,29 +369,7 @@ internal sealed partial class Api
         JObject o = Ok();
         o["UnequipCharacterGUID"] = "0";
         o["UnequipEquipmentSet"] = new JArray();
-        if (e != null && e.CharacterGuid != "0" && e.CharacterGuid != c.Guid)
-        {
-            PlayerState.Character other = p.FindCharacter(e.CharacterGuid);
-            if (other != null)
-            {
-                TakeOff(other, e.Guid);
-                o["UnequipCharacterGUID"] = other.Guid;
-                o["UnequipEquipmentSet"] = SetsJson(other);
-            }
-        }
-
-        string previous = c.EquipSets[setIndex][slot];
-        c.EquipSets[setIndex][slot] = e != null ? e.Guid : "0";
-        PlayerState.Equipment prev = p.FindEquipment(previous);
-        if (prev != null && !Wears(c, prev.Guid))
-        {
-            prev.CharacterGuid = "0";
-        }
-        if (e != null)
-        {
-            e.CharacterGuid = c.Guid;
-        }
-
+        string previous = PutOn(p, c, c.EquipSets[setIndex], slot, e, o);
         o["GUID"] = c.Guid;
         o["EquipItemID"] = e != null ? e.Guid : "0";
         o["PreEquipItemID"] = previous;
@@ -443,28 +412,7 @@ internal sealed partial class Api
         for (int slot = 0; slot < PlayerState.SlotCount; ++slot)
         {
             string g = slot < pieces.Length && pieces[slot].Trim().Length > 0 ? pieces[slot].Trim() : "0";
-            string previous = set[slot];
-            PlayerState.Equipment e = g == "0" ? null : p.FindEquipment(g);
-            if (e != null && e.CharacterGuid != "0" && e.CharacterGuid != c.Guid)
-            {
-                PlayerState.Character other = p.FindCharacter(e.CharacterGuid);
-                if (other != null)
-                {
-                    TakeOff(other, e.Guid);
-                    o["UnequipCharacterGUID"] = other.Guid;
-                    o["UnequipEquipmentSet"] = SetsJson(other);
-                }
-            }
-            set[slot] = g;
-            if (e != null)
-            {
-                e.CharacterGuid = c.Guid;
-            }
-            PlayerState.Equipment prev = p.FindEquipment(previous);
-            if (prev != null && !Wears(c, prev.Guid))
-            {
-                prev.CharacterGuid = "0";
-            }
+            PutOn(p, c, set, slot, g == "0" ? null : p.FindEquipment(g), o);
         }
         o["GUID"] = c.Guid;
         o["EquipItemID"] = "0";
@@ -505,6 +453,37 @@ internal sealed partial class Api
         o["EquipmentSetIndex"] = equipIndex;
         o["AvatarSetIndex"] = avatarIndex;
         return o;
+    }
+
+    /// <summary>
+    /// Puts the piece (null: none) in the slot of the character's set, taking it off another
+    /// character first (named in the reply); the piece it replaces is freed unless the character
+    /// still wears it in another set. Returns the replaced piece's guid.
+    /// </summary>
+    private static string PutOn(PlayerState p, PlayerState.Character c, string[] set, int slot, PlayerState.Equipment e, JObject reply)
+    {
+        if (e != null && e.CharacterGuid != "0" && e.CharacterGuid != c.Guid)
+        {
+            PlayerState.Character other = p.FindCharacter(e.CharacterGuid);
+            if (other != null)
+            {
+                TakeOff(other, e.Guid);
+                reply["UnequipCharacterGUID"] = other.Guid;
+                reply["UnequipEquipmentSet"] = SetsJson(other);
+            }
+        }
+        string previous = set[slot];
+        set[slot] = e != null ? e.Guid : "0";
+        if (e != null)
+        {
+            e.CharacterGuid = c.Guid;
+        }
+        PlayerState.Equipment prev = p.FindEquipment(previous);
+        if (prev != null && !Wears(c, prev.Guid))
+        {
+            prev.CharacterGuid = "0";
+        }
+        return previous;
     }
 
     private static void TakeOff(PlayerState.Character c, string guid)
@@ -682,8 +661,7 @@ internal sealed partial class Api
         }
         DateTime now = DateTime.UtcNow;
         int age = now.Year - birth[0] - (now.Month < birth[1] ? 1 : 0);
-        int price;
-        int.TryParse(ctx.Form("price"), NumberStyles.Integer, CultureInfo.InvariantCulture, out price);
+        int price = ctx.FormInt("price");
         int limit = age < 16 ? 5000 : age < 20 ? 10000 : int.MaxValue;
         JObject o = GAcctReply();
         o["CanCharge"] = price <= limit ? "true" : "false";

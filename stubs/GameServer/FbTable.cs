@@ -121,12 +121,6 @@ internal sealed class FbReader
         int p = Field(index);
         return p == 0 ? null : new FbRef(_buf, p + (int)U32(_buf, p));
     }
-
-    /// <summary>This table itself, to be written again unchanged.</summary>
-    public FbRef Self
-    {
-        get { return new FbRef(_buf, _table); }
-    }
 }
 
 /// <summary>

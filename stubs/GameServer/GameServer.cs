@@ -6,7 +6,6 @@ public class GameServer
 {
     private HttpFrontEnd _http;
     private RelayServer _relay;
-    private Api _api;
 
     /// <summary>The HTTP port (http://127.0.0.1:Port/).</summary>
     public int Port { get; private set; }
@@ -42,8 +41,7 @@ public class GameServer
         _relay = new RelayServer();
         _relay.Start(relayPort);
         RelayPort = _relay.Port;
-        _api = new Api(this, tables);
-        _http = new HttpFrontEnd(_api.Handle);
+        _http = new HttpFrontEnd(new Api(this, tables).Handle);
         _http.Start(port);
         Port = _http.Port;
     }

@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
@@ -26,46 +25,23 @@ internal sealed class HttpReply
     public List<string> SetCookies = new List<string>();
 }
 
-internal sealed class HttpFrontEnd
+internal sealed class HttpFrontEnd : LoopbackListener
 {
     private const int MaxHeaderBytes = 64 * 1024;
     private const int MaxBodyBytes = 8 * 1024 * 1024;
 
     private readonly Func<HttpRequestData, HttpReply> _handler;
-    private TcpListener _listener;
-    private Thread _acceptThread;
-    private volatile bool _running;
     private readonly List<TcpClient> _clients = new List<TcpClient>();
 
-    public int Port { get; private set; }
-
     public HttpFrontEnd(Func<HttpRequestData, HttpReply> handler)
+        : base("http")
     {
         _handler = handler;
     }
 
-    public void Start(int port)
-    {
-        _listener = new TcpListener(IPAddress.Loopback, port);
-        _listener.Start();
-        Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
-        _running = true;
-        _acceptThread = new Thread(AcceptLoop);
-        _acceptThread.IsBackground = true;
-        _acceptThread.Name = "http-accept";
-        _acceptThread.Start();
-    }
-
     public void Stop()
     {
-        _running = false;
-        try
-        {
-            _listener.Stop();
-        }
-        catch (SocketException)
-        {
-        }
+        StopListening();
         lock (_clients)
         {
             foreach (TcpClient c in _clients)
@@ -76,28 +52,13 @@ internal sealed class HttpFrontEnd
         }
     }
 
-    private void AcceptLoop()
+    protected override ThreadStart Accept(TcpClient tcp)
     {
-        while (_running)
+        lock (_clients)
         {
-            TcpClient tcp;
-            try
-            {
-                tcp = _listener.AcceptTcpClient();
-            }
-            catch (Exception)
-            {
-                return;
-            }
-            lock (_clients)
-            {
-                _clients.Add(tcp);
-            }
-            Thread t = new Thread(() => Serve(tcp));
-            t.IsBackground = true;
-            t.Name = "http-conn";
-            t.Start();
+            _clients.Add(tcp);
         }
+        return () => Serve(tcp);
     }
 
     private void Serve(TcpClient tcp)
@@ -225,16 +186,7 @@ internal sealed class HttpFrontEnd
             return null;
         }
         byte[] body = new byte[length];
-        int got = 0;
-        while (got < length)
-        {
-            int r = stream.Read(body, got, length - got);
-            if (r <= 0)
-            {
-                return null;
-            }
-            got += r;
-        }
+        stream.ReadExactly(body);
 
         ParseForm(query, req.Form);
         string contentType;

@@ -70,8 +70,6 @@ internal sealed class PlayerState
     public sealed class Mail
     {
         public long MailId;
-        public string Title = string.Empty;
-        public string Sender = string.Empty;
         public string RewardType = "Gold";   // Gold, Cash, AdventurePoint or Item
         public int RewardId;
         public int RewardCount;

@@ -6,11 +6,10 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 
-internal sealed partial class RelayServer
+internal sealed partial class RelayServer : LoopbackListener
 {
     // Packet ids (PACKET_C2S / PACKET_S2C values).
     private const uint C2S_PING = 0;
@@ -50,7 +49,6 @@ internal sealed partial class RelayServer
         public TcpClient tcp;
         public Stream stream;
         public readonly object writeLock = new object();
-        public string userId = string.Empty;
         public string id = string.Empty;       // the player key the client names itself by
         public string name = string.Empty;
         public uint channel;                   // 0 = none
@@ -60,34 +58,15 @@ internal sealed partial class RelayServer
     private readonly object _sync = new object();
     private readonly List<Conn> _conns = new List<Conn>();
     private readonly Dictionary<string, uint> _guildChannels = new Dictionary<string, uint>();
-    private TcpListener _listener;
-    private Thread _acceptThread;
-    private volatile bool _running;
 
-    public int Port { get; private set; }
-
-    public void Start(int port)
+    public RelayServer()
+        : base("relay")
     {
-        _listener = new TcpListener(IPAddress.Loopback, port);
-        _listener.Start();
-        Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
-        _running = true;
-        _acceptThread = new Thread(AcceptLoop);
-        _acceptThread.IsBackground = true;
-        _acceptThread.Name = "relay-accept";
-        _acceptThread.Start();
     }
 
     public void Stop()
     {
-        _running = false;
-        try
-        {
-            _listener.Stop();
-        }
-        catch (SocketException)
-        {
-        }
+        StopListening();
         lock (_sync)
         {
             foreach (Conn c in _conns)
@@ -126,56 +105,28 @@ internal sealed partial class RelayServer
         }
     }
 
-    private void AcceptLoop()
+    protected override ThreadStart Accept(TcpClient tcp)
     {
-        while (_running)
+        tcp.NoDelay = true;
+        Conn conn = new Conn();
+        conn.tcp = tcp;
+        conn.stream = tcp.GetStream();
+        lock (_sync)
         {
-            TcpClient tcp;
-            try
-            {
-                tcp = _listener.AcceptTcpClient();
-            }
-            catch (Exception)
-            {
-                return;
-            }
-            tcp.NoDelay = true;
-            Conn conn = new Conn();
-            conn.tcp = tcp;
-            conn.stream = tcp.GetStream();
-            lock (_sync)
-            {
-                _conns.Add(conn);
-            }
-            Thread t = new Thread(() => ReadLoop(conn));
-            t.IsBackground = true;
-            t.Name = "relay-conn";
-            t.Start();
+            _conns.Add(conn);
         }
+        return () => ReadLoop(conn);
     }
 
-    private static bool ReadFull(Stream s, byte[] buf, int count)
-    {
-        int got = 0;
-        while (got < count)
-        {
-            int n = s.Read(buf, got, count - got);
-            if (n <= 0)
-            {
-                return false;
-            }
-            got += n;
-        }
-        return true;
-    }
-
+    // Ends at the end of the stream (EndOfStreamException is an IOException).
     private void ReadLoop(Conn conn)
     {
         byte[] header = new byte[HeaderSize];
         try
         {
-            while (_running && ReadFull(conn.stream, header, HeaderSize))
+            while (_running)
             {
+                conn.stream.ReadExactly(header);
                 uint length = BitConverter.ToUInt32(header, 0);
                 uint id = BitConverter.ToUInt32(header, 4);
                 uint index = BitConverter.ToUInt32(header, 8);
@@ -184,10 +135,7 @@ internal sealed partial class RelayServer
                     break;
                 }
                 byte[] payload = new byte[length];
-                if (!ReadFull(conn.stream, payload, (int)length))
-                {
-                    break;
-                }
+                conn.stream.ReadExactly(payload);
                 Handle(conn, id, index, payload);
             }
         }
@@ -254,7 +202,6 @@ internal sealed partial class RelayServer
                     // REQ_LOGIN: USERID, HASH, ID
                     if (req != null)
                     {
-                        conn.userId = req.String(0) ?? string.Empty;
                         conn.id = req.String(2) ?? string.Empty;
                     }
                     Send(conn, S2C_LOGIN, index, new FbTable().Finish());
