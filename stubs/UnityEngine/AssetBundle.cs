@@ -38,16 +38,6 @@ namespace UnityEngine
             return p;
         }
 
-        public bool Contains(string name)
-        {
-            return Resources.FindFile(AssetPath(name)) != null;
-        }
-
-        public Object LoadAsset(string name)
-        {
-            return LoadAsset(name, typeof(Object));
-        }
-
         public T LoadAsset<T>(string name) where T : Object
         {
             return LoadAsset(name, typeof(T)) as T;
@@ -56,16 +46,6 @@ namespace UnityEngine
         public Object LoadAsset(string name, Type type)
         {
             return Resources.Load(AssetPath(name), type);
-        }
-
-        public AssetBundleRequest LoadAssetAsync(string name)
-        {
-            return LoadAssetAsync(name, typeof(Object));
-        }
-
-        public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object
-        {
-            return LoadAssetAsync(name, typeof(T));
         }
 
         public AssetBundleRequest LoadAssetAsync(string name, Type type)

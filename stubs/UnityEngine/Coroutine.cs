@@ -12,7 +12,6 @@ namespace UnityEngine
             NextFrame,
             Seconds,
             EndOfFrame,
-            FixedUpdate,
             Routine,
             Async,
             Custom,
@@ -20,7 +19,6 @@ namespace UnityEngine
         }
 
         internal readonly MonoBehaviour m_Owner;
-        internal readonly IEnumerator m_Routine;
         internal string m_MethodName;
         internal bool m_Done;
         private readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
@@ -33,7 +31,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
         {
             m_Owner = owner;
-            m_Routine = routine;
             m_MethodName = methodName;
             m_Stack.Push(routine);
         }
@@ -45,7 +42,7 @@ namespace UnityEngine
             {
                 return false;
             }
-            if (phase == Wait.EndOfFrame || phase == Wait.FixedUpdate)
+            if (phase == Wait.EndOfFrame)
             {
                 return m_Wait == phase && Time.frameCount >= m_ResumeFrame;
             }
@@ -127,11 +124,6 @@ namespace UnityEngine
             {
                 m_Wait = Wait.EndOfFrame;
                 m_ResumeFrame = EngineLoop.InEndOfFrame ? Time.frameCount + 1 : Time.frameCount;
-            }
-            else if (y is WaitForFixedUpdate)
-            {
-                m_Wait = Wait.FixedUpdate;
-                m_ResumeFrame = Time.frameCount;
             }
             else if (y is Coroutine)
             {

@@ -19,22 +19,7 @@ namespace UnityEngine
             Write(null, message);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Write(null, message);
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Write(null, string.Format(format, args));
-        }
-
         public static void LogWarning(object message)
-        {
-            Write("Warning", message);
-        }
-
-        public static void LogWarning(object message, Object context)
         {
             Write("Warning", message);
         }
@@ -43,11 +28,6 @@ namespace UnityEngine
         {
             EngineLoop.ErrorCount++;
             Write("Error", message);
-        }
-
-        public static void LogError(object message, Object context)
-        {
-            LogError(message);
         }
 
         public static void LogException(Exception exception)
@@ -60,24 +40,11 @@ namespace UnityEngine
             Write("Exception", exception);
         }
 
-        public static void LogException(Exception exception, Object context)
-        {
-            LogException(exception);
-        }
-
         public static void Assert(bool condition)
         {
             if (!condition)
             {
                 LogError("Assertion failed");
-            }
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition)
-            {
-                LogError("Assertion failed: " + message);
             }
         }
     }

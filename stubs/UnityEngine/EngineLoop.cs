@@ -89,7 +89,6 @@ namespace UnityEngine
             {
                 Time.BeginFixed();
                 CallAll("FixedUpdate");
-                RunCoroutines(Coroutine.Wait.FixedUpdate);
             }
             Time.EndFixed(dt);
 
@@ -153,12 +152,6 @@ namespace UnityEngine
             Exceptions.Clear();
             QuitRequested = false;
             Time.timeScale = 1f;
-        }
-
-        /// <summary>Sends OnApplicationPause(paused) to every running script.</summary>
-        public static void Pause(bool paused)
-        {
-            CallAllWith("OnApplicationPause", paused);
         }
 
         /// <summary>Sends OnApplicationQuit to every running script.</summary>
@@ -395,7 +388,7 @@ namespace UnityEngine
             s_Coroutines.RemoveAll(x => x.m_Done);
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, IEnumerator routine, Coroutine coroutine, string methodName)
+        internal static void StopCoroutines(MonoBehaviour owner, Coroutine coroutine, string methodName)
         {
             foreach (Coroutine c in s_Coroutines)
             {
@@ -403,7 +396,7 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                if ((routine != null && c.m_Routine == routine) || (coroutine != null && c == coroutine) || (methodName != null && c.m_MethodName == methodName))
+                if ((coroutine != null && c == coroutine) || (methodName != null && c.m_MethodName == methodName))
                 {
                     c.m_Done = true;
                 }
@@ -431,11 +424,6 @@ namespace UnityEngine
         internal static void CancelInvoke(MonoBehaviour target, string method)
         {
             s_Invokes.RemoveAll(e => ReferenceEquals(e.Target, target) && (method == null || e.Method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return s_Invokes.Exists(e => ReferenceEquals(e.Target, target) && (method == null || e.Method == method));
         }
 
         private static void RunInvokes()

@@ -65,20 +65,9 @@ namespace UnityEngine
             set { m_Tag = value; }
         }
 
-        public bool CompareTag(string tag)
-        {
-            return m_Tag == tag;
-        }
-
         public bool activeSelf
         {
             get { return m_ActiveSelf; }
-        }
-
-        public bool active
-        {
-            get { return activeInHierarchy; }
-            set { SetActive(value); }
         }
 
         public bool activeInHierarchy
@@ -139,11 +128,11 @@ namespace UnityEngine
             Component c = (Component)Activator.CreateInstance(componentType, true);
             c.m_GameObject = this;
             m_Components.Add(c);
-            foreach (Type need in RequiredTypes(componentType))
+            foreach (RequireComponentAttribute a in componentType.GetCustomAttributes(typeof(RequireComponentAttribute), true))
             {
-                if (!m_Components.Exists(x => need.IsInstanceOfType(x)))
+                if (!m_Components.Exists(x => a.m_Type0.IsInstanceOfType(x)))
                 {
-                    AddComponent(need);
+                    AddComponent(a.m_Type0);
                 }
             }
             c.OnAttached();
@@ -161,28 +150,6 @@ namespace UnityEngine
                 }
             }
             return c;
-        }
-
-        // The types named by [RequireComponent] on the class (read from the attribute's Type fields).
-        private static List<Type> RequiredTypes(Type componentType)
-        {
-            List<Type> types = new List<Type>();
-            foreach (object a in componentType.GetCustomAttributes(true))
-            {
-                if (a.GetType().Name != "RequireComponentAttribute")
-                {
-                    continue;
-                }
-                foreach (FieldInfo f in a.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
-                {
-                    Type t = f.GetValue(a) as Type;
-                    if (t != null && !types.Contains(t))
-                    {
-                        types.Add(t);
-                    }
-                }
-            }
-            return types;
         }
 
         // A placeholder (stand-in for an unwritten prefab or scene object) grows the concrete component asked for,
@@ -346,11 +313,6 @@ namespace UnityEngine
             SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
         }
 
-        public void SendMessage(string methodName, object value)
-        {
-            SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
         public void SendMessage(string methodName, SendMessageOptions options)
         {
             SendMessage(methodName, null, options);
@@ -362,21 +324,6 @@ namespace UnityEngine
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
-        }
-
-        public void BroadcastMessage(string methodName)
-        {
-            BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            BroadcastMessage(methodName, null, options);
         }
 
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
@@ -395,34 +342,6 @@ namespace UnityEngine
                 any |= child.m_GameObject.Broadcast(methodName, parameter);
             }
             return any;
-        }
-
-        public void SendMessageUpwards(string methodName)
-        {
-            SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessageUpwards(string methodName, object value)
-        {
-            SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver);
-        }
-
-        public void SendMessageUpwards(string methodName, SendMessageOptions options)
-        {
-            SendMessageUpwards(methodName, null, options);
-        }
-
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            bool any = false;
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                any |= t.m_GameObject.Deliver(methodName, value);
-            }
-            if (!any && options == SendMessageOptions.RequireReceiver)
-            {
-                Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
-            }
         }
 
         // Calls the method on every script of this object (messages reach active objects only).
@@ -461,30 +380,6 @@ namespace UnityEngine
             }
             // Scenes are not written: whatever the scene would hold is a placeholder.
             return Placeholders.MakeScenePath(name);
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            List<GameObject> list = new List<GameObject>();
-            foreach (GameObject go in EngineLoop.LiveObjects())
-            {
-                if (go.activeInHierarchy && go.m_Tag == tag)
-                {
-                    list.Add(go);
-                }
-            }
-            return list.ToArray();
         }
     }
 }

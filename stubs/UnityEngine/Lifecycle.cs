@@ -92,11 +92,6 @@ namespace UnityEngine
             return null;
         }
 
-        internal static bool Has(Type type, string name)
-        {
-            return Methods(type, name).Length > 0;
-        }
-
         // Calls the named message; exceptions are logged, as the engine does, and the loop goes on.
         internal static object Call(object target, string name)
         {

@@ -120,19 +120,14 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            EngineLoop.StopCoroutines(this, routine, null, null);
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
-            EngineLoop.StopCoroutines(this, null, routine, null);
+            EngineLoop.StopCoroutines(this, routine, null);
         }
 
         public void StopCoroutine(string methodName)
         {
-            EngineLoop.StopCoroutines(this, null, null, methodName);
+            EngineLoop.StopCoroutines(this, null, methodName);
         }
 
         public void StopAllCoroutines()
@@ -160,21 +155,6 @@ namespace UnityEngine
         public void CancelInvoke(string methodName)
         {
             EngineLoop.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return EngineLoop.IsInvoking(this, null);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return EngineLoop.IsInvoking(this, methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

@@ -104,41 +104,18 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) { Set(key, value); }
         public static void SetString(string key, string value) { Set(key, value ?? ""); }
 
-        public static int GetInt(string key)
-        {
-            return GetInt(key, 0);
-        }
-
-        public static int GetInt(string key, int defaultValue)
+        // A value stored as another type reads as the default.
+        private static T Get<T>(string key, T defaultValue)
         {
             EnsureLoaded();
             object v;
-            return s_Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue;
+            return s_Values.TryGetValue(key, out v) && v is T ? (T)v : defaultValue;
         }
 
-        public static float GetFloat(string key)
-        {
-            return GetFloat(key, 0f);
-        }
-
-        public static float GetFloat(string key, float defaultValue)
-        {
-            EnsureLoaded();
-            object v;
-            return s_Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue;
-        }
-
-        public static string GetString(string key)
-        {
-            return GetString(key, "");
-        }
-
-        public static string GetString(string key, string defaultValue)
-        {
-            EnsureLoaded();
-            object v;
-            return s_Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue;
-        }
+        public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
+        public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
+        public static string GetString(string key) { return Get(key, ""); }
+        public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
 
         public static bool HasKey(string key)
         {

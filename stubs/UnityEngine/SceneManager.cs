@@ -16,12 +16,8 @@ namespace UnityEngine.SceneManagement
 
             internal override void Advance()
             {
-                m_Frames++;
-                if (progress < 0.9f)
-                {
-                    progress = 0.9f;
-                }
-                else if (allowSceneActivation && m_Frames >= 2)
+                // Loads on its second frame, as Unity's scene activation does.
+                if (++m_Frames >= 2)
                 {
                     Load(Name, Mode);
                     Finish();
@@ -81,12 +77,7 @@ namespace UnityEngine.SceneManagement
 
         public static AsyncOperation LoadSceneAsync(string sceneName)
         {
-            return LoadSceneAsync(sceneName, LoadSceneMode.Single);
-        }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
-        {
-            SceneLoad op = new SceneLoad { Name = sceneName, Mode = mode };
+            SceneLoad op = new SceneLoad { Name = sceneName, Mode = LoadSceneMode.Single };
             EngineLoop.AddAsync(op);
             return op;
         }

@@ -5,12 +5,6 @@ namespace UnityEngine
 {
     public class ScriptableObject : Object
     {
-        public static ScriptableObject CreateInstance(string className)
-        {
-            Type t = TypeLookup.ByName(className, typeof(ScriptableObject));
-            return t != null ? CreateInstance(t) : null;
-        }
-
         public static ScriptableObject CreateInstance(Type type)
         {
             ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);

@@ -26,9 +26,30 @@ namespace UnityEngine
                     return found;
                 }
             }
+            foreach (Type t in LoadedTypes(asm => true))
+            {
+                if (t.Name != name || t.IsAbstract || t.IsGenericTypeDefinition || !baseType.IsAssignableFrom(t))
+                {
+                    continue;
+                }
+                if (found == null || (string.IsNullOrEmpty(t.Namespace) && !string.IsNullOrEmpty(found.Namespace)))
+                {
+                    found = t;
+                }
+            }
+            lock (s_Cache)
+            {
+                s_Cache[key] = found;
+            }
+            return found;
+        }
+
+        // The types of the loaded (not dynamic) assemblies the filter takes; those that fail to load are passed over.
+        private static IEnumerable<Type> LoadedTypes(Func<Assembly, bool> take)
+        {
             foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
             {
-                if (asm.IsDynamic)
+                if (asm.IsDynamic || !take(asm))
                 {
                     continue;
                 }
@@ -43,21 +64,12 @@ namespace UnityEngine
                 }
                 foreach (Type t in types)
                 {
-                    if (t == null || t.Name != name || t.IsAbstract || t.IsGenericTypeDefinition || !baseType.IsAssignableFrom(t))
+                    if (t != null)
                     {
-                        continue;
-                    }
-                    if (found == null || (string.IsNullOrEmpty(t.Namespace) && !string.IsNullOrEmpty(found.Namespace)))
-                    {
-                        found = t;
+                        yield return t;
                     }
                 }
             }
-            lock (s_Cache)
-            {
-                s_Cache[key] = found;
-            }
-            return found;
         }
 
         private static Dictionary<string, Type> s_ByPrefabPath;
@@ -98,37 +110,21 @@ namespace UnityEngine
             Dictionary<string, Type> map = new Dictionary<string, Type>();
             HashSet<string> ambiguous = new HashSet<string>();
             Assembly engine = typeof(MonoBehaviour).Assembly;
-            foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
+            foreach (Type t in LoadedTypes(asm => asm == engine || Array.Exists(asm.GetReferencedAssemblies(), n => n.Name == engine.GetName().Name)))
             {
-                if (asm.IsDynamic || (asm != engine && !Array.Exists(asm.GetReferencedAssemblies(), n => n.Name == engine.GetName().Name)))
+                if (t.IsAbstract || t.IsGenericTypeDefinition || !typeof(MonoBehaviour).IsAssignableFrom(t))
                 {
                     continue;
                 }
-                Type[] types;
-                try
+                foreach (string name in MarkedEnumNames(t))
                 {
-                    types = asm.GetTypes();
-                }
-                catch (ReflectionTypeLoadException e)
-                {
-                    types = e.Types;
-                }
-                foreach (Type t in types)
-                {
-                    if (t == null || t.IsAbstract || t.IsGenericTypeDefinition || !typeof(MonoBehaviour).IsAssignableFrom(t))
+                    string key = name.Replace("__", "/");
+                    Type other;
+                    if (map.TryGetValue(key, out other) && other != t)
                     {
-                        continue;
+                        ambiguous.Add(key);
                     }
-                    foreach (string name in MarkedEnumNames(t))
-                    {
-                        string key = name.Replace("__", "/");
-                        Type other;
-                        if (map.TryGetValue(key, out other) && other != t)
-                        {
-                            ambiguous.Add(key);
-                        }
-                        map[key] = t;
-                    }
+                    map[key] = t;
                 }
             }
             foreach (string key in ambiguous)

@@ -53,19 +53,9 @@ namespace UnityEngine
             }
         }
 
-        public static WWW LoadFromCacheOrDownload(string url, int version)
-        {
-            return new WWW(url, true, CacheFile(url, version.ToString()));
-        }
-
         public static WWW LoadFromCacheOrDownload(string url, Hash128 hash)
         {
             return new WWW(url, true, CacheFile(url, hash.ToString()));
-        }
-
-        public static WWW LoadFromCacheOrDownload(string url, Hash128 hash, uint crc)
-        {
-            return LoadFromCacheOrDownload(url, hash);
         }
 
         private static string CacheFile(string url, string version)

@@ -15,24 +15,10 @@ namespace UnityEngine
 
         public AnimationClip clip { get; set; }
         public bool playAutomatically { get; set; }
-        public WrapMode wrapMode { get; set; }
 
         public AnimationState this[string name]
         {
             get { return FindOrBlank(name); }
-        }
-
-        public bool isPlaying
-        {
-            get
-            {
-                CatchUp();
-                foreach (AnimationState s in m_States)
-                {
-                    if (s.enabled) return true;
-                }
-                return false;
-            }
         }
 
         AnimationState Find(string name)
@@ -72,7 +58,7 @@ namespace UnityEngine
             CatchUp();
             if (clip == null) return;
             RemoveClip(newName);
-            m_States.Add(new AnimationState(clip, newName, clip.wrapMode != WrapMode.Default ? clip.wrapMode : wrapMode));
+            m_States.Add(new AnimationState(clip, newName, clip.wrapMode));
             if (this.clip == null) this.clip = clip;
         }
 
@@ -82,40 +68,21 @@ namespace UnityEngine
             if (s != null) m_States.Remove(s);
         }
 
-        public void RemoveClip(AnimationClip clip)
-        {
-            m_States.RemoveAll(s => s.clip == clip);
-        }
-
         public bool IsPlaying(string name)
         {
             AnimationState s = Find(name);
             return s != null && s.enabled;
         }
 
-        public bool Play()
-        {
-            if (clip == null) return false;
-            return Play(clip.name);
-        }
-
-        public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
-
-        public bool Play(PlayMode mode)
-        {
-            if (clip == null) return false;
-            return Play(clip.name, mode);
-        }
-
-        // Stops the others (same layer, or all) and plays this state at full weight; an already playing state keeps its time.
-        public bool Play(string animation, PlayMode mode)
+        // Stops the others on the same layer and plays this state at full weight; an already playing state keeps its time.
+        public bool Play(string animation)
         {
             AnimationState target = Find(animation);
             if (target == null) return false;
             foreach (AnimationState s in m_States)
             {
                 if (s == target) continue;
-                if (mode == PlayMode.StopAll || s.layer == target.layer)
+                if (s.layer == target.layer)
                 {
                     s.enabled = false;
                     s.weight = 0f;
@@ -127,10 +94,6 @@ namespace UnityEngine
             return true;
         }
 
-        public void CrossFade(string animation) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
-
         public void Stop()
         {
             CatchUp();
@@ -139,14 +102,6 @@ namespace UnityEngine
                 s.enabled = false;
                 s.time = 0f;
             }
-        }
-
-        public void Stop(string name)
-        {
-            AnimationState s = Find(name);
-            if (s == null) return;
-            s.enabled = false;
-            s.time = 0f;
         }
 
         // Applies the enabled states' pose at their current time; there is no pose here.
@@ -173,7 +128,7 @@ namespace UnityEngine
             {
                 if (!s.enabled) continue;
                 s.time += dt * s.speed;
-                WrapMode mode = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
+                WrapMode mode = s.wrapMode;
                 if ((mode == WrapMode.Once || mode == WrapMode.Default) && s.time >= s.length)
                 {
                     s.enabled = false;

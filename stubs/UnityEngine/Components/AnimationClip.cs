@@ -6,12 +6,10 @@ namespace UnityEngine
         public AnimationClip()
         {
             frameRate = 30f;
-            legacy = true;
         }
 
         public float length { get; set; }
         public float frameRate { get; set; }
         public WrapMode wrapMode { get; set; }
-        public bool legacy { get; set; }
     }
 }

@@ -6,13 +6,11 @@ namespace UnityEngine
         public AudioReverbZone()
         {
             minDistance = 10f;
-            maxDistance = 15f;
             reverbPreset = AudioReverbPreset.Generic;
             room = -1000;
         }
 
         public float minDistance { get; set; }
-        public float maxDistance { get; set; }
         public AudioReverbPreset reverbPreset { get; set; }
         public int room { get; set; }
     }

@@ -10,7 +10,6 @@ namespace UnityEngine
             fieldOfView = 60f;
             orthographicSize = 5f;
             nearClipPlane = 0.3f;
-            farClipPlane = 1000f;
             rect = new Rect(0f, 0f, 1f, 1f);
             clearFlags = CameraClearFlags.Skybox;
             backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
@@ -22,7 +21,6 @@ namespace UnityEngine
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; }
         public float nearClipPlane { get; set; }
-        public float farClipPlane { get; set; }
         public float depth { get; set; }
         public Rect rect { get; set; }
         public RenderTexture targetTexture { get; set; }
@@ -40,7 +38,7 @@ namespace UnityEngine
                 foreach (Camera c in Camera.FindObjectsOfType<Camera>())
                 {
                     if (!c.enabled) continue;
-                    if (c.CompareTag("MainCamera")) return c;
+                    if (c.gameObject.tag == "MainCamera") return c;
                     if (first == null) first = c;
                 }
                 return first;

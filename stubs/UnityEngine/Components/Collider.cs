@@ -11,11 +11,6 @@ namespace UnityEngine
         public bool enabled { get; set; }
         public bool isTrigger { get; set; }
 
-        public Rigidbody attachedRigidbody
-        {
-            get { return gameObject != null ? GetComponentInParent<Rigidbody>() : null; }
-        }
-
         // World-space box around the shape (position plus the shape's reach, scaled).
         public Bounds bounds
         {

@@ -17,14 +17,10 @@ namespace UnityEngine
             }
         }
 
-        public void SetVertexCount(int count) { positionCount = count; }
-
         public void SetPosition(int index, Vector3 position)
         {
             if (index >= m_Positions.Count) positionCount = index + 1;
             m_Positions[index] = position;
         }
-
-        public Vector3 GetPosition(int index) { return m_Positions[index]; }
     }
 }

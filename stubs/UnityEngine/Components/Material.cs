@@ -32,15 +32,11 @@ namespace UnityEngine
         public Shader shader { get; set; }
         public int renderQueue { get; set; }
 
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-
         // The blank shader declares no properties, so a property exists once a value was set on it.
         public bool HasProperty(string name)
         {
             return m_Floats.ContainsKey(name) || m_Colors.ContainsKey(name) || m_Vectors.ContainsKey(name) || m_Textures.ContainsKey(name);
         }
-        public bool HasProperty(int nameID) { return HasProperty(Shader.IDToProperty(nameID)); }
 
         public void SetFloat(string name, float value) { m_Floats[name] = value; }
         public void SetFloat(int nameID, float value) { SetFloat(Shader.IDToProperty(nameID), value); }
@@ -49,7 +45,6 @@ namespace UnityEngine
             float v;
             return m_Floats.TryGetValue(name, out v) ? v : 0f;
         }
-        public float GetFloat(int nameID) { return GetFloat(Shader.IDToProperty(nameID)); }
 
         public void SetColor(string name, Color value) { m_Colors[name] = value; }
         public void SetColor(int nameID, Color value) { SetColor(Shader.IDToProperty(nameID), value); }
@@ -61,28 +56,12 @@ namespace UnityEngine
             if (m_Vectors.TryGetValue(name, out vec)) return vec;
             return new Color(0f, 0f, 0f, 0f);
         }
-        public Color GetColor(int nameID) { return GetColor(Shader.IDToProperty(nameID)); }
 
         public void SetVector(string name, Vector4 value) { m_Vectors[name] = value; }
         public void SetVector(int nameID, Vector4 value) { SetVector(Shader.IDToProperty(nameID), value); }
-        public Vector4 GetVector(string name)
-        {
-            Vector4 v;
-            if (m_Vectors.TryGetValue(name, out v)) return v;
-            Color c;
-            if (m_Colors.TryGetValue(name, out c)) return c;
-            return Vector4.zero;
-        }
-        public Vector4 GetVector(int nameID) { return GetVector(Shader.IDToProperty(nameID)); }
 
         public void SetTexture(string name, Texture value) { m_Textures[name] = value; }
         public void SetTexture(int nameID, Texture value) { SetTexture(Shader.IDToProperty(nameID), value); }
-        public Texture GetTexture(string name)
-        {
-            Texture t;
-            return m_Textures.TryGetValue(name, out t) ? t : null;
-        }
-        public Texture GetTexture(int nameID) { return GetTexture(Shader.IDToProperty(nameID)); }
 
         public void EnableKeyword(string keyword) { m_Keywords.Add(keyword); }
         public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }

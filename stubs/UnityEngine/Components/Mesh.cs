@@ -1,8 +1,7 @@
-// Stand-in for the Unity engine: Mesh (a blank mesh asset with bounds).
+// Stand-in for the Unity engine: Mesh (a blank mesh asset).
 namespace UnityEngine
 {
     public class Mesh : Object
     {
-        public Bounds bounds { get; set; }
     }
 }

@@ -9,10 +9,6 @@ namespace UnityEngine
         {
             hit = new NavMeshHit();
             hit.position = sourcePosition;
-            hit.normal = Vector3.up;
-            hit.distance = 0f;
-            hit.mask = 1;
-            hit.hit = true;
             return true;
         }
 

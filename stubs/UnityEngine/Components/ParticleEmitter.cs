@@ -12,7 +12,6 @@ namespace UnityEngine
         public int particleCount { get { return 0; } }
 
         public void Emit() { }
-        public void Emit(int count) { }
         public void ClearParticles() { }
     }
 }

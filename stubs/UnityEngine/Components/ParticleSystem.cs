@@ -9,29 +9,20 @@ namespace UnityEngine
         float m_Mark;
         float m_PlaybackSpeed = 1f;
 
+        // Unity's defaults: a 5 s duration, particles living 5 s, no start delay.
+        const float Duration = 5f;
+        const float StartLifetime = 5f;
+
         public ParticleSystem()
         {
-            duration = 5f;
             loop = true;
-            playOnAwake = true;
             startSize = 1f;
             startSpeed = 5f;
-            startLifetime = 5f;
-            startColor = Color.white;
         }
 
-        public float duration { get; set; }
         public bool loop { get; set; }
-        public bool playOnAwake { get; set; }
-        public float startDelay { get; set; }
         public float startSize { get; set; }
         public float startSpeed { get; set; }
-        public float startLifetime { get; set; }
-        public float startRotation { get; set; }
-        public Color startColor { get; set; }
-        public float gravityModifier { get; set; }
-        public float emissionRate { get; set; }
-        public int maxParticles { get; set; }
 
         // Nothing is emitted here.
         public int particleCount { get { return 0; } }
@@ -46,27 +37,16 @@ namespace UnityEngine
             }
         }
 
-        public float time
-        {
-            get
-            {
-                Advance();
-                return loop || duration <= 0f ? (duration > 0f ? m_Elapsed % duration : 0f) : Mathf.Min(m_Elapsed, duration);
-            }
-        }
-
-        // A non-looping system stops once its delay, duration and last particle's lifetime have passed.
+        // A non-looping system stops once its duration and last particle's lifetime have passed.
         public bool isPlaying
         {
             get
             {
                 Advance();
-                if (m_Playing && !loop && m_Elapsed >= startDelay + duration + startLifetime) m_Playing = false;
+                if (m_Playing && !loop && m_Elapsed >= Duration + StartLifetime) m_Playing = false;
                 return m_Playing && !m_Paused;
             }
         }
-
-        public bool isStopped { get { return !isPlaying; } }
 
         void Advance()
         {
@@ -109,7 +89,7 @@ namespace UnityEngine
 
         internal override void OnAttached()
         {
-            if (playOnAwake) Play(false);
+            Play(false);
         }
     }
 }

@@ -7,8 +7,6 @@ namespace UnityEngine
     public static class Physics
     {
         public const int DefaultRaycastLayers = -5;
-        public const int AllLayers = -1;
-        public const int IgnoreRaycastLayer = 4;
 
         static readonly HashSet<long> s_ignored = new HashSet<long>();
         static Vector3 s_gravity = new Vector3(0f, -9.81f, 0f);
@@ -21,22 +19,6 @@ namespace UnityEngine
             return false;
         }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
-        {
-            return Raycast(origin, direction, out hitInfo, maxDistance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
-        {
-            return Raycast(origin, direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
-        {
-            RaycastHit hit;
-            return Raycast(origin, direction, out hit, maxDistance, layerMask);
-        }
-
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask);
@@ -45,11 +27,6 @@ namespace UnityEngine
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, DefaultRaycastLayers);
-        }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo)
-        {
-            return Raycast(ray.origin, ray.direction, out hitInfo, Mathf.Infinity, DefaultRaycastLayers);
         }
 
         public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance, int layerMask)
@@ -67,29 +44,18 @@ namespace UnityEngine
             return RaycastAll(ray.origin, ray.direction, maxDistance, layerMask);
         }
 
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
-        {
-            return RaycastAll(ray.origin, ray.direction, maxDistance, DefaultRaycastLayers);
-        }
-
         public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance, int layerMask)
         {
             return new RaycastHit[0];
         }
 
-        public static Collider[] OverlapSphere(Vector3 position, float radius)
-        {
-            return OverlapSphere(position, radius, AllLayers);
-        }
-
         // Enabled, non-trigger or trigger colliders on active objects whose reach meets the sphere.
-        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask)
+        public static Collider[] OverlapSphere(Vector3 position, float radius)
         {
             List<Collider> found = new List<Collider>();
             foreach (Collider c in Object.FindObjectsOfType<Collider>())
             {
                 if (!c.enabled) continue;
-                if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 Bounds b = c.bounds;
                 if (Vector3.Distance(b.center, position) <= radius + b.extents.x) found.Add(c);
             }
@@ -102,16 +68,6 @@ namespace UnityEngine
             if (collider1 == null || collider2 == null) return;
             long key = PairKey(collider1, collider2);
             if (ignore) s_ignored.Add(key); else s_ignored.Remove(key);
-        }
-
-        public static void IgnoreCollision(Collider collider1, Collider collider2)
-        {
-            IgnoreCollision(collider1, collider2, true);
-        }
-
-        public static bool GetIgnoreCollision(Collider collider1, Collider collider2)
-        {
-            return collider1 != null && collider2 != null && s_ignored.Contains(PairKey(collider1, collider2));
         }
 
         static long PairKey(Collider a, Collider b)

@@ -8,11 +8,7 @@ namespace UnityEngine
 
         public static int antiAliasing { get; set; }
 
-        public static int GetQualityLevel() { return s_level; }
-
-        public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
-
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges)
+        public static void SetQualityLevel(int index)
         {
             s_level = Mathf.Clamp(index, 0, s_names.Length - 1);
         }

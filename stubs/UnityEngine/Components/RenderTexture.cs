@@ -22,9 +22,6 @@ namespace UnityEngine
         public RenderTextureFormat format { get; set; }
         public int antiAliasing { get; set; }
 
-        public bool Create() { return true; }
-        public void Release() { }
-
         // Temporary targets are kept in a pool and reused when one of the same shape is free.
         public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format, RenderTextureReadWrite readWrite, int antiAliasing)
         {
@@ -40,16 +37,6 @@ namespace UnityEngine
             RenderTexture created = new RenderTexture(width, height, depthBuffer, format);
             created.antiAliasing = antiAliasing;
             return created;
-        }
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format)
-        {
-            return GetTemporary(width, height, depthBuffer, format, RenderTextureReadWrite.Default, 1);
-        }
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer)
-        {
-            return GetTemporary(width, height, depthBuffer, RenderTextureFormat.Default, RenderTextureReadWrite.Default, 1);
         }
 
         public static void ReleaseTemporary(RenderTexture temp)

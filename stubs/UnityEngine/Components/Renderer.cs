@@ -15,19 +15,10 @@ namespace UnityEngine
         }
 
         public bool enabled { get; set; }
-        public bool isVisible { get { return false; } }
-        public int sortingOrder { get; set; }
-        public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
         public Material material
         {
             get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-            set { SetFirst(value); }
-        }
-
-        public Material sharedMaterial
-        {
-            get { return material; }
             set { SetFirst(value); }
         }
 

@@ -7,26 +7,16 @@ namespace UnityEngine
         public Rigidbody()
         {
             useGravity = true;
-            mass = 1f;
         }
 
         public bool useGravity { get; set; }
         public bool isKinematic { get; set; }
-        public float mass { get; set; }
         public Vector3 velocity { get; set; }
 
-        public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-
-        public void AddForce(Vector3 force, ForceMode mode)
+        // A force over one fixed step, on a body of mass 1.
+        public void AddForce(Vector3 force)
         {
-            float m = mass > 0f ? mass : 1f;
-            switch (mode)
-            {
-                case ForceMode.Force: velocity += force * Time.fixedDeltaTime / m; break;
-                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
-                case ForceMode.Impulse: velocity += force / m; break;
-                default: velocity += force; break;
-            }
+            velocity += force * Time.fixedDeltaTime;
             PhysicsStepper.Ensure();
         }
 

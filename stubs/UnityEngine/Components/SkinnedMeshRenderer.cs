@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: SkinnedMeshRenderer (bones and mesh kept as set).
+// Stand-in for the Unity engine: SkinnedMeshRenderer (bones kept as set).
 namespace UnityEngine
 {
     public class SkinnedMeshRenderer : Renderer
@@ -12,6 +12,5 @@ namespace UnityEngine
         }
 
         public Transform rootBone { get; set; }
-        public Mesh sharedMesh { get; set; }
     }
 }

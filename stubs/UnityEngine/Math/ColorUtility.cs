@@ -47,12 +47,6 @@ namespace UnityEngine
             return false;
         }
 
-        public static string ToHtmlStringRGB(Color color)
-        {
-            Color32 c = color;
-            return string.Format("{0:X2}{1:X2}{2:X2}", c.r, c.g, c.b);
-        }
-
         public static string ToHtmlStringRGBA(Color color)
         {
             Color32 c = color;
