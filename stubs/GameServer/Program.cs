@@ -1,5 +1,6 @@
 // Stand-in for the game's server: the console program.
-//   dotnet run --project stubs/GameServer -- --port 5055 --data 002_PACKET/Resources [--relay-port 1997] [--verbose]
+//   dotnet run --project stubs/GameServer -- --port 5055 --data 002_PACKET/Resources [--relay-port N] [--verbose]
+// The relay/chat socket listens on 1997 unless told otherwise: the port the game's chat client connects to (RelayClient).
 // Serves until standard input closes or Ctrl+C.
 using System;
 using System.Threading;
@@ -9,7 +10,7 @@ internal static class Program
     private static int Main(string[] args)
     {
         int port = 5055;
-        int relayPort = -1;
+        int relayPort = 1997;
         string data = "002_PACKET/Resources";
         bool verbose = false;
         for (int i = 0; i < args.Length; ++i)
@@ -42,7 +43,7 @@ internal static class Program
 
         GameServer server = new GameServer();
         server.Verbose = verbose;
-        server.Start(port, data, relayPort >= 0 ? relayPort : (port == 0 ? 0 : port + 1));
+        server.Start(port, data, relayPort);
         Console.WriteLine("GameServer: http://127.0.0.1:" + server.Port + "/  relay/chat 127.0.0.1:" + server.RelayPort + "  data " + data);
 
         ManualResetEvent stop = new ManualResetEvent(false);
