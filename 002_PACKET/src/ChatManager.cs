@@ -30,6 +30,9 @@ public class ChatManager : MonoBehaviour
     // Kept so messages that came before a chat window registered can still be shown.
     public const int MAX_KEPT_MESSAGES = 100;
 
+    // ChatPacket.mode of a message said in the chat channel (30000 is a system line, 30003 party chat).
+    public const int MODE_CHANNEL = 30001;
+
     private RelayClient _chatClient = new RelayClient();
     private string _serverAddress = string.Empty;
     private SimulationManager.OnMessageHandler _messageHandler = null;
@@ -131,6 +134,30 @@ public class ChatManager : MonoBehaviour
         {
             _chatClient.JoinGuildChannel(guildId);
         }
+    }
+
+    /// <summary>
+    /// Sends a chat message (JSON of a ChatPacket) to everyone in the joined chat channel, the
+    /// sender included; it comes back through BroadcastMsg.
+    /// </summary>
+    public void SendMsg(PlayerKeyType guid, string name, string message, string imoticon)
+    {
+        if (!_chatClient.IsValidChannel())
+        {
+            GLog.Debug.LogWarning("ChatManager: not in a chat channel, message not sent");
+            return;
+        }
+
+        ChatPacket pkt = new ChatPacket();
+        pkt.mode = MODE_CHANNEL;
+        pkt.sendPlayer = (string)guid;
+        pkt.recvPlayer = (string)PlayerKeyType.DefaultValue;
+        pkt.name = string.Format("{0}[sub]({1})[/sub]", name, GameManager.instance.playerData.UserCode);
+        pkt.message = message;
+        pkt.imoticon = imoticon;
+        pkt.channel = _chatClient.GetChannel().ToString();
+
+        _chatClient.SendData(guid, JsonConvert.SerializeObject(pkt));
     }
 
     public void RegisterMessageHandler(SimulationManager.OnMessageHandler handler)

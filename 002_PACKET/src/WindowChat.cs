@@ -180,7 +180,15 @@ public class WindowChat : BaseSubWindow
             message = "@" + _friendName + " " + message;
         }
 
-        SimulationManager.instance.SendPartyMsg(playerData.guid, playerData.accountName, message, emoticon);
+        // Party chat goes through the nest relay; the rest through the chat server's channel.
+        if (_chatType == ChatType.PARTY)
+        {
+            SimulationManager.instance.SendPartyMsg(playerData.guid, playerData.accountName, message, emoticon);
+        }
+        else
+        {
+            ChatManager.instance.SendMsg(playerData.guid, playerData.accountName, message, emoticon);
+        }
     }
 
     void Update()
