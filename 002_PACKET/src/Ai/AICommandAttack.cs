@@ -1,5 +1,3 @@
-using UnityEngine;
-
 namespace Ai
 {
     /// <summary>
@@ -7,10 +5,9 @@ namespace Ai
     /// plays the attack animation; success when the animation ends, failure when out of range or
     /// cooling down.
     /// </summary>
-    public class AICommandAttack : AICommand
+    public class AICommandAttack : AICommandPlayAnimation
     {
         AttackAiData _aiData;
-        bool _attackStarted;
 
         public AICommandAttack()
         {
@@ -30,10 +27,7 @@ namespace Ai
 
         public override AiState StartCommand()
         {
-            base.StartCommand();
-            _attackStarted = false;
-
-            if (aiData.currentAiState != AiState.Running)
+            if (base.StartCommand() != AiState.Running)
                 return aiData.currentAiState;
 
             if (_actor.actorAi.Attack(_aiData) == false)
@@ -52,19 +46,10 @@ namespace Ai
                 }
 
                 if (_aiData.lookTarget)
-                {
-                    Vector3 direction = GameUtility.DirectionXZ(_actor.GetTargetTransform().position, _actor.transform.position);
-                    if (direction != Vector3.zero)
-                        _actor.transform.rotation = Quaternion.LookRotation(direction, Vector3.up);
-                }
+                    TurnToTarget();
             }
 
-            SetCollisionTriggerNIgnoreHit(_aiData.allCollisionTrigger, _aiData.unitCollisionTrigger, _aiData.ignoreHit);
-
-            _actor.actorController.SetMoveDirection(Vector3.zero);
-            _actor.actorController.SetAnimation(_aiData.aniKind, 0, 0.1f, 0, 0);
-            _actor.actorAi.SetCommandAnimationKind(_aiData.aniKind);
-            _attackStarted = true;
+            Play(_aiData.aniKind);
 
             AICool cool = new AICool();
             cool.attackData = _aiData;
@@ -74,44 +59,6 @@ namespace Ai
 
             StartCommandTransition(_aiData.trList);
             return aiData.currentAiState;
-        }
-
-        public override AiState UpdateCommand(float deltaTime)
-        {
-            base.UpdateCommand(deltaTime);
-
-            if (aiData.currentAiState != AiState.Running)
-                return aiData.currentAiState;
-
-            UpdateCommandTransition(_aiData.trList, deltaTime);
-            return aiData.currentAiState;
-        }
-
-        public override bool OnAnimationComplete(ActionKind inEndAni)
-        {
-            if (_attackStarted && inEndAni == _aiData.aniKind)
-            {
-                _attackStarted = false;
-                _actor.actorAi.ResetCommandAnimation();
-                if (aiData.currentAiState == AiState.Running)
-                    aiData.currentAiState = AiState.Success;
-            }
-            return false;
-        }
-
-        public override void SetPlayingHitAction()
-        {
-            if (_attackStarted)
-            {
-                _attackStarted = false;
-                _actor.actorAi.ResetCommandAnimation();
-            }
-        }
-
-        public override void EndCommand()
-        {
-            base.EndCommand();
-            ResetCollisionTriggerNIgnoreHit();
         }
     }
 }
