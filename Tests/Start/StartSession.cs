@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -63,6 +65,38 @@ namespace Tests.Start
             }
             Tap("MiniGame/2DRoot/Result_Fail/Window/BtnOk");
             Frames(100);
+        }
+
+        // The README's whole session: the mini-game, the intro's tap, then the village with its HUD, its arrival calls
+        // answered and the day's notice closed. Every job's test begins here.
+        public void ToVillage()
+        {
+            PlayThroughMiniGame();
+            Frames(300);
+            Tap("UI Root/Intro/Fade/Background");
+            Assert.True(FramesUntil(() => VillageBegun() && HudBegun(), 9000), "the village begins\n" + Tree());
+            string[] arrival = { "/new/neighbor/load", "/ranking/update/classes", "/mail/list" };
+            Assert.True(FramesUntil(() => !Overlay.instance.IsActiveLoadingIndicator()
+                && arrival.All(uri => ServerLog.ToString().Contains(uri)), 3000),
+                "the arrival calls are answered and the loading indicator goes off\n" + ServerLog);
+            Assert.True(FramesUntil(() => Player.Program.Find("Overlay/WebView/BtnClose") != null, 300), "the notice shows");
+            Tap("Overlay/WebView/BtnClose");
+        }
+
+        // VillageModeController.Start has run through: characters, NPCs, input and the neighbor load are done.
+        public static bool VillageBegun()
+        {
+            VillageModeController village = GameManager.instance.villageController;
+            return village != null && (bool)typeof(BaseModeController).GetField("_started",
+                BindingFlags.Instance | BindingFlags.NonPublic).GetValue(village);
+        }
+
+        // VillageHud.OnBeginVillageHud has run: the HUD follows the screen's orientation from then on.
+        public static bool HudBegun()
+        {
+            Delegate listeners = RotationManager.Instance.OnOrientationChanged;
+            return VillageHud.instance != null && listeners != null
+                && listeners.GetInvocationList().Any(d => ReferenceEquals(d.Target, VillageHud.instance));
         }
 
         // Frames as fast as the replies allow: the game waits for HTTP within frames, so each frame gives the network a moment.

@@ -60,6 +60,12 @@ internal sealed partial class Api
         _tables = tables;
         AddStartRoutes();
         AddJobRoutes();
+        AddQuestRoutes();
+        AddRealtimeRoutes();
+        AddItemRoutes();
+        AddShopRoutes();
+        AddRewardRoutes();
+        AddSocialRoutes();
     }
 
     private void On(string path, Func<Ctx, JObject> handler)
