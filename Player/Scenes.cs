@@ -15,6 +15,8 @@ namespace Player
     //     VillageHud instantiates
     //   M5_Create: Screen3D/Camera3D, and CharacterCreate carrying CreateCharacterScript, whose create button sends
     //     OnCreateCharacter to it (a UIButtonMessage, as NGUI scenes do)
+    // Buttons that a scene or prefab wired to its root script by the inspector (Buttons below) are wired as they are
+    // tapped or printed: the root script's object is found, the button made under it if blank, and given that message.
     public static class Scenes
     {
         public const string ScenarioOverlay = "UI/UIScenarioRoot";
@@ -30,6 +32,49 @@ namespace Player
             { "VillageHudScene", new[] { "Screen2D/VillageHud" } },
             { "M5_Create", new[] { "Screen3D/Camera3D", "CharacterCreate" } },
         };
+
+        // Root script, button path under its object, the method the button sends (with itself) to the script.
+        public static readonly string[][] Buttons =
+        {
+            // the village HUD's menu group (prefab UI/M4_UI/Hud/MainMenuButtonGroup)
+            new[] { "MainMenuButtonGroup", "Menu/ButtonCharCter", "OnCharacterMenu" },
+            new[] { "MainMenuButtonGroup", "Menu/ButtonItem", "OnItemMenu" },
+            new[] { "MainMenuButtonGroup", "Menu/ButtonFriend", "OnFriendMenu" },
+            new[] { "MainMenuButtonGroup", "Menu/ButtonGuild", "OnGuildMenu" },
+            // the character menu window
+            new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtonCharacter", "OnCharacterEquip" },
+            new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtonLeader", "OnChangeLeader" },
+            new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtonCreate", "OnClickCreateCharacter" },
+            // the creation scene (M5_Create): the class buttons and the customise rows' choices
+            new[] { "CreateCharacterScript", "CheckBoxGroup/Button_Worrior", "OnChangeCharacter" },
+            new[] { "CreateCharacterScript", "CheckBoxGroup/Button_Archer", "OnChangeCharacter" },
+            new[] { "CreateCharacterScript", "CheckBoxGroup/Button_Cleric", "OnChangeCharacter" },
+            new[] { "CreateCharacterScript", "CheckBoxGroup/Button_Sorceress", "OnChangeCharacter" },
+            new[] { "HairColor", "Choice0", "OnClickChoice" },
+            new[] { "HairColor", "Choice1", "OnClickChoice" },
+            new[] { "EyesColor", "Choice0", "OnClickChoice" },
+            new[] { "EyesColor", "Choice1", "OnClickChoice" },
+        };
+
+        // Wires the buttons of the Buttons list whose root script is on an active object.
+        public static void WireButtons()
+        {
+            foreach (MonoBehaviour script in Object.FindObjectsOfType<MonoBehaviour>())
+            {
+                if (!script.gameObject.activeInHierarchy) continue;
+                foreach (string[] button in Buttons)
+                {
+                    if (script.GetType().Name != button[0]) continue;
+                    Transform t = script.transform.Find(button[1]);
+                    if (t == null) continue;
+                    GameObject go = t.gameObject;
+                    if (go.GetComponents<UIButtonMessage>().Length > 0) continue;
+                    UIButtonMessage message = go.AddComponent<UIButtonMessage>();
+                    message.target = script.gameObject;
+                    message.functionName = button[2];
+                }
+            }
+        }
 
         // Subscribes once to the engine's scene-load notification (a second call changes nothing).
         public static void Install()

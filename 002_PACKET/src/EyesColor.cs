@@ -3,4 +3,8 @@
 /// </summary>
 public class EyesColor : CustomizeChoiceRow
 {
+    protected override CustomizingType customizingType
+    {
+        get { return CustomizingType.EyesColor; }
+    }
 }

@@ -3,4 +3,8 @@
 /// </summary>
 public class HairColor : CustomizeChoiceRow
 {
+    protected override CustomizingType customizingType
+    {
+        get { return CustomizingType.HairColor; }
+    }
 }

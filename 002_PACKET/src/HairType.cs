@@ -3,4 +3,8 @@
 /// </summary>
 public class HairType : CustomizeChoiceRow
 {
+    protected override CustomizingType customizingType
+    {
+        get { return CustomizingType.HairStyle; }
+    }
 }

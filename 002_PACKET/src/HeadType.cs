@@ -3,4 +3,8 @@
 /// </summary>
 public class HeadType : CustomizeChoiceRow
 {
+    protected override CustomizingType customizingType
+    {
+        get { return CustomizingType.EyesForm; }
+    }
 }

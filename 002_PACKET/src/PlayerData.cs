@@ -985,7 +985,7 @@ public class PlayerData
 	/// <summary>
 	/// Spawns the player's characters at the spawn point and returns the one the player controls.
 	/// In a mission that is the whole party (the leader controlled, the others on AI); elsewhere
-	/// the selected character alone.
+	/// the selected character (in the village with the others hidden beside it).
 	/// </summary>
 	public PlayerActor CreateCharacters(int teamId, Transform spawnTransform)
 	{
@@ -1062,7 +1062,21 @@ public class PlayerData
 			{
 				return null;
 			}
-			return SpawnCharacter(teamId, selected, leaderControllerType, string.Empty, spawnTransform, 0, true);
+			PlayerActor shown = SpawnCharacter(teamId, selected, leaderControllerType, string.Empty, spawnTransform, 0, true);
+			// In the village every character stands in the team, hidden but the selected one: the village waits
+			// for all of them, and a leader change (VillageModeController.ChangeMainCharacter) swaps the shown one.
+			if (GameManager.instance.currentGameMode == GameManager.GameMode.VILLAGE)
+			{
+				foreach (CharacterData other in characterDataList.FindAll(x => x != selected))
+				{
+					PlayerActor hidden = SpawnCharacter(teamId, other, CharacterControllerType.COMRADE, string.Empty, spawnTransform, 0, true);
+					if (hidden != null)
+					{
+						hidden.actorController.gameObject.SetActive(false);
+					}
+				}
+			}
+			return shown;
 		}
 
 		// The leader is the chosen leader when in the party, else whoever stands at position 0.

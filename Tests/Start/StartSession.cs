@@ -128,6 +128,32 @@ namespace Tests.Start
             Frames(1);
         }
 
+        // A typed command of the start program (a tap through it wires the buttons its scenes and prefabs wired).
+        public void Command(string line)
+        {
+            Player.Program.Run(line, TextWriter.Null);
+        }
+
+        // From the village, through the HUD's menu and the character menu's create button, creates a character of the
+        // class button (e.g. "Button_Archer") with the second hair and eye colour choices, and comes back to the village.
+        public void CreateCharacter(string classButton, string name)
+        {
+            Command("tap Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            Command("tap Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonCharCter");
+            Assert.True(FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowCharacterMenu") != null, 300), "the character menu opens\n" + Tree());
+            Command("tap Screen2D/WindowList/WindowCharacterMenu/MenuButtonList/Scroll View/Grid/ButtonCreate");
+            Assert.True(FramesUntil(() => Player.Program.Find("CharacterCreate/CharacterNameInput") != null, 900), "creation shows\n" + Tree());
+            Frames(30);
+            Command("tap CharacterCreate/CheckBoxGroup/" + classButton);
+            Command("tap CharacterCreate/color/Choice1");
+            Command("tap CharacterCreate/eyes/Choice1");
+            Command("type CharacterCreate/CharacterNameInput " + name);
+            Command("tap CharacterCreate/Anchor_Bottom/Button_Create");
+            Assert.True(FramesUntil(() => GameManager.instance.playerData.characterDataList.Exists(c => c.name == name)
+                && VillageBegun() && HudBegun(), 9000), "back in the village with " + name + "\n" + ServerLog);
+            Frames(60);
+        }
+
         public static string Tree()
         {
             var tree = new StringWriter();

@@ -80,7 +80,22 @@ internal sealed partial class Api
             o["NeighborDataList"] = new JArray();
             return o;
         });
-        OnPlayer("/ranking/update/classes", ctx => Ok());
+        // The village sends each character's class, level and attack/defence points; the server keeps the list as
+        // the player's class ranking entry.
+        OnPlayer("/ranking/update/classes", ctx =>
+        {
+            JArray list;
+            try
+            {
+                list = JArray.Parse(ctx.Form("ClassPointList"));
+            }
+            catch (Newtonsoft.Json.JsonReaderException)
+            {
+                return Error("Invalid ranking data");
+            }
+            ctx.Player.ClassPoints = list;
+            return Ok();
+        });
         OnPlayer("/player/ap", ctx =>
         {
             PlayerState p = ctx.Player;
@@ -319,6 +334,12 @@ internal sealed partial class Api
         {
             p.Created = true;
             p.Gold = 10000;
+            // A new account starts with full energy, capped as its level's AccountLvTable row says.
+            int maxAp;
+            if (_tables.MaxApByLevel.TryGetValue(p.AccountLevel, out maxAp))
+            {
+                p.AdventurePointMax = maxAp;
+            }
             p.AdventurePoint = p.AdventurePointMax;
             // No tutorial record yet: the game's own EventManager reads "[NONE]" as that.
             p.TutorialSteps = "[NONE]";
@@ -423,9 +444,18 @@ internal sealed partial class Api
     {
         PlayerState p = ctx.Player;
         PlayerState.Character c = p.FindCharacter(ctx.Form("GUID"));
+        if (ctx.Form("CharacterName").Trim().Length == 0)
+        {
+            return Error("Invalid character name");
+        }
         if (c == null)
         {
             int cls = NormalizeClass(ctx.FormInt("Class"));
+            // One character of each class (the game finds a player's character by its class).
+            if (p.Characters.Exists(other => other.Class == cls))
+            {
+                return Error("Class already created");
+            }
             if (!_tables.DefaultParts.ContainsKey(cls) && _tables.DefaultParts.Count > 0)
             {
                 return Error("Invalid class");

@@ -44,6 +44,8 @@ internal sealed class DataTables
     public readonly Dictionary<int, Row> Rewards = new Dictionary<int, Row>();
     /// <summary>Days between account name changes (GeneralSetting change_nickname_cooltime).</summary>
     public readonly int NicknameCoolDays;
+    // account: the energy (adventure point) cap of each account level (AccountLvTable: level, maxAp, ...)
+    public readonly Dictionary<int, int> MaxApByLevel = new Dictionary<int, int>();
 
     private readonly Dictionary<string, string[]> _manifest = new Dictionary<string, string[]>();
     private readonly string _folder;
@@ -97,6 +99,16 @@ internal sealed class DataTables
             if (row.Length > 2 && row[0] == "change_nickname_cooltime")
             {
                 int.TryParse(row[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out NicknameCoolDays);
+            }
+        }
+
+        // account: AccountLvTable rows (level, maxAp, rewardAP, maxFriend)
+        foreach (string[] row in ReadRows("AccountLvTable"))
+        {
+            int level, maxAp;
+            if (row.Length > 1 && int.TryParse(row[0], out level) && int.TryParse(row[1], out maxAp))
+            {
+                MaxApByLevel[level] = maxAp;
             }
         }
 

@@ -105,6 +105,9 @@ internal sealed class PlayerState
     public long ActiveQuestId;
     public int ActiveChapterId;
 
+    // account: the class ranking entry the village last sent (/ranking/update/classes)
+    public JArray ClassPoints = new JArray();
+
     public readonly List<Character> Characters = new List<Character>();
     public readonly List<Equipment> Equipments = new List<Equipment>();
     public readonly List<Item> Items = new List<Item>();

@@ -1,0 +1,125 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Start
+{
+    // The account's jobs from the README's start: the village hub, naming the account, creating characters and
+    // changing the leader, each driven by the typed commands of the start program.
+    public class AccountTests : IDisposable
+    {
+        private const string Hud = "Screen2D/VillageHud/VillageHud/TopUi/";
+        private const string NameBox = "Screen2D/WindowList/WindowChangeAccountName/InputBox/";
+        private readonly StartSession _session;
+
+        public AccountTests()
+        {
+            _session = new StartSession();
+        }
+
+        public void Dispose()
+        {
+            _session.Dispose();
+            VillageHud.ResetForLogout();
+        }
+
+        private static string Label(string path)
+        {
+            return Player.Program.Find(path).GetComponent<UILabel>().text;
+        }
+
+        [Fact]
+        public void VillageHudShowsTheAccountAndItsMenuButtonsOpenTheirWindows()
+        {
+            _session.ToVillage();
+            Assert.Equal("1", Label(Hud + "AccountInfo/LabelRank"));
+            Assert.Equal("10,000", Label(Hud + "MoneyBox/GoldBox/LabelGoldCount"));
+            Assert.Equal("55/55", Label(Hud + "MoneyBox/EnergyBox/LabelEnergyCount"));
+            Assert.Contains("/ranking/update/classes", _session.ServerLog.ToString());
+
+            _session.Command("tap Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            _session.Command("tap Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonItem");
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowItemMenu") != null, 300), StartSession.Tree());
+            _session.Command("tap Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            _session.Command("tap Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonFriend");
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowFriend") != null, 300), StartSession.Tree());
+        }
+
+        [Fact]
+        public void AccountNameIsRequiredTakenAndShownThenASecondChangeWaitsTheCoolTime()
+        {
+            _session.ToVillage();
+            _session.Command("tap " + Hud + "AccountInfo/BtnChangeAccountName");
+            _session.Command("tap " + NameBox + "Btn_Ok");
+            Assert.True(Player.Program.Find("Overlay/Toast") != null, "the toast asks for a name");
+            Assert.DoesNotContain("/player/changenickname", _session.ServerLog.ToString());
+
+            _session.Command("type " + NameBox + "Input_AccountName Aria");
+            _session.Command("tap " + NameBox + "Btn_Ok");
+            _session.Frames(10);
+            _session.Command("tap Screen2D/PopupList/PopupYesNo/button1");
+            Assert.True(_session.FramesUntil(() => Label(Hud + "AccountInfo/AccountNameBox/LabelAccountName") == "Aria", 600));
+
+            _session.Command("tap " + Hud + "AccountInfo/BtnChangeAccountName");
+            _session.Command("type " + NameBox + "Input_AccountName Brenna");
+            _session.Command("tap " + NameBox + "Btn_Ok");
+            _session.Frames(10);
+            _session.Command("tap Screen2D/PopupList/PopupYesNo/button1");
+            Assert.True(_session.FramesUntil(() => _session.ServerLog.ToString().Contains("change cool time"), 600));
+            _session.Frames(10);
+            Assert.Equal("Aria", GameManager.instance.playerData.accountName);
+            Assert.Equal("Aria", Label(Hud + "AccountInfo/AccountNameBox/LabelAccountName"));
+        }
+
+        [Fact]
+        public void TwoCharactersOfDifferentClassesAreCreatedWithTheirChosenLooks()
+        {
+            _session.ToVillage();
+            _session.CreateCharacter("Button_Worrior", "Brann");
+
+            // An empty name is refused where the create button checks it: nothing is sent.
+            _session.Command("tap Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            _session.Command("tap Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonCharCter");
+            _session.Command("tap Screen2D/WindowList/WindowCharacterMenu/MenuButtonList/Scroll View/Grid/ButtonCreate");
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("CharacterCreate/CharacterNameInput") != null, 900));
+            int sent = _session.ServerLog.ToString().Split("/character/create").Length;
+            _session.Command("tap CharacterCreate/Anchor_Bottom/Button_Create");
+            _session.Frames(30);
+            Assert.Equal(sent, _session.ServerLog.ToString().Split("/character/create").Length);
+            _session.Command("tap CharacterCreate/CheckBoxGroup/Button_Archer");
+            _session.Command("tap CharacterCreate/color/Choice1");
+            _session.Command("type CharacterCreate/CharacterNameInput Sela");
+            _session.Command("tap CharacterCreate/Anchor_Bottom/Button_Create");
+            Assert.True(_session.FramesUntil(() => StartSession.VillageBegun() && GameManager.instance.playerData.characterDataList.Count == 2, 9000));
+
+            CharacterData warrior = GameManager.instance.playerData.GetCharacterDataByClassType(CharacterClassType.WARRIOR);
+            CharacterData archer = GameManager.instance.playerData.GetCharacterDataByClassType(CharacterClassType.ARCHER);
+            Assert.Equal("Brann", warrior.name);
+            Assert.Equal("Sela", archer.name);
+            Assert.Equal("#C0A040FF", "#" + ColorUtility.ToHtmlStringRGBA(archer.hairColor1));
+            Assert.Equal("#40A040FF", "#" + ColorUtility.ToHtmlStringRGBA(warrior.eyeColor));
+        }
+
+        [Fact]
+        public void LeaderChangesFromTheHudPortraitAndTheVillageShowsTheNewLeader()
+        {
+            _session.ToVillage();
+            _session.CreateCharacter("Button_Worrior", "Brann");
+            _session.CreateCharacter("Button_Archer", "Sela");
+            CharacterData archer = GameManager.instance.playerData.GetCharacterDataByClassType(CharacterClassType.ARCHER);
+            Assert.NotEqual(archer.guid, GameManager.instance.playerData.mainCharacterGUID);
+
+            _session.Command("tap " + Hud + "AccountInfo/GaugeDecoBox/Button");
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowCharacterSelect/Window/Scroll View/Grid") != null, 300), StartSession.Tree());
+            string card = "Screen2D/WindowList/WindowCharacterSelect/Window/Scroll View/Grid/"
+                + string.Format("{0:000}", TableManager.instance.GetTable<CharacterTable>().GetCharacterCreateData(CharacterClassType.ARCHER).sortIndex);
+            _session.Command("tap " + card);
+            Assert.True(_session.FramesUntil(() => GameManager.instance.playerData.mainCharacterGUID == archer.guid
+                && GameManager.instance.currentGameModeController.teamManager.GetPlayerControllerActor().characterData.guid == archer.guid, 900), "the village shows the archer");
+            Assert.Contains("/new/character/selectleader", _session.ServerLog.ToString());
+            Assert.Equal("portrait_archer", Player.Program.Find(Hud + "AccountInfo/GaugeDecoBox/LeaderPortrait").GetComponent<UISprite>().spriteName);
+        }
+    }
+}
