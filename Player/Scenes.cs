@@ -12,12 +12,14 @@ namespace Player
     //     Screen3D/Game3D   - Game3D, CameraController.game3d (actors' effects go through it)
     //   VillageHudScene: Screen2D/VillageHud - VillageHud (VillageHud.instance), whose child VillageHud carries
     //     VillageHudUI; and the root script (ScenarioUIMgr) of the scenario overlay prefab UI/UIScenarioRoot that
-    //     VillageHud instantiates
+    //     VillageHud instantiates; the mode carousel (RightButton/MainbuttonList/Scroll View, MainMenuScrollView) with
+    //     its items Grid/Button_Quest, Button_Event, Button_Week, Button_Nest, Button_DarkLare, Button_Colosseum
     //   M5_Create: Screen3D/Camera3D, and CharacterCreate carrying CreateCharacterScript, whose create button sends
     //     OnCreateCharacter to it (a UIButtonMessage, as NGUI scenes do)
     public static class Scenes
     {
         public const string ScenarioOverlay = "UI/UIScenarioRoot";
+        public const string MainMenu = "Screen2D/VillageHud/VillageHud/RightButton/MainbuttonList/Scroll View";
 
         private static readonly string[] MapObjects = { "Screen3D/Camera3D", "Screen3D/Game3D" };
 
@@ -31,11 +33,34 @@ namespace Player
             { "M5_Create", new[] { "Screen3D/Camera3D", "CharacterCreate" } },
         };
 
-        // Subscribes once to the engine's scene-load notification (a second call changes nothing).
+        // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
+        //   the world map (portrait and landscape): a marker per season-1 chapter, named after the chapter's ID
+        //   a chapter's stage map (UI/M4_UI/StageInfo/ChapterN): a marker per stage, named after its area ID
+        public static readonly Dictionary<string, string[]> PrefabChildren = new Dictionary<string, string[]>
+        {
+            { "WindowWorldMap", new[] { "MapIllust/WorldMapBox/WorldMap01/1" } },
+            { "WindowWorldMapR", new[] { "MapIllust/WorldMapBox/WorldMap01/1" } },
+            { "Chapter1", new[] { "Stage/1", "Stage/2", "Stage/3" } },
+        };
+
+        // Subscribes once to the engine's scene-load and prefab notifications (a second call changes nothing).
         public static void Install()
         {
             SceneManager.sceneLoaded -= OnSceneLoaded;
             SceneManager.sceneLoaded += OnSceneLoaded;
+            EngineLoop.PrefabMade = OnPrefabMade;
+        }
+
+        private static void OnPrefabMade(string path, GameObject prefab)
+        {
+            string[] children;
+            if (PrefabChildren.TryGetValue(path.Substring(path.LastIndexOf('/') + 1), out children))
+            {
+                foreach (string child in children)
+                {
+                    prefab.transform.Find(child);
+                }
+            }
         }
 
         private static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
@@ -68,6 +93,17 @@ namespace Player
                 UIButtonMessage create = ui.transform.Find("Anchor_Bottom/Button_Create").gameObject.AddComponent<UIButtonMessage>();
                 create.target = ui;
                 create.functionName = "OnCreateCharacter";
+            }
+            if (scene.name == "VillageHudScene")
+            {
+                // The HUD's mode carousel: its grid holds one item per mode, named after MainMenuScrollView.BUTTON_TYPE,
+                // and its scroll view carries MainMenuScrollView, which wires each item's button as it wakes.
+                Transform menu = GameObject.Find(MainMenu).transform;
+                foreach (string item in System.Enum.GetNames(typeof(MainMenuScrollView.BUTTON_TYPE)))
+                {
+                    menu.Find("Grid/" + item + "/ButtonOn");
+                }
+                menu.GetComponent<MainMenuScrollView>();
             }
         }
     }

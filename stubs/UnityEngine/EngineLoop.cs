@@ -50,6 +50,10 @@ namespace UnityEngine
         /// <summary>True once Application.Quit was called.</summary>
         public static bool QuitRequested;
 
+        // Called as a prefab placeholder is made (its path and object), before its script is added: the player's part
+        // may give it the children that the game's code reads by name and the prefab held.
+        public static Action<string, GameObject> PrefabMade;
+
         private static int s_Downloads;
         private static readonly System.Threading.SemaphoreSlim s_DownloadSignal = new System.Threading.SemaphoreSlim(0);
 
