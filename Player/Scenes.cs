@@ -15,6 +15,7 @@ namespace Player
     //     VillageHud instantiates
     //   M5_Create: Screen3D/Camera3D, and CharacterCreate carrying CreateCharacterScript, whose create button sends
     //     OnCreateCharacter to it (a UIButtonMessage, as NGUI scenes do)
+    // Likewise a prefab (made as a placeholder) gets the buttons its inspector wired to its root script (PrefabButtons).
     public static class Scenes
     {
         public const string ScenarioOverlay = "UI/UIScenarioRoot";
@@ -31,11 +32,43 @@ namespace Player
             { "M5_Create", new[] { "Screen3D/Camera3D", "CharacterCreate" } },
         };
 
+        // Items: the buttons a prefab's inspector wired to its root script: prefab name -> (button path, method).
+        //   PopupCheat4QA: each row's get/level-up button sends its OnClick* to the popup.
+        public static readonly Dictionary<string, string[][]> PrefabButtons = new Dictionary<string, string[][]>
+        {
+            { "PopupCheat4QA", new[] {
+                new[] { "Window/MoneyDataCheat/Gold/BtnGet", "OnClickGetGold" },
+                new[] { "Window/MoneyDataCheat/Dia/BtnGet", "OnClickGetDia" },
+                new[] { "Window/MoneyDataCheat/AP/BtnGet", "OnClickGetAP" },
+                new[] { "Window/PlayerDataCheat/Account/BtnGet", "OnClickAccountLevelup" },
+                new[] { "Window/PlayerDataCheat/Character/BtnGet", "OnClickCharacterLevelup" },
+                new[] { "Window/PlayerDataCheat/SkillPoint/BtnGet", "OnClickGetSp" } } },
+        };
+
         // Subscribes once to the engine's scene-load notification (a second call changes nothing).
         public static void Install()
         {
             SceneManager.sceneLoaded -= OnSceneLoaded;
             SceneManager.sceneLoaded += OnSceneLoaded;
+            EngineLoop.PrefabMade = OnPrefabMade;
+        }
+
+        private static void OnPrefabMade(string path, GameObject prefab)
+        {
+            string[][] buttons;
+            if (!PrefabButtons.TryGetValue(prefab.name, out buttons)) return;
+            foreach (string[] button in buttons)
+            {
+                Wire(prefab.transform.Find(button[0]).gameObject, prefab, button[1]);
+            }
+        }
+
+        // A button that sends the method to the target (a UIButtonMessage, as NGUI scenes do).
+        private static void Wire(GameObject button, GameObject target, string method)
+        {
+            UIButtonMessage message = button.AddComponent<UIButtonMessage>();
+            message.target = target;
+            message.functionName = method;
         }
 
         private static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
@@ -60,6 +93,12 @@ namespace Player
             foreach (string path in paths)
             {
                 GameObject.Find(path);
+            }
+            if (scene.name == "VillageHudScene")
+            {
+                // Items: the top bar's QA button sends OnShowCheatPopup to its VillageDialog.
+                GameObject top = GameObject.Find("Screen2D/VillageHud/VillageHud/TopUi");
+                Wire(top.transform.Find("BtnCheat").gameObject, top, "OnShowCheatPopup");
             }
             if (scene.name == "M5_Create")
             {

@@ -138,6 +138,7 @@ public class PopupCheat4QA : BasePopup
 		int val = 0;
 		if( CheckInputValue( inputGold.value, out val ) )
 		{
+			MetaNetworkManager.SendCheatReward( OnRecvGetGold, "Gold", val );
 		}
 	}
 
@@ -170,6 +171,7 @@ public class PopupCheat4QA : BasePopup
 		int val = 0;
 		if( CheckInputValue( inputDia.value, out val ) )
 		{
+			MetaNetworkManager.SendCheatReward( OnRecvGetDia, "Cash", val );
 		}
 	}
 
@@ -198,6 +200,7 @@ public class PopupCheat4QA : BasePopup
 		int val = 0;
 		if( CheckInputValue( inputKey.value, out val ) )
 		{
+			MetaNetworkManager.SendCheatReward( OnRecvGetAP, "AdventurePoint", val );
 		}
 	}
 
@@ -226,6 +229,7 @@ public class PopupCheat4QA : BasePopup
 		int val = 0;
 		if( CheckInputValue( inputAccountLevel.value, out val ) )
 		{
+			MetaNetworkManager.SendCheatLevelupPlayer( OnRecvAccountLevelup, val );
 		}
 	}
 	
@@ -254,6 +258,7 @@ public class PopupCheat4QA : BasePopup
 		int val = 0;
 		if( CheckInputValue( inputCharacterLevel.value, out val ) )
 		{
+			MetaNetworkManager.SendCheatLevelupCharacter( OnRecvCharacterLevelup, GameManager.instance.playerData.GetSelectedCharacterData().guid, val );
 		}
 	}
 
@@ -286,6 +291,7 @@ public class PopupCheat4QA : BasePopup
 		int val = 0;
 		if( CheckInputValue( inputSp.value, out val ) )
 		{
+			MetaNetworkManager.SendCheatSkillPoint( OnRecSkillPoint, GameManager.instance.playerData.GetSelectedCharacterData().guid, val );
 		}
 	}
 

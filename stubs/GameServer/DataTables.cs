@@ -42,6 +42,10 @@ internal sealed class DataTables
     public readonly Dictionary<int, Row> EtcItems = new Dictionary<int, Row>();
     public readonly Dictionary<long, Row> Quests = new Dictionary<long, Row>();
     public readonly Dictionary<int, Row> Rewards = new Dictionary<int, Row>();
+    // ---- Items ----
+    /// <summary>LVXPTable rows by level: account exp and character exp needed to pass that level.</summary>
+    public readonly List<int[]> LevelExp = new List<int[]>();
+    // ---- end Items ----
     /// <summary>Days between account name changes (GeneralSetting change_nickname_cooltime).</summary>
     public readonly int NicknameCoolDays;
 
@@ -97,6 +101,16 @@ internal sealed class DataTables
             if (row.Length > 2 && row[0] == "change_nickname_cooltime")
             {
                 int.TryParse(row[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out NicknameCoolDays);
+            }
+        }
+
+        // Items: LVXPTable columns lvId, accountLv, accountExp, characterLv, characterExp.
+        foreach (string[] row in ReadRows("LVXPTable"))
+        {
+            int account, character;
+            if (row.Length > 4 && int.TryParse(row[2], out account) && int.TryParse(row[4], out character))
+            {
+                LevelExp.Add(new[] { account, character });
             }
         }
 
