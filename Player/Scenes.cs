@@ -32,8 +32,12 @@ namespace Player
             { "M5_Create", new[] { "Screen3D/Camera3D", "CharacterCreate" } },
         };
 
-        // Items: the buttons a prefab's inspector wired to its root script: prefab name -> (button path, method).
+        // Items: the buttons a prefab's inspector wired to a script: prefab name -> (button path, method[, path of the
+        // object whose script takes it, else the root]).
         //   PopupCheat4QA: each row's get/level-up button sends its OnClick* to the popup.
+        //   MainMenuButtonGroup: the folded menu's character and item buttons; WindowCharacterMenu: its equipment,
+        //   equipment-sale and etc-item buttons; WindowEquipInventory: its OK and its sale price box (the sale's
+        //   button); WindowCharacterEquip_New: the piece popup's lock toggle.
         public static readonly Dictionary<string, string[][]> PrefabButtons = new Dictionary<string, string[][]>
         {
             { "PopupCheat4QA", new[] {
@@ -43,6 +47,18 @@ namespace Player
                 new[] { "Window/PlayerDataCheat/Account/BtnGet", "OnClickAccountLevelup" },
                 new[] { "Window/PlayerDataCheat/Character/BtnGet", "OnClickCharacterLevelup" },
                 new[] { "Window/PlayerDataCheat/SkillPoint/BtnGet", "OnClickGetSp" } } },
+            { "MainMenuButtonGroup", new[] {
+                new[] { "Menu/ButtonCharCter", "OnCharacterMenu" },
+                new[] { "Menu/ButtonItem", "OnItemMenu" } } },
+            { "WindowCharacterMenu", new[] {
+                new[] { "MenuButtonList/Scroll View/Grid/ButtonCharacter", "OnCharacterEquip" },
+                new[] { "MenuButtonList/Scroll View/Grid/ButtonEquipInventory", "OnEquipSell" },
+                new[] { "MenuButtonList/Scroll View/Grid/ButtonEtcInventory", "OnEtcSell" } } },
+            { "WindowEquipInventory", new[] {
+                new[] { "Button/ButtonOk", "OnOkButton" },
+                new[] { "Button/SellPriceBox", "OnOkButton" } } },
+            { "WindowCharacterEquip_New", new[] {
+                new[] { "EquipInventoryBox/PopEquipInfoR/Window/ItemLock", "OnEquipLock", "EquipInventoryBox/PopEquipInfoR" } } },
         };
 
         // Subscribes once to the engine's scene-load notification (a second call changes nothing).
@@ -50,16 +66,18 @@ namespace Player
         {
             SceneManager.sceneLoaded -= OnSceneLoaded;
             SceneManager.sceneLoaded += OnSceneLoaded;
-            EngineLoop.PrefabMade = OnPrefabMade;
+            EngineLoop.PrefabMade -= WirePrefabButtons;
+            EngineLoop.PrefabMade += WirePrefabButtons;
         }
 
-        private static void OnPrefabMade(string path, GameObject prefab)
+        private static void WirePrefabButtons(string path, GameObject prefab)
         {
             string[][] buttons;
             if (!PrefabButtons.TryGetValue(prefab.name, out buttons)) return;
             foreach (string[] button in buttons)
             {
-                Wire(prefab.transform.Find(button[0]).gameObject, prefab, button[1]);
+                GameObject target = button.Length > 2 ? prefab.transform.Find(button[2]).gameObject : prefab;
+                Wire(prefab.transform.Find(button[0]).gameObject, target, button[1]);
             }
         }
 

@@ -219,6 +219,8 @@ public class CreateCharacterScript : MonoBehaviour
         Overlay.instance.DeactivateLoadingIndicatorReq(req);
         PktCreateCharacter retPacket = (PktCreateCharacter)req;
         GameManager.instance.playerData.AddCharacterData(retPacket.response);
+        // The reply names the new character's starting gear by key only; the account is read again so the inventory holds it.
+        GameManager.instance.playerData.LoadPlayer();
 
         TableManager.instance.GetTable<QuestTable>().UpdateQuestProcess(false);
 

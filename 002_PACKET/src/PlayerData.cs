@@ -1163,6 +1163,12 @@ public class PlayerData
 			return;
 		}
 		int index = inventoryEquipItemList.FindIndex(x => x.guid == equipData.guid);
+		if (index >= 0 && equipData.count <= 0)
+		{
+			// A piece the server sends back with no count left is gone (sold or broken).
+			inventoryEquipItemList.RemoveAt(index);
+			return;
+		}
 		if (index >= 0)
 		{
 			CopyEquipFlags(inventoryEquipItemList[index], equipData);

@@ -866,8 +866,9 @@ public class SoundManager : MonoBehaviour
 			}
 			else
 			{
+				uiSoundInfo = uiSoundInfos.Find(x => x.name == soundName);
 				AudioClip clip = jRes.LoadData_Sound <AudioClip> (soundName);
-				if(null != clip)
+				if(null != clip && uiSoundInfo != null)
 				{
 					actPlayUISound(clip);
 				}

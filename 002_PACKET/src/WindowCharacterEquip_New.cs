@@ -68,6 +68,11 @@ public class WindowCharacterEquip_New : BaseMainWindow
     public override void OnEnterWindow(E_MAIN_WINDOW_ID prevWindowID)
     {
         Init(null);
+        if (_inventoryBox != null)
+        {
+            // The list of every class's pieces, the selected character's set taken as the working set.
+            _inventoryBox.SetEquipInventoryItem(WindowSort.FilterCharacterClassType_ALL);
+        }
         RefreshCharacterWindow(INVENTORY_TYPE.EQUIP);
     }
 

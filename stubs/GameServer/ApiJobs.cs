@@ -552,7 +552,9 @@ internal sealed partial class Api
                 gold += row.Int("SellingPrice");
             }
             p.Equipments.Remove(e);
-            list.Add(PlayerState.EquipmentJson(e));
+            JObject gone = PlayerState.EquipmentJson(e);
+            gone["_count"] = 0; // Items: a sold piece comes back with no count left (the client drops it)
+            list.Add(gone);
         }
         p.Gold += gold;
         JObject o = Ok();

@@ -50,8 +50,9 @@ namespace UnityEngine
         /// <summary>True once Application.Quit was called.</summary>
         public static bool QuitRequested;
 
-        /// <summary>Called with each prefab placeholder made (its asset path), so the player can give it what its prefab wired.</summary>
-        public static System.Action<string, GameObject> PrefabMade;
+        // Called as a prefab placeholder is made (its path and object), before its script is added: the player's part
+        // may give it the children that the game's code reads by name and the prefab held.
+        public static Action<string, GameObject> PrefabMade;
 
         private static int s_Downloads;
         private static readonly System.Threading.SemaphoreSlim s_DownloadSignal = new System.Threading.SemaphoreSlim(0);

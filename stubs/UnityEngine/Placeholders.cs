@@ -32,14 +32,14 @@ namespace UnityEngine
             string name = LastPart(path);
             GameObject go = new GameObject(name, true);
             go.m_IsPlaceholder = true;
+            if (EngineLoop.PrefabMade != null)
+            {
+                EngineLoop.PrefabMade(path, go);
+            }
             Type script = ScriptFor(path);
             if (!OnCallStack(script))
             {
                 AddScript(go, script);
-            }
-            if (EngineLoop.PrefabMade != null)
-            {
-                EngineLoop.PrefabMade(path, go);
             }
             return go;
         }
