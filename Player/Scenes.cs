@@ -35,9 +35,25 @@ namespace Player
             { "M5_Create", new[] { "Screen3D/Camera3D", "CharacterCreate" } },
         };
 
-        // Root script, button path under its object, the method the button sends (with itself) to the script.
+        // Root script, button path under its object, the method the button sends (with itself) to the script[, the path
+        // under the script's object of the object that takes it, where not the script's own].
         public static readonly string[][] Buttons =
         {
+            // the village HUD's top bar: the QA button
+            new[] { "VillageDialog", "BtnCheat", "OnShowCheatPopup" },
+            // the QA cheat popup: each row's get/level-up button
+            new[] { "PopupCheat4QA", "Window/MoneyDataCheat/Gold/BtnGet", "OnClickGetGold" },
+            new[] { "PopupCheat4QA", "Window/MoneyDataCheat/Dia/BtnGet", "OnClickGetDia" },
+            new[] { "PopupCheat4QA", "Window/MoneyDataCheat/AP/BtnGet", "OnClickGetAP" },
+            new[] { "PopupCheat4QA", "Window/PlayerDataCheat/Account/BtnGet", "OnClickAccountLevelup" },
+            new[] { "PopupCheat4QA", "Window/PlayerDataCheat/Character/BtnGet", "OnClickCharacterLevelup" },
+            new[] { "PopupCheat4QA", "Window/PlayerDataCheat/SkillPoint/BtnGet", "OnClickGetSp" },
+            // the item windows: equipment sale (its OK and its price box), the piece popup's lock toggle
+            new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtonEquipInventory", "OnEquipSell" },
+            new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtonEtcInventory", "OnEtcSell" },
+            new[] { "WindowInventory", "Button/ButtonOk", "OnOkButton" },
+            new[] { "WindowInventory", "Button/SellPriceBox", "OnOkButton" },
+            new[] { "WindowCharacterEquip_New", "EquipInventoryBox/PopEquipInfoR/Window/ItemLock", "OnEquipLock", "EquipInventoryBox/PopEquipInfoR" },
             // the village HUD's menu group (prefab UI/M4_UI/Hud/MainMenuButtonGroup)
             new[] { "MainMenuButtonGroup", "Menu/ButtonCharCter", "OnCharacterMenu" },
             new[] { "MainMenuButtonGroup", "Menu/ButtonItem", "OnItemMenu" },
@@ -72,7 +88,7 @@ namespace Player
                     GameObject go = t.gameObject;
                     if (go.GetComponents<UIButtonMessage>().Length > 0) continue;
                     UIButtonMessage message = go.AddComponent<UIButtonMessage>();
-                    message.target = script.gameObject;
+                    message.target = button.Length > 3 ? script.transform.Find(button[3]).gameObject : script.gameObject;
                     message.functionName = button[2];
                 }
             }

@@ -122,6 +122,7 @@ namespace Tests.Start
 
         public void Tap(string path)
         {
+            Player.Scenes.WireButtons();
             GameObject target = Player.Program.Find(path);
             Assert.True(target != null, "no object at " + path + "\n" + Tree());
             UICamera.Tap(target);
