@@ -18,6 +18,12 @@ namespace Tests.Start
         public readonly StringWriter Log = new StringWriter();
         public readonly StringWriter ServerLog = new StringWriter();
 
+        /// <summary>The server stand-in's HTTP port (another player's client calls it too).</summary>
+        public int ServerPort
+        {
+            get { return _server.Port; }
+        }
+
         public StartSession()
         {
             // The game finds its server through BuildSettings: a copy of the data names this test's server.

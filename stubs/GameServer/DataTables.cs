@@ -44,6 +44,9 @@ internal sealed class DataTables
     public readonly Dictionary<int, Row> Rewards = new Dictionary<int, Row>();
     /// <summary>Days between account name changes (GeneralSetting change_nickname_cooltime).</summary>
     public readonly int NicknameCoolDays;
+    // realtime: PVP tiers (PvpRankData, in file order) and the seeded PVP rivals (PvpBotTable).
+    public readonly List<Row> PvpRanks = new List<Row>();
+    public readonly List<Row> PvpBots = new List<Row>();
 
     private readonly Dictionary<string, string[]> _manifest = new Dictionary<string, string[]>();
     private readonly string _folder;
@@ -116,6 +119,9 @@ internal sealed class DataTables
         {
             Rewards[r.Int("RewardID")] = r;
         }
+        // realtime
+        PvpRanks.AddRange(Named("PvpRankTable", "PvpRankData"));
+        PvpBots.AddRange(Named("PvpBotTable", "PvpBotTable"));
     }
 
     /// <summary>

@@ -111,6 +111,14 @@ internal sealed class PlayerState
     public readonly List<Mail> Mails = new List<Mail>();
     public readonly Dictionary<long, ClearedQuest> ClearedQuests = new Dictionary<long, ClearedQuest>();
 
+    // ---- realtime: rankings and PVP ----
+    /// <summary>Attack and defence points per character GUID, as the village reports them (/ranking/update/classes).</summary>
+    public readonly Dictionary<string, long[]> ClassPoints = new Dictionary<string, long[]>();
+    /// <summary>PVP record: battle point (-1 until the first PVP call gives the starting point), battles, wins.</summary>
+    public int PvpBattlePoint = -1;
+    public int PvpBattleCount;
+    public int PvpWinCount;
+
     private long _nextKey = 1;
 
     public PlayerState(string userId, long number)
