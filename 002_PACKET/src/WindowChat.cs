@@ -25,6 +25,7 @@ public class WindowChat : BaseSubWindow
     private UILabel _logLabel;
     private UIInput _input;
     private UILabel _chatTypeLabel;
+    private EmoticonWindow _emoticonWindow;
 
     private ChatType _chatType = ChatType.ALL;
     private string _friendName = string.Empty;
@@ -59,6 +60,11 @@ public class WindowChat : BaseSubWindow
         EventDelegate.Set(close.onClick, HideWindowChat);
         UIButton bar = transform.Find("ChatBar").GetComponent<UIButton>();
         EventDelegate.Set(bar.onClick, ShowChattingWindow);
+        // The emoticon button shows or hides the emoticon sets; a tapped emoticon is sent (SendEmoticon).
+        _emoticonWindow = transform.Find("ChattingWindow/EmoticonWindow").GetComponent<EmoticonWindow>();
+        _emoticonWindow.gameObject.SetActive(false);
+        UIButton emoticon = transform.Find("ChattingWindow/BtnEmoticon").GetComponent<UIButton>();
+        EventDelegate.Set(emoticon.onClick, _emoticonWindow.Show);
         _chattingWindow.SetActive(false);
     }
 

@@ -25,13 +25,19 @@ namespace Tests.Start
         }
 
         public StartSession()
+            : this(0)
+        {
+        }
+
+        // relayPort: the relay/chat socket's port (0: a free one; the game's chat client dials 1997).
+        public StartSession(int relayPort)
         {
             // The game finds its server through BuildSettings: a copy of the data names this test's server.
             string data = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
             CopyTree(Path.Combine(AppContext.BaseDirectory, "Resources"), data);
             Console.SetOut(TextWriter.Synchronized(ServerLog));
             _server.Verbose = true; // each request it serves, on the console
-            _server.Start(0, data);
+            _server.Start(0, data, relayPort);
             File.WriteAllText(Path.Combine(data, "Settings", "BuildSettings.txt"),
                 "localeType: INT\nbaseHost: http://127.0.0.1:" + _server.Port + "\nrelayHost: 127.0.0.1\nrelayGameHost: 127.0.0.1\n");
             EngineLoop.Reset();
