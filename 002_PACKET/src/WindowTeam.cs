@@ -819,9 +819,9 @@ public class WindowTeam : BaseUtilWindow
 
         List<CharacterKeyType> cskT = tempList;
 
-        // The NONE state sends a tier test start, and the Match state starts a fight against the
-        // selected target. In any other state, no request is sent.
-        if (ColosseumManager.Instance.currColosseumState == ColosseumState.NONE)
+        // The tier test (Batch) state sends a tier test start, and the Match state starts a fight
+        // against the selected target. In any other state, no request is sent.
+        if (ColosseumManager.Instance.currColosseumState == ColosseumState.Batch)
         {
             MetaNetworkManager.SendPvpTierTestStart(OnRecvPvpTierTestStart, cskT);
         }

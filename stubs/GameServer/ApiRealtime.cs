@@ -4,6 +4,14 @@
 // ranking window shows (attack x defence / 10000), then by level. The PVP ranking orders the
 // players' PVP records and the rivals seeded from PvpBotTable by battle point; a record's grade is
 // the PvpRankTable tier (colosseum 1) whose MinBattlePoint it has reached.
+// PVP colosseum (colosseum 1 of ColosseumTable): a player first plays the tier test, as many battles
+// as the colosseum window has result slots (5), each against the nearest opponent; then ranked
+// matches against the MatchPvpListCount opponents offered, renewed free once PvpListUpdateCoolTime
+// minutes have passed since the last renewal, else for PvpListUpdateCostCount dia. Opponents are
+// the other players who have characters and the PvpBotTable rivals, whose team is the first
+// PartyMemberLimit classes of CharacterTable in their starting equipment; they are offered nearest
+// in battle point first. A battle moves the player's battle point by the plainest fixed rule, a win
+// +20 and a loss -10 (never below 0); the opponent's record stays as it is.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -11,6 +19,11 @@ using Newtonsoft.Json.Linq;
 internal sealed partial class Api
 {
     private const int ColosseumId = 1;
+    private const int TierTestBattles = 5;
+    private const int WinPoint = 20;
+    private const int LosePoint = 10;
+
+    private List<PlayerState> _pvpBots;
 
     private sealed class ClassRecord
     {
@@ -27,7 +40,7 @@ internal sealed partial class Api
 
     private sealed class PvpRecord
     {
-        public PlayerState Player;   // null for a seeded rival
+        public PlayerState Player;
         public string UserId;
         public string Guid;
         public string Name;
@@ -88,6 +101,134 @@ internal sealed partial class Api
                 list.Add(NeighborJson(p, p.FindCharacter(ctx.Form("CharacterGUID"))));
             }
             o["NeighborDataList"] = list;
+            return o;
+        });
+        OnPlayer("/pvp/status", ctx =>
+        {
+            JObject o = Ok();
+            o["PvPStatus"] = ctx.Player.TierTestResults.Count < TierTestBattles ? "Batch" : "Match";
+            o["NextSeasonOffDate"] = Time(DateTime.UtcNow.Date.AddDays(7));
+            o["CalculateStart"] = Time(DateTime.UtcNow.Date.AddDays(7));
+            o["CalculateEnd"] = Time(DateTime.UtcNow.Date.AddDays(8));
+            return o;
+        });
+        OnPlayer("/pvp/tiertest/info", ctx =>
+        {
+            PlayerState p = ctx.Player;
+            JObject o = Ok();
+            o["NeedTest"] = p.TierTestResults.Count < TierTestBattles;
+            o["BattleHistory"] = new JArray(p.TierTestResults);
+            List<PlayerState> opponents = Opponents(p, 1);
+            p.PvpTarget = opponents.Count > 0 ? opponents[0].UserId : null;
+            o["NextTarget"] = opponents.Count > 0 ? TargetJson(opponents[0]) : null;
+            return o;
+        });
+        OnPlayer("/pvp/tiertest/start", ctx =>
+        {
+            PlayerState target = FindPvpPlayer(ctx.Player.PvpTarget);
+            string err = ctx.Player.TierTestResults.Count >= TierTestBattles ? "the tier test is over"
+                : target == null ? "no opponent" : CheckTeam(ctx);
+            if (err != null)
+            {
+                return Error(err);
+            }
+            JObject o = Ok();
+            o["PartyData"] = TargetJson(target);
+            return o;
+        });
+        OnPlayer("/pvp/tiertest/clear", ctx =>
+        {
+            PlayerState p = ctx.Player;
+            PlayerState target = FindPvpPlayer(p.PvpTarget);
+            if (p.TierTestResults.Count >= TierTestBattles || target == null)
+            {
+                return Error("the tier test is over");
+            }
+            bool win = ctx.Form("BattleResult") == "WIN";
+            p.TierTestResults.Add(win);
+            RecordBattle(p, target, win);
+            p.PvpTarget = null;
+            return Ok();
+        });
+        OnPlayer("/pvp/getmyinfo", ctx =>
+        {
+            PlayerState p = ctx.Player;
+            if (p.PvpTargets.Count == 0)
+            {
+                RenewTargets(p);
+            }
+            JObject o = Ok();
+            AddMyPvpJson(p, o);
+            JArray history = new JArray();
+            foreach (JObject h in p.PvpHistory)
+            {
+                history.Add(h);
+            }
+            o["LastHIstory"] = history;
+            o["TargetPlayerData"] = TargetsJson(p);
+            return o;
+        });
+        OnPlayer("/pvp/target/renew", ctx =>
+        {
+            PlayerState p = ctx.Player;
+            DateTime next = NextRenew(p);
+            if (DateTime.UtcNow < next)
+            {
+                int cost = Colosseum().Int("PvpListUpdateCostCount");
+                if (ctx.Form("UseCash") != "True")
+                {
+                    return Error("renew cool time");
+                }
+                if (p.Cash + p.FreeCash < cost)
+                {
+                    return Error("not enough cash");
+                }
+                // Free dia first, then paid.
+                int free = Math.Min(p.FreeCash, cost);
+                p.FreeCash -= free;
+                p.Cash -= cost - free;
+            }
+            RenewTargets(p);
+            JObject o = Ok();
+            o["LastRenewDate"] = Time(p.PvpLastRenew);
+            o["NextRenewDate"] = Time(NextRenew(p));
+            o["Cash"] = p.Cash;
+            o["Free_Cash"] = p.FreeCash;
+            o["TargetPlayerData"] = TargetsJson(p);
+            return o;
+        });
+        OnPlayer("/pvp/start", ctx =>
+        {
+            PlayerState p = ctx.Player;
+            string targetId = ctx.Form("TargetID");
+            PlayerState target = p.PvpTargets.Contains(targetId) ? FindPvpPlayer(targetId) : null;
+            string err = p.TierTestResults.Count < TierTestBattles ? "the tier test comes first"
+                : target == null ? "not an offered opponent" : CheckTeam(ctx);
+            if (err != null)
+            {
+                return Error(err);
+            }
+            p.PvpTarget = targetId;
+            p.PvpKey = Guid.NewGuid().ToString("N");
+            JObject o = Ok();
+            o["PVPKey"] = p.PvpKey;
+            o["PartyData"] = TargetJson(target);
+            return o;
+        });
+        OnPlayer("/pvp/end", ctx =>
+        {
+            PlayerState p = ctx.Player;
+            PlayerState target = FindPvpPlayer(p.PvpTarget);
+            if (p.PvpKey == null || ctx.Form("PVPKey") != p.PvpKey || ctx.Form("TargetID") != p.PvpTarget || target == null)
+            {
+                return Error("no such battle");
+            }
+            RecordBattle(p, target, ctx.Form("BattleResult") == "WIN");
+            p.PvpKey = null;
+            JObject o = p.MyDataJson();
+            AddMyPvpJson(p, o);
+            o["RewardData"] = new JArray();
+            o["RewardRawData"] = new JArray();
             return o;
         });
         OnPlayer("/pvp/ranking/top", ctx =>
@@ -216,12 +357,16 @@ internal sealed partial class Api
     private List<PvpRecord> PvpRecords(PlayerState asking)
     {
         List<PvpRecord> records = new List<PvpRecord>();
+        List<PlayerState> all = new List<PlayerState>(PvpBots());
         foreach (PlayerState p in _players.Values)
         {
-            if (!p.Created || (string.IsNullOrEmpty(p.AccountName) && p != asking))
+            if (p.Created && (!string.IsNullOrEmpty(p.AccountName) || p == asking))
             {
-                continue;
+                all.Add(p);
             }
+        }
+        foreach (PlayerState p in all)
+        {
             PvpRecord r = new PvpRecord { Player = p, UserId = p.UserId, Guid = p.Guid, Name = p.AccountName, UserCode = p.UserCode };
             r.BattlePoint = PvpPoint(p);
             r.BattleCount = p.PvpBattleCount;
@@ -232,15 +377,193 @@ internal sealed partial class Api
             }
             records.Add(r);
         }
-        foreach (DataTables.Row b in _tables.PvpBots)
-        {
-            PvpRecord r = new PvpRecord { UserId = "bot" + b.Str("UniqueID"), Guid = b.Str("UniqueID"), Name = b.Str("BotNameString") };
-            r.UserCode = r.UserId;
-            r.BattlePoint = b.Int("BotDataBattlePoint");
-            records.Add(r);
-        }
         records.Sort((a, b) => b.BattlePoint.CompareTo(a.BattlePoint));
         return records;
+    }
+
+    private DataTables.Row Colosseum()
+    {
+        DataTables.Row row = _tables.Colosseums.Find(r => r.Int("ColosseumID") == ColosseumId);
+        return row ?? new DataTables.Row(new Dictionary<string, string>());
+    }
+
+    /// <summary>The PvpBotTable rivals as players: a name, a battle point and a team in starting equipment.</summary>
+    private List<PlayerState> PvpBots()
+    {
+        if (_pvpBots != null)
+        {
+            return _pvpBots;
+        }
+        _pvpBots = new List<PlayerState>();
+        List<int> classes = new List<int>(_tables.DefaultParts.Keys);
+        classes.Sort();
+        int teamSize = Math.Min(classes.Count, Math.Max(1, Colosseum().Int("PartyMemberLimit")));
+        foreach (DataTables.Row b in _tables.PvpBots)
+        {
+            PlayerState bot = new PlayerState("bot" + b.Str("UniqueID"), b.Int("UniqueID"));
+            bot.Created = true;
+            bot.AccountName = b.Str("BotNameString");
+            bot.PvpBattlePoint = b.Int("BotDataBattlePoint");
+            for (int i = 0; i < teamSize; ++i)
+            {
+                PlayerState.Character c = new PlayerState.Character();
+                c.Guid = bot.NewKey();
+                c.Class = classes[i];
+                c.Name = bot.AccountName;
+                c.PartyPos = i;
+                bot.Characters.Add(c);
+                foreach (int id in _tables.DefaultParts[classes[i]])
+                {
+                    PlayerState.Equipment e = bot.AddEquipment(id);
+                    e.CharacterGuid = c.Guid;
+                    c.EquipSets[0][_tables.SlotOf(id)] = e.Guid;
+                }
+            }
+            _pvpBots.Add(bot);
+        }
+        return _pvpBots;
+    }
+
+    private PlayerState FindPvpPlayer(string userId)
+    {
+        PlayerState p;
+        if (userId == null)
+        {
+            return null;
+        }
+        return _players.TryGetValue(userId, out p) ? p : PvpBots().Find(b => b.UserId == userId);
+    }
+
+    /// <summary>Up to count opponents for the player: other players with characters and the rivals, nearest in battle point first.</summary>
+    private List<PlayerState> Opponents(PlayerState p, int count)
+    {
+        List<PlayerState> all = new List<PlayerState>(PvpBots());
+        foreach (PlayerState other in _players.Values)
+        {
+            if (other != p && other.Characters.Count > 0)
+            {
+                all.Add(other);
+            }
+        }
+        int mine = PvpPoint(p);
+        all.Sort((a, b) => Math.Abs(PvpPoint(a) - mine).CompareTo(Math.Abs(PvpPoint(b) - mine)));
+        return all.GetRange(0, Math.Min(count, all.Count));
+    }
+
+    private void RenewTargets(PlayerState p)
+    {
+        // A renewal offers the nearest opponents that were not offered last time, topped up with the nearest ones.
+        int count = Math.Max(1, Colosseum().Int("MatchPvpListCount"));
+        List<PlayerState> all = Opponents(p, int.MaxValue);
+        List<PlayerState> fresh = all.FindAll(o => !p.PvpTargets.Contains(o.UserId));
+        fresh.AddRange(all.FindAll(o => p.PvpTargets.Contains(o.UserId)));
+        p.PvpTargets.Clear();
+        foreach (PlayerState o in fresh.GetRange(0, Math.Min(count, fresh.Count)))
+        {
+            p.PvpTargets.Add(o.UserId);
+        }
+        p.PvpLastRenew = DateTime.UtcNow;
+    }
+
+    private DateTime NextRenew(PlayerState p)
+    {
+        return p.PvpLastRenew == DateTime.MinValue ? DateTime.UtcNow : p.PvpLastRenew.AddMinutes(Colosseum().Int("PvpListUpdateCoolTime"));
+    }
+
+    /// <summary>The team sent (CharacterData, comma separated) must be the player's own characters, PartyMemberLimit at most.</summary>
+    private string CheckTeam(Ctx ctx)
+    {
+        string[] ids = ctx.Form("CharacterData").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+        if (ids.Length == 0 || ids.Length > Math.Max(1, Colosseum().Int("PartyMemberLimit")))
+        {
+            return "invalid team";
+        }
+        foreach (string id in ids)
+        {
+            if (ctx.Player.FindCharacter(id) == null)
+            {
+                return "invalid team";
+            }
+        }
+        return null;
+    }
+
+    private void RecordBattle(PlayerState p, PlayerState target, bool win)
+    {
+        int before = PvpPoint(p);
+        p.PvpBattlePoint = win ? before + WinPoint : Math.Max(0, before - LosePoint);
+        p.PvpBattleCount++;
+        if (win)
+        {
+            p.PvpWinCount++;
+        }
+        JObject h = new JObject();
+        h["targetNickName"] = target.AccountName;
+        h["battleResult"] = win ? "WIN" : "LOSE";
+        h["earnPoint"] = p.PvpBattlePoint - before;
+        p.PvpHistory.Insert(0, h);
+    }
+
+    private void AddMyPvpJson(PlayerState p, JObject o)
+    {
+        List<PvpRecord> records = PvpRecords(p);
+        o["Ranking"] = records.FindIndex(r => r.Player == p) + 1;
+        o["Score"] = PvpPoint(p);
+        o["BattleCount"] = p.PvpBattleCount;
+        o["WinCount"] = p.PvpWinCount;
+        o["Grade"] = PvpGrade(PvpPoint(p));
+        o["LastRenewDate"] = Time(p.PvpLastRenew == DateTime.MinValue ? DateTime.UtcNow : p.PvpLastRenew);
+        o["NextRenewDate"] = Time(NextRenew(p));
+    }
+
+    /// <summary>An opponent as PvpTargetPlayerData: the player, its team (party order) and their equipment.</summary>
+    private JObject TargetJson(PlayerState t)
+    {
+        JObject player = new JObject();
+        player["GUID"] = t.Guid;
+        player["UserID"] = t.UserId;
+        player["AccountName"] = t.AccountName;
+        player["AccountLevel"] = t.AccountLevel;
+        player["UserCode"] = t.UserCode;
+        List<PlayerState.Character> team = new List<PlayerState.Character>(t.Characters);
+        team.Sort((a, b) => (a.PartyPos < 0 ? int.MaxValue : a.PartyPos).CompareTo(b.PartyPos < 0 ? int.MaxValue : b.PartyPos));
+        team = team.GetRange(0, Math.Min(team.Count, Math.Max(1, Colosseum().Int("PartyMemberLimit"))));
+        JArray characters = new JArray();
+        JArray equipment = new JArray();
+        foreach (PlayerState.Character c in team)
+        {
+            characters.Add(t.CharacterJson(c));
+            foreach (PlayerState.Equipment e in t.Equipments)
+            {
+                if (e.CharacterGuid == c.Guid)
+                {
+                    equipment.Add(PlayerState.EquipmentJson(e));
+                }
+            }
+        }
+        JObject o = new JObject();
+        o["PlayerData"] = player;
+        o["CharacterData"] = characters;
+        o["EquipmentData"] = equipment;
+        o["AvatarData"] = new JArray();
+        o["BattlePoint"] = PvpPoint(t);
+        o["Grade"] = PvpGrade(PvpPoint(t));
+        o["Status"] = string.Empty;
+        return o;
+    }
+
+    private JArray TargetsJson(PlayerState p)
+    {
+        JArray a = new JArray();
+        foreach (string id in p.PvpTargets)
+        {
+            PlayerState t = FindPvpPlayer(id);
+            if (t != null)
+            {
+                a.Add(TargetJson(t));
+            }
+        }
+        return a;
     }
 
     private JObject PvpRankingJson(PvpRecord r, int ranking)

@@ -47,6 +47,7 @@ internal sealed class DataTables
     // realtime: PVP tiers (PvpRankData, in file order) and the seeded PVP rivals (PvpBotTable).
     public readonly List<Row> PvpRanks = new List<Row>();
     public readonly List<Row> PvpBots = new List<Row>();
+    public readonly List<Row> Colosseums = new List<Row>();
 
     private readonly Dictionary<string, string[]> _manifest = new Dictionary<string, string[]>();
     private readonly string _folder;
@@ -122,6 +123,7 @@ internal sealed class DataTables
         // realtime
         PvpRanks.AddRange(Named("PvpRankTable", "PvpRankData"));
         PvpBots.AddRange(Named("PvpBotTable", "PvpBotTable"));
+        Colosseums.AddRange(Named("ColosseumTable", "ColosseumData"));
     }
 
     /// <summary>

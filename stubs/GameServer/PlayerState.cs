@@ -118,6 +118,13 @@ internal sealed class PlayerState
     public int PvpBattlePoint = -1;
     public int PvpBattleCount;
     public int PvpWinCount;
+    /// <summary>The tier test's results so far (true: won), the last battles, the offered opponents (user ids).</summary>
+    public readonly List<bool> TierTestResults = new List<bool>();
+    public readonly List<JObject> PvpHistory = new List<JObject>();
+    public readonly List<string> PvpTargets = new List<string>();
+    public DateTime PvpLastRenew = DateTime.MinValue;
+    public string PvpTarget;
+    public string PvpKey;
 
     private long _nextKey = 1;
 
