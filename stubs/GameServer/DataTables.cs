@@ -50,6 +50,10 @@ internal sealed class DataTables
     public readonly int NicknameCoolDays;
     // account: the energy (adventure point) cap of each account level (AccountLvTable: level, maxAp, ...)
     public readonly Dictionary<int, int> MaxApByLevel = new Dictionary<int, int>();
+    // realtime: PVP tiers (PvpRankData, in file order) and the seeded PVP rivals (PvpBotTable).
+    public readonly List<Row> PvpRanks = new List<Row>();
+    public readonly List<Row> PvpBots = new List<Row>();
+    public readonly List<Row> Colosseums = new List<Row>();
 
     private readonly Dictionary<string, string[]> _manifest = new Dictionary<string, string[]>();
     private readonly string _folder;
@@ -142,6 +146,10 @@ internal sealed class DataTables
         {
             Rewards[r.Int("RewardID")] = r;
         }
+        // realtime
+        PvpRanks.AddRange(Named("PvpRankTable", "PvpRankData"));
+        PvpBots.AddRange(Named("PvpBotTable", "PvpBotTable"));
+        Colosseums.AddRange(Named("ColosseumTable", "ColosseumData"));
     }
 
     /// <summary>
