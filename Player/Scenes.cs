@@ -61,6 +61,10 @@ namespace Player
             {
                 GameObject.Find(path);
             }
+            if (scene.name == "VillageHudScene")
+            {
+                WireMenu();
+            }
             if (scene.name == "M5_Create")
             {
                 GameObject ui = GameObject.Find("CharacterCreate");
@@ -68,6 +72,26 @@ namespace Player
                 UIButtonMessage create = ui.transform.Find("Anchor_Bottom/Button_Create").gameObject.AddComponent<UIButtonMessage>();
                 create.target = ui;
                 create.functionName = "OnCreateCharacter";
+            }
+        }
+
+        // The HUD's menu prefab (MainMenuButtonGroup, made as the HUD wakes) wires its shop, gacha and skill buttons to
+        // the group's handlers by the inspector.
+        private static readonly string[][] MenuButtons =
+        {
+            new[] { "Menu/ButtonShop", "OnShopMenu" },
+            new[] { "Menu/ButtonGacha", "OnGachaMenu" },
+            new[] { "Menu/ButtonSkill", "OnSkillMenu" },
+        };
+
+        private static void WireMenu()
+        {
+            MainMenuButtonGroup group = WindowManager.instance.PeekWindow<MainMenuButtonGroup>();
+            if (group == null) return;
+            foreach (string[] button in MenuButtons)
+            {
+                UIButton b = group.transform.Find(button[0]).GetComponent<UIButton>();
+                if (b.onClick.Count == 0) b.onClick.Add(new EventDelegate(group, button[1]));
             }
         }
     }

@@ -167,6 +167,14 @@ internal sealed class DataTables
         }
     }
 
+    // ---- shop (issue 18: gacha, shops, packages) ------------------------------------------
+
+    /// <summary>Data rows of a table read by position (no manifest entry), as their cells.</summary>
+    public List<string[]> Cells(string file)
+    {
+        return new List<string[]>(ReadRows(file));
+    }
+
     /// <summary>Equipment slot (0-based: helmet, armor, pants, glove, boots, main and sub weapon).</summary>
     public int SlotOf(int equipmentId)
     {

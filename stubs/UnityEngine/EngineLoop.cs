@@ -47,6 +47,12 @@ namespace UnityEngine
         /// <summary>The exceptions logged since the last Reset (most recent last).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
 
+        /// <summary>
+        /// Called with each placeholder prefab as it is made (its path, the prefab), before any copy of it is made:
+        /// the player's part gives it the inspector data its code does not grow.
+        /// </summary>
+        public static Action<string, GameObject> PrefabMade;
+
         /// <summary>True once Application.Quit was called.</summary>
         public static bool QuitRequested;
 

@@ -37,6 +37,10 @@ namespace UnityEngine
             {
                 AddScript(go, script);
             }
+            if (EngineLoop.PrefabMade != null)
+            {
+                EngineLoop.PrefabMade(path, go);
+            }
             return go;
         }
 

@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Player
+{
+    // The Unity player's part of the prefabs that are not written: as a placeholder prefab carries its root script and
+    // blank references, the inspector data its code does not grow is given here, as the prefab is made.
+    //   WindowGachaShop: its check box group holds the four category buttons' check boxes (All, Weapon, Armor,
+    //     Pandora: the GachaType order the window casts the checked index to); its odds and warning popups start hidden;
+    //     its result panel (GachaResult) has ten icon slots in each layout root, and its skip, next, again and back
+    //     buttons call the panel's OnSkip, OnNext, OnAgain and OnBack
+    public static class Prefabs
+    {
+        private static readonly Dictionary<string, Action<GameObject>> Data = new Dictionary<string, Action<GameObject>>
+        {
+            { "WindowGachaShop", GachaCategories },
+        };
+
+        public static void Install()
+        {
+            EngineLoop.PrefabMade = OnPrefabMade;
+        }
+
+        private static void OnPrefabMade(string path, GameObject prefab)
+        {
+            Action<GameObject> give;
+            if (Data.TryGetValue(prefab.name, out give)) give(prefab);
+        }
+
+        private static void GachaCategories(GameObject prefab)
+        {
+            UI_CheckBoxGroup group = prefab.GetComponent<WindowGachaShop>().checkBoxGroup;
+            foreach (string button in new[] { "ButtonAll", "ButtonWeapon", "ButtonArmor", "ButtonPandora" })
+            {
+                UI_CheckBox box = prefab.transform.Find("Window/RightBox/Category/" + button).gameObject.AddComponent<UI_CheckBox>();
+                box.parent = group;
+                group.checkBoxGroupList.Add(box);
+            }
+            prefab.transform.Find("PopGachaList").gameObject.SetActive(false);
+            prefab.transform.Find("PopWarning").gameObject.SetActive(false);
+
+            GachaResult result = prefab.GetComponent<WindowGachaShop>().gachaResult;
+            foreach (GameObject root in new[] { result.resultTransformRoot, result.resultTransformLandscapeRoot, result.resultTransformPortraitRoot })
+            {
+                for (int i = 0; i < 10; i++) root.transform.Find("Slot" + i);
+            }
+            result.skipButton.onClick.Add(new EventDelegate(result, "OnSkip"));
+            result.nextButton.onClick.Add(new EventDelegate(result, "OnNext"));
+            result.againButton.onClick.Add(new EventDelegate(result, "OnAgain"));
+            result.backButton.onClick.Add(new EventDelegate(result, "OnBack"));
+        }
+    }
+}
