@@ -147,6 +147,10 @@ namespace Player
             {
                 GameObject.Find(path);
             }
+            if (scene.name == "VillageHudScene")
+            {
+                WireMenu();
+            }
             if (scene.name == "M5_Create")
             {
                 GameObject ui = GameObject.Find("CharacterCreate");
@@ -165,6 +169,26 @@ namespace Player
                     menu.Find("Grid/" + item + "/ButtonOn");
                 }
                 menu.GetComponent<MainMenuScrollView>();
+            }
+        }
+
+        // The HUD's menu prefab (MainMenuButtonGroup, made as the HUD wakes) wires its shop, gacha and skill buttons to
+        // the group's handlers by the inspector.
+        private static readonly string[][] MenuButtons =
+        {
+            new[] { "Menu/ButtonShop", "OnShopMenu" },
+            new[] { "Menu/ButtonGacha", "OnGachaMenu" },
+            new[] { "Menu/ButtonSkill", "OnSkillMenu" },
+        };
+
+        private static void WireMenu()
+        {
+            MainMenuButtonGroup group = WindowManager.instance.PeekWindow<MainMenuButtonGroup>();
+            if (group == null) return;
+            foreach (string[] button in MenuButtons)
+            {
+                UIButton b = group.transform.Find(button[0]).GetComponent<UIButton>();
+                if (b.onClick.Count == 0) b.onClick.Add(new EventDelegate(group, button[1]));
             }
         }
     }
