@@ -571,6 +571,9 @@ public class MyData : AchievementData
     public List<JsonEventData> EventData;
     public List<JsonRequestJobData> ReceivedJobData;			//	받은 일거리 목록
     public List<JsonCountdownAttendanceData> CountdownAttendance;	// 카운트다운 출석 보상
+    public string AttendanceType;	// the attendance reward set (DailyRewardTable RewardSet)
+    public int AttendanceCount;		// its days stamped, today's included
+    public bool NewAttendance;		// this load stamped today's attendance
 	/// <summary>
 	/// Last field of the full user snapshot. QuestResult extends this, so every field here may also
 	/// arrive in a quest reply.

@@ -409,7 +409,13 @@ public class Overlay : MonoBehaviour
 
     public void OnClickWebViewClose()
     {
+        // The day's notice goes first; the attendance waiting behind it shows once it is closed.
+        bool dailyNotice = IsOpenDailyNoticeWebView();
         CloseWebView();
+        if (dailyNotice)
+        {
+            WindowHome.LoginShowAttendanceWindow();
+        }
     }
 
     public void OnClickWebViewAccept()

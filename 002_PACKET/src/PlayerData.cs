@@ -272,7 +272,17 @@ public class PlayerData
 		eventDataList = data.EventData ?? new List<JsonEventData>();
 		requestJobDataList = data.ReceivedJobData ?? new List<JsonRequestJobData>();
 		countdownAttendance = data.CountdownAttendance ?? new List<JsonCountdownAttendanceData>();
-		packageReward = data.PackageReward;
+		// The attendance set and its days stamped; a load that stamps a new day has the attendance window shown.
+		if (!string.IsNullOrEmpty(data.AttendanceType))
+		{
+			attendanceType = data.AttendanceType;
+			attendanceCount = data.AttendanceCount;
+		}
+		if (data.NewAttendance)
+		{
+			WindowAttendance.needShowAttendance = true;
+		}
+		packageReward = data.PackageReward ?? new JsonPackageReward();
 
 		LoadNestTicket(data.NestTicket);
 		LoadDarkLairTicket(data.DarkLairTicket);

@@ -133,6 +133,7 @@ internal sealed partial class Api
                 else
                 {
                     body = route.Handler(ctx);
+                    RecordServed(ctx, req.Path, body); // rewards: the server's record of the player's calls
                 }
             }
             else if (ReplyDefaults.TryGet(req.Path, out defaults))
@@ -184,6 +185,7 @@ internal sealed partial class Api
     {
         string sid = Guid.NewGuid().ToString("N");
         _sessions[sid] = p.UserId;
+        ctx.Player = p;
         ctx.Reply.SetCookies.Add(SessionCookie + "=" + sid + "; Path=/; HttpOnly");
     }
 

@@ -1,11 +1,389 @@
 // Stand-in for the game's server: the calls of the jobs of achievements, daily missions, attendance, events, request jobs.
+//
+// Progress is counted from the server's own record of the player's calls (PlayerState.Served: each call answered
+// with success, with its time). The counter of each mission and achievement type (DailyMissionType, the tables'
+// MissionType / TermsType column) is the number of calls of one path:
+//   None (the login mission, Mission_Login)  /login            Story_Clear        /quest/clear
+//   Equipment_Upgrade   /new/equipment/levelup                  Equipment_Make     /new/equipment/make
+//   Equipment_Sell      /new/equipment/multisell                Item_Compose       /new/item/compose
+//   Request_Job_Clear   /requestjob/clear                       DailyMission_Clear /dailymission/clear
+// A daily mission counts the calls of the day (UTC); an achievement counts them all. A type not listed counts
+// nothing. Attendance: the first /player/load of a day stamps the next day of the attendance set and of each login
+// bonus event running, and mails that day's reward (DailyRewardTable) to the player.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Newtonsoft.Json.Linq;
 
 internal sealed partial class Api
 {
+    private static readonly Dictionary<string, string> CountedPaths = new Dictionary<string, string>
+    {
+        { "None", "/login" },
+        { "Story_Clear", "/quest/clear" },
+        { "Equipment_Upgrade", "/new/equipment/levelup" },
+        { "Equipment_Make", "/new/equipment/make" },
+        { "Equipment_Sell", "/new/equipment/multisell" },
+        { "Item_Compose", "/new/item/compose" },
+        { "Request_Job_Clear", "/requestjob/clear" },
+        { "DailyMission_Clear", "/dailymission/clear" },
+    };
+
+    /// <summary>The attendance reward set (DailyRewardTable RewardSet) of every player.</summary>
+    private const int AttendanceSet = 1;
+
     private void AddRewardRoutes()
     {
+        OnPlayer("/dailymission/clear", DailyMissionClear);
+        OnPlayer("/dailymission/finalclear", DailyFinalMissionClear);
+        OnPlayer("/achievement/clear", ctx => AchievementClear(ctx, false));
+        OnPlayer("/achievement/clear/mail", ctx => AchievementClear(ctx, true));
+    }
+
+    // ---- the record of calls ---------------------------------------------------------------
+
+    /// <summary>
+    /// Keeps each call answered with success; a reply carrying the whole account (MyData) is given the day's missions,
+    /// the achievements, the attendance and the login bonus events, as counted from that record.
+    /// </summary>
+    private void RecordServed(Ctx ctx, string path, JObject body)
+    {
+        PlayerState p = ctx.Player;
+        JToken success = body["success"];
+        if (p == null || success == null || success.Type != JTokenType.Boolean || !(bool)success)
+        {
+            return;
+        }
+        p.Served.Add(new KeyValuePair<string, DateTime>(path, DateTime.UtcNow));
+        if (body["DailyMissionData"] is JArray)
+        {
+            AddRecordsJson(p, path == "/player/load", body);
+        }
+    }
+
+    private int CountServed(PlayerState p, string type, bool today)
+    {
+        string path;
+        if (!CountedPaths.TryGetValue(type, out path))
+        {
+            return 0;
+        }
+        int n = 0;
+        foreach (KeyValuePair<string, DateTime> call in p.Served)
+        {
+            if (call.Key == path && (!today || call.Value.Date == DateTime.UtcNow.Date))
+            {
+                n++;
+            }
+        }
+        return n;
+    }
+
+    private static bool RewardedToday(PlayerState p, string missionId)
+    {
+        DateTime day;
+        return p.MissionsRewarded.TryGetValue(missionId, out day) && day.Date == DateTime.UtcNow.Date;
+    }
+
+    private void AddRecordsJson(PlayerState p, bool entering, JObject o)
+    {
+        if (entering && p.AttendanceDay.Date != DateTime.UtcNow.Date)
+        {
+            StampAttendance(p);
+            o["NewAttendance"] = true;
+        }
+        o["AttendanceType"] = AttendanceSet.ToString(CultureInfo.InvariantCulture);
+        o["AttendanceCount"] = p.AttendanceCount;
+
+        JArray missions = new JArray();
+        foreach (DataTables.Row r in _tables.Sheet("DailyMissionTable", "DailyMissionData"))
+        {
+            int complete = r.Int("CompleteValue");
+            int count = Math.Min(CountServed(p, r.Str("MissionType"), true), complete);
+            JObject m = new JObject();
+            m["DailyMissionID"] = r.Str("DailyMissionID");
+            m["CurrentValue"] = count;
+            m["Complated"] = count >= complete;
+            m["Rewarded"] = RewardedToday(p, r.Str("DailyMissionID"));
+            missions.Add(m);
+        }
+        o["DailyMissionData"] = missions;
+
+        JArray achievements = new JArray();
+        foreach (DataTables.Row r in _tables.Sheet("AchievementDataTable", "AchievementDataTable"))
+        {
+            int terms = r.Int("TermsValue");
+            int count = Math.Min(CountServed(p, r.Str("TermsType"), false), terms);
+            JObject a = new JObject();
+            a["AchievementID"] = r.Str("AchievementID");
+            a["CurrentValue"] = count;
+            a["Complated"] = count >= terms;
+            a["Rewarded"] = p.AchievementsRewarded.Contains(r.Int("AchievementID"));
+            achievements.Add(a);
+        }
+        o["AchievementData"] = achievements;
+
+        JArray bonus = new JArray();
+        foreach (KeyValuePair<int, int> e in p.LoginBonusCounts)
+        {
+            JObject b = new JObject();
+            b["UniqueID"] = e.Key;
+            b["AttendanceCount"] = e.Value;
+            bonus.Add(b);
+        }
+        o["CountdownAttendance"] = bonus;
+    }
+
+    /// <summary>The rows of one reward set of DailyRewardTable, by day (1-based).</summary>
+    private List<DataTables.Row> DailyRewards(int set)
+    {
+        List<DataTables.Row> days = _tables.Sheet("DailyRewardTable", "DailyRewardData").FindAll(r => r.Int("RewardSet") == set);
+        days.Sort((a, b) => a.Int("Day").CompareTo(b.Int("Day")));
+        return days;
+    }
+
+    /// <summary>
+    /// The day's attendance: the next day of the attendance set (after its last day, day 1 again) and of each login
+    /// bonus event whose dates hold today (CountdownRewardTable: id, start, end, images, reward set; its last day
+    /// stays the last), each day's reward mailed.
+    /// </summary>
+    private void StampAttendance(PlayerState p)
+    {
+        p.AttendanceDay = DateTime.UtcNow;
+        List<DataTables.Row> days = DailyRewards(AttendanceSet);
+        if (days.Count > 0)
+        {
+            p.AttendanceCount = p.AttendanceCount % days.Count + 1;
+            MailReward(p, days[p.AttendanceCount - 1]);
+        }
+        foreach (string[] e in _tables.Cells("CountdownRewardTable"))
+        {
+            DateTime start, end;
+            int id, set;
+            if (e.Length < 6 || !int.TryParse(e[0], out id) || !int.TryParse(e[5], out set)
+                || !DateTime.TryParse(e[1], CultureInfo.InvariantCulture, DateTimeStyles.None, out start)
+                || !DateTime.TryParse(e[2], CultureInfo.InvariantCulture, DateTimeStyles.None, out end)
+                || DateTime.UtcNow < start || DateTime.UtcNow > end)
+            {
+                continue;
+            }
+            List<DataTables.Row> bonusDays = DailyRewards(set);
+            int count;
+            p.LoginBonusCounts.TryGetValue(id, out count);
+            if (count < bonusDays.Count)
+            {
+                p.LoginBonusCounts[id] = count + 1;
+                MailReward(p, bonusDays[count]);
+            }
+        }
+    }
+
+    // ---- rewards ---------------------------------------------------------------------------
+
+    /// <summary>
+    /// Gives a reward of the tables' kinds: Etc (id 1 gold, 2 cash, 3 adventure points, 4 crystal), EtcItem (an item
+    /// stack) or EquipItem (pieces of equipment); the item stacks and pieces it changed go into the lists.
+    /// </summary>
+    private static bool GiveReward(PlayerState p, string type, int id, int count, JArray items, JArray equipments)
+    {
+        switch (type)
+        {
+            case "Etc":
+                switch (id)
+                {
+                    case 1: p.Gold += count; return true;
+                    case 2: p.FreeCash += count; return true;
+                    case 3: p.AdventurePoint += count; return true;
+                    case 4: p.Crystal += count; return true;
+                }
+                return false;
+            case "EtcItem":
+                items.Add(PlayerState.ItemJson(p.AddItem(id, count)));
+                return true;
+            case "EquipItem":
+                for (int i = 0; i < count; ++i)
+                {
+                    equipments.Add(PlayerState.EquipmentJson(p.AddEquipment(id)));
+                }
+                return count > 0;
+        }
+        return false;
+    }
+
+    /// <summary>Mails a table row's reward (RewardType, RewardID, RewardCount) as the mail kinds hold it.</summary>
+    private void MailReward(PlayerState p, DataTables.Row r)
+    {
+        MailReward(p, r.Str("RewardType"), r.Int("RewardID"), r.Int("RewardCount"));
+    }
+
+    private bool MailReward(PlayerState p, string type, int id, int count)
+    {
+        if (type == "EtcItem")
+        {
+            AddMail(p, "Item", id, count);
+            return true;
+        }
+        string[] etc = { null, "Gold", "Cash", "AdventurePoint" };
+        if (type == "Etc" && id > 0 && id < etc.Length)
+        {
+            AddMail(p, etc[id], 0, count);
+            return true;
+        }
+        return false;
+    }
+
+    /// <summary>AchievementData: the account totals after the reward, and what it added.</summary>
+    private static JObject TotalsReply(PlayerState p, JArray items, JArray equipments)
+    {
+        JObject o = Ok();
+        p.AddTotalsJson(o);
+        o["ItemData"] = items;
+        o["EquipmentData"] = equipments;
+        o["AvatarData"] = new JArray();
+        return o;
+    }
+
+    // ---- daily missions --------------------------------------------------------------------
+
+    private JObject DailyMissionClear(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        string id = ctx.Form("DailyMissionID");
+        DataTables.Row mission = _tables.Sheet("DailyMissionTable", "DailyMissionData").Find(r => r.Str("DailyMissionID") == id);
+        if (mission == null)
+        {
+            return Error("Invalid daily mission");
+        }
+        if (RewardedToday(p, id))
+        {
+            return Error("Already rewarded");
+        }
+        if (CountServed(p, mission.Str("MissionType"), true) < mission.Int("CompleteValue"))
+        {
+            return Error("Mission not complete");
+        }
+        JArray items = new JArray();
+        JArray equipments = new JArray();
+        GiveReward(p, mission.Str("RewardType"), mission.Int("RewardID"), mission.Int("RewardCount"), items, equipments);
+        p.MissionsRewarded[id] = DateTime.UtcNow;
+        JObject o = TotalsReply(p, items, equipments);
+        o["ClearedDailyMissionID"] = id;
+        return o;
+    }
+
+    /// <summary>
+    /// The final rewards: each grade named ("final_GRADE") whose count of the day's claimed missions is reached
+    /// (FinalMissionData TermsValue) and not yet taken today.
+    /// </summary>
+    private JObject DailyFinalMissionClear(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        List<DataTables.Row> grades = _tables.Sheet("DailyFinalMissionTable", "FinalMissionData");
+        int claimed = 0;
+        foreach (DataTables.Row r in _tables.Sheet("DailyMissionTable", "DailyMissionData"))
+        {
+            if (RewardedToday(p, r.Str("DailyMissionID")))
+            {
+                claimed++;
+            }
+        }
+        List<DataTables.Row> taken = new List<DataTables.Row>();
+        List<string> ids = new List<string>();
+        foreach (string name in ctx.Form("FinalMissionIDs").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+        {
+            string id = name.Trim();
+            DataTables.Row grade = grades.Find(r => "final_" + r.Str("Grade") == id);
+            if (grade == null)
+            {
+                return Error("Invalid daily mission");
+            }
+            if (RewardedToday(p, id))
+            {
+                return Error("Already rewarded");
+            }
+            if (claimed < grade.Int("TermsValue"))
+            {
+                return Error("Mission not complete");
+            }
+            taken.Add(grade);
+            ids.Add(id);
+        }
+        if (taken.Count == 0)
+        {
+            return Error("Invalid daily mission");
+        }
+        JArray items = new JArray();
+        JArray equipments = new JArray();
+        for (int i = 0; i < taken.Count; ++i)
+        {
+            GiveReward(p, taken[i].Str("RewardType"), taken[i].Int("RewardID"), taken[i].Int("RewardCount"), items, equipments);
+            p.MissionsRewarded[ids[i]] = DateTime.UtcNow;
+        }
+        JObject o = TotalsReply(p, items, equipments);
+        o["ClearedFinalMissionIDs"] = new JArray(ids.ToArray());
+        return o;
+    }
+
+    // ---- achievements ----------------------------------------------------------------------
+
+    /// <summary>
+    /// Clears the achievements named (comma separated) whose count is met and whose reward is not yet taken: the
+    /// reward is given (/achievement/clear, the account totals in the reply) or mailed (/achievement/clear/mail, the
+    /// achievements cleared in the reply). One not met refuses the whole call.
+    /// </summary>
+    private JObject AchievementClear(Ctx ctx, bool mail)
+    {
+        PlayerState p = ctx.Player;
+        List<DataTables.Row> table = _tables.Sheet("AchievementDataTable", "AchievementDataTable");
+        List<DataTables.Row> cleared = new List<DataTables.Row>();
+        foreach (string name in ctx.Form("Achievements").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+        {
+            DataTables.Row a = table.Find(r => r.Str("AchievementID") == name.Trim());
+            if (a == null)
+            {
+                return Error("Invalid achievement");
+            }
+            if (p.AchievementsRewarded.Contains(a.Int("AchievementID")))
+            {
+                return Error("Already rewarded");
+            }
+            if (CountServed(p, a.Str("TermsType"), false) < a.Int("TermsValue"))
+            {
+                return Error("Achievement not complete");
+            }
+            cleared.Add(a);
+        }
+        if (cleared.Count == 0)
+        {
+            return Error("Invalid achievement");
+        }
+        JArray items = new JArray();
+        JArray equipments = new JArray();
+        JArray list = new JArray();
+        foreach (DataTables.Row a in cleared)
+        {
+            if (mail)
+            {
+                MailReward(p, a);
+            }
+            else
+            {
+                GiveReward(p, a.Str("RewardType"), a.Int("RewardID"), a.Int("RewardCount"), items, equipments);
+            }
+            p.AchievementsRewarded.Add(a.Int("AchievementID"));
+            JObject info = new JObject();
+            info["AchievementID"] = a.Str("AchievementID");
+            info["CurrentValue"] = a.Int("TermsValue");
+            info["Complated"] = true;
+            info["Rewarded"] = true;
+            list.Add(info);
+        }
+        if (mail)
+        {
+            JObject m = Ok();
+            m["AchievementData"] = list;
+            return m;
+        }
+        return TotalsReply(p, items, equipments);
     }
 }

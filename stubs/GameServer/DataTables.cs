@@ -167,6 +167,19 @@ internal sealed class DataTables
         }
     }
 
+    // ---- rewards: the sheets of the daily missions, achievements, attendance and login bonus ----
+    /// <summary>A sheet's rows by the column names of its manifest entry.</summary>
+    public List<Row> Sheet(string file, string sheet)
+    {
+        return new List<Row>(Named(file, sheet));
+    }
+
+    /// <summary>A table's rows as they are, for the tables that no manifest entry names.</summary>
+    public List<string[]> Cells(string file)
+    {
+        return new List<string[]>(ReadRows(file));
+    }
+
     /// <summary>Equipment slot (0-based: helmet, armor, pants, glove, boots, main and sub weapon).</summary>
     public int SlotOf(int equipmentId)
     {

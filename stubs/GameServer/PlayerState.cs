@@ -111,6 +111,17 @@ internal sealed class PlayerState
     public readonly List<Mail> Mails = new List<Mail>();
     public readonly Dictionary<long, ClearedQuest> ClearedQuests = new Dictionary<long, ClearedQuest>();
 
+    // ---- rewards: the records that the daily missions, achievements, attendance and login bonus read ----
+    /// <summary>Each call the server answered with success for this player: its path and when (UTC).</summary>
+    public readonly List<KeyValuePair<string, DateTime>> Served = new List<KeyValuePair<string, DateTime>>();
+    /// <summary>Daily mission ids ("1", "final_1") whose reward was taken, with the day it was taken.</summary>
+    public readonly Dictionary<string, DateTime> MissionsRewarded = new Dictionary<string, DateTime>();
+    public readonly HashSet<int> AchievementsRewarded = new HashSet<int>();
+    /// <summary>Attendance: days stamped so far and the last day stamped; the same for each login bonus event.</summary>
+    public int AttendanceCount;
+    public DateTime AttendanceDay = DateTime.MinValue;
+    public readonly Dictionary<int, int> LoginBonusCounts = new Dictionary<int, int>();
+
     private long _nextKey = 1;
 
     public PlayerState(string userId, long number)
