@@ -1,0 +1,185 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using Tests.Start;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Rewards
+{
+    // The jobs of mail, daily missions, attendance and login bonus from the README's start: a new account in the village,
+    // the HUD's buttons, the server stand-in counting from its own record of the player's calls.
+    public class RewardsTests : IDisposable
+    {
+        private const string Hud = "Screen2D/VillageHud/VillageHud/";
+        private const string Gift = "Screen2D/WindowList/WindowGift/";
+        private const string Missions = "Screen2D/WindowList/WindowDailyMission/Window/";
+        private readonly StartSession _session;
+
+        public RewardsTests()
+        {
+            // The attendance window shows once per run of the game (a static that an earlier session in this process
+            // left at "shown"): back to a fresh start's value.
+            typeof(WindowAttendance).GetField("_showedState", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, true);
+            _session = new StartSession();
+        }
+
+        public void Dispose()
+        {
+            _session.Dispose();
+            VillageHud.ResetForLogout();
+        }
+
+        private static string Text(string path)
+        {
+            GameObject o = Player.Program.Find(path);
+            return o == null ? null : o.GetComponent<UILabel>().text;
+        }
+
+        private static int Gold()
+        {
+            return int.Parse(new string(Text(Hud + "TopUi/MoneyBox/GoldBox/LabelGoldCount").Where(char.IsDigit).ToArray()));
+        }
+
+        private int Calls(string uri)
+        {
+            return Regex.Matches(_session.ServerLog.ToString(), "GameServer: " + Regex.Escape(uri) + " ").Count;
+        }
+
+        private bool Answered(string uri, int count)
+        {
+            return _session.FramesUntil(() => Calls(uri) >= count && !Overlay.instance.IsActiveLoadingIndicator(), 600);
+        }
+
+        // The day's attendance and login bonus show after the day's notice; each day's reward is mailed.
+        private void CloseAttendanceAndLoginBonus()
+        {
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowAttendanceR") != null, 300),
+                "the attendance shows\n" + StartSession.Tree());
+            Assert.Equal("Attendance Reward Msg", Text("Screen2D/WindowList/WindowAttendanceR/PopUpReward_Attendance/Window/RewardBox/ItemDesc"));
+            _session.Tap("Screen2D/WindowList/WindowAttendanceR/Window/BtnClose");
+            _session.Frames(10);
+            string bonus = "Screen2D/WindowList/WindowLoginBonus/Window/AttendanceItem/Grid/";
+            Assert.NotNull(Player.Program.Find(bonus + "LoginBonusRewardItem(Clone)/Received"));
+            _session.Tap("Screen2D/WindowList/WindowLoginBonus/Window/BtnClose");
+            _session.Frames(10);
+            Assert.Null(Player.Program.Find("Screen2D/WindowList/WindowLoginBonus"));
+        }
+
+        [Fact]
+        public void TheMailboxListsTheWelcomeAttendanceAndLoginBonusMailsAndReceivesOneThenAll()
+        {
+            _session.ToVillage();
+            CloseAttendanceAndLoginBonus();
+            int gold = Gold();
+
+            _session.Tap(Hud + "TopButton/Home/ButtonGift");
+            _session.Frames(10);
+            GameObject list = Player.Program.Find(Gift + "listViewGameObject");
+            List<string> rows = list.GetComponentsInChildren<GiftListItem>().Select(r => Text(Gift + "listViewGameObject/" + r.name + "/LabelContent")).ToList();
+            Assert.Equal(new[] { "Gold 1,000", "Gold 1,000", "Item12001 x2" }, rows.OrderBy(r => r));
+            Assert.Equal("3 gifts", Text(Gift + "Window/CountBox/Label"));
+
+            string gold1000 = list.GetComponentsInChildren<GiftListItem>().First(r => Text(Gift + "listViewGameObject/" + r.name + "/LabelContent") == "Gold 1,000").name;
+            _session.Tap(Gift + "listViewGameObject/" + gold1000 + "/BtnReceive");
+            Assert.True(Answered("/mail/list", 2), "received, the list again\n" + _session.ServerLog);
+            _session.Frames(5);
+            Assert.Equal(gold + 1000, Gold());
+            Assert.Equal("2 gifts", Text(Gift + "Window/CountBox/Label"));
+            Assert.Equal(2, Player.Program.Find(Gift + "listViewGameObject").GetComponentsInChildren<GiftListItem>().Length);
+
+            _session.Tap(Gift + "Window/BtnAllReceive");
+            Assert.True(Answered("/mail/list", 3), "all received\n" + _session.ServerLog);
+            _session.Frames(5);
+            Assert.Equal(gold + 2000, Gold());
+            Assert.Equal(2, GameManager.instance.playerData.itemDataList.Single(i => i.itemId == 12001).itemCount);
+            Assert.Equal("0 gifts", Text(Gift + "Window/CountBox/Label"));
+            Assert.Empty(Player.Program.Find(Gift + "listViewGameObject").GetComponentsInChildren<GiftListItem>());
+            Assert.Null(Player.Program.Find(Hud + "TopButton/Home/ButtonGift/CountIcon"));
+
+            // An empty box: receiving all again sends nothing.
+            _session.Tap(Gift + "Window/BtnAllReceive");
+            _session.Frames(20);
+            Assert.Equal(1, Calls("/mail/receive/all"));
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void TheDaysMissionsCountTheLoginAndTheClaimsThenTheFinalRewardIsTaken()
+        {
+            _session.ToVillage();
+            CloseAttendanceAndLoginBonus();
+            int gold = Gold();
+
+            _session.Tap(Hud + "TopButton/Home/ButtonDailyMission");
+            _session.Frames(5);
+            string login = Row("Log in");
+            Assert.Equal("( 1 / 1 )", Text(login + "/CountBox/LabelCount"));
+            Assert.Equal("( 0 / 1 )", Text(Row("Claim a mission") + "/CountBox/LabelCount"));
+            Assert.Equal("( 0 / 3 )", Text(Row("Clear stages") + "/CountBox/LabelCount"));
+            Assert.Equal("0 / 3", Text(Missions + "TotalMissionBox/LabelCount"));
+
+            _session.Tap(login + "/BtnOk");
+            Assert.True(Answered("/dailymission/clear", 1), "the login mission is claimed\n" + _session.ServerLog);
+            _session.Frames(5);
+            Assert.Equal(gold + 1000, Gold());
+            Assert.Equal("1 / 3", Text(Missions + "TotalMissionBox/LabelCount"));
+            // One claim of the two the final reward needs: its button sends nothing.
+            _session.Tap(Missions + "TotalMissionBox/BtnOk");
+            _session.Frames(20);
+            Assert.Equal(0, Calls("/dailymission/finalclear"));
+
+            // The account loaded again (as after a quest's result) carries the server's count of the day's claims.
+            GameManager.instance.playerData.LoadPlayer();
+            Assert.True(Answered("/player/load", 2), "loaded again");
+            _session.Tap(Hud + "TopButton/Home/ButtonDailyMission");
+            _session.Frames(5);
+            string claims = Row("Claim a mission");
+            Assert.Equal("( 1 / 1 )", Text(claims + "/CountBox/LabelCount"));
+            _session.Tap(claims + "/BtnOk");
+            Assert.True(Answered("/dailymission/clear", 2), "the second mission is claimed\n" + _session.ServerLog);
+            _session.Frames(5);
+            Assert.Equal(gold + 1500, Gold());
+            Assert.Equal("2 / 3", Text(Missions + "TotalMissionBox/LabelCount"));
+
+            _session.Tap(Missions + "TotalMissionBox/BtnOk");
+            Assert.True(Answered("/dailymission/finalclear", 1), "the final reward\n" + _session.ServerLog);
+            _session.Frames(5);
+            Assert.Equal(10, GameManager.instance.playerData.freeCash);
+            Assert.NotNull(Player.Program.Find(Missions + "TotalMissionBox/ClearIcon"));
+            Assert.Contains("\"ClearedFinalMissionIDs\":[\"final_1\"]", _session.ServerLog.ToString());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        // The server refuses a mission whose count is not met and one already claimed, and gives nothing for them.
+        [Fact]
+        public void AMissionNotMetOrAlreadyClaimedIsRefused()
+        {
+            _session.ToVillage();
+            MetaNetworkManager.SendDailyMissionClear((req, client) => { }, "2");
+            Assert.True(Answered("/dailymission/clear", 1), "sent");
+            MetaNetworkManager.SendDailyMissionClear((req, client) => { }, "1");
+            MetaNetworkManager.SendDailyMissionClear((req, client) => { }, "1");
+            Assert.True(Answered("/dailymission/clear", 3), "sent");
+            string log = _session.ServerLog.ToString();
+            Assert.Contains("{\"DailyMissionID\":\"2\"} -> {\"success\":false,\"err\":\"Mission not complete\"}", log);
+            Assert.Contains("{\"DailyMissionID\":\"1\"} -> {\"success\":false,\"err\":\"Already rewarded\"}", log);
+            MetaNetworkManager.SendAchievementClear((req, client) => { }, new List<int> { 6002 });
+            Assert.True(Answered("/achievement/clear", 1), "sent");
+            Assert.Contains("{\"Achievements\":\"6002\"} -> {\"success\":false,\"err\":\"Achievement not complete\"}", _session.ServerLog.ToString());
+        }
+
+        // The mission row whose title is that text.
+        private static string Row(string title)
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                string row = Missions + "Scroll View/Grid/GridMissionItemPrefab_" + i;
+                if (Text(row + "/LabelTitle") == title) return row;
+            }
+            return null;
+        }
+    }
+}
