@@ -171,6 +171,46 @@ namespace Tests.Rewards
             Assert.Contains("{\"Achievements\":\"6002\"} -> {\"success\":false,\"err\":\"Achievement not complete\"}", _session.ServerLog.ToString());
         }
 
+        [Fact]
+        public void TheRunningEventIsListedItsMetTaskGivesItsRewardAndTheBuffsShow()
+        {
+            _session.ToVillage();
+            CloseAttendanceAndLoginBonus();
+            int gold = Gold();
+
+            _session.Tap(Hud + "TopButton/Home/ButtonEvent");
+            _session.Frames(5);
+            string events = "Screen2D/WindowList/WindowEvent/Window/";
+            Assert.Single(Player.Program.Find(events + "EventListBox/Scroll View/Grid").transform.Cast<Transform>());
+            Assert.Equal("Winter festival: log in and claim your daily missions", Text(events + "InfoBox/Scroll View/Grid/InfoText"));
+            GameObject login = Task(events, "Log in during the festival");
+            GameObject claim = Task(events, "Claim a daily mission during the festival");
+            Assert.Equal("(1/1)", login.transform.Find("TitleBox/Count").GetComponent<UILabel>().text);
+            Assert.Equal("(0/1)", claim.transform.Find("TitleBox/Count").GetComponent<UILabel>().text);
+            // A task not met offers no reward button.
+            Assert.False(claim.transform.Find("BtnOk").gameObject.activeSelf);
+
+            UICamera.Tap(login.transform.Find("BtnOk").gameObject);
+            Assert.True(Answered("/event/eventinfo/clear", 1), "the task's reward\n" + _session.ServerLog);
+            _session.Frames(5);
+            Assert.Equal(gold + 300, Gold());
+            Assert.True(login.transform.Find("IconFinish").gameObject.activeSelf);
+
+            _session.Tap(Hud + "TopUi/ButtonEventBuff");
+            _session.Frames(5);
+            Transform buffs = Player.Program.Find("Screen2D/WindowList/WindowEventBuff/Window/Scroll View/Grid").transform;
+            Assert.Equal(new[] { "Account EXP up", "Grade-up chance up" },
+                buffs.Cast<Transform>().Select(b => b.Find("LabelName").GetComponent<UILabel>().text).OrderBy(n => n));
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        private static GameObject Task(string events, string title)
+        {
+            return Player.Program.Find(events + "InfoBox/Scroll View/Grid").transform.Cast<Transform>()
+                .Select(t => t.gameObject).FirstOrDefault(t => t.transform.Find("TitleBox/Title") != null
+                    && t.transform.Find("TitleBox/Title").GetComponent<UILabel>().text == title);
+        }
+
         // The mission row whose title is that text.
         private static string Row(string title)
         {

@@ -38,6 +38,7 @@ internal sealed partial class Api
         OnPlayer("/dailymission/finalclear", DailyFinalMissionClear);
         OnPlayer("/achievement/clear", ctx => AchievementClear(ctx, false));
         OnPlayer("/achievement/clear/mail", ctx => AchievementClear(ctx, true));
+        OnPlayer("/event/eventinfo/clear", EventClear);
     }
 
     // ---- the record of calls ---------------------------------------------------------------
@@ -132,6 +133,8 @@ internal sealed partial class Api
             bonus.Add(b);
         }
         o["CountdownAttendance"] = bonus;
+        o["EventData"] = EventsJson(p);
+        o["EventBuff"] = EventBuffsJson();
     }
 
     /// <summary>The rows of one reward set of DailyRewardTable, by day (1-based).</summary>
@@ -385,5 +388,163 @@ internal sealed partial class Api
             return m;
         }
         return TotalsReply(p, items, equipments);
+    }
+
+    // ---- events and event buffs --------------------------------------------------------------
+
+    /// <summary>
+    /// The server's event schedule (JsonEventData reaches the game whole; the first commit's tables hold no events):
+    /// id, start, end, description; then its tasks: id, counter (as the missions' types), count, reward kind, id,
+    /// count, description. A task counts the calls from the event's start.
+    /// </summary>
+    private static readonly object[][] Events =
+    {
+        new object[] { 6001, "2026-12-01 00:00:00", "2027-01-31 23:59:59", "Event_6001_Desc",
+            new object[] { 6011, "None", 1, "Etc", 1, 300, "Event_6011" },
+            new object[] { 6012, "DailyMission_Clear", 1, "EtcItem", 12001, 1, "Event_6012" } },
+        new object[] { 6002, "2026-11-01 00:00:00", "2026-11-30 23:59:59", "Event_6002_Desc",
+            new object[] { 6021, "None", 1, "Etc", 1, 300, "Event_6021" } },
+    };
+
+    /// <summary>
+    /// The event buffs of the schedule: EventBuffTable id, start, end, rate (the game adds it to 1: 0.5 is half as
+    /// much again), open every day all day. The game reads the buff by its EventBuffTable name.
+    /// </summary>
+    private static readonly object[][] Buffs =
+    {
+        new object[] { 6001, "2026-12-01 00:00:00", "2027-01-31 23:59:59", 0.5 },
+        new object[] { 6002, "2026-12-01 00:00:00", "2027-01-31 23:59:59", 0.2 },
+    };
+
+    private static bool Running(object[] e)
+    {
+        DateTime now = DateTime.UtcNow;
+        return now >= DateTime.Parse((string)e[1], CultureInfo.InvariantCulture)
+            && now <= DateTime.Parse((string)e[2], CultureInfo.InvariantCulture);
+    }
+
+    private int CountSince(PlayerState p, string type, DateTime start)
+    {
+        string path;
+        if (!CountedPaths.TryGetValue(type, out path))
+        {
+            return 0;
+        }
+        return p.Served.FindAll(c => c.Key == path && c.Value >= start).Count;
+    }
+
+    /// <summary>The events whose dates hold today, with each task's count and whether its reward was taken.</summary>
+    private JArray EventsJson(PlayerState p)
+    {
+        JArray list = new JArray();
+        foreach (object[] e in Events)
+        {
+            if (!Running(e))
+            {
+                continue;
+            }
+            JObject ev = new JObject();
+            ev["UniqueID"] = (int)e[0];
+            ev["EventTable"] = "Event";
+            ev["BannerImg"] = "banner_event_" + e[0];
+            ev["BannerIllust"] = "illust_event_" + e[0];
+            ev["Desc"] = (string)e[3];
+            ev["Start"] = (string)e[1];
+            ev["End"] = (string)e[2];
+            JArray tasks = new JArray();
+            DateTime start = DateTime.Parse((string)e[1], CultureInfo.InvariantCulture);
+            for (int i = 4; i < e.Length; ++i)
+            {
+                object[] t = (object[])e[i];
+                JObject task = new JObject();
+                task["IsRewarded"] = p.EventTasksRewarded.Contains((int)t[0]);
+                task["UniqueID"] = (int)t[0];
+                task["CurrentValue"] = Math.Min(CountSince(p, (string)t[1], start), (int)t[2]);
+                task["TermsType"] = (string)t[1];
+                task["Count"] = (int)t[2];
+                task["MaxCount"] = (int)t[2];
+                task["RewardType1"] = (string)t[3];
+                task["RewardID1"] = (int)t[4];
+                task["RewardCount1"] = (int)t[5];
+                task["RewardType2"] = "None";
+                task["RewardID2"] = 0;
+                task["RewardCount2"] = 0;
+                task["RewardType3"] = "None";
+                task["RewardID3"] = 0;
+                task["RewardCount3"] = 0;
+                task["Desc"] = (string)t[6];
+                tasks.Add(task);
+            }
+            ev["ClearData"] = tasks;
+            list.Add(ev);
+        }
+        return list;
+    }
+
+    private static JArray EventBuffsJson()
+    {
+        JArray list = new JArray();
+        foreach (object[] b in Buffs)
+        {
+            JObject buff = new JObject();
+            buff["UniqueID"] = (int)b[0];
+            buff["Start"] = (string)b[1];
+            buff["End"] = (string)b[2];
+            buff["Rate"] = (double)b[3];
+            buff["WeekDays"] = new JArray(1, 1, 1, 1, 1, 1, 1);
+            buff["OpenCondition"] = new JArray();
+            list.Add(buff);
+        }
+        return list;
+    }
+
+    /// <summary>
+    /// An event task's reward, when its event is running, its count is met and it was not yet taken: the totals after
+    /// it (as a mail receive), what it added, and the events again.
+    /// </summary>
+    private JObject EventClear(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        object[] ev = Array.Find(Events, e => (int)e[0] == ctx.FormInt("EventID"));
+        if (ev == null || !Running(ev))
+        {
+            return Error("Event not running");
+        }
+        object[] task = null;
+        for (int i = 4; i < ev.Length; ++i)
+        {
+            if ((int)((object[])ev[i])[0] == ctx.FormInt("EventAchievementID"))
+            {
+                task = (object[])ev[i];
+            }
+        }
+        if (task == null)
+        {
+            return Error("Invalid event");
+        }
+        if (p.EventTasksRewarded.Contains((int)task[0]))
+        {
+            return Error("Already rewarded");
+        }
+        if (CountSince(p, (string)task[1], DateTime.Parse((string)ev[1], CultureInfo.InvariantCulture)) < (int)task[2])
+        {
+            return Error("Event not complete");
+        }
+        JArray items = new JArray();
+        JArray equipments = new JArray();
+        GiveReward(p, (string)task[3], (int)task[4], (int)task[5], items, equipments);
+        p.EventTasksRewarded.Add((int)task[0]);
+        JObject o = Ok();
+        o["Gold"] = p.Gold;
+        o["Cash"] = p.Cash;
+        o["Free_cash"] = p.FreeCash;
+        o["AdventurePoint"] = p.AdventurePoint;
+        o["Crystal"] = p.Crystal;
+        o["HonorMedal"] = p.HonorMedal;
+        o["ItemData"] = items;
+        o["EquipmentData"] = equipments;
+        o["AvatarData"] = new JArray();
+        o["EventData"] = EventsJson(p);
+        return o;
     }
 }

@@ -121,6 +121,8 @@ internal sealed class PlayerState
     public int AttendanceCount;
     public DateTime AttendanceDay = DateTime.MinValue;
     public readonly Dictionary<int, int> LoginBonusCounts = new Dictionary<int, int>();
+    /// <summary>The event tasks (JsonEventClearData UniqueID) whose reward was taken.</summary>
+    public readonly HashSet<int> EventTasksRewarded = new HashSet<int>();
 
     private long _nextKey = 1;
 
