@@ -201,6 +201,13 @@ internal sealed class DataTables
         }
     }
 
+    // ---- rewards: the sheets of the daily missions, achievements, attendance and login bonus ----
+    /// <summary>A sheet's rows by the column names of its manifest entry.</summary>
+    public List<Row> Sheet(string file, string sheet)
+    {
+        return new List<Row>(Named(file, sheet));
+    }
+
     // ---- shop (issue 18: gacha, shops, packages) ------------------------------------------
 
     /// <summary>Data rows of a table read by position (no manifest entry), as their cells.</summary>
