@@ -866,7 +866,9 @@ public class SoundManager : MonoBehaviour
 			}
 			else
 			{
-				AudioClip clip = jRes.LoadData_Sound <AudioClip> (soundName);
+				// The sound's info is found here too (as for bundles); the loaded clip is kept in it.
+				uiSoundInfo = uiSoundInfos.Find(x => x.name == soundName);
+				AudioClip clip = uiSoundInfo != null ? jRes.LoadData_Sound <AudioClip> (soundName) : null;
 				if(null != clip)
 				{
 					actPlayUISound(clip);

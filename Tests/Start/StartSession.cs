@@ -18,6 +18,9 @@ namespace Tests.Start
         public readonly StringWriter Log = new StringWriter();
         public readonly StringWriter ServerLog = new StringWriter();
 
+        // The in-process server's HTTP port (a second player can sign in there beside the game).
+        public int ServerPort { get { return _server.Port; } }
+
         public StartSession()
         {
             // The game finds its server through BuildSettings: a copy of the data names this test's server.

@@ -1,11 +1,386 @@
 // Stand-in for the game's server: the calls of the jobs of friends, blacklist, guild, tutorial save, support.
+// Friends: a request waits in the other player's inbound list until it is accepted (both become friends) or
+// rejected; a player on someone's blacklist can neither ask nor be asked, and blacklisting ends a friendship and the
+// requests between the two. The friend limit is AccountLvTable's maxFriend (4th column) for each side's level.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 
 internal sealed partial class Api
 {
+    private sealed class Social
+    {
+        public readonly Dictionary<string, DateTime> Friends = new Dictionary<string, DateTime>();
+        public readonly Dictionary<string, DateTime> Inbound = new Dictionary<string, DateTime>();
+        public readonly List<string> Blacklist = new List<string>();
+    }
+
+    private readonly Dictionary<string, Social> _social = new Dictionary<string, Social>();
+    private readonly List<string> _inquiries = new List<string>();
+
     private void AddSocialRoutes()
     {
+        OnPlayer("/friend/list", ctx => FriendList(ctx.Player));
+        OnPlayer("/friend/one", FriendOne);
+        OnPlayer("/friend/recommendlist", RecommendList);
+        OnPlayer("/friend/waitingrequest/inbound", Inbound);
+        OnPlayer("/friend/waitingrequest/outbound", Outbound);
+        OnPlayer("/friend/request/joinfriend", FriendRequest);
+        OnPlayer("/friend/request/joinfriend/confirm", FriendConfirm);
+        OnPlayer("/friend/request/joinfriend/reject", FriendReject);
+        OnPlayer("/friend/request/cancelfriend", FriendCancel);
+        OnPlayer("/search/friend", SearchFriend);
+        OnPlayer("/blacklist/list", BlackList);
+        OnPlayer("/blacklist/add", BlackListAdd);
+        OnPlayer("/blacklist/del", BlackListDel);
+        OnPlayer("/customer/support", Inquiry);
+    }
+
+    private Social SocialOf(PlayerState p)
+    {
+        Social s;
+        if (!_social.TryGetValue(p.UserId, out s))
+        {
+            s = new Social();
+            _social[p.UserId] = s;
+        }
+        return s;
+    }
+
+    // Another player with an account (made through /player/create), by user id; null when none.
+    private PlayerState OtherPlayer(PlayerState me, string userId)
+    {
+        PlayerState p;
+        return userId != null && userId != me.UserId && _players.TryGetValue(userId, out p) && p.Created ? p : null;
+    }
+
+    private static PlayerState.Character MainCharacter(PlayerState p)
+    {
+        PlayerState.Character leader = p.Characters.Find(c => c.PartyPos == 0);
+        return leader ?? (p.Characters.Count > 0 ? p.Characters[0] : null);
+    }
+
+    // JsonMyFriendInfo (and JsonFriendInfo, its base) of another player.
+    private static JObject FriendJson(PlayerState q, DateTime time)
+    {
+        PlayerState.Character c = MainCharacter(q);
+        JObject o = new JObject();
+        o["FriendID"] = q.UserId;
+        o["UserID"] = q.UserId;
+        o["FriendGUID"] = q.Guid;
+        o["AccountName"] = q.AccountName;
+        o["CharacterClass"] = c != null ? c.Class : 0;
+        o["CharacterLevel"] = c != null ? c.Level : 0;
+        o["PromotionLevel"] = c != null ? c.PromotionLevel : 0;
+        o["RequestTime"] = Time(time);
+        o["MainWeapon"] = 0;
+        o["UserCode"] = q.UserCode;
+        return o;
+    }
+
+    // JsonNeighbor: the player and its main character.
+    private static JObject NeighborJson(PlayerState q)
+    {
+        JObject player = new JObject();
+        player["guid"] = q.Guid;
+        player["userId"] = q.UserId;
+        player["accountName"] = q.AccountName;
+        player["UserCode"] = q.UserCode;
+        JObject o = new JObject();
+        o["PlayerData"] = player;
+        PlayerState.Character c = MainCharacter(q);
+        if (c != null)
+        {
+            o["CharacterData"] = q.CharacterJson(c);
+        }
+        o["EquipmentData"] = q.EquipmentListJson();
+        o["AvatarData"] = new JArray();
+        return o;
+    }
+
+    private JArray FriendArray(Dictionary<string, DateTime> ids)
+    {
+        JArray a = new JArray();
+        foreach (KeyValuePair<string, DateTime> id in ids)
+        {
+            PlayerState q;
+            if (_players.TryGetValue(id.Key, out q))
+            {
+                a.Add(FriendJson(q, id.Value));
+            }
+        }
+        return a;
+    }
+
+    private int MaxFriends(PlayerState p)
+    {
+        int max;
+        return _tables.MaxFriends.TryGetValue(p.AccountLevel, out max) ? max : 0;
+    }
+
+    private bool Blocked(PlayerState a, PlayerState b)
+    {
+        return SocialOf(a).Blacklist.Contains(b.UserId) || SocialOf(b).Blacklist.Contains(a.UserId);
+    }
+
+    private JObject FriendList(PlayerState p)
+    {
+        JObject o = Ok();
+        o["FriendList"] = FriendArray(SocialOf(p).Friends);
+        return o;
+    }
+
+    private JObject FriendOne(Ctx ctx)
+    {
+        JObject o = Ok();
+        JArray a = new JArray();
+        DateTime since;
+        PlayerState q = OtherPlayer(ctx.Player, ctx.Form("FriendID"));
+        if (q != null && SocialOf(ctx.Player).Friends.TryGetValue(q.UserId, out since))
+        {
+            a.Add(FriendJson(q, since));
+        }
+        o["FriendList"] = a;
+        return o;
+    }
+
+    // Up to 10 other players who are not friends, not asked either way, not blocked either way and not in the
+    // game's FilteringList.
+    private JObject RecommendList(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        Social mine = SocialOf(p);
+        List<string> filter = new List<string>(ctx.Form("FilteringList").Split(','));
+        JArray a = new JArray();
+        foreach (PlayerState q in _players.Values)
+        {
+            if (a.Count >= 10)
+            {
+                break;
+            }
+            if (q == p || !q.Created || filter.Contains(q.UserId) || mine.Friends.ContainsKey(q.UserId)
+                || mine.Inbound.ContainsKey(q.UserId) || SocialOf(q).Inbound.ContainsKey(p.UserId) || Blocked(p, q))
+            {
+                continue;
+            }
+            a.Add(FriendJson(q, DateTime.UtcNow));
+        }
+        JObject o = Ok();
+        o["RecommendList"] = a;
+        return o;
+    }
+
+    private JObject Inbound(Ctx ctx)
+    {
+        JObject o = Ok();
+        o["InboundRequestList"] = FriendArray(SocialOf(ctx.Player).Inbound);
+        return o;
+    }
+
+    // The requests this player has sent (waiting in others' inbound lists); a CancelFriendID other than "0" withdraws
+    // the request to that player first.
+    private JObject Outbound(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        PlayerState cancel = OtherPlayer(p, ctx.Form("CancelFriendID"));
+        if (cancel != null)
+        {
+            SocialOf(cancel).Inbound.Remove(p.UserId);
+        }
+        Dictionary<string, DateTime> sent = new Dictionary<string, DateTime>();
+        foreach (KeyValuePair<string, Social> s in _social)
+        {
+            DateTime when;
+            if (s.Value.Inbound.TryGetValue(p.UserId, out when))
+            {
+                sent[s.Key] = when;
+            }
+        }
+        JObject o = Ok();
+        o["OutboundRequestList"] = FriendArray(sent);
+        return o;
+    }
+
+    private JObject FriendRequest(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        PlayerState q = OtherPlayer(p, ctx.Form("FriendID"));
+        if (q == null)
+        {
+            return Error("no player");
+        }
+        if (Blocked(p, q))
+        {
+            return Error("blacklisted player");
+        }
+        if (SocialOf(p).Friends.ContainsKey(q.UserId))
+        {
+            return Error("already friend");
+        }
+        if (SocialOf(q).Inbound.ContainsKey(p.UserId))
+        {
+            return Error("already requested");
+        }
+        if (SocialOf(p).Friends.Count >= MaxFriends(p))
+        {
+            return Error("friend list full");
+        }
+        SocialOf(q).Inbound[p.UserId] = DateTime.UtcNow;
+        JObject o = Ok();
+        o["FriendID"] = q.UserId;
+        o["Status"] = 1;
+        return o;
+    }
+
+    private JObject FriendConfirm(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        PlayerState q = OtherPlayer(p, ctx.Form("FriendID"));
+        if (q == null || !SocialOf(p).Inbound.ContainsKey(q.UserId))
+        {
+            return Error("no friend request");
+        }
+        if (SocialOf(p).Friends.Count >= MaxFriends(p) || SocialOf(q).Friends.Count >= MaxFriends(q))
+        {
+            return Error("friend list full");
+        }
+        DateTime now = DateTime.UtcNow;
+        SocialOf(p).Inbound.Remove(q.UserId);
+        SocialOf(q).Inbound.Remove(p.UserId);
+        SocialOf(p).Friends[q.UserId] = now;
+        SocialOf(q).Friends[p.UserId] = now;
+        JObject o = FriendJson(q, now);
+        o["success"] = true;
+        o["err"] = string.Empty;
+        return o;
+    }
+
+    private JObject FriendReject(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        string id = ctx.Form("FriendID");
+        if (!SocialOf(p).Inbound.Remove(id))
+        {
+            return Error("no friend request");
+        }
+        JObject o = Ok();
+        o["FriendID"] = id;
+        return o;
+    }
+
+    private JObject FriendCancel(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        PlayerState q = OtherPlayer(p, ctx.Form("FriendID"));
+        if (q == null || !SocialOf(p).Friends.Remove(q.UserId))
+        {
+            return Error("not friend");
+        }
+        SocialOf(q).Friends.Remove(p.UserId);
+        JObject o = Ok();
+        o["FriendID"] = q.UserId;
+        return o;
+    }
+
+    // By friend code (the UserCode the friend window shows); an empty list when nobody has it.
+    private JObject SearchFriend(Ctx ctx)
+    {
+        string code = ctx.Form("FriendCode").Trim();
+        JArray a = new JArray();
+        foreach (PlayerState q in _players.Values)
+        {
+            if (q != ctx.Player && q.Created && string.Equals(q.UserCode, code, StringComparison.OrdinalIgnoreCase))
+            {
+                a.Add(NeighborJson(q));
+            }
+        }
+        JObject o = Ok();
+        o["NeighborDataList"] = a;
+        return o;
+    }
+
+    // JsonBlackListInfo of another player.
+    private static JObject BlackJson(PlayerState q)
+    {
+        JObject f = FriendJson(q, DateTime.UtcNow);
+        JObject o = new JObject();
+        o["UserID"] = q.UserId;
+        o["BlacklistID"] = q.UserId;
+        o["BlacklistGUID"] = q.Guid;
+        o["CharacterClass"] = f["CharacterClass"];
+        o["CharacterLevel"] = f["CharacterLevel"];
+        o["MainWeapon"] = 0;
+        o["PromotionLevel"] = f["PromotionLevel"];
+        o["AccountName"] = q.AccountName;
+        o["LatestActiveTime"] = f["RequestTime"];
+        return o;
+    }
+
+    private JObject BlackList(Ctx ctx)
+    {
+        JArray a = new JArray();
+        foreach (string id in SocialOf(ctx.Player).Blacklist)
+        {
+            PlayerState q;
+            if (_players.TryGetValue(id, out q))
+            {
+                a.Add(BlackJson(q));
+            }
+        }
+        JObject o = Ok();
+        o["Blacklist"] = a;
+        return o;
+    }
+
+    private JObject BlackListAdd(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        PlayerState q = OtherPlayer(p, ctx.Form("BlacklistID"));
+        if (q == null)
+        {
+            return Error("no player");
+        }
+        Social mine = SocialOf(p);
+        Social theirs = SocialOf(q);
+        if (mine.Blacklist.Contains(q.UserId))
+        {
+            return Error("already blacklisted");
+        }
+        mine.Blacklist.Add(q.UserId);
+        mine.Friends.Remove(q.UserId);
+        theirs.Friends.Remove(p.UserId);
+        mine.Inbound.Remove(q.UserId);
+        theirs.Inbound.Remove(p.UserId);
+        JObject o = Ok();
+        o["BlacklistPlayer"] = BlackJson(q);
+        return o;
+    }
+
+    private JObject BlackListDel(Ctx ctx)
+    {
+        string id = ctx.Form("BlacklistID");
+        if (!SocialOf(ctx.Player).Blacklist.Remove(id))
+        {
+            return Error("not blacklisted");
+        }
+        JObject o = Ok();
+        o["BlacklistID"] = id;
+        return o;
+    }
+
+    // ---- support --------------------------------------------------------------------------
+
+    // The inquiry is kept (the stand-in's support desk is this list); one without text is refused.
+    private JObject Inquiry(Ctx ctx)
+    {
+        string content = ctx.Form("Content").Trim();
+        if (content.Length == 0)
+        {
+            return Error("empty inquiry");
+        }
+        _inquiries.Add(ctx.Player.UserId + "\t" + ctx.Form("Category") + "\t" + ctx.Form("Email") + "\t" + content);
+        JObject o = Ok();
+        o["InquiryCount"] = _inquiries.Count;
+        return o;
     }
 }

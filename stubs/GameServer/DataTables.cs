@@ -44,6 +44,8 @@ internal sealed class DataTables
     public readonly Dictionary<int, Row> Rewards = new Dictionary<int, Row>();
     /// <summary>Days between account name changes (GeneralSetting change_nickname_cooltime).</summary>
     public readonly int NicknameCoolDays;
+    // social: the friend limit per account level (AccountLvTable: level, maxAp, rewardAP, maxFriend).
+    public readonly Dictionary<int, int> MaxFriends = new Dictionary<int, int>();
 
     private readonly Dictionary<string, string[]> _manifest = new Dictionary<string, string[]>();
     private readonly string _folder;
@@ -115,6 +117,16 @@ internal sealed class DataTables
         foreach (Row r in Named("RewardTable", "RewardData"))
         {
             Rewards[r.Int("RewardID")] = r;
+        }
+        // social
+        foreach (string[] row in ReadRows("AccountLvTable"))
+        {
+            int level;
+            int max;
+            if (row.Length > 3 && int.TryParse(row[0], out level) && int.TryParse(row[3], out max))
+            {
+                MaxFriends[level] = max;
+            }
         }
     }
 
