@@ -54,6 +54,8 @@ internal sealed class DataTables
     public readonly List<Row> PvpRanks = new List<Row>();
     public readonly List<Row> PvpBots = new List<Row>();
     public readonly List<Row> Colosseums = new List<Row>();
+    // social: the friend limit per account level (AccountLvTable, read with MaxApByLevel).
+    public readonly Dictionary<int, int> MaxFriends = new Dictionary<int, int>();
 
     private readonly Dictionary<string, string[]> _manifest = new Dictionary<string, string[]>();
     private readonly string _folder;
@@ -110,13 +112,17 @@ internal sealed class DataTables
             }
         }
 
-        // account: AccountLvTable rows (level, maxAp, rewardAP, maxFriend)
+        // account, social: AccountLvTable rows (level, maxAp, rewardAP, maxFriend)
         foreach (string[] row in ReadRows("AccountLvTable"))
         {
-            int level, maxAp;
+            int level, maxAp, maxFriend;
             if (row.Length > 1 && int.TryParse(row[0], out level) && int.TryParse(row[1], out maxAp))
             {
                 MaxApByLevel[level] = maxAp;
+            }
+            if (row.Length > 3 && int.TryParse(row[0], out level) && int.TryParse(row[3], out maxFriend))
+            {
+                MaxFriends[level] = maxFriend;
             }
         }
 
