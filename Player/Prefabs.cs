@@ -12,6 +12,16 @@ namespace Player
     //     buttons call the panel's OnSkip, OnNext, OnAgain and OnBack
     public static class Prefabs
     {
+        // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
+        //   the world map (portrait and landscape): a marker per season-1 chapter, named after the chapter's ID
+        //   a chapter's stage map (UI/M4_UI/StageInfo/ChapterN): a marker per stage, named after its area ID
+        public static readonly Dictionary<string, string[]> Children = new Dictionary<string, string[]>
+        {
+            { "WindowWorldMap", new[] { "MapIllust/WorldMapBox/WorldMap01/1" } },
+            { "WindowWorldMapR", new[] { "MapIllust/WorldMapBox/WorldMap01/1" } },
+            { "Chapter1", new[] { "Stage/1", "Stage/2", "Stage/3" } },
+        };
+
         private static readonly Dictionary<string, Action<GameObject>> Data = new Dictionary<string, Action<GameObject>>
         {
             { "WindowGachaShop", GachaCategories },
@@ -24,6 +34,11 @@ namespace Player
 
         private static void OnPrefabMade(string path, GameObject prefab)
         {
+            string[] children;
+            if (Children.TryGetValue(prefab.name, out children))
+            {
+                foreach (string child in children) prefab.transform.Find(child);
+            }
             Action<GameObject> give;
             if (Data.TryGetValue(prefab.name, out give)) give(prefab);
         }

@@ -94,34 +94,11 @@ namespace Player
             }
         }
 
-        // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
-        //   the world map (portrait and landscape): a marker per season-1 chapter, named after the chapter's ID
-        //   a chapter's stage map (UI/M4_UI/StageInfo/ChapterN): a marker per stage, named after its area ID
-        public static readonly Dictionary<string, string[]> PrefabChildren = new Dictionary<string, string[]>
-        {
-            { "WindowWorldMap", new[] { "MapIllust/WorldMapBox/WorldMap01/1" } },
-            { "WindowWorldMapR", new[] { "MapIllust/WorldMapBox/WorldMap01/1" } },
-            { "Chapter1", new[] { "Stage/1", "Stage/2", "Stage/3" } },
-        };
-
-        // Subscribes once to the engine's scene-load and prefab notifications (a second call changes nothing).
+        // Subscribes once to the engine's scene-load notification (a second call changes nothing).
         public static void Install()
         {
             SceneManager.sceneLoaded -= OnSceneLoaded;
             SceneManager.sceneLoaded += OnSceneLoaded;
-            EngineLoop.PrefabMade = OnPrefabMade;
-        }
-
-        private static void OnPrefabMade(string path, GameObject prefab)
-        {
-            string[] children;
-            if (PrefabChildren.TryGetValue(path.Substring(path.LastIndexOf('/') + 1), out children))
-            {
-                foreach (string child in children)
-                {
-                    prefab.transform.Find(child);
-                }
-            }
         }
 
         private static void OnSceneLoaded(Scene scene, LoadSceneMode mode)

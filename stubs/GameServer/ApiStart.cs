@@ -80,22 +80,6 @@ internal sealed partial class Api
             o["NeighborDataList"] = new JArray();
             return o;
         });
-        // The village sends each character's class, level and attack/defence points; the server keeps the list as
-        // the player's class ranking entry.
-        OnPlayer("/ranking/update/classes", ctx =>
-        {
-            JArray list;
-            try
-            {
-                list = JArray.Parse(ctx.Form("ClassPointList"));
-            }
-            catch (Newtonsoft.Json.JsonReaderException)
-            {
-                return Error("Invalid ranking data");
-            }
-            ctx.Player.ClassPoints = list;
-            return Ok();
-        });
         OnPlayer("/player/ap", ctx =>
         {
             PlayerState p = ctx.Player;

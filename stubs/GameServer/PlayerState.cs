@@ -105,8 +105,6 @@ internal sealed class PlayerState
     public long ActiveQuestId;
     public int ActiveChapterId;
 
-    // account: the class ranking entry the village last sent (/ranking/update/classes)
-    public JArray ClassPoints = new JArray();
 
     public readonly List<Character> Characters = new List<Character>();
     public readonly List<Equipment> Equipments = new List<Equipment>();

@@ -48,17 +48,13 @@ namespace UnityEngine
         public static readonly List<Exception> Exceptions = new List<Exception>();
 
         /// <summary>
-        /// Called with each placeholder prefab as it is made (its path, the prefab), before any copy of it is made:
-        /// the player's part gives it the inspector data its code does not grow.
+        /// Called with each placeholder prefab as it is made (its path, the prefab, its script added), before any copy
+        /// of it is made: the player's part gives it the children and inspector data its code does not grow.
         /// </summary>
         public static Action<string, GameObject> PrefabMade;
 
         /// <summary>True once Application.Quit was called.</summary>
         public static bool QuitRequested;
-
-        // Called as a prefab placeholder is made (its path and object), before its script is added: the player's part
-        // may give it the children that the game's code reads by name and the prefab held.
-        public static Action<string, GameObject> PrefabMade;
 
         private static int s_Downloads;
         private static readonly System.Threading.SemaphoreSlim s_DownloadSignal = new System.Threading.SemaphoreSlim(0);

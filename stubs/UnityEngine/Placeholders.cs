@@ -32,10 +32,6 @@ namespace UnityEngine
             string name = LastPart(path);
             GameObject go = new GameObject(name, true);
             go.m_IsPlaceholder = true;
-            if (EngineLoop.PrefabMade != null)
-            {
-                EngineLoop.PrefabMade(path, go);
-            }
             Type script = ScriptFor(path);
             if (!OnCallStack(script))
             {
