@@ -211,6 +211,64 @@ namespace Tests.Rewards
                     && t.transform.Find("TitleBox/Title").GetComponent<UILabel>().text == title);
         }
 
+        // The request jobs' accept, cancel and complete buttons are wired in the unwritten prefab (UIRequestJobItem's
+        // OnAccept, OnCancel, OnClear): the test calls what they call.
+        [Fact]
+        public void RequestJobsAreListedTwoAcceptedOneCancelledTheOtherClearedForItsReward()
+        {
+            _session.ToVillage();
+            CloseAttendanceAndLoginBonus();
+            int gold = GameManager.instance.playerData.gold;
+
+            _session.Tap(Hud + "TopButton/Home/ButtonRequestJob");
+            Assert.True(Answered("/requestjob/list", 1), "the list\n" + _session.ServerLog);
+            string grid = "Screen2D/WindowList/WindowRequestJob/Window/RequestBox/Scroll View/Grid";
+            UIRequestJobItem[] offered = Player.Program.Find(grid).GetComponentsInChildren<UIRequestJobItem>();
+            Assert.Equal(new[] { "The village elder", "The jester", "The innkeeper" },
+                offered.Select(o => o.transform.Find("TextBox/Title").GetComponent<UILabel>().text));
+            Assert.NotNull(Player.Program.Find("Screen2D/WindowList/WindowRequestJob/Window/RequestBox/TimeBox"));
+
+            // Accepting starts its effect where the finger is: a touch on the screen, then the button's call.
+            EngineLoop.SetTouches(new Touch { position = new Vector2(640, 360), phase = TouchPhase.Began });
+            _session.Frames(1);
+            offered[0].OnAccept();
+            Assert.True(Answered("/requestjob/start", 1), "accepted");
+            EngineLoop.SetTouches(new Touch { position = new Vector2(640, 360), phase = TouchPhase.Began });
+            _session.Frames(1);
+            offered[1].OnAccept();
+            Assert.True(Answered("/requestjob/start", 2), "accepted");
+            Assert.Equal(new[] { "6001", "6002" }, GameManager.instance.playerData.requestJobDataList.Select(j => j.ID));
+            // One already accepted is not accepted again.
+            MetaNetworkManager.SendRequestJobStart((req, client) => { }, "6001");
+            Assert.True(Answered("/requestjob/start", 3), "sent");
+            Assert.Contains("{\"ID\":\"6001\"} -> {\"success\":false,\"err\":\"Request already accepted\"}", _session.ServerLog.ToString());
+
+            WindowRequestJob window = WindowManager.instance.PeekWindow<WindowRequestJob>();
+            window.OnCancel("6001");
+            _session.Frames(30);
+            _session.Tap("Screen2D/PopupList/PopupYesNo/button1");
+            Assert.True(Answered("/requestjob/cancel", 1), "cancelled");
+            Assert.Equal("6002", GameManager.instance.playerData.requestJobDataList.Single().ID);
+
+            // The jester's three emoticons, as the game reports them; then its rewards.
+            MetaNetworkManager.SendRequestJobUpdate((req, client) => { }, new List<JsonRequestJobUpdate>
+                { new JsonRequestJobUpdate { TermsType = "Emoticon_Use", SubTermsType = "NONE", Count = 3 } });
+            Assert.True(Answered("/requestjob/update", 1), "reported");
+            window.OnClear("6002");
+            Assert.True(Answered("/requestjob/clear", 1), "cleared");
+            _session.Frames(5);
+            Assert.Equal(gold + 300, GameManager.instance.playerData.gold);
+            Assert.Empty(GameManager.instance.playerData.requestJobDataList);
+
+            // The offered list renews an hour after the last: before that, the server refuses.
+            window.OnRefresh();
+            _session.Frames(30);
+            _session.Tap("Screen2D/PopupList/PopupYesNo/button1");
+            Assert.True(Answered("/requestjob/renew", 1), "sent");
+            Assert.Contains("/requestjob/renew {} -> {\"success\":false,\"err\":\"Renew not yet\"}", _session.ServerLog.ToString());
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
         // The mission row whose title is that text.
         private static string Row(string title)
         {

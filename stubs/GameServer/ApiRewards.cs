@@ -39,6 +39,12 @@ internal sealed partial class Api
         OnPlayer("/achievement/clear", ctx => AchievementClear(ctx, false));
         OnPlayer("/achievement/clear/mail", ctx => AchievementClear(ctx, true));
         OnPlayer("/event/eventinfo/clear", EventClear);
+        OnPlayer("/requestjob/list", ctx => JobsReply(ctx.Player, Ok()));
+        OnPlayer("/requestjob/renew", JobsRenew);
+        OnPlayer("/requestjob/start", JobStart);
+        OnPlayer("/requestjob/cancel", JobCancel);
+        OnPlayer("/requestjob/clear", JobClear);
+        OnPlayer("/requestjob/update", JobUpdate);
     }
 
     // ---- the record of calls ---------------------------------------------------------------
@@ -135,6 +141,7 @@ internal sealed partial class Api
         o["CountdownAttendance"] = bonus;
         o["EventData"] = EventsJson(p);
         o["EventBuff"] = EventBuffsJson();
+        o["ReceivedJobData"] = AcceptedJson(p);
     }
 
     /// <summary>The rows of one reward set of DailyRewardTable, by day (1-based).</summary>
@@ -545,6 +552,200 @@ internal sealed partial class Api
         o["EquipmentData"] = equipments;
         o["AvatarData"] = new JArray();
         o["EventData"] = EventsJson(p);
+        return o;
+    }
+
+    // ---- request jobs ------------------------------------------------------------------------
+
+    /// <summary>
+    /// The server's request jobs (JsonRequestJobData reaches the game whole; the first commit's tables hold none): id,
+    /// name, terms (RequestJobTermsType), target, two rewards (kind, id, count). Three are offered at a time, the next
+    /// three of this list at each renewal, which opens an hour after the last; at most three are accepted. A job's
+    /// count: Target_Stage_Clear counts /quest/clear calls since it was accepted; the others add what the game reports
+    /// through /requestjob/update for their terms.
+    /// </summary>
+    private static readonly object[][] Jobs =
+    {
+        new object[] { 6001, "RequestJob_6001", "Target_Stage_Clear", 1, "Etc", 1, 500, "EtcItem", 12001, 1 },
+        new object[] { 6002, "RequestJob_6002", "Emoticon_Use", 3, "Etc", 1, 300, "None", 0, 0 },
+        new object[] { 6003, "RequestJob_6003", "SocialFunction_Use", 1, "Etc", 1, 200, "None", 0, 0 },
+        new object[] { 6004, "RequestJob_6004", "Gold_Use", 1000, "EtcItem", 12001, 2, "None", 0, 0 },
+        new object[] { 6005, "RequestJob_6005", "Skill_Use", 10, "Etc", 1, 400, "Etc", 2, 5 },
+    };
+
+    private static readonly TimeSpan JobRenewTime = TimeSpan.FromHours(1);
+
+    private static object[] Job(int id)
+    {
+        return Array.Find(Jobs, j => (int)j[0] == id);
+    }
+
+    private void OfferJobs(PlayerState p)
+    {
+        p.JobsOffered.Clear();
+        for (int i = 0; i < 3; ++i)
+        {
+            p.JobsOffered.Add((int)Jobs[(p.JobsRenewCount * 3 + i) % Jobs.Length][0]);
+        }
+        p.JobsRenewed = DateTime.UtcNow;
+        p.JobsRenewCount++;
+    }
+
+    private int JobCount(PlayerState p, PlayerState.AcceptedJob a)
+    {
+        object[] job = Job(a.JobId);
+        int count = (string)job[2] == "Target_Stage_Clear"
+            ? p.Served.FindAll(c => c.Key == "/quest/clear" && c.Value >= a.Started).Count
+            : a.Reported;
+        return Math.Min(count, (int)job[3]);
+    }
+
+    private JObject JobJson(object[] job, int count)
+    {
+        JObject o = new JObject();
+        o["ID"] = job[0].ToString();
+        o["RequestJobID"] = (int)job[0];
+        o["RequestJobName"] = (string)job[1];
+        o["ContentsType"] = "NONE";
+        o["ChaseChapterID"] = 0;
+        o["ChaseQuestID"] = 0;
+        o["TermsType"] = (string)job[2];
+        o["SubTermsType"] = "NONE";
+        o["TermsValue"] = (int)job[3];
+        o["TermsStringID"] = (string)job[1] + "_Terms";
+        o["Count"] = count;
+        o["RewardType1"] = (string)job[4];
+        o["RewardID1"] = (int)job[5];
+        o["RewardCount1"] = (int)job[6];
+        o["RewardType2"] = (string)job[7];
+        o["RewardID2"] = (int)job[8];
+        o["RewardCount2"] = (int)job[9];
+        return o;
+    }
+
+    private JArray AcceptedJson(PlayerState p)
+    {
+        JArray accepted = new JArray();
+        foreach (PlayerState.AcceptedJob a in p.JobsAccepted)
+        {
+            accepted.Add(JobJson(Job(a.JobId), JobCount(p, a)));
+        }
+        return accepted;
+    }
+
+    /// <summary>The offered and accepted jobs and the renewal dates, added to the reply.</summary>
+    private JObject JobsReply(PlayerState p, JObject o)
+    {
+        if (p.JobsRenewCount == 0)
+        {
+            OfferJobs(p);
+        }
+        JArray offered = new JArray();
+        foreach (int id in p.JobsOffered)
+        {
+            offered.Add(JobJson(Job(id), 0));
+        }
+        o["LastRenewDate"] = Time(p.JobsRenewed);
+        o["NextRenewDate"] = Time(p.JobsRenewed + JobRenewTime);
+        o["RequestJobData"] = offered;
+        o["ReceivedJobData"] = AcceptedJson(p);
+        return o;
+    }
+
+    private JObject JobsRenew(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        if (p.JobsRenewCount > 0 && DateTime.UtcNow < p.JobsRenewed + JobRenewTime)
+        {
+            return Error("Renew not yet");
+        }
+        OfferJobs(p);
+        return JobsReply(p, Ok());
+    }
+
+    private JObject JobStart(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        int id = ctx.FormInt("ID");
+        if (p.JobsAccepted.Exists(a => a.JobId == id))
+        {
+            return Error("Request already accepted");
+        }
+        if (!p.JobsOffered.Contains(id))
+        {
+            return Error("Invalid request");
+        }
+        if (p.JobsAccepted.Count >= 3)
+        {
+            return Error("Too many requests");
+        }
+        p.JobsOffered.Remove(id);
+        PlayerState.AcceptedJob job = new PlayerState.AcceptedJob();
+        job.JobId = id;
+        job.Started = DateTime.UtcNow;
+        p.JobsAccepted.Add(job);
+        return JobsReply(p, Ok());
+    }
+
+    /// <summary>A cancelled job is dropped (it is not offered again until a renewal brings it).</summary>
+    private JObject JobCancel(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        int id = ctx.FormInt("ID");
+        if (p.JobsAccepted.RemoveAll(a => a.JobId == id) == 0)
+        {
+            return Error("Invalid request");
+        }
+        return JobsReply(p, Ok());
+    }
+
+    private JObject JobClear(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        int id = ctx.FormInt("ID");
+        PlayerState.AcceptedJob accepted = p.JobsAccepted.Find(a => a.JobId == id);
+        if (accepted == null)
+        {
+            return Error("Invalid request");
+        }
+        object[] job = Job(id);
+        if (JobCount(p, accepted) < (int)job[3])
+        {
+            return Error("Request not complete");
+        }
+        JArray items = new JArray();
+        JArray equipments = new JArray();
+        GiveReward(p, (string)job[4], (int)job[5], (int)job[6], items, equipments);
+        GiveReward(p, (string)job[7], (int)job[8], (int)job[9], items, equipments);
+        p.JobsAccepted.Remove(accepted);
+        return JobsReply(p, TotalsReply(p, items, equipments));
+    }
+
+    /// <summary>The game's reports of progress (JsonRequestJobUpdate: terms, sub terms, count, overwrite).</summary>
+    private JObject JobUpdate(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        JArray reports;
+        try
+        {
+            reports = JArray.Parse(ctx.Form("Request"));
+        }
+        catch (Newtonsoft.Json.JsonReaderException)
+        {
+            return Error("Invalid request");
+        }
+        foreach (JToken r in reports)
+        {
+            foreach (PlayerState.AcceptedJob a in p.JobsAccepted)
+            {
+                if ((string)Job(a.JobId)[2] == (string)r["TermsType"])
+                {
+                    a.Reported = (bool?)r["Overwrite"] == true ? (int)r["Count"] : a.Reported + (int)r["Count"];
+                }
+            }
+        }
+        JObject o = Ok();
+        o["ReceivedJobData"] = AcceptedJson(p);
         return o;
     }
 }

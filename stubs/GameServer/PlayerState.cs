@@ -123,6 +123,18 @@ internal sealed class PlayerState
     public readonly Dictionary<int, int> LoginBonusCounts = new Dictionary<int, int>();
     /// <summary>The event tasks (JsonEventClearData UniqueID) whose reward was taken.</summary>
     public readonly HashSet<int> EventTasksRewarded = new HashSet<int>();
+    /// <summary>Request jobs: the offered job ids, the accepted ones (id, when, progress reported), the renewals.</summary>
+    public readonly List<int> JobsOffered = new List<int>();
+    public readonly List<AcceptedJob> JobsAccepted = new List<AcceptedJob>();
+    public DateTime JobsRenewed = DateTime.MinValue;
+    public int JobsRenewCount;
+
+    public sealed class AcceptedJob
+    {
+        public int JobId;
+        public DateTime Started;
+        public int Reported;
+    }
 
     private long _nextKey = 1;
 
