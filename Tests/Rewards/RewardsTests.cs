@@ -269,6 +269,36 @@ namespace Tests.Rewards
             Assert.Empty(EngineLoop.Exceptions);
         }
 
+        // The achievement rows show under the category chosen by the window's tabs, a check box group filled in the
+        // unwritten prefab, and its claim-all button is wired there too (WindowAchievement.OnClickAchievementRewardAll):
+        // the test calls what it calls.
+        [Fact]
+        public void AnAchievementThatTheDaysClaimsMetIsClearedForItsReward()
+        {
+            _session.ToVillage();
+            CloseAttendanceAndLoginBonus();
+            _session.Tap(Hud + "TopButton/Home/ButtonDailyMission");
+            _session.Frames(5);
+            _session.Tap(Row("Log in") + "/BtnOk");
+            Assert.True(Answered("/dailymission/clear", 1), "a mission claimed");
+            GameManager.instance.playerData.LoadPlayer();
+            Assert.True(Answered("/player/load", 2), "loaded again");
+            Assert.True(GameManager.instance.playerData.GetPlayerAchievementDataById(6001).complated);
+            Assert.False(GameManager.instance.playerData.GetPlayerAchievementDataById(6002).complated);
+            int gold = GameManager.instance.playerData.gold;
+
+            _session.Tap(Hud + "TopButton/Home/ButtonAchieveMent");
+            _session.Frames(5);
+            WindowManager.instance.PeekWindow<WindowAchievement>().OnClickAchievementRewardAll();
+            Assert.True(Answered("/achievement/clear", 1), "cleared\n" + _session.ServerLog);
+            _session.Frames(5);
+            Assert.Contains("/achievement/clear {\"Achievements\":\"6001\"} -> {\"success\":true", _session.ServerLog.ToString());
+            Assert.Equal(gold + 500, GameManager.instance.playerData.gold);
+            Assert.True(GameManager.instance.playerData.GetPlayerAchievementDataById(6001).rewarded);
+            Assert.NotNull(Player.Program.Find("Screen2D/WindowList/WindowReward"));
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
         // The mission row whose title is that text.
         private static string Row(string title)
         {

@@ -249,6 +249,8 @@ internal sealed partial class Api
     private JObject MailList(Ctx ctx)
     {
         PlayerState p = ctx.Player;
+        // rewards: a mail past its end time (30 days after it was sent) is gone from the box.
+        p.Mails.RemoveAll(m => m.Sent.AddDays(30) < DateTime.UtcNow);
         JArray list = new JArray();
         foreach (PlayerState.Mail m in p.Mails)
         {
@@ -309,6 +311,10 @@ internal sealed partial class Api
         if (mail == null)
         {
             return Error("Mail not found");
+        }
+        if (mail.Sent.AddDays(30) < DateTime.UtcNow)
+        {
+            return Error("Mail expired");
         }
         return ReceiveReply(p, new List<PlayerState.Mail> { mail });
     }
