@@ -1,24 +1,19 @@
 using System;
 using System.IO;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests.Realtime
 {
+    // Job 16: the PVP colosseum with another player's record as the opponent.
     public class ColosseumTests : IDisposable
     {
         private const string Window = "Screen2D/WindowList/WindowColosseum/";
+        private const string Team = "Screen2D/WindowList/WindowTeam/";
         private readonly StartSession _session = new StartSession();
-        private readonly ITestOutputHelper _out;
-
-        public ColosseumTests(ITestOutputHelper output)
-        {
-            _out = output;
-        }
-
         public void Dispose()
         {
             _session.Dispose();
@@ -36,29 +31,64 @@ namespace Tests.Realtime
         }
 
         [Fact]
-        public void Explore()
+        public void TheColosseumOffersTheTierTestAgainstAnotherPlayerAndTheTeamSelectStartsIt()
         {
             _session.ToVillage();
             CreateCharacter("Brann");
-            _session.Frames(100);
             var bob = new OtherPlayer(_session.ServerPort, "bob", "Bob");
             bob.AddCharacter(101, "Bors", 900, 700);
-            bob.AddCharacter(201, "Bree", 500, 400);
-            bob.AddCharacter(301, "Bea", 500, 400);
+
+            // The call of the HUD mode carousel's colosseum item (MainMenuScrollView.OnClickBtn): a new player is in the
+            // tier test, five battles to play, the nearest opponent in battle point offered (Bob, 1000 BP, like this one).
             UIHelper.instance.PushColosseumWindow(true);
-            _session.Frames(120);
+            Assert.True(_session.FramesUntil(() => Player.Program.Find(Window + "Right/BatchBox/ButtonBattle") != null, 300),
+                "the tier test\n" + StartSession.Tree());
+            Assert.Equal(5, Player.Program.Find(Window + "Left/BatchBox/ResultBox/BattleCountBox").transform.childCount);
+            Assert.Equal("Bob", ColosseumManager.Instance.selectTargetPlayerData.PlayerData.accountName);
+
+            // The team: nothing chosen is refused with a toast and nothing is sent.
             _session.Tap(Window + "Right/BatchBox/ButtonBattle");
-            _session.Frames(60);
-            Transform grid = Player.Program.Find("Screen2D/WindowList/WindowTeam/Window/SelectBox/CharacterList/Scroll View/Grid").transform;
-            UICamera.Tap(grid.GetChild(0).gameObject);
-            _session.Frames(5);
-            _out.WriteLine(StartSession.Tree());
-            _session.Tap("Screen2D/WindowList/WindowTeam/Window/BtnBattle");
-            _session.Frames(3000);
-            _out.WriteLine(StartSession.Tree());
-            _out.WriteLine(_session.ServerLog.ToString().Split('\n').Where(l => l.Contains("/pvp")).Aggregate("", (a, b) => a + b.Substring(0, Math.Min(400, b.Length)) + "\n"));
-            _out.WriteLine(string.Join("\n", EngineLoop.Exceptions));
-            string log = _session.Log.ToString(); _out.WriteLine(log.Substring(Math.Max(0, log.Length - 6000)));
+            Assert.True(_session.FramesUntil(() => Player.Program.Find(Team + "Window/BtnBattle") != null, 300), "the team select\n" + StartSession.Tree());
+            _session.Tap(Team + "Window/BtnBattle");
+            Assert.True(Player.Program.Find("Overlay/Toast") != null, "a toast asks for the team");
+            Assert.DoesNotContain("/pvp/tiertest/start", _session.ServerLog.ToString());
+            Assert.Empty(EngineLoop.Exceptions);
+
+            // The warrior chosen, the fight starts: the server answers with Bob's team for the game's AI to field.
+            _session.Tap(Team + "Window/SelectBox/CharacterList/Scroll View/Grid/CharIconWARRIOR");
+            _session.Tap(Team + "Window/BtnBattle");
+            string guid = (string)GameManager.instance.playerData.characterDataList[0].guid;
+            Assert.True(_session.FramesUntil(() => ColosseumManager.Instance.selectPlayerData != null, 300), "the fight starts\n" + _session.ServerLog);
+            Assert.Contains("/pvp/tiertest/start {\"CharacterData\":\"" + guid + "\"}", _session.ServerLog.ToString());
+            Assert.Equal("Bors", ColosseumManager.Instance.selectPlayerData.CharacterData.Single().CharacterName);
+        }
+
+        // The rules the colosseum rests on, as another player's client meets them: five tier test battles, then ranked
+        // matches against the offered opponents only, a win +20 BP; a renewal within the cool time costs dia, refused
+        // without.
+        [Fact]
+        public void AfterFiveTierTestBattlesOnlyOfferedOpponentsAreFoughtAndARenewalWithoutDiaIsRefused()
+        {
+            var carl = new OtherPlayer(_session.ServerPort, "carl", "Carl");
+            string guid = carl.AddCharacter(101, "Cato", 100, 100);
+            for (int i = 0; i < 5; i++)
+            {
+                Assert.Equal("Batch", (string)carl.Call("/pvp/status")["PvPStatus"]);
+                carl.Call("/pvp/tiertest/info");
+                Assert.True((bool)carl.Call("/pvp/tiertest/start", "CharacterData", guid)["success"]);
+                carl.Call("/pvp/tiertest/clear", "BattleResult", i < 3 ? "WIN" : "LOSE");
+            }
+            Assert.Equal("Match", (string)carl.Call("/pvp/status")["PvPStatus"]);
+            var info = carl.Call("/pvp/getmyinfo");
+            Assert.Equal(1040, (int)info["Score"]); // 1000, three wins and two losses
+            Assert.Equal(3, info["TargetPlayerData"].Count());
+
+            Assert.Equal("not an offered opponent", (string)carl.Call("/pvp/start", "TargetID", "nobody", "CharacterData", guid)["err"]);
+            string target = (string)info["TargetPlayerData"][0]["PlayerData"]["UserID"];
+            string key = (string)carl.Call("/pvp/start", "TargetID", target, "CharacterData", guid)["PVPKey"];
+            var end = carl.Call("/pvp/end", "TargetID", target, "PVPKey", key, "BattleResult", "WIN", "PlayTime", "30");
+            Assert.Equal(1060, (int)end["Score"]);
+            Assert.Equal("not enough cash", (string)carl.Call("/pvp/target/renew", "UseCash", "True")["err"]);
         }
     }
 }

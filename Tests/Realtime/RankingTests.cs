@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -30,6 +31,14 @@ namespace Tests.Realtime
         public void TheClassRankingsListThePlayersCharactersInTheOrderOfTheirPoints()
         {
             _session.ToVillage();
+            // This player's name (the HUD's account button, as the README's session names it).
+            const string NameBox = "Screen2D/WindowList/WindowChangeAccountName/InputBox/";
+            _session.Tap("Screen2D/VillageHud/VillageHud/TopUi/AccountInfo/BtnChangeAccountName");
+            Player.Program.Run("type " + NameBox + "Input_AccountName Aria", TextWriter.Null);
+            _session.Tap(NameBox + "Btn_Ok");
+            _session.Frames(10);
+            _session.Tap("Screen2D/PopupList/PopupYesNo/button1");
+            Assert.True(_session.FramesUntil(() => GameManager.instance.playerData.accountName == "Aria", 600), "the name is taken");
             // This player's warrior (the creation mode, as the start chain test reaches it) and another player's two.
             GameManager.instance.ChangeMode(GameManager.GameMode.CREATE_CHARACTER);
             Assert.True(_session.FramesUntil(() => Player.Program.Find("CharacterCreate/CharacterNameInput") != null, 600), "creation shows");
@@ -62,6 +71,19 @@ namespace Tests.Realtime
             Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowUserInfo/Window/LabelClass") != null, 300),
                 "the details\n" + StartSession.Tree());
             Assert.Contains("/search/character {\"UserID\":\"bob\"", _session.ServerLog.ToString());
+
+            // The PVP ranking, from the colosseum's ranking button (the colosseum opens as the HUD's mode carousel opens
+            // it): the players and the seeded rivals by battle point; this player, at the starting 1000 BP, is third.
+            UIHelper.instance.PushColosseumWindow(true);
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowColosseum/Left/ButtonBox/ButtonRanking") != null, 300),
+                "the colosseum\n" + StartSession.Tree());
+            _session.Tap("Screen2D/WindowList/WindowColosseum/Left/ButtonBox/ButtonRanking");
+            const string Pvp = Window + "ScrollPvpRankList/";
+            Assert.True(_session.FramesUntil(() => Player.Program.Find(Pvp + "Scroll View/PvpRankingBox_4") != null, 300), "the PVP ranking\n" + StartSession.Tree());
+            Assert.Equal(new[] { "Torvald", "Selene", "Aria", "Bob", "Garrick" },
+                Enumerable.Range(0, 5).Select(i => Text(Pvp + "Scroll View/PvpRankingBox_" + i + "/UserName")));
+            Assert.Equal("1400 BP", Text(Pvp + "Scroll View/PvpRankingBox_0/Point"));
+            Assert.Equal("Rank 3", Text(Pvp + "PlaerInfoBox/PlayerInfoBox/RankingBox/Ranking"));
             Assert.Empty(EngineLoop.Exceptions);
         }
     }

@@ -377,7 +377,8 @@ internal sealed partial class Api
             }
             records.Add(r);
         }
-        records.Sort((a, b) => b.BattlePoint.CompareTo(a.BattlePoint));
+        // Equal points: by name.
+        records.Sort((a, b) => a.BattlePoint != b.BattlePoint ? b.BattlePoint.CompareTo(a.BattlePoint) : string.CompareOrdinal(a.Name, b.Name));
         return records;
     }
 
