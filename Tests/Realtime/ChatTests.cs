@@ -57,6 +57,7 @@ namespace Tests.Realtime
 
             // An emoticon from the emoticon window (the normal set every player has) reaches the other player.
             _session.Tap(Chat + "ChattingWindow/BtnEmoticon");
+            Assert.Equal("Normal emoticons", Text(Chat + "ChattingWindow/EmoticonWindow/EmoticonName"));
             _session.Tap(Chat + "ChattingWindow/EmoticonWindow/Scroll View/Grid/emo_thanks");
             Assert.True(BobReads(() => bobGot.Count == 2), "the emoticon reaches the other player");
             Assert.Contains("\"imoticon\":\"emo_thanks\"", bobGot[1]);
