@@ -866,8 +866,10 @@ public class SoundManager : MonoBehaviour
 			}
 			else
 			{
+				// The loaded clip is kept in the sound's info, as the bundle path above finds it.
+				uiSoundInfo = uiSoundInfos.Find(x => x.name == soundName);
 				AudioClip clip = jRes.LoadData_Sound <AudioClip> (soundName);
-				if(null != clip)
+				if(null != clip && uiSoundInfo != null)
 				{
 					actPlayUISound(clip);
 				}

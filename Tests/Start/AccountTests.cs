@@ -121,5 +121,24 @@ namespace Tests.Start
             Assert.Contains("/new/character/selectleader", _session.ServerLog.ToString());
             Assert.Equal("portrait_archer", Player.Program.Find(Hud + "AccountInfo/GaugeDecoBox/LeaderPortrait").GetComponent<UISprite>().spriteName);
         }
+
+        [Fact]
+        public void SecondStartOnTheSameSaveGoesFromTheTitleToTheVillageWithoutDownloadOrMiniGame()
+        {
+            _session.ToVillage();
+            _session.Restart();
+            int mark = _session.ServerLog.ToString().Length;
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("UI Root/Intro/Fade/Background") != null, 1200), StartSession.Tree());
+            Assert.Null(Player.Program.Find("Overlay/WebView"));
+            Assert.Null(Player.Program.Find("MiniGame"));
+            _session.Tap("UI Root/Intro/Fade/Background");
+            Assert.True(_session.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun(), 9000), StartSession.Tree());
+            string second = _session.ServerLog.ToString().Substring(mark);
+            Assert.Contains("/player/load", second);
+            foreach (string uri in new[] { "/gauth/register", "/player/completeminigame" })
+            {
+                Assert.DoesNotContain(uri, second);
+            }
+        }
     }
 }

@@ -17,11 +17,13 @@ namespace Tests.Start
 
         public readonly StringWriter Log = new StringWriter();
         public readonly StringWriter ServerLog = new StringWriter();
+        private readonly string _data;
 
         public StartSession()
         {
             // The game finds its server through BuildSettings: a copy of the data names this test's server.
             string data = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
+            _data = data;
             CopyTree(Path.Combine(AppContext.BaseDirectory, "Resources"), data);
             Console.SetOut(TextWriter.Synchronized(ServerLog));
             _server.Verbose = true; // each request it serves, on the console
@@ -126,6 +128,16 @@ namespace Tests.Start
             Assert.True(target != null, "no object at " + path + "\n" + Tree());
             UICamera.Tap(target);
             Frames(1);
+        }
+
+        // The player quits (its preferences written out) and starts again on the same data and save folders while the
+        // server keeps running: the README's second start.
+        public void Restart()
+        {
+            PlayerPrefs.Save();
+            EngineLoop.Reset();
+            VillageHud.ResetForLogout();
+            Player.Program.Boot(_data, _data + "-save");
         }
 
         // A typed command of the start program (a tap through it wires the buttons its scenes and prefabs wired).
