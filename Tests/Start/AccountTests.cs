@@ -140,5 +140,59 @@ namespace Tests.Start
                 Assert.DoesNotContain(uri, second);
             }
         }
+
+        [Fact]
+        public void LoginScreenSignsTheDeviceAccountInAgain()
+        {
+            _session.ToVillage();
+            _session.Restart("LOGIN");
+            int mark = _session.ServerLog.ToString().Length;
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/Login/Background") != null, 600), StartSession.Tree());
+            _session.Tap("Screen2D/Login/Background");
+            Assert.True(_session.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun(), 9000), StartSession.Tree());
+            string again = _session.ServerLog.ToString().Substring(mark);
+            Assert.Contains("/login", again);
+            Assert.Contains("/player/load", again);
+            Assert.DoesNotContain("/gauth/register", again);
+        }
+
+        [Fact]
+        public void AccountMovesToASecondDeviceByEmailAndAWrongPasswordIsRefused()
+        {
+            _session.ToVillage();
+            string device = PlatformManager.Instance.GetDeviceAccountID();
+            // No screen of the game registers an e-mail (/gauth/email/register has no caller): the first device's
+            // registration is sent to the server as that screen would.
+            using (var http = new System.Net.Http.HttpClient())
+            {
+                var form = new System.Net.Http.FormUrlEncodedContent(new System.Collections.Generic.Dictionary<string, string>
+                    { { "device_id", device }, { "email", "aria@example.com" }, { "password", "secret" } });
+                Assert.Contains("\"success\":true", http.PostAsync(_session.ServerUrl + "/gauth/email/register", form).Result.Content.ReadAsStringAsync().Result);
+            }
+
+            _session.Restart("TITLE", "-save2");
+            _session.PlayThroughMiniGame();
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("UI Root/Intro/Fade/BtnAccountChange") != null, 600), StartSession.Tree());
+            Assert.NotEqual(device, PlatformManager.Instance.GetDeviceAccountID());
+            const string Box = "UI Root/Intro/AccountChange/BottomBox/InputBoxList/";
+            foreach (string password in new[] { "wrong", "secret" })
+            {
+                _session.Tap("UI Root/Intro/Fade/BtnAccountChange");
+                _session.Command("type " + Box + "MailBox/InputBox aria@example.com");
+                _session.Command("type " + Box + "PWBox/InputBox " + password);
+                _session.Tap("UI Root/Intro/AccountChange/BtnOK");
+                _session.Frames(10);
+                _session.Tap("Screen2D/PopupList/PopupYesNo/button1");
+                Assert.True(_session.FramesUntil(() => Player.Program.Find("UI Root/Intro/AccountChange") == null, 300));
+                _session.Frames(60);
+                Assert.Equal(password == "secret", PlatformManager.Instance.GetDeviceAccountID() == device);
+            }
+            Assert.Contains("Wrong e-mail or password", _session.ServerLog.ToString());
+
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("UI Root/Intro/Fade/Background") != null, 900), StartSession.Tree());
+            _session.Tap("UI Root/Intro/Fade/Background");
+            Assert.True(_session.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun(), 9000), StartSession.Tree());
+            Assert.Equal(device, GameManager.instance.playerData.userId);
+        }
     }
 }

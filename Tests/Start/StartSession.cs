@@ -130,14 +130,21 @@ namespace Tests.Start
             Frames(1);
         }
 
-        // The player quits (its preferences written out) and starts again on the same data and save folders while the
-        // server keeps running: the README's second start.
-        public void Restart()
+        // The player quits (its preferences written out) and starts again on the same data folder while the server keeps
+        // running: on the same save folder (the README's second start) or another device's (saveSuffix), with the first
+        // scene's start mode (Player --mode).
+        public void Restart(string mode = "TITLE", string saveSuffix = "-save")
         {
             PlayerPrefs.Save();
             EngineLoop.Reset();
             VillageHud.ResetForLogout();
-            Player.Program.Boot(_data, _data + "-save");
+            Player.Program.Boot(_data, _data + saveSuffix, mode);
+        }
+
+        // Where the server stand-in listens (for a call that no screen of the game makes).
+        public string ServerUrl
+        {
+            get { return "http://127.0.0.1:" + _server.Port; }
         }
 
         // A typed command of the start program (a tap through it wires the buttons its scenes and prefabs wired).
