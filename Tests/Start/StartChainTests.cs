@@ -52,8 +52,8 @@ namespace Tests.Start
             Assert.True(_session.FramesUntil(() => GameManager.instance.playerData.accountName == "Aria", 600), "the name is taken");
             Assert.False(LoginModeController.NeedToEnterAccountName());
 
-            // The call of the character menu's create button (WindowCharacterMenu.OnClickCreateCharacter; the button is
-            // wired in the unwritten prefab, and the menu shows only a player who has a character).
+            // The call of the character menu's create button (WindowCharacterMenu.OnClickCreateCharacter; AccountTests
+            // taps it, while the menu's portrait throws for a player with no character yet).
             GameManager.instance.ChangeMode(GameManager.GameMode.CREATE_CHARACTER);
             Assert.True(_session.FramesUntil(() => Player.Program.Find("CharacterCreate/CharacterNameInput") != null, 600), "creation shows");
             Player.Program.Run("type CharacterCreate/CharacterNameInput Brann", TextWriter.Null);
