@@ -40,16 +40,12 @@ namespace Player
             new[] { "MainMenuButtonGroup", "Menu/ButtonCharCter", "OnCharacterMenu" },
             new[] { "MainMenuButtonGroup", "Menu/ButtonItem", "OnItemMenu" },
             new[] { "MainMenuButtonGroup", "Menu/ButtonFriend", "OnFriendMenu" },
-            new[] { "MainMenuButtonGroup", "Menu/ButtonGuild", "OnGuildMenu" },
             // the character menu window
-            new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtonCharacter", "OnCharacterEquip" },
-            new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtonLeader", "OnChangeLeader" },
             new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtonCreate", "OnClickCreateCharacter" },
-            // the creation scene (M5_Create): the class buttons and the customise rows' choices
+            // the creation scene (M5_Create): the class buttons of the classes whose actors the data holds, and the
+            // customise rows' choices (CharacterCustomizingTable has two hair and eye colours per class)
             new[] { "CreateCharacterScript", "CheckBoxGroup/Button_Worrior", "OnChangeCharacter" },
             new[] { "CreateCharacterScript", "CheckBoxGroup/Button_Archer", "OnChangeCharacter" },
-            new[] { "CreateCharacterScript", "CheckBoxGroup/Button_Cleric", "OnChangeCharacter" },
-            new[] { "CreateCharacterScript", "CheckBoxGroup/Button_Sorceress", "OnChangeCharacter" },
             new[] { "HairColor", "Choice0", "OnClickChoice" },
             new[] { "HairColor", "Choice1", "OnClickChoice" },
             new[] { "EyesColor", "Choice0", "OnClickChoice" },
