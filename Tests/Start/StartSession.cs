@@ -17,6 +17,7 @@ namespace Tests.Start
 
         public readonly StringWriter Log = new StringWriter();
         public readonly StringWriter ServerLog = new StringWriter();
+        private readonly string _data;
 
         /// <summary>The server stand-in's HTTP port (another player's client calls it too).</summary>
         public int ServerPort
@@ -34,6 +35,7 @@ namespace Tests.Start
         {
             // The game finds its server through BuildSettings: a copy of the data names this test's server.
             string data = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
+            _data = data;
             CopyTree(Path.Combine(AppContext.BaseDirectory, "Resources"), data);
             Console.SetOut(TextWriter.Synchronized(ServerLog));
             _server.Verbose = true; // each request it serves, on the console
@@ -139,6 +141,23 @@ namespace Tests.Start
             Assert.True(target != null, "no object at " + path + "\n" + Tree());
             UICamera.Tap(target);
             Frames(1);
+        }
+
+        // The player quits (its preferences written out) and starts again on the same data folder while the server keeps
+        // running: on the same save folder (the README's second start) or another device's (saveSuffix), with the first
+        // scene's start mode (Player --mode).
+        public void Restart(string mode = "TITLE", string saveSuffix = "-save")
+        {
+            PlayerPrefs.Save();
+            EngineLoop.Reset();
+            VillageHud.ResetForLogout();
+            Player.Program.Boot(_data, _data + saveSuffix, mode);
+        }
+
+        // Where the server stand-in listens (for a call that no screen of the game makes).
+        public string ServerUrl
+        {
+            get { return "http://127.0.0.1:" + _server.Port; }
         }
 
         // A typed command of the start program (a tap through it wires the buttons its scenes and prefabs wired).
