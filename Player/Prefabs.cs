@@ -10,11 +10,13 @@ namespace Player
     //     Pandora: the GachaType order the window casts the checked index to); its odds and warning popups start hidden;
     //     its result panel (GachaResult) has ten icon slots in each layout root, and its skip, next, again and back
     //     buttons call the panel's OnSkip, OnNext, OnAgain and OnBack
+    //   WindowShopMenu: its shop buttons call the window's ShowPackageShop, ShowDiaShop, ShowCrystalShop and ShowEventShop
     public static class Prefabs
     {
         private static readonly Dictionary<string, Action<GameObject>> Data = new Dictionary<string, Action<GameObject>>
         {
             { "WindowGachaShop", GachaCategories },
+            { "WindowShopMenu", ShopMenuButtons },
         };
 
         public static void Install()
@@ -49,6 +51,22 @@ namespace Player
             result.nextButton.onClick.Add(new EventDelegate(result, "OnNext"));
             result.againButton.onClick.Add(new EventDelegate(result, "OnAgain"));
             result.backButton.onClick.Add(new EventDelegate(result, "OnBack"));
+        }
+        private static void ShopMenuButtons(GameObject prefab)
+        {
+            WindowShopMenu menu = prefab.GetComponent<WindowShopMenu>();
+            string[][] buttons =
+            {
+                new[] { "BtnPackage", "ShowPackageShop" },
+                new[] { "BtnDia", "ShowDiaShop" },
+                new[] { "BtnCrystal", "ShowCrystalShop" },
+                new[] { "BtnEvent", "ShowEventShop" },
+            };
+            foreach (string[] button in buttons)
+            {
+                UIButton b = prefab.transform.Find("Window/ShopItemBox/Scroll View/Grid/" + button[0]).GetComponent<UIButton>();
+                b.onClick.Add(new EventDelegate(menu, button[1]));
+            }
         }
     }
 }

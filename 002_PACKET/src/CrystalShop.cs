@@ -38,6 +38,8 @@ public class CrystalShop : MonoBehaviour
         }
 
         Init();
+        // The list shows as the other shops' lists do, once it has arrived.
+        WindowManager.instance.GetWindow<WindowCashShop>().ShowShopObj(ShopTableType.CrystalShopTable);
         GameObject prefab = jRes.LoadData_UI<GameObject>(ITEM_PREFAB_PATH);
         for (int i = 0; i < packet.response.CrystalShopList.Count && prefab != null; ++i)
         {

@@ -91,6 +91,8 @@ public class DiaShop : MonoBehaviour
     private void ShowList()
     {
         Init();
+        // The list shows as the other shops' lists do, once it has arrived.
+        WindowManager.instance.GetWindow<WindowCashShop>().ShowShopObj(ShopTableType.DiaShopTable);
         GameObject prefab = jRes.LoadData_UI<GameObject>(ITEM_PREFAB_PATH);
         if (prefab == null)
         {
@@ -121,12 +123,15 @@ public class DiaShop : MonoBehaviour
         _grid.Reposition();
     }
 
-    /// <summary>Starts the store purchase; the crystals come only with the server's receipt check.</summary>
+    /// <summary>
+    /// Starts the purchase through the age and monthly limit checks, then the store; the crystals come only with the
+    /// server's receipt check.
+    /// </summary>
     void OnClickBuy(string productId)
     {
         if (PaymentKitManager.instance != null)
         {
-            PaymentKitManager.instance.StartPayment(productId);
+            PaymentKitManager.instance.StartBuyDia(RecvBuyDiaShop, GetDiaShopTableByProductId(productId));
         }
     }
 

@@ -11,7 +11,8 @@ public abstract class ShopItemBase : MonoBehaviour
     protected void Show(string nameStringID, string iconName, string iconFrame, int rewardCount, int price, int buyCount, int buyLimit)
     {
         Transform name = transform.Find("LabelName");
-        if (name != null) name.GetComponent<UILabel>().SetTextByLocalizedString(nameStringID);
+        // The offers name items: their names are item strings.
+        if (name != null) name.GetComponent<UILabel>().text = TableManager.instance.GetItemStringData(nameStringID);
 
         Transform icon = transform.Find("Icon");
         if (icon != null) icon.GetComponent<UITexture>().mainTexture = jRes.LoadData_UI<Texture>("Textures/M4_Textures/Icon_EtcItem/" + iconName);

@@ -1,6 +1,9 @@
 // Stand-in for the game's server: the calls of the jobs of skills and training, gacha, shops and packages.
 // Gacha: the boxes are RandomBoxInfoTable's rows, each drawing from its own gacha table (rows: id, reward type,
-// reward id, count, ratio, preview, pick-up, sort slot, rate), by the rows' ratios.
+// reward id, count, ratio, preview, pick-up, sort slot, rate), by the rows' ratios. Shops: the diamond packs of
+// DiaShopTable (sold for real money: billing is never verified, see ApiJobs), the crystal shop of CrystalShopTable and
+// the event shop of EventShopTable (the stand-in's own list: id, reward type, reward id, count, price type, price,
+// limit), bought with the player's currencies.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -11,10 +14,17 @@ internal sealed partial class Api
     private readonly Random _gachaRandom = new Random();
     // Draws per player and gacha id: { single draws, ten-draws } (the discount counts of GachaCount).
     private readonly Dictionary<string, Dictionary<int, int[]>> _gachaCounts = new Dictionary<string, Dictionary<int, int[]>>();
+    // Purchases per player and shop item ("Crystal5001", "Event5002"): what the buy limits count.
+    private readonly Dictionary<string, Dictionary<string, int>> _shopBuys = new Dictionary<string, Dictionary<string, int>>();
 
     private void AddShopRoutes()
     {
         OnPlayer("/gacha/cash", CashGacha);
+        OnPlayer("/shop/diashopinfo", DiaShopInfo);
+        OnPlayer("/shop/crystalshopinfo", CrystalShopInfo);
+        OnPlayer("/shop/crystalshop", BuyCrystalShop);
+        OnPlayer("/shop/eventshopinfo", EventShopInfo);
+        OnPlayer("/shop/eventshop", BuyEventShop);
     }
 
     private static DateTime TableTime(string s)
@@ -154,6 +164,209 @@ internal sealed partial class Api
             gachaCount.Add(gc);
         }
         o["GachaCount"] = gachaCount;
+        return o;
+    }
+    // ---- shops -----------------------------------------------------------------------------
+
+    private int Bought(PlayerState p, string key)
+    {
+        Dictionary<string, int> buys;
+        int n;
+        return _shopBuys.TryGetValue(p.UserId, out buys) && buys.TryGetValue(key, out n) ? n : 0;
+    }
+
+    private void AddBought(PlayerState p, string key)
+    {
+        Dictionary<string, int> buys;
+        if (!_shopBuys.TryGetValue(p.UserId, out buys))
+        {
+            buys = new Dictionary<string, int>();
+            _shopBuys[p.UserId] = buys;
+        }
+        buys[key] = Bought(p, key) + 1;
+    }
+
+    /// <summary>The diamond packs of the device's store (the android rows: the device build's setup).</summary>
+    private JObject DiaShopInfo(Ctx ctx)
+    {
+        JArray list = new JArray();
+        foreach (DataTables.Row r in _tables.Rows("DiaShopTable", "DiaShopData"))
+        {
+            if (r.Str("OsType") != "android")
+            {
+                continue;
+            }
+            JObject o = new JObject();
+            o["OsType"] = r.Str("OsType");
+            o["ProductId"] = r.Str("ProductID");
+            o["ShopId"] = r.Int("ShopId");
+            o["ShopIcon"] = r.Str("ShopIcon");
+            o["CashCount"] = r.Int("CashCount");
+            o["BonusCashCount"] = r.Int("BonusCashCount");
+            o["ViewPrice"] = r.Int("ViewPrice");
+            o["BuyPrice"] = r.Int("BuyPrice");
+            o["MoneyType"] = r.Str("MoneyType");
+            o["EventChack"] = r.Str("EventChack") == "True";
+            list.Add(o);
+        }
+        JObject reply = Ok();
+        reply["Ver"] = 1;
+        reply["DiaShopList"] = list;
+        return reply;
+    }
+
+    private JObject CrystalShopInfo(Ctx ctx)
+    {
+        JArray list = new JArray();
+        foreach (string[] r in _tables.Cells("CrystalShopTable"))
+        {
+            JObject o = new JObject();
+            o["ShopId"] = int.Parse(r[0], CultureInfo.InvariantCulture);
+            o["NameString"] = r[1];
+            o["ShopIcon"] = r[2];
+            o["ItemType"] = r[3];
+            o["ItemId"] = r[4];
+            o["ItemCount"] = int.Parse(r[5], CultureInfo.InvariantCulture);
+            o["buyPrice"] = int.Parse(r[6], CultureInfo.InvariantCulture);
+            o["Buylimit"] = 0;
+            o["BuyProductCnt"] = Bought(ctx.Player, "Crystal" + r[0]);
+            list.Add(o);
+        }
+        JObject reply = Ok();
+        reply["Ver"] = 1;
+        reply["CrystalShopList"] = list;
+        return reply;
+    }
+
+    /// <summary>
+    /// A crystal shop item: its price in crystals is taken and the goods go to the mailbox (the reply, read by
+    /// CrystalShop, carries only the crystals left, so the game learns of the goods through its mail list). A refusal
+    /// answers _status 1 and the _msg the game shows.
+    /// </summary>
+    private JObject BuyCrystalShop(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        string[] row = _tables.Cells("CrystalShopTable").Find(r => r[0] == ctx.Form("ShopId"));
+        if (row == null)
+        {
+            return ShopRefusal("Invalid item");
+        }
+        int price = int.Parse(row[6], CultureInfo.InvariantCulture);
+        if (p.Crystal < price)
+        {
+            return ShopRefusal("Not enough crystal");
+        }
+        p.Crystal -= price;
+        int count = int.Parse(row[5], CultureInfo.InvariantCulture);
+        AddMail(p, "Item", int.Parse(row[4], CultureInfo.InvariantCulture), count);
+        AddBought(p, "Crystal" + row[0]);
+        JObject o = Ok();
+        o["_shopid"] = int.Parse(row[0], CultureInfo.InvariantCulture);
+        o["_namestring"] = row[1];
+        o["_itemtype"] = row[3];
+        o["_itemid"] = row[4];
+        o["_buyprice"] = price;
+        o["_amount"] = count;
+        o["_crystal"] = p.Crystal;
+        o["_status"] = 0;
+        o["_msg"] = string.Empty;
+        o["BuyProductCnt"] = Bought(p, "Crystal" + row[0]);
+        return o;
+    }
+
+    private static JObject ShopRefusal(string err)
+    {
+        JObject o = Error(err);
+        o["_status"] = 1;
+        o["_msg"] = err;
+        return o;
+    }
+
+    private JObject EventShopInfo(Ctx ctx)
+    {
+        JArray list = new JArray();
+        foreach (string[] r in _tables.Cells("EventShopTable"))
+        {
+            JObject o = new JObject();
+            o["UniqueID"] = int.Parse(r[0], CultureInfo.InvariantCulture);
+            o["ShopId"] = int.Parse(r[0], CultureInfo.InvariantCulture);
+            o["RewardType"] = r[1];
+            o["RewardID"] = int.Parse(r[2], CultureInfo.InvariantCulture);
+            o["RewardCount"] = int.Parse(r[3], CultureInfo.InvariantCulture);
+            o["PriceType"] = int.Parse(r[4], CultureInfo.InvariantCulture);
+            o["BuyPrice"] = int.Parse(r[5], CultureInfo.InvariantCulture);
+            o["Buylimit"] = int.Parse(r[6], CultureInfo.InvariantCulture);
+            o["BuyCount"] = Bought(ctx.Player, "Event" + r[0]);
+            list.Add(o);
+        }
+        // The list renews at the next midnight (UTC).
+        JObject reply = Ok();
+        reply["LastRenewDate"] = Time(DateTime.UtcNow.Date);
+        reply["NextRenewDate"] = Time(DateTime.UtcNow.Date.AddDays(1));
+        reply["Ver"] = 1;
+        reply["EventShopData"] = list;
+        return reply;
+    }
+
+    /// <summary>Takes the price in its currency (1 gold, 2 diamonds, 4 crystals) and gives the goods.</summary>
+    private JObject BuyEventShop(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        string[] row = _tables.Cells("EventShopTable").Find(r => r[0] == ctx.Form("ShopId"));
+        if (row == null)
+        {
+            return Error("Invalid item");
+        }
+        int limit = int.Parse(row[6], CultureInfo.InvariantCulture);
+        if (limit > 0 && Bought(p, "Event" + row[0]) >= limit)
+        {
+            return Error("Sold out");
+        }
+        int price = int.Parse(row[5], CultureInfo.InvariantCulture);
+        switch (row[4])
+        {
+            case "1":
+                if (p.Gold < price)
+                {
+                    return Error("Not enough gold");
+                }
+                p.Gold -= price;
+                break;
+            case "2":
+                if (!TakeCash(p, price))
+                {
+                    return Error("Not enough cash");
+                }
+                break;
+            case "4":
+                if (p.Crystal < price)
+                {
+                    return Error("Not enough crystal");
+                }
+                p.Crystal -= price;
+                break;
+            default:
+                return Error("Invalid item");
+        }
+        AddBought(p, "Event" + row[0]);
+        JObject o = Ok();
+        p.AddTotalsJson(o);
+        o["EquipmentData"] = new JArray();
+        o["AvatarData"] = new JArray();
+        o["ItemData"] = new JArray();
+        int id = int.Parse(row[2], CultureInfo.InvariantCulture);
+        int count = int.Parse(row[3], CultureInfo.InvariantCulture);
+        if (row[1] == "Equip")
+        {
+            for (int i = 0; i < count; ++i)
+            {
+                ((JArray)o["EquipmentData"]).Add(PlayerState.EquipmentJson(p.AddEquipment(id)));
+            }
+        }
+        else
+        {
+            ((JArray)o["ItemData"]).Add(PlayerState.ItemJson(p.AddItem(id, count)));
+        }
         return o;
     }
 }

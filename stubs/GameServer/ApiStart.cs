@@ -319,8 +319,9 @@ internal sealed partial class Api
         {
             p.Created = true;
             p.Gold = 10000;
-            // shop (issue 18): a new account starts with diamonds to draw and buy with.
+            // shop (issue 18): a new account starts with diamonds and crystals to draw and buy with.
             p.FreeCash = 3000;
+            p.Crystal = 300;
             p.AdventurePoint = p.AdventurePointMax;
             // No tutorial record yet: the game's own EventManager reads "[NONE]" as that.
             p.TutorialSteps = "[NONE]";

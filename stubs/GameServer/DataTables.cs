@@ -175,6 +175,12 @@ internal sealed class DataTables
         return new List<string[]>(ReadRows(file));
     }
 
+    /// <summary>Data rows of a table by its manifest sheet's column names.</summary>
+    public List<Row> Rows(string file, string sheet)
+    {
+        return new List<Row>(Named(file, sheet));
+    }
+
     /// <summary>Equipment slot (0-based: helmet, armor, pants, glove, boots, main and sub weapon).</summary>
     public int SlotOf(int equipmentId)
     {

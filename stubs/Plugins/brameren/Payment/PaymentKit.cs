@@ -11,21 +11,17 @@ namespace brameren.Payment
 
         public static IPaymentListener EventListener { get; set; }
 
-        /// <summary>Sets the store's public key; setup fails without one.</summary>
+        /// <summary>
+        /// Sets the store's public key. Setup succeeds with or without one: this store verifies no signature (it takes
+        /// no payment), and the editor's app info carries no key.
+        /// </summary>
         public static void InitAndroid(string publicKey)
         {
             if (EventListener == null)
             {
                 return;
             }
-            if (string.IsNullOrEmpty(publicKey))
-            {
-                EventListener.OnSetupFailed("no public key");
-            }
-            else
-            {
-                EventListener.OnSetupSucceeded("setup done");
-            }
+            EventListener.OnSetupSucceeded("setup done");
         }
 
         /// <summary>Answers with a product for each requested id (no price: nothing here is for sale).</summary>
