@@ -3,7 +3,8 @@
 // reward id, count, ratio, preview, pick-up, sort slot, rate), by the rows' ratios. Shops: the diamond packs of
 // DiaShopTable (sold for real money: billing is never verified, see ApiJobs), the crystal shop of CrystalShopTable and
 // the event shop of EventShopTable (the stand-in's own list: id, reward type, reward id, count, price type, price,
-// limit), bought with the player's currencies.
+// limit), bought with the player's currencies. The period shop: the stand-in's PeriodShopTable (id, permanent type,
+// reward type, reward id, count, price, limit, name string, icon, frame), paid with one etc item.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -25,6 +26,8 @@ internal sealed partial class Api
         OnPlayer("/shop/crystalshop", BuyCrystalShop);
         OnPlayer("/shop/eventshopinfo", EventShopInfo);
         OnPlayer("/shop/eventshop", BuyEventShop);
+        OnPlayer("/shop/periodshopinfo", PeriodShopInfo);
+        OnPlayer("/shop/periodshop", BuyPeriodShop);
     }
 
     private static DateTime TableTime(string s)
@@ -367,6 +370,91 @@ internal sealed partial class Api
         {
             ((JArray)o["ItemData"]).Add(PlayerState.ItemJson(p.AddItem(id, count)));
         }
+        return o;
+    }
+    // ---- period shop -----------------------------------------------------------------------
+
+    /// <summary>The period shop's currency: iron ore (EtcItemTable 11001), which new accounts start with.</summary>
+    public const int PeriodShopPriceItem = 11001;
+
+    /// <summary>The period runs for the week from today (UTC midnight).</summary>
+    private JObject PeriodShopInfo(Ctx ctx)
+    {
+        JArray list = new JArray();
+        foreach (string[] r in _tables.Cells("PeriodShopTable"))
+        {
+            JObject o = new JObject();
+            o["ShopId"] = r[0];
+            o["PermanentType"] = r[1];
+            o["RewardType"] = r[2];
+            o["RewardID"] = int.Parse(r[3], CultureInfo.InvariantCulture);
+            o["RewardCount"] = int.Parse(r[4], CultureInfo.InvariantCulture);
+            o["BuyPrice"] = int.Parse(r[5], CultureInfo.InvariantCulture);
+            o["Buylimit"] = int.Parse(r[6], CultureInfo.InvariantCulture);
+            o["BuyCount"] = Bought(ctx.Player, "Period" + r[0]);
+            o["NameStringID"] = r[7];
+            o["_2DIcon"] = r[8];
+            o["_2DIconFrame"] = r[9];
+            o["StartTime"] = Time(DateTime.UtcNow.Date);
+            o["EndTime"] = Time(DateTime.UtcNow.Date.AddDays(7));
+            list.Add(o);
+        }
+        JObject reply = Ok();
+        reply["PriceItemId"] = PeriodShopPriceItem;
+        reply["StartTime"] = Time(DateTime.UtcNow.Date);
+        reply["EndTime"] = Time(DateTime.UtcNow.Date.AddDays(7));
+        reply["PeriodShopList"] = list;
+        return reply;
+    }
+
+    /// <summary>
+    /// Takes the price in the shop's item and gives the goods. The reply carries the item stacks that changed (the
+    /// price item's too: the game takes nothing itself) and no currency totals (the game would set each one given).
+    /// </summary>
+    private JObject BuyPeriodShop(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        string[] row = _tables.Cells("PeriodShopTable").Find(r => r[0] == ctx.Form("ShopId"));
+        if (row == null)
+        {
+            return Error("Invalid item");
+        }
+        int limit = int.Parse(row[6], CultureInfo.InvariantCulture);
+        if (limit > 0 && Bought(p, "Period" + row[0]) >= limit)
+        {
+            return Error("Sold out");
+        }
+        int price = int.Parse(row[5], CultureInfo.InvariantCulture);
+        PlayerState.Item money = p.Items.Find(it => it.ItemId == PeriodShopPriceItem);
+        if (money == null || money.Count < price)
+        {
+            return Error("Not enough item");
+        }
+        money.Count -= price;
+        AddBought(p, "Period" + row[0]);
+
+        JObject o = Ok();
+        JArray items = new JArray(PlayerState.ItemJson(money));
+        JArray equipments = new JArray();
+        int id = int.Parse(row[3], CultureInfo.InvariantCulture);
+        int count = int.Parse(row[4], CultureInfo.InvariantCulture);
+        if (row[2] == "EquipItem")
+        {
+            for (int i = 0; i < count; ++i)
+            {
+                equipments.Add(PlayerState.EquipmentJson(p.AddEquipment(id)));
+            }
+        }
+        else
+        {
+            items.Add(PlayerState.ItemJson(p.AddItem(id, count)));
+        }
+        p.Items.RemoveAll(it => it.Count <= 0);
+        o["ItemData"] = items;
+        o["EquipmentData"] = equipments;
+        o["AvatarData"] = new JArray();
+        o["PermanentData"] = new JArray();
+        o["CharacterData"] = new JArray();
         return o;
     }
 }

@@ -322,6 +322,7 @@ internal sealed partial class Api
             // shop (issue 18): a new account starts with diamonds and crystals to draw and buy with.
             p.FreeCash = 3000;
             p.Crystal = 300;
+            p.AddItem(PeriodShopPriceItem, 10);
             p.AdventurePoint = p.AdventurePointMax;
             // No tutorial record yet: the game's own EventManager reads "[NONE]" as that.
             p.TutorialSteps = "[NONE]";

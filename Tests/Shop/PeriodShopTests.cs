@@ -1,0 +1,85 @@
+using System;
+using System.Text.RegularExpressions;
+using Tests.Start;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Shop
+{
+    // Job 26: the period shop from the HUD's period shop button, paid with its item (iron ore).
+    public class PeriodShopTests : IDisposable
+    {
+        private const string Shop = "Screen2D/WindowList/WindowPeriodShop/";
+        private const string Grid = Shop + "Window/Scroll View/Grid/";
+        private readonly StartSession _s = new StartSession();
+
+        public void Dispose()
+        {
+            _s.Dispose();
+            VillageHud.ResetForLogout();
+        }
+
+        private static string Text(string path)
+        {
+            return Player.Program.Find(path).GetComponent<UILabel>().text;
+        }
+
+        private int Bought()
+        {
+            return Regex.Matches(_s.ServerLog.ToString(), "GameServer: /shop/periodshop ").Count;
+        }
+
+        private void OpenShop()
+        {
+            _s.ToVillage();
+            _s.Tap("Screen2D/VillageHud/VillageHud/LeftButton/ButtonPeriodShop");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find(Grid + "PeriodShopItem(Clone)#2") != null, 300), StartSession.Tree());
+            _s.Frames(30);
+        }
+
+        private void Buy(string item)
+        {
+            int bought = Bought();
+            _s.Tap(Grid + item);
+            _s.Tap(Shop + "PopupBuyInfo(Clone)/Window/BtnYes");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/PopupList/PopupWindow0/Window/BtnOk") != null, 300), item);
+            Assert.Equal(bought + 1, Bought());
+            _s.Frames(5);
+            _s.Tap("Screen2D/PopupList/PopupWindow0/Window/BtnOk");
+            _s.Frames(30);
+        }
+
+        [Fact]
+        public void TwoPeriodShopItemsAreBoughtWithTheShopsItem()
+        {
+            OpenShop();
+            Assert.Equal("Potion", Text(Grid + "PeriodShopItem(Clone)/LabelName"));
+            Assert.Equal("Warrior MainWeapon", Text(Grid + "PeriodShopItem(Clone)#2/LabelName"));
+            Assert.Equal("10", Text(Shop + "Window/ItemCountBox/Count"));
+            int equipment = GameManager.instance.playerData.inventoryEquipItemList.Count;
+
+            Buy("PeriodShopItem(Clone)");
+            Buy("PeriodShopItem(Clone)#2");
+            Assert.Equal("2", Text(Shop + "Window/ItemCountBox/Count"));
+            Assert.Equal("1/1", Text(Grid + "PeriodShopItem(Clone)#2/buyCountLabel"));
+            Assert.Equal(2, GameManager.instance.playerData.GetEtcItemData(12001).itemCount);
+            Assert.Equal(equipment + 1, GameManager.instance.playerData.inventoryEquipItemList.Count);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void ASoldOutOrUnaffordableItemIsRefusedBeforeItIsSent()
+        {
+            OpenShop();
+            Buy("PeriodShopItem(Clone)#2");
+            _s.Tap(Grid + "PeriodShopItem(Clone)#2");   // its limit is 1
+            Assert.Equal("Guild Shop Not Enough Count", Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
+            _s.Tap("Screen2D/PopupList/PopupWindow0/Window/BtnOk");
+            _s.Frames(30);
+            Buy("PeriodShopItem(Clone)");
+            _s.Tap(Grid + "PeriodShopItem(Clone)");     // 3 ore, 2 left
+            Assert.Equal("Period Shop Not Enough Item", Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
+            Assert.Equal(2, Bought());
+        }
+    }
+}
