@@ -58,7 +58,11 @@ namespace Player
             new[] { "MainMenuButtonGroup", "Menu/ButtonCharCter", "OnCharacterMenu" },
             new[] { "MainMenuButtonGroup", "Menu/ButtonItem", "OnItemMenu" },
             new[] { "MainMenuButtonGroup", "Menu/ButtonFriend", "OnFriendMenu" },
+            new[] { "MainMenuButtonGroup", "Menu/ButtonShop", "OnShopMenu" },
+            new[] { "MainMenuButtonGroup", "Menu/ButtonGacha", "OnGachaMenu" },
+            new[] { "MainMenuButtonGroup", "Menu/ButtonSkill", "OnSkillMenu" },
             // the character menu window
+            new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtonCharacter", "OnCharacterEquip" },
             new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtonCreate", "OnClickCreateCharacter" },
             // the creation scene (M5_Create): the class buttons of the classes whose actors the data holds, and the
             // customise rows' choices (CharacterCustomizingTable has two hair and eye colours per class)
@@ -120,10 +124,6 @@ namespace Player
             {
                 GameObject.Find(path);
             }
-            if (scene.name == "VillageHudScene")
-            {
-                WireMenu();
-            }
             if (scene.name == "M5_Create")
             {
                 GameObject ui = GameObject.Find("CharacterCreate");
@@ -142,26 +142,6 @@ namespace Player
                     menu.Find("Grid/" + item + "/ButtonOn");
                 }
                 menu.GetComponent<MainMenuScrollView>();
-            }
-        }
-
-        // The HUD's menu prefab (MainMenuButtonGroup, made as the HUD wakes) wires its shop, gacha and skill buttons to
-        // the group's handlers by the inspector.
-        private static readonly string[][] MenuButtons =
-        {
-            new[] { "Menu/ButtonShop", "OnShopMenu" },
-            new[] { "Menu/ButtonGacha", "OnGachaMenu" },
-            new[] { "Menu/ButtonSkill", "OnSkillMenu" },
-        };
-
-        private static void WireMenu()
-        {
-            MainMenuButtonGroup group = WindowManager.instance.PeekWindow<MainMenuButtonGroup>();
-            if (group == null) return;
-            foreach (string[] button in MenuButtons)
-            {
-                UIButton b = group.transform.Find(button[0]).GetComponent<UIButton>();
-                if (b.onClick.Count == 0) b.onClick.Add(new EventDelegate(group, button[1]));
             }
         }
     }
