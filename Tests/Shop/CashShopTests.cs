@@ -99,7 +99,7 @@ namespace Tests.Shop
             Assert.Equal(1, Calls("/gacct/setage"));
             Assert.Contains("\"currency\":\"Jpy\",\"price\":\"120\"} -> {\"events\":[],\"rs\":0", _s.ServerLog.ToString());
             Assert.Equal(0, Calls("/payment/diashop"));
-            Assert.Equal("3,000", Text(Money + "CashBox/LabelCashCount"));
+            Assert.Equal("0", Text(Money + "CashBox/LabelCashCount"));
             Assert.Empty(EngineLoop.Exceptions);
         }
 

@@ -24,6 +24,7 @@ namespace Tests.Shop
         private void OpenShop()
         {
             _s.ToVillage();
+            _s.GiveDia(3000);
             _s.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
             _s.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonGacha");
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Grid + "1/Button10EA") != null, 300), "the boxes show\n" + StartSession.Tree());

@@ -160,6 +160,15 @@ namespace Tests.Start
             get { return "http://127.0.0.1:" + _server.Port; }
         }
 
+        // Diamonds given through the HUD's QA cheat popup (its Dia row, /test/reward), as a tester gives them.
+        public void GiveDia(int amount)
+        {
+            Tap("Screen2D/VillageHud/VillageHud/TopUi/BtnCheat");
+            Command("type Screen2D/PopupList/PopupCheat4QA/inputDia " + amount);
+            Tap("Screen2D/PopupList/PopupCheat4QA/Window/MoneyDataCheat/Dia/BtnGet");
+            Assert.True(FramesUntil(() => GameManager.instance.playerData.cash >= amount, 600), "the diamonds arrive\n" + ServerLog);
+        }
+
         // A typed command of the start program (a tap through it wires the buttons its scenes and prefabs wired).
         public void Command(string line)
         {
