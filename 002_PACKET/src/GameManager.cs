@@ -626,6 +626,12 @@ public class GameManager : MonoBehaviour
 			if (gameMode != null)
 				gameMode.OnNoCDNConfigError();
 		}
+		else if (State == (int)EServerState.Closed)
+		{
+			// The service has ended: the closing notice, and no sign-in (the CDN-config flag stays unset).
+			PlatformManager.Instance.closeValtevik = true;
+			PopupManager.instance.ShowPopupCloseValtevik();
+		}
 		else
 		{
 			StartCoroutine(InternalInitializeABDownloader());

@@ -41,8 +41,8 @@ namespace Tests.Social
         {
             _session.ToVillage();
             string me = GameManager.instance.playerData.userId;
-            var borin = new OtherPlayer(_session.ServerPort, "borin-device", "Borin");
-            var cara = new OtherPlayer(_session.ServerPort, "cara-device", "Cara");
+            var borin = new OtherPlayer(_session.Server.Port, "borin-device", "Borin");
+            var cara = new OtherPlayer(_session.Server.Port, "cara-device", "Cara");
             borin.Call("/friend/request/joinfriend", "FriendID", me);
             cara.Call("/friend/request/joinfriend", "FriendID", me);
 

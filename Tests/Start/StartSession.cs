@@ -18,8 +18,8 @@ namespace Tests.Start
         public readonly StringWriter Log = new StringWriter();
         public readonly StringWriter ServerLog = new StringWriter();
 
-        // The in-process server's HTTP port (a second player can sign in there beside the game).
-        public int ServerPort { get { return _server.Port; } }
+        // The in-process server (a second player can sign in there beside the game; its state can be set before the title asks).
+        public GameServer Server { get { return _server; } }
 
         public StartSession()
         {

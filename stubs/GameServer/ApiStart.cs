@@ -102,7 +102,8 @@ internal sealed partial class Api
     private JObject Version(Ctx ctx)
     {
         JObject o = Ok();
-        o["server_state"] = 1; // open (GameManager.OnGetCDNConfigFile: 0 down, -1 config error)
+        // 1 open (GameManager.OnGetCDNConfigFile: 0 down, -1 config error); 2 the service has ended (EServerState.Closed).
+        o["server_state"] = _server.ServiceClosed ? 2 : 1;
         o["service_message"] = string.Empty;
         o["version_min"] = 1;
         o["version_current"] = 1;

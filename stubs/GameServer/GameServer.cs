@@ -16,6 +16,9 @@ public class GameServer
     /// <summary>Prints every request and reply to the console.</summary>
     public bool Verbose { get; set; }
 
+    /// <summary>The service has ended: /version says so (set from the command line, never by the game).</summary>
+    public bool ServiceClosed { get; set; }
+
     internal RelayServer Relay
     {
         get { return _relay; }

@@ -1,5 +1,5 @@
 // Stand-in for the game's server: the console program.
-//   dotnet run --project stubs/GameServer -- --port 5055 --data 002_PACKET/Resources [--relay-port N] [--verbose]
+//   dotnet run --project stubs/GameServer -- --port 5055 --data 002_PACKET/Resources [--relay-port N] [--verbose] [--service-closed]
 // The relay/chat socket listens on 1997 unless told otherwise: the port the game's chat client connects to (RelayClient).
 // Serves until standard input closes or Ctrl+C.
 using System;
@@ -13,6 +13,7 @@ internal static class Program
         int relayPort = 1997;
         string data = "002_PACKET/Resources";
         bool verbose = false;
+        bool closed = false;
         for (int i = 0; i < args.Length; ++i)
         {
             string a = args[i];
@@ -34,15 +35,20 @@ internal static class Program
             {
                 verbose = true;
             }
+            else if (a == "--service-closed")
+            {
+                closed = true;
+            }
             else
             {
-                Console.Error.WriteLine("usage: GameServer [--port N] [--relay-port N] [--data RESOURCES_FOLDER] [--verbose]");
+                Console.Error.WriteLine("usage: GameServer [--port N] [--relay-port N] [--data RESOURCES_FOLDER] [--verbose] [--service-closed]");
                 return 2;
             }
         }
 
         GameServer server = new GameServer();
         server.Verbose = verbose;
+        server.ServiceClosed = closed;
         server.Start(port, data, relayPort);
         Console.WriteLine("GameServer: http://127.0.0.1:" + server.Port + "/  relay/chat 127.0.0.1:" + server.RelayPort + "  data " + data);
 
