@@ -2,6 +2,8 @@
 // Friends: a request waits in the other player's inbound list until it is accepted (both become friends) or
 // rejected; a player on someone's blacklist can neither ask nor be asked, and blacklisting ends a friendship and the
 // requests between the two. The friend limit is AccountLvTable's maxFriend (4th column) for each side's level.
+// Guilds: a player without a guild creates one for GeneralSetting's guild_create_gold, under a name no other guild
+// has (compared without case); the creator is its master and only member.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -17,6 +19,23 @@ internal sealed partial class Api
 
     private readonly Dictionary<string, Social> _social = new Dictionary<string, Social>();
     private readonly List<string> _inquiries = new List<string>();
+
+    private sealed class Guild
+    {
+        public string Guid;
+        public string Name;
+        public string Comment;
+        public int Emblem;
+        public int Policy;
+        public int Activity;
+        public bool AutoAccept;
+        public string MasterId;
+        public readonly List<string> Members = new List<string>();
+        public int DonatePoint;
+    }
+
+    private readonly List<Guild> _guilds = new List<Guild>();
+    private long _nextGuildId = 1;
 
     private void AddSocialRoutes()
     {
@@ -34,6 +53,9 @@ internal sealed partial class Api
         OnPlayer("/blacklist/add", BlackListAdd);
         OnPlayer("/blacklist/del", BlackListDel);
         OnPlayer("/customer/support", Inquiry);
+
+        OnPlayer("/guild/getmyguild", MyGuild);
+        OnPlayer("/guild/create", CreateGuild);
     }
 
     private Social SocialOf(PlayerState p)
@@ -381,6 +403,93 @@ internal sealed partial class Api
         _inquiries.Add(ctx.Player.UserId + "\t" + ctx.Form("Category") + "\t" + ctx.Form("Email") + "\t" + content);
         JObject o = Ok();
         o["InquiryCount"] = _inquiries.Count;
+        return o;
+    }
+
+    // ---- guild ----------------------------------------------------------------------------
+
+    private Guild GuildOf(PlayerState p)
+    {
+        return _guilds.Find(g => g.Members.Contains(p.UserId));
+    }
+
+    // JsonGuildData.
+    private static JObject GuildJson(Guild g)
+    {
+        JObject o = new JObject();
+        o["GUID"] = g.Guid;
+        o["CreaterID"] = g.MasterId;
+        o["Name"] = g.Name;
+        o["Comment"] = g.Comment;
+        o["AutoAccept"] = g.AutoAccept;
+        o["Policy"] = g.Policy;
+        o["Activity"] = g.Activity;
+        o["Emblem"] = g.Emblem;
+        o["Level"] = 1;
+        o["Exp"] = 0;
+        o["MaxExp"] = 0;
+        o["DonatePoint"] = g.DonatePoint;
+        o["Decoration"] = string.Empty;
+        o["MemberCount"] = g.Members.Count;
+        return o;
+    }
+
+    private JObject MyGuild(Ctx ctx)
+    {
+        Guild g = GuildOf(ctx.Player);
+        JObject o = Ok();
+        o["IsInGuild"] = g != null;
+        if (g != null)
+        {
+            o["Guild"] = GuildJson(g);
+        }
+        return o;
+    }
+
+    private JObject CreateGuild(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        string name = ctx.Form("GuildName").Trim();
+        if (name.Length == 0)
+        {
+            return Error("no guild name");
+        }
+        if (GuildOf(p) != null)
+        {
+            return Error("already in guild");
+        }
+        if (_guilds.Exists(g => string.Equals(g.Name, name, StringComparison.OrdinalIgnoreCase)))
+        {
+            return Error("duplicated guild name");
+        }
+        if (p.Gold < _tables.GuildCreateGold)
+        {
+            return Error("not enough gold");
+        }
+        p.Gold -= _tables.GuildCreateGold;
+        Guild guild = new Guild();
+        guild.Guid = (9000000 + _nextGuildId++).ToString();
+        guild.Name = name;
+        guild.Comment = ctx.Form("GuildComment");
+        guild.Emblem = ctx.FormInt("GuildEmblem");
+        guild.Policy = ctx.FormInt("GuildTagPolicy");
+        guild.Activity = ctx.FormInt("GuildTagActivity");
+        guild.AutoAccept = string.Equals(ctx.Form("GuildAutoAccept"), "true", StringComparison.OrdinalIgnoreCase);
+        guild.MasterId = p.UserId;
+        guild.Members.Add(p.UserId);
+        _guilds.Add(guild);
+
+        JObject o = Ok();
+        o["GuildName"] = guild.Name;
+        o["GuildComment"] = guild.Comment;
+        o["GuildEmblem"] = guild.Emblem;
+        o["GuildTagActiviey"] = guild.Activity;
+        o["GuildTagPolicy"] = guild.Policy;
+        o["GuildAutoAccept"] = guild.AutoAccept;
+        o["Gold"] = p.Gold;
+        o["Cash"] = p.Cash;
+        o["Free_cash"] = p.FreeCash;
+        o["Guild"] = GuildJson(guild);
         return o;
     }
 }

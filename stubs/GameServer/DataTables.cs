@@ -46,6 +46,8 @@ internal sealed class DataTables
     public readonly int NicknameCoolDays;
     // social: the friend limit per account level (AccountLvTable: level, maxAp, rewardAP, maxFriend).
     public readonly Dictionary<int, int> MaxFriends = new Dictionary<int, int>();
+    // social: what a guild costs to create (GeneralSetting guild_create_gold).
+    public readonly int GuildCreateGold;
 
     private readonly Dictionary<string, string[]> _manifest = new Dictionary<string, string[]>();
     private readonly string _folder;
@@ -99,6 +101,10 @@ internal sealed class DataTables
             if (row.Length > 2 && row[0] == "change_nickname_cooltime")
             {
                 int.TryParse(row[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out NicknameCoolDays);
+            }
+            if (row.Length > 2 && row[0] == "guild_create_gold") // social
+            {
+                int.TryParse(row[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out GuildCreateGold);
             }
         }
 

@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Linq;
+using Tests.Start;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Social
+{
+    // Job 33 (its first part): a guild is created from the guild lobby, its name checked.
+    public class GuildTests : IDisposable
+    {
+        private const string Make = "Screen2D/WindowList/WindowGuildLobby/Window/CategoryItem/ScrollGuildMake/";
+        private const string NameBox = Make + "Scroll View/List/GuildNameBox/GuildName/InputBox";
+        private const string Confirm = "Screen2D/WindowList/WindowGuildLobby/PopGuildMakeInfo/Window/";
+        private readonly StartSession _session = new StartSession();
+
+        public void Dispose()
+        {
+            _session.Dispose();
+            VillageHud.ResetForLogout();
+        }
+
+        private void CreateAs(string name)
+        {
+            if (name != null)
+            {
+                Player.Program.Run("type " + NameBox + " " + name, TextWriter.Null);
+            }
+            _session.Tap(Make + "BtnMake");
+            _session.Frames(5);
+        }
+
+        [Fact]
+        public void AGuildIsCreatedUnderAFreeNameForItsGold()
+        {
+            _session.ToVillage();
+            var other = new OtherPlayer(_session.Server.Port, "other", "Borin");
+            other.Call("/guild/create", "GuildName", "Dawnguard");
+
+            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            _session.Frames(30);
+            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonGuild");
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowGuildLobby/Window/CategoryBox/BtnGuildMake") != null, 600),
+                StartSession.Tree());
+            _session.Tap("Screen2D/WindowList/WindowGuildLobby/Window/CategoryBox/BtnGuildMake");
+            _session.Frames(5);
+
+            // No name: the lobby's own popup, nothing sent. A name another guild has: the server refuses, nothing is taken.
+            CreateAs(null);
+            Assert.Contains("Enter a guild name [", _session.Log.ToString());
+            _session.Tap("Screen2D/PopupList/PopupWindow0/Window/BtnOk");
+            CreateAs("Dawnguard");
+            _session.Tap(Confirm + "BtnOk");
+            Assert.True(_session.FramesUntil(() => _session.ServerLog.ToString().Contains("duplicated guild name"), 300));
+            _session.Frames(10);
+            Assert.False(GameManager.instance.guild.isInGuild);
+            Assert.Equal(10000, GameManager.instance.playerData.gold);
+
+            CreateAs("Ironhold");
+            Assert.Equal("Guild: Ironhold", Player.Program.Find(Confirm + "InfoBox/Info/GuildName").GetComponent<UILabel>().text);
+            _session.Tap(Confirm + "BtnOk");
+            Assert.True(_session.FramesUntil(() => GameManager.instance.guild.isInGuild, 300));
+            Assert.Equal("Ironhold", GameManager.instance.guild.guildInfo.guildName);
+            Assert.Equal(0, GameManager.instance.playerData.gold);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+    }
+}
