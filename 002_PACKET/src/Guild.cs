@@ -159,6 +159,11 @@ public class Guild
 		GameManager.instance.playerData.UpdateGold(packet.response.Gold);
 		GameManager.instance.playerData.UpdatePayCash(packet.response.Cash);
 		GameManager.instance.playerData.UpdateFreeCash(packet.response.Free_cash);
+		// The HUD shows what the guild cost.
+		if (VillageHud.instance != null)
+		{
+			VillageHud.instance.UpdateAccountInfo();
+		}
 
 		guildMemberList.Clear();
 		guildJoinRequestList.Clear();

@@ -63,6 +63,7 @@ namespace Tests.Social
             Assert.True(_session.FramesUntil(() => GameManager.instance.guild.isInGuild, 300));
             Assert.Equal("Ironhold", GameManager.instance.guild.guildInfo.guildName);
             Assert.Equal(0, GameManager.instance.playerData.gold);
+            Assert.Equal("0", Player.Program.Find("Screen2D/VillageHud/VillageHud/TopUi/MoneyBox/GoldBox/LabelGoldCount").GetComponent<UILabel>().text);
             Assert.Empty(EngineLoop.Exceptions);
         }
     }
