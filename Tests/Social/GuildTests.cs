@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Social
 {
-    // Job 33 (its first part): a guild is created from the guild lobby, its name checked.
+    // Job 33 (its first part): the guild lobby lists the guilds, and one is created from it, its name checked.
     public class GuildTests : IDisposable
     {
         private const string Make = "Screen2D/WindowList/WindowGuildLobby/Window/CategoryItem/ScrollGuildMake/";
@@ -43,6 +43,11 @@ namespace Tests.Social
             _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonGuild");
             Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowGuildLobby/Window/CategoryBox/BtnGuildMake") != null, 600),
                 StartSession.Tree());
+            // The lobby's first search lists the other player's guild.
+            const string Listed = "Screen2D/WindowList/WindowGuildLobby/Window/CategoryItem/ScrollGuildSearch/SearchList/Scroll View/Grid/GuildListItem(Clone)/";
+            Assert.True(_session.FramesUntil(() => Player.Program.Find(Listed + "GuildName") != null, 300), StartSession.Tree());
+            Assert.Equal("Dawnguard", Player.Program.Find(Listed + "GuildName").GetComponent<UILabel>().text);
+            Assert.Equal("1/30", Player.Program.Find(Listed + "GuildMemberCount").GetComponent<UILabel>().text);
             _session.Tap("Screen2D/WindowList/WindowGuildLobby/Window/CategoryBox/BtnGuildMake");
             _session.Frames(5);
 

@@ -3,7 +3,8 @@
 // rejected; a player on someone's blacklist can neither ask nor be asked, and blacklisting ends a friendship and the
 // requests between the two. The friend limit is AccountLvTable's maxFriend (4th column) for each side's level.
 // Guilds: a player without a guild creates one for GeneralSetting's guild_create_gold, under a name no other guild
-// has (compared without case); the creator is its master and only member.
+// has (compared without case); the creator is its master and only member. A search by name lists the guilds whose
+// name holds the text; a search by tags those with the asked activity and policy (a tag left unset, 0, matches any).
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -56,6 +57,7 @@ internal sealed partial class Api
 
         OnPlayer("/guild/getmyguild", MyGuild);
         OnPlayer("/guild/create", CreateGuild);
+        OnPlayer("/guild/list", GuildList);
     }
 
     private Social SocialOf(PlayerState p)
@@ -490,6 +492,34 @@ internal sealed partial class Api
         o["Cash"] = p.Cash;
         o["Free_cash"] = p.FreeCash;
         o["Guild"] = GuildJson(guild);
+        return o;
+    }
+
+    private JObject GuildList(Ctx ctx)
+    {
+        bool byName = ctx.Form("SearchType") == "name";
+        string text = ctx.Form("GuildName").Trim();
+        int activity = ctx.FormInt("GuildTagActivity");
+        int policy = ctx.FormInt("GuildTagPolicy");
+        JArray a = new JArray();
+        foreach (Guild g in _guilds)
+        {
+            bool match = byName
+                ? text.Length > 0 && g.Name.IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0
+                : (g.Activity == 0 || g.Activity == activity) && (g.Policy == 0 || g.Policy == policy);
+            if (match)
+            {
+                a.Add(GuildJson(g));
+            }
+        }
+        JObject o = Ok();
+        o["SearchType"] = ctx.Form("SearchType");
+        o["GuildID"] = ctx.Form("GuildID");
+        o["GuildName"] = text;
+        o["GuildTagActiviey"] = activity;
+        o["GuildTagPolicy"] = policy;
+        o["GuildAutoAccept"] = string.Equals(ctx.Form("GuildAutoAccept"), "true", StringComparison.OrdinalIgnoreCase);
+        o["GuildData"] = a;
         return o;
     }
 }
