@@ -25,6 +25,9 @@ namespace Tests.Start
             get { return _server.Port; }
         }
 
+        // The in-process server (a second player can sign in there beside the game; its state can be set before the title asks).
+        public GameServer Server { get { return _server; } }
+
         public StartSession()
             : this(0)
         {
