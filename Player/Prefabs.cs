@@ -10,6 +10,12 @@ namespace Player
     //     Pandora: the GachaType order the window casts the checked index to); its odds and warning popups start hidden;
     //     its result panel (GachaResult) has ten icon slots in each layout root, and its skip, next, again and back
     //     buttons call the panel's OnSkip, OnNext, OnAgain and OnBack
+    //   WindowAchievement: its check box group (Window/Category) holds the three category tabs' check boxes (Category01-03:
+    //     the AchievementGroupType order the window casts the checked index to), the first checked as it is enabled
+    //   WindowRequestJob: its check box group (Window/Category) holds the offered and accepted tabs' check boxes (Tab01,
+    //     Tab02: Init checks index 0, the offered list)
+    //   RequestJobList (UI/M4_UI/ScrollViewItem): a request job's row carries its script, UIRequestJobItem (the window
+    //     fills rows made under the hidden accepted list too, where a script grown later would not wake)
     public static class Prefabs
     {
         // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
@@ -25,6 +31,9 @@ namespace Player
         private static readonly Dictionary<string, Action<GameObject>> Data = new Dictionary<string, Action<GameObject>>
         {
             { "WindowGachaShop", GachaCategories },
+            { "WindowAchievement", prefab => CheckBoxes(prefab, "Window/Category", "Category01", "Category02", "Category03") },
+            { "WindowRequestJob", prefab => CheckBoxes(prefab, "Window/Category", "Tab01", "Tab02") },
+            { "RequestJobList", prefab => prefab.AddComponent<UIRequestJobItem>() },
         };
 
         public static void Install()
@@ -41,6 +50,21 @@ namespace Player
             }
             Action<GameObject> give;
             if (Data.TryGetValue(prefab.name, out give)) give(prefab);
+        }
+
+        // A check box group on the object at the path, holding a check box on each named child; the first is the one
+        // the group checks as it is enabled.
+        private static void CheckBoxes(GameObject prefab, string path, params string[] boxes)
+        {
+            Transform category = prefab.transform.Find(path);
+            UI_CheckBoxGroup group = category.gameObject.AddComponent<UI_CheckBoxGroup>();
+            foreach (string name in boxes)
+            {
+                UI_CheckBox box = category.Find(name).gameObject.AddComponent<UI_CheckBox>();
+                box.parent = group;
+                box.StartingState = group.checkBoxGroupList.Count == 0;
+                group.checkBoxGroupList.Add(box);
+            }
         }
 
         private static void GachaCategories(GameObject prefab)

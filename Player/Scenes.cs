@@ -72,6 +72,19 @@ namespace Player
             new[] { "HairColor", "Choice1", "OnClickChoice" },
             new[] { "EyesColor", "Choice0", "OnClickChoice" },
             new[] { "EyesColor", "Choice1", "OnClickChoice" },
+            // the achievement window: the category tabs, the claim-all button, the achievement popup's close button
+            new[] { "WindowAchievement", "Window/Category/Category01", "OnChangeCheckBox" },
+            new[] { "WindowAchievement", "Window/Category/Category02", "OnChangeCheckBox" },
+            new[] { "WindowAchievement", "Window/Category/Category03", "OnChangeCheckBox" },
+            new[] { "WindowAchievement", "BtnAllReward", "OnClickAchievementRewardAll" },
+            new[] { "WindowAchievement", "PopAchievement/Window/BtnClose", "OnClosePopButton" },
+            // the request job window: the offered and accepted tabs, the renew button; each job's accept, cancel, complete
+            new[] { "WindowRequestJob", "Window/Category/Tab01", "OnRequestJobCategory" },
+            new[] { "WindowRequestJob", "Window/Category/Tab02", "OnReceivedJobCategory" },
+            new[] { "WindowRequestJob", "Window/RequestBox/BtnRefresh", "OnRefresh" },
+            new[] { "UIRequestJobItem", "BtnAccept", "OnAccept" },
+            new[] { "UIRequestJobItem", "BtnCancel", "OnCancel" },
+            new[] { "UIRequestJobItem", "BtnComplete", "OnClear" },
         };
 
         // Wires the buttons of the Buttons list whose root script is on an active object.

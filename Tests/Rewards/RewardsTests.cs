@@ -144,10 +144,11 @@ namespace Tests.Rewards
             Assert.Equal(gold + 1500, Gold());
             Assert.Equal("2 / 3", Text(Missions + "TotalMissionBox/LabelCount"));
 
+            int freeCash = GameManager.instance.playerData.freeCash;
             _session.Tap(Missions + "TotalMissionBox/BtnOk");
             Assert.True(Answered("/dailymission/finalclear", 1), "the final reward\n" + _session.ServerLog);
             _session.Frames(5);
-            Assert.Equal(10, GameManager.instance.playerData.freeCash);
+            Assert.Equal(freeCash + 10, GameManager.instance.playerData.freeCash);
             Assert.NotNull(Player.Program.Find(Missions + "TotalMissionBox/ClearIcon"));
             Assert.Contains("\"ClearedFinalMissionIDs\":[\"final_1\"]", _session.ServerLog.ToString());
             Assert.Empty(EngineLoop.Exceptions);
@@ -211,8 +212,8 @@ namespace Tests.Rewards
                     && t.transform.Find("TitleBox/Title").GetComponent<UILabel>().text == title);
         }
 
-        // The request jobs' accept, cancel and complete buttons are wired in the unwritten prefab (UIRequestJobItem's
-        // OnAccept, OnCancel, OnClear): the test calls what they call.
+        // Two jobs accepted from the offered list, one cancelled from the accepted tab, the other completed once the game
+        // has reported its count; the offered list renews only an hour after the last.
         [Fact]
         public void RequestJobsAreListedTwoAcceptedOneCancelledTheOtherClearedForItsReward()
         {
@@ -222,46 +223,45 @@ namespace Tests.Rewards
 
             _session.Tap(Hud + "TopButton/Home/ButtonRequestJob");
             Assert.True(Answered("/requestjob/list", 1), "the list\n" + _session.ServerLog);
-            string grid = "Screen2D/WindowList/WindowRequestJob/Window/RequestBox/Scroll View/Grid";
-            UIRequestJobItem[] offered = Player.Program.Find(grid).GetComponentsInChildren<UIRequestJobItem>();
-            Assert.Equal(new[] { "The village elder", "The jester", "The innkeeper" },
-                offered.Select(o => o.transform.Find("TextBox/Title").GetComponent<UILabel>().text));
-            Assert.NotNull(Player.Program.Find("Screen2D/WindowList/WindowRequestJob/Window/RequestBox/TimeBox"));
+            Assert.Equal(new[] { "The village elder", "The jester", "The innkeeper" }, Jobs("RequestBox/Scroll View/Grid"));
+            Assert.NotNull(Player.Program.Find(RequestJob + "RequestBox/TimeBox"));
 
-            // Accepting starts its effect where the finger is: a touch on the screen, then the button's call.
-            EngineLoop.SetTouches(new Touch { position = new Vector2(640, 360), phase = TouchPhase.Began });
-            _session.Frames(1);
-            offered[0].OnAccept();
-            Assert.True(Answered("/requestjob/start", 1), "accepted");
-            EngineLoop.SetTouches(new Touch { position = new Vector2(640, 360), phase = TouchPhase.Began });
-            _session.Frames(1);
-            offered[1].OnAccept();
-            Assert.True(Answered("/requestjob/start", 2), "accepted");
+            // Accepting starts its effect where the finger is: a touch on the screen, then the first offered job's button.
+            for (int i = 1; i <= 2; i++)
+            {
+                Player.Program.Run("touch", System.IO.TextWriter.Null);
+                _session.Tap(RequestJob + "RequestBox/Scroll View/Grid/RequestJobList(Clone)/BtnAccept");
+                Assert.True(Answered("/requestjob/start", i), "accepted\n" + _session.ServerLog);
+            }
             Assert.Equal(new[] { "6001", "6002" }, GameManager.instance.playerData.requestJobDataList.Select(j => j.ID));
             // One already accepted is not accepted again.
             MetaNetworkManager.SendRequestJobStart((req, client) => { }, "6001");
             Assert.True(Answered("/requestjob/start", 3), "sent");
             Assert.Contains("{\"ID\":\"6001\"} -> {\"success\":false,\"err\":\"Request already accepted\"}", _session.ServerLog.ToString());
 
-            WindowRequestJob window = WindowManager.instance.PeekWindow<WindowRequestJob>();
-            window.OnCancel("6001");
-            _session.Frames(30);
-            _session.Tap("Screen2D/PopupList/PopupYesNo/button1");
-            Assert.True(Answered("/requestjob/cancel", 1), "cancelled");
-            Assert.Equal("6002", GameManager.instance.playerData.requestJobDataList.Single().ID);
-
-            // The jester's three emoticons, as the game reports them; then its rewards.
+            // The jester's three emoticons, as the game reports them; the cancel's reply brings the count.
             MetaNetworkManager.SendRequestJobUpdate((req, client) => { }, new List<JsonRequestJobUpdate>
                 { new JsonRequestJobUpdate { TermsType = "Emoticon_Use", SubTermsType = "NONE", Count = 3 } });
             Assert.True(Answered("/requestjob/update", 1), "reported");
-            window.OnClear("6002");
+
+            _session.Tap(RequestJob + "Category/Tab02");
+            Assert.Equal(new[] { "The village elder", "The jester" }, Jobs("QuestBox/Grid"));
+            _session.Tap(RequestJob + "QuestBox/Grid/RequestJobList(Clone)/BtnCancel");
+            _session.Frames(30);
+            _session.Tap("Screen2D/PopupList/PopupYesNo/button1");
+            Assert.True(Answered("/requestjob/cancel", 1), "cancelled");
+            _session.Frames(5);
+            Assert.Equal(new[] { "The jester" }, Jobs("QuestBox/Grid"));
+            Assert.Equal("(3/3)", Text(RequestJob + "QuestBox/Grid/RequestJobList(Clone)/TextBox/Count"));
+            _session.Tap(RequestJob + "QuestBox/Grid/RequestJobList(Clone)/BtnComplete");
             Assert.True(Answered("/requestjob/clear", 1), "cleared");
             _session.Frames(5);
             Assert.Equal(gold + 300, GameManager.instance.playerData.gold);
             Assert.Empty(GameManager.instance.playerData.requestJobDataList);
+            Assert.Empty(Jobs("QuestBox/Grid"));
 
             // The offered list renews an hour after the last: before that, the server refuses.
-            window.OnRefresh();
+            WindowManager.instance.PeekWindow<WindowRequestJob>().OnRefresh();
             _session.Frames(30);
             _session.Tap("Screen2D/PopupList/PopupYesNo/button1");
             Assert.True(Answered("/requestjob/renew", 1), "sent");
@@ -269,9 +269,17 @@ namespace Tests.Rewards
             Assert.Empty(EngineLoop.Exceptions);
         }
 
-        // The achievement rows show under the category chosen by the window's tabs, a check box group filled in the
-        // unwritten prefab, and its claim-all button is wired there too (WindowAchievement.OnClickAchievementRewardAll):
-        // the test calls what it calls.
+        private const string RequestJob = "Screen2D/WindowList/WindowRequestJob/Window/";
+
+        // The titles of the jobs listed in the grid.
+        private static IEnumerable<string> Jobs(string grid)
+        {
+            return Player.Program.Find(RequestJob + grid).GetComponentsInChildren<UIRequestJobItem>()
+                .Select(o => o.transform.Find("TextBox/Title").GetComponent<UILabel>().text).ToList();
+        }
+
+        // The rows show under the category tab chosen (Adventure first); the login achievement's one step is cleared from
+        // its popup, a step not yet met takes no tap, and the claim-all button clears the one the day's claim met.
         [Fact]
         public void AnAchievementThatTheDaysClaimsMetIsClearedForItsReward()
         {
@@ -289,14 +297,44 @@ namespace Tests.Rewards
 
             _session.Tap(Hud + "TopButton/Home/ButtonAchieveMent");
             _session.Frames(5);
-            WindowManager.instance.PeekWindow<WindowAchievement>().OnClickAchievementRewardAll();
+            Assert.Equal(new[] { "Adventurer", "Daily devotion", "Welcome" }, Achievements());
+            _session.Tap(Achievement + "Window/Category/Category02");
+            Assert.Empty(Achievements());
+            _session.Tap(Achievement + "Window/Category/Category01");
+            Assert.Equal(3, Achievements().Count);
+
+            string steps = Achievement + "PopAchievement/Window/ListBox/Scroll View/Grid/";
+            _session.Tap(Achievement + "Window/Scroll View/Grid/GridAchievementItemPrefab_2");
+            _session.Tap(steps + "001");
             Assert.True(Answered("/achievement/clear", 1), "cleared\n" + _session.ServerLog);
             _session.Frames(5);
-            Assert.Contains("/achievement/clear {\"Achievements\":\"6001\"} -> {\"success\":true", _session.ServerLog.ToString());
-            Assert.Equal(gold + 500, GameManager.instance.playerData.gold);
-            Assert.True(GameManager.instance.playerData.GetPlayerAchievementDataById(6001).rewarded);
+            Assert.Contains("/achievement/clear {\"Achievements\":\"6003\"} -> {\"success\":true", _session.ServerLog.ToString());
+            Assert.Equal(gold + 300, GameManager.instance.playerData.gold);
             Assert.NotNull(Player.Program.Find("Screen2D/WindowList/WindowReward"));
+            _session.Tap(Achievement + "PopAchievement/Window/BtnClose");
+
+            _session.Tap(Achievement + "Window/Scroll View/Grid/GridAchievementItemPrefab_1");
+            _session.Tap(steps + "002");
+            _session.Frames(10);
+            Assert.Equal(1, Calls("/achievement/clear"));
+            _session.Tap(Achievement + "PopAchievement/Window/BtnClose");
+
+            _session.Tap(Achievement + "BtnAllReward");
+            Assert.True(Answered("/achievement/clear", 2), "cleared\n" + _session.ServerLog);
+            _session.Frames(5);
+            Assert.Contains("/achievement/clear {\"Achievements\":\"6001\"} -> {\"success\":true", _session.ServerLog.ToString());
+            Assert.Equal(gold + 800, GameManager.instance.playerData.gold);
+            Assert.True(GameManager.instance.playerData.GetPlayerAchievementDataById(6001).rewarded);
             Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        private const string Achievement = "Screen2D/WindowList/WindowAchievement/";
+
+        // The names of the achievement rows shown.
+        private static List<string> Achievements()
+        {
+            return Player.Program.Find(Achievement + "Window/Scroll View/Grid").transform.Cast<Transform>()
+                .Where(r => r.gameObject.activeSelf && r.name.StartsWith("GridAchievementItemPrefab_")).Select(r => r.Find("Name").GetComponent<UILabel>().text).ToList();
         }
 
         // The mission row whose title is that text.
