@@ -279,7 +279,8 @@ namespace Tests.Rewards
         }
 
         // The rows show under the category tab chosen (Adventure first); the login achievement's one step is cleared from
-        // its popup, a step not yet met takes no tap, and the claim-all button clears the one the day's claim met.
+        // its popup, a step not yet met takes no tap, and the claim-all button clears the others met: the one the day's
+        // claim met (in any category) and the Item tab's login one.
         [Fact]
         public void AnAchievementThatTheDaysClaimsMetIsClearedForItsReward()
         {
@@ -300,6 +301,8 @@ namespace Tests.Rewards
             Assert.Equal(new[] { "Adventurer", "Daily devotion", "Welcome" }, Achievements());
             _session.Tap(Achievement + "Window/Category/Category02");
             Assert.Empty(Achievements());
+            _session.Tap(Achievement + "Window/Category/Category03");
+            Assert.Equal(new[] { "Visitor" }, Achievements());
             _session.Tap(Achievement + "Window/Category/Category01");
             Assert.Equal(3, Achievements().Count);
 
@@ -322,8 +325,8 @@ namespace Tests.Rewards
             _session.Tap(Achievement + "BtnAllReward");
             Assert.True(Answered("/achievement/clear", 2), "cleared\n" + _session.ServerLog);
             _session.Frames(5);
-            Assert.Contains("/achievement/clear {\"Achievements\":\"6001\"} -> {\"success\":true", _session.ServerLog.ToString());
-            Assert.Equal(gold + 800, GameManager.instance.playerData.gold);
+            Assert.Contains("/achievement/clear {\"Achievements\":\"6001,6004\"} -> {\"success\":true", _session.ServerLog.ToString());
+            Assert.Equal(gold + 1000, GameManager.instance.playerData.gold);
             Assert.True(GameManager.instance.playerData.GetPlayerAchievementDataById(6001).rewarded);
             Assert.Empty(EngineLoop.Exceptions);
         }
