@@ -16,6 +16,7 @@ namespace Player
     //     Tab02: Init checks index 0, the offered list)
     //   RequestJobList (UI/M4_UI/ScrollViewItem): a request job's row carries its script, UIRequestJobItem (the window
     //     fills rows made under the hidden accepted list too, where a script grown later would not wake)
+    //   FX_UI_Request_on (the request job window's accept effect): its TweenPosition, which the window moves to the tab
     public static class Prefabs
     {
         // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
@@ -34,6 +35,7 @@ namespace Player
             { "WindowAchievement", prefab => CheckBoxes(prefab, "Window/Category", "Category01", "Category02", "Category03") },
             { "WindowRequestJob", prefab => CheckBoxes(prefab, "Window/Category", "Tab01", "Tab02") },
             { "RequestJobList", prefab => prefab.AddComponent<UIRequestJobItem>() },
+            { "FX_UI_Request_on", prefab => prefab.AddComponent<TweenPosition>() },
         };
 
         public static void Install()

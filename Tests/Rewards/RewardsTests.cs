@@ -205,6 +205,26 @@ namespace Tests.Rewards
             Assert.Empty(EngineLoop.Exceptions);
         }
 
+        // The running account-EXP buff (EventBuffTable RewardAccountEXPUp, rate 0.5) is applied where the server computes
+        // a quest clear's reward: half as much account EXP again as the reward row gives.
+        [Fact]
+        public void TheRunningAccountExpBuffRaisesAQuestClearsAccountExp()
+        {
+            _session.ToVillage();
+            int exp = GameManager.instance.playerData.accountExp;
+            PktQuestStart start = null;
+            ApiClient.instance.SendPacket(new PktQuestStart(1, 1001, new List<CharacterKeyType>(), null, null), (req, client) => start = (PktQuestStart)req, true);
+            Assert.True(_session.FramesUntil(() => start != null, 300), "started\n" + _session.ServerLog);
+            int reward = start.response.RewardData.Player.AccountExp;
+            Assert.True(reward > 0);
+
+            ApiClient.instance.SendPacket(new PktQuestClear(1, 1001, new List<int>(), start.response.QuestKey, new List<MissionTypeDataNormal>(),
+                new List<MissionTypeDataGetItem>(), new List<KillMonsterInfo>(), new List<KillRandomMonsterInfo>(), new List<KillBossPartsInfo>(),
+                new List<KillEventMonsterInfo>(), new List<CharacterKeyType>()), (req, client) => { }, true);
+            Assert.True(Answered("/quest/clear", 1), "cleared\n" + _session.ServerLog);
+            Assert.Contains("\"AccountExp\":" + (exp + reward * 3 / 2) + ",", Regex.Match(_session.ServerLog.ToString(), "GameServer: /quest/clear .*").Value);
+        }
+
         private static GameObject Task(string events, string title)
         {
             return Player.Program.Find(events + "InfoBox/Scroll View/Grid").transform.Cast<Transform>()

@@ -154,7 +154,7 @@ internal sealed partial class Api
                 p.Gold += r.Int("Gold");
                 p.FreeCash += r.Int("Cash");
                 p.Crystal += r.Int("Crystal");
-                p.AccountExp += r.Int("AccountEXP");
+                p.AccountExp += Buffed("RewardAccountEXPUp", r.Int("AccountEXP")); // rewards: the running event buffs
                 foreach (PlayerState.Character c in p.Characters)
                 {
                     if (c.PartyPos >= 0)

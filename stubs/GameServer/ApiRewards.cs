@@ -488,6 +488,24 @@ internal sealed partial class Api
         return list;
     }
 
+    /// <summary>
+    /// The amount with the running buffs of that EventBuffTable name applied (a rate of 0.5 gives half as much again),
+    /// where the reward is computed: RewardAccountEXPUp on the account EXP of a quest's clear.
+    /// </summary>
+    private int Buffed(string buffName, int amount)
+    {
+        double rate = 0;
+        foreach (object[] b in Buffs)
+        {
+            string[] row = _tables.Cells("EventBuffTable").Find(r => r[0] == b[0].ToString());
+            if (Running(b) && row != null && row.Length > 1 && row[1] == buffName)
+            {
+                rate += (double)b[3];
+            }
+        }
+        return (int)(amount * (1 + rate));
+    }
+
     private static JArray EventBuffsJson()
     {
         JArray list = new JArray();
