@@ -188,6 +188,12 @@ namespace Tests.Start
                 Assert.Equal(password == "secret", PlatformManager.Instance.GetDeviceAccountID() == device);
             }
             Assert.Contains("Wrong e-mail or password", _session.ServerLog.ToString());
+            // The migrated device signs in again (StartGAuthLogin) before the intro takes a tap.
+            Assert.True(_session.FramesUntil(() =>
+            {
+                string log = _session.ServerLog.ToString();
+                return log.Substring(log.LastIndexOf("/gauth/email/migrate", StringComparison.Ordinal)).Contains("/player/getminigamestate");
+            }, 900), _session.ServerLog.ToString());
 
             Assert.True(_session.FramesUntil(() => Player.Program.Find("UI Root/Intro/Fade/Background") != null, 900), StartSession.Tree());
             _session.Tap("UI Root/Intro/Fade/Background");
