@@ -36,8 +36,9 @@ namespace Player
         // object whose script takes it, else the root]).
         //   PopupCheat4QA: each row's get/level-up button sends its OnClick* to the popup.
         //   MainMenuButtonGroup: the folded menu's character and item buttons; WindowCharacterMenu: its equipment,
-        //   equipment-sale and etc-item buttons; WindowEquipInventory: its OK and its sale price box (the sale's
-        //   button); WindowCharacterEquip_New: the piece popup's lock toggle.
+        //   equipment-sale, etc-item and create buttons; WindowEquipInventory: its OK and its sale price box (the sale's
+        //   button); WindowCharacterEquip_New: the piece popup's lock toggle; WindowItemMenu: its break, make, jewel
+        //   mix and level-up buttons.
         public static readonly Dictionary<string, string[][]> PrefabButtons = new Dictionary<string, string[][]>
         {
             { "PopupCheat4QA", new[] {
@@ -53,7 +54,13 @@ namespace Player
             { "WindowCharacterMenu", new[] {
                 new[] { "MenuButtonList/Scroll View/Grid/ButtonCharacter", "OnCharacterEquip" },
                 new[] { "MenuButtonList/Scroll View/Grid/ButtonEquipInventory", "OnEquipSell" },
-                new[] { "MenuButtonList/Scroll View/Grid/ButtonEtcInventory", "OnEtcSell" } } },
+                new[] { "MenuButtonList/Scroll View/Grid/ButtonEtcInventory", "OnEtcSell" },
+                new[] { "MenuButtonList/Scroll View/Grid/ButtonCreateCharacter", "OnClickCreateCharacter" } } },
+            { "WindowItemMenu", new[] {
+                new[] { "ButtonList/ButtonItemBreak", "OnEquipBreak" },
+                new[] { "ButtonList/ButtonItemMake", "OnEquipMake" },
+                new[] { "ButtonList/ButtonSocketMix", "OnJewelMix" },
+                new[] { "ButtonList/ButtonLevelUp", "OnLevelUp" } } },
             { "WindowEquipInventory", new[] {
                 new[] { "Button/ButtonOk", "OnOkButton" },
                 new[] { "Button/SellPriceBox", "OnOkButton" } } },

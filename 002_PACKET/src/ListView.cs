@@ -123,9 +123,13 @@ public class ListView : MonoBehaviour
         }
     }
 
-    /// <summary>Lays every item out again and hands it its data.</summary>
+    /// <summary>
+    /// Lays every item out again and hands it its data; callers that removed data through
+    /// GetItemDatas() get their cells matched to it first.
+    /// </summary>
     public void Redraw()
     {
+        SyncItems();
         LayoutItems();
         for (int i = 0; i < _items.Count; ++i)
         {

@@ -187,35 +187,35 @@ public class WindowItemMenu : BaseMainWindow
     {
       WindowLevelUp window = Singleton<WindowManager>.instance.PushWindow<WindowLevelUp>();
       window.preActiveWindow = typeof (WindowItemMenu);
-      window.Init((CloseCompleteDelegate) null);
+      window.Init((EquipData) null);
     }
 
     public void OnGradeUp()
     {
       WindowGradeUp window = Singleton<WindowManager>.instance.PushWindow<WindowGradeUp>();
       window.preActiveWindow = typeof (WindowItemMenu);
-      window.Init((CloseCompleteDelegate) null);
+      window.Init((EquipData) null);
     }
 
     public void OnRarityUp()
     {
       WindowRarityUp window = Singleton<WindowManager>.instance.PushWindow<WindowRarityUp>();
       window.preActiveWindow = typeof (WindowItemMenu);
-      window.Init((CloseCompleteDelegate) null);
+      window.Init((EquipData) null);
     }
 
     public void OnPromotionUp()
     {
       WindowPromotionUp window = Singleton<WindowManager>.instance.PushWindow<WindowPromotionUp>();
       window.preActiveWindow = typeof (WindowItemMenu);
-      window.Init((CloseCompleteDelegate) null);
+      window.Init((EquipData) null);
     }
 
     public void OnSocket()
     {
       WindowSocketUp window = Singleton<WindowManager>.instance.PushWindow<WindowSocketUp>();
       window.preActiveWindow = typeof (WindowItemMenu);
-      window.Init((CloseCompleteDelegate) null);
+      window.Init((EquipData) null);
     }
 
     /// <summary>
@@ -238,7 +238,7 @@ public class WindowItemMenu : BaseMainWindow
     {
       WindowEquipBreak window = Singleton<WindowManager>.instance.PushWindow<WindowEquipBreak>();
       window.preActiveWindow = typeof (WindowItemMenu);
-      window.Init((CloseCompleteDelegate) null);
+      window.Init((EquipData) null);
     }
 
     /// <summary>

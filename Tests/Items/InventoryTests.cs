@@ -26,18 +26,9 @@ namespace Tests.Items
             _session.ToVillage();
             ItemsSteps.CreateCharacter(_session, "Brann");
             PlayerData player = GameManager.instance.playerData;
-            ItemsSteps.OpenCharacterMenu(_session);
-            _session.Tap("Screen2D/WindowList/WindowCharacterMenu/MenuButtonList/Scroll View/Grid/ButtonCharacter");
-            _session.Tap("Screen2D/WindowList/WindowCharacterSelect/Window/Scroll View/Grid/001");
-            _session.Frames(10);
 
-            // Four pieces taken off (the worn ones list first), one put back on.
-            for (int i = 0; i < 4; i++)
-            {
-                _session.Tap(Equip + "Scroll View/EquipIcon_0");
-                _session.Tap(Popup + "BottomBtnBox/BtnEquipClear");
-                Assert.True(ItemsSteps.Answered(_session, "/new/character/equip", i + 1));
-            }
+            // Four pieces taken off, one put back on.
+            ItemsSteps.TakeOff(_session, 4);
             Assert.Equal(4, player.inventoryEquipItemList.Count(e => !e.characterGUID.IsValid()));
             _session.Tap(Equip + "Scroll View/EquipIcon_2");
             _session.Tap(Popup + "BottomBtnBox/BtnEquip");

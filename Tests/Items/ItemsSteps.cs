@@ -27,12 +27,29 @@ namespace Tests.Items
             s.Frames(10);
         }
 
+        // The character's equipment window (menu, equipment, its card), then n pieces taken off (the worn ones list first).
+        public static void TakeOff(StartSession s, int n)
+        {
+            const string equip = "Screen2D/WindowList/WindowCharacterEquip_New/EquipInventoryBox/";
+            OpenCharacterMenu(s);
+            s.Tap("Screen2D/WindowList/WindowCharacterMenu/MenuButtonList/Scroll View/Grid/ButtonCharacter");
+            s.Tap("Screen2D/WindowList/WindowCharacterSelect/Window/Scroll View/Grid/001");
+            s.Frames(10);
+            for (int i = 1; i <= n; i++)
+            {
+                s.Tap(equip + "Scroll View/EquipIcon_0");
+                s.Tap(equip + "PopEquipInfoR/Window/BottomBtnBox/BtnEquipClear");
+                Assert.True(Answered(s, "/new/character/equip", i));
+            }
+        }
+
         // Frames until the server has answered the call n times (and the game a few frames more).
         public static bool Answered(StartSession s, string uri, int n)
         {
             string needle = "GameServer: " + uri + " ";
             bool done = s.FramesUntil(() => s.ServerLog.ToString().Split('\n').Count(l => l.StartsWith(needle)) >= n, 600);
-            s.Frames(20);
+            s.FramesUntil(() => !Overlay.instance.IsActiveLoadingIndicator(), 600);
+            s.Frames(5);
             return done;
         }
 

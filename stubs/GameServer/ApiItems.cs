@@ -11,6 +11,7 @@ internal sealed partial class Api
         OnPlayer("/test/levelup/player", CheatLevelupPlayer);
         OnPlayer("/test/levelup/character", CheatLevelupCharacter);
         OnPlayer("/test/skillpoint", CheatSkillPoint);
+        OnPlayer("/new/equipment/break", BreakEquipment);
     }
 
     // ---- QA cheats -------------------------------------------------------------------------
@@ -119,5 +120,65 @@ internal sealed partial class Api
         }
         c.SkillPoint += amount;
         return CheatCharacterJson(c);
+    }
+
+    // ---- crafting, compose, dismantle ------------------------------------------------------
+
+    /// <summary>
+    /// Dismantles a piece: its EquipBase BreakRewardGroup row of EquipBreakRewardTable gives the
+    /// gold it costs and the items it yields. A worn piece is taken off its character first; a
+    /// locked one is refused, as a sale is. The reply carries the piece with no count left, the
+    /// gold and the new totals of the items given.
+    /// </summary>
+    private JObject BreakEquipment(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        PlayerState.Equipment e = p.FindEquipment(ctx.Form("EquipmentGUID"));
+        if (e == null)
+        {
+            return Error("Invalid equipment");
+        }
+        if (e.Lock)
+        {
+            return Error("Equipment locked");
+        }
+        DataTables.Row baseRow;
+        string[] reward;
+        if (!_tables.Equipment.TryGetValue(e.EquipmentId, out baseRow)
+            || !_tables.BreakRewards.TryGetValue(baseRow.Str("BreakRewardGroup"), out reward))
+        {
+            return Error("Cannot break");
+        }
+        int cost;
+        int.TryParse(reward[1], out cost);
+        if (p.Gold < cost)
+        {
+            return Error("Not enough gold");
+        }
+        p.Gold -= cost;
+        foreach (PlayerState.Character c in p.Characters)
+        {
+            TakeOff(c, e.Guid);
+        }
+        p.Equipments.Remove(e);
+
+        JArray items = new JArray();
+        string[] ids = reward[2].Split('|');
+        string[] counts = reward[3].Split('|');
+        for (int i = 0; i < ids.Length && i < counts.Length; ++i)
+        {
+            int id, count;
+            if (int.TryParse(ids[i], out id) && int.TryParse(counts[i], out count) && id > 0 && count > 0)
+            {
+                items.Add(PlayerState.ItemJson(p.AddItem(id, count)));
+            }
+        }
+        JObject gone = PlayerState.EquipmentJson(e);
+        gone["_count"] = 0;
+        JObject o = Ok();
+        o["Gold"] = p.Gold;
+        o["EquipmentData"] = new JArray(gone);
+        o["UpdateItemList"] = items;
+        return o;
     }
 }

@@ -45,6 +45,8 @@ internal sealed class DataTables
     // ---- Items ----
     /// <summary>LVXPTable rows by level: account exp and character exp needed to pass that level.</summary>
     public readonly List<int[]> LevelExp = new List<int[]>();
+    /// <summary>EquipBreakRewardTable rows by group: group, gold cost, item ids and counts ('|' separated).</summary>
+    public readonly Dictionary<string, string[]> BreakRewards = new Dictionary<string, string[]>();
     // ---- end Items ----
     /// <summary>Days between account name changes (GeneralSetting change_nickname_cooltime).</summary>
     public readonly int NicknameCoolDays;
@@ -111,6 +113,14 @@ internal sealed class DataTables
             if (row.Length > 4 && int.TryParse(row[2], out account) && int.TryParse(row[4], out character))
             {
                 LevelExp.Add(new[] { account, character });
+            }
+        }
+
+        foreach (string[] row in ReadRows("EquipBreakRewardTable"))
+        {
+            if (row.Length > 3)
+            {
+                BreakRewards[row[0]] = row;
             }
         }
 

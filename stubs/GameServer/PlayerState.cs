@@ -347,6 +347,16 @@ internal sealed class PlayerState
         o["CountdownAttendance"] = new JArray();
         o["GachaCount"] = new JArray();
         o["EquipmentLockRank"] = 0;
+        // Items: the inventory slots bought per bag (none yet), as JsonBuyinventory reads them.
+        JObject bought = new JObject();
+        foreach (string bag in new[] { "equipment", "item", "avatar", "friend" })
+        {
+            JObject record = new JObject();
+            record["addslot"] = 0;
+            record["buycnt"] = 0;
+            bought[bag] = record;
+        }
+        o["Buyinventory"] = bought;
         return o;
     }
 }
