@@ -38,7 +38,7 @@ namespace Player
         //   MainMenuButtonGroup: the folded menu's character and item buttons; WindowCharacterMenu: its equipment,
         //   equipment-sale, etc-item and create buttons; WindowEquipInventory: its OK and its sale price box (the sale's
         //   button); WindowCharacterEquip_New: the piece popup's lock toggle; WindowItemMenu: its break, make, jewel
-        //   mix and level-up buttons.
+        //   mix, level-up and grade-up buttons; WindowLevelUp, WindowGradeUp: their level-up and grade-up buttons.
         public static readonly Dictionary<string, string[][]> PrefabButtons = new Dictionary<string, string[][]>
         {
             { "PopupCheat4QA", new[] {
@@ -60,7 +60,12 @@ namespace Player
                 new[] { "ButtonList/ButtonItemBreak", "OnEquipBreak" },
                 new[] { "ButtonList/ButtonItemMake", "OnEquipMake" },
                 new[] { "ButtonList/ButtonSocketMix", "OnJewelMix" },
-                new[] { "ButtonList/ButtonLevelUp", "OnLevelUp" } } },
+                new[] { "ButtonList/ButtonLevelUp", "OnLevelUp" },
+                new[] { "ButtonList/ButtonGradeUp", "OnGradeUp" } } },
+            { "WindowLevelUp", new[] {
+                new[] { "BottomBox/ButtonLevelUp", "OnLevelUp" } } },
+            { "WindowGradeUp", new[] {
+                new[] { "BottomBox/ButtonGradeUp", "OnGradeUp" } } },
             { "WindowEquipInventory", new[] {
                 new[] { "Button/ButtonOk", "OnOkButton" },
                 new[] { "Button/SellPriceBox", "OnOkButton" } } },

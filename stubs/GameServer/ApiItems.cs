@@ -12,6 +12,8 @@ internal sealed partial class Api
         OnPlayer("/test/levelup/character", CheatLevelupCharacter);
         OnPlayer("/test/skillpoint", CheatSkillPoint);
         OnPlayer("/new/equipment/break", BreakEquipment);
+        OnPlayer("/new/equipment/levelup", LevelUpEquipment);
+        OnPlayer("/new/equipment/gradeup", GradeUpEquipment);
     }
 
     // ---- QA cheats -------------------------------------------------------------------------
@@ -179,6 +181,166 @@ internal sealed partial class Api
         o["Gold"] = p.Gold;
         o["EquipmentData"] = new JArray(gone);
         o["UpdateItemList"] = items;
+        return o;
+    }
+
+    // ---- equipment upgrades ----------------------------------------------------------------
+
+    /// <summary>The exp needed to pass the level at the rarity, summed from level 1 (EquipExpTable); 0 past the table.</summary>
+    private int EquipSumExp(int level, int rarity)
+    {
+        int sum = 0;
+        for (int l = 1; l <= level; ++l)
+        {
+            int[] row;
+            if (!_tables.EquipExp.TryGetValue(l, out row) || row.Length <= 1 + rarity * 2)
+            {
+                return 0;
+            }
+            sum += row[1 + rarity * 2];
+        }
+        return sum;
+    }
+
+    private float Setting(string key)
+    {
+        string v;
+        float f;
+        return _tables.Settings.TryGetValue(key, out v) && float.TryParse(v, System.Globalization.NumberStyles.Float,
+            System.Globalization.CultureInfo.InvariantCulture, out f) ? f : 1f;
+    }
+
+    /// <summary>
+    /// Levels a piece up by consuming other pieces, by the client's own rule (LevelResultBox): each
+    /// material gives (its SupplyExp + EquipExpTable's supply bonus at its level and rarity) times
+    /// GeneralSetting's bonus (Equip_Levelup_ExpBonus_Dual for the same slot and element,
+    /// _Parts for one of them), truncated; each costs EquipLevelUpTable's gold at the base's level
+    /// and rarity. The level rises while the exp reaches the level's sum, up to EquipRarityInfo's
+    /// highest level. The result is always a plain success (SuccessType 0). Worn or locked
+    /// materials are refused.
+    /// </summary>
+    private JObject LevelUpEquipment(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        PlayerState.Equipment e = p.FindEquipment(ctx.Form("EquipmentGUID"));
+        DataTables.Row baseRow;
+        if (e == null || !_tables.Equipment.TryGetValue(e.EquipmentId, out baseRow))
+        {
+            return Error("Invalid equipment");
+        }
+        List<PlayerState.Equipment> materials = new List<PlayerState.Equipment>();
+        foreach (string guid in ctx.Form("IngredientEquipments").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+        {
+            PlayerState.Equipment m = p.FindEquipment(guid.Trim());
+            if (m == null || m == e || materials.Contains(m))
+            {
+                return Error("Invalid equipment");
+            }
+            if (m.Lock || m.CharacterGuid != "0")
+            {
+                return Error("Equipment in use or locked");
+            }
+            materials.Add(m);
+        }
+        if (materials.Count == 0)
+        {
+            return Error("No material");
+        }
+        DataTables.Row costRow;
+        int cost = _tables.EquipLevelUp.TryGetValue(e.Level, out costRow) ? costRow.Int("NeeGold_Rarity" + e.Rarity) * materials.Count : 0;
+        if (p.Gold < cost)
+        {
+            return Error("Not enough gold");
+        }
+
+        int gained = 0;
+        foreach (PlayerState.Equipment m in materials)
+        {
+            DataTables.Row mRow;
+            _tables.Equipment.TryGetValue(m.EquipmentId, out mRow);
+            int matches = 0;
+            if (mRow != null && mRow.Str("EquipSlotType") == baseRow.Str("EquipSlotType"))
+            {
+                ++matches;
+            }
+            if (mRow != null && baseRow.Str("ElementalType") != "VOID" && mRow.Str("ElementalType") == baseRow.Str("ElementalType"))
+            {
+                ++matches;
+            }
+            float ratio = matches == 2 ? Setting("Equip_Levelup_ExpBonus_Dual") : matches == 1 ? Setting("Equip_Levelup_ExpBonus_Parts") : 1f;
+            int[] expRow;
+            int bonus = _tables.EquipExp.TryGetValue(m.Level, out expRow) && expRow.Length > 2 + m.Rarity * 2 ? expRow[2 + m.Rarity * 2] : 0;
+            gained += (int)(((mRow != null ? mRow.Int("SupplyExp") : 0) + bonus) * ratio);
+        }
+
+        p.Gold -= cost;
+        e.Exp += gained;
+        int max;
+        if (!_tables.RarityMaxLevel.TryGetValue(e.Rarity, out max))
+        {
+            max = e.Level;
+        }
+        while (e.Level < max && e.Exp >= EquipSumExp(e.Level, e.Rarity))
+        {
+            ++e.Level;
+        }
+
+        JArray changed = new JArray(PlayerState.EquipmentJson(e));
+        foreach (PlayerState.Equipment m in materials)
+        {
+            p.Equipments.Remove(m);
+            JObject gone = PlayerState.EquipmentJson(m);
+            gone["_count"] = 0;
+            changed.Add(gone);
+        }
+        JObject o = Ok();
+        o["EquipmentData"] = changed;
+        o["Gold"] = p.Gold;
+        o["SuccessType"] = 0;
+        return o;
+    }
+
+    private static readonly Random s_random = new Random();
+
+    /// <summary>
+    /// Raises a piece's grade by one: EquipGradeUpTable's row for its EquipBase rank and grade
+    /// takes its gold and material items; the grade rises with the row's Ratio in percent (100:
+    /// always), else only the cost is taken. No row: the piece is at its highest grade.
+    /// </summary>
+    private JObject GradeUpEquipment(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        PlayerState.Equipment e = p.FindEquipment(ctx.Form("EquipmentGUID"));
+        DataTables.Row baseRow;
+        if (e == null || !_tables.Equipment.TryGetValue(e.EquipmentId, out baseRow))
+        {
+            return Error("Invalid equipment");
+        }
+        DataTables.Row row = _tables.EquipGradeUp.Find(r => r.Int("Rank") == baseRow.Int("EquipRank") && r.Int("Grade") == e.Grade);
+        if (row == null)
+        {
+            return Error("Grade max");
+        }
+        PlayerState.Item material = p.Items.Find(i => i.ItemId == row.Int("MaterialItemId"));
+        if (material == null || material.Count < row.Int("MaterialItemCount"))
+        {
+            return Error("Not enough material");
+        }
+        if (p.Gold < row.Int("NeedGold"))
+        {
+            return Error("Not enough gold");
+        }
+        p.Gold -= row.Int("NeedGold");
+        material.Count -= row.Int("MaterialItemCount");
+        if (s_random.Next(100) < row.Int("Ratio"))
+        {
+            ++e.Grade;
+        }
+        JObject o = Ok();
+        o["EquipmentData"] = new JArray(PlayerState.EquipmentJson(e));
+        o["UpdateItemList"] = new JArray(PlayerState.ItemJson(material));
+        o["Gold"] = p.Gold;
+        p.Items.RemoveAll(i => i.Count <= 0);
         return o;
     }
 }

@@ -47,6 +47,16 @@ internal sealed class DataTables
     public readonly List<int[]> LevelExp = new List<int[]>();
     /// <summary>EquipBreakRewardTable rows by group: group, gold cost, item ids and counts ('|' separated).</summary>
     public readonly Dictionary<string, string[]> BreakRewards = new Dictionary<string, string[]>();
+    /// <summary>EquipExpTable rows by level: after the level, per rarity from 0 the exp of the level and the supply bonus.</summary>
+    public readonly Dictionary<int, int[]> EquipExp = new Dictionary<int, int[]>();
+    /// <summary>EquipLevelUpTable rows by level (NeeGold_Rarity0..7).</summary>
+    public readonly Dictionary<int, Row> EquipLevelUp = new Dictionary<int, Row>();
+    /// <summary>EquipRarityInfo: the highest level per rarity.</summary>
+    public readonly Dictionary<int, int> RarityMaxLevel = new Dictionary<int, int>();
+    /// <summary>EquipGradeUpTable rows (Rank, Grade, NeedGold, Ratio, MaterialItemId, MaterialItemCount, ...).</summary>
+    public readonly List<Row> EquipGradeUp = new List<Row>();
+    /// <summary>GeneralSetting values by key (column 3).</summary>
+    public readonly Dictionary<string, string> Settings = new Dictionary<string, string>();
     // ---- end Items ----
     /// <summary>Days between account name changes (GeneralSetting change_nickname_cooltime).</summary>
     public readonly int NicknameCoolDays;
@@ -100,6 +110,10 @@ internal sealed class DataTables
         // GeneralSetting rows: key, group, value.
         foreach (string[] row in ReadRows("GeneralSetting"))
         {
+            if (row.Length > 2)
+            {
+                Settings[row[0]] = row[2]; // Items
+            }
             if (row.Length > 2 && row[0] == "change_nickname_cooltime")
             {
                 int.TryParse(row[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out NicknameCoolDays);
@@ -116,6 +130,27 @@ internal sealed class DataTables
             }
         }
 
+        foreach (string[] row in ReadRows("EquipExpTable"))
+        {
+            int[] cells = Array.ConvertAll(row, c => { int v; int.TryParse(c, out v); return v; });
+            if (cells.Length > 2)
+            {
+                EquipExp[cells[0]] = cells;
+            }
+        }
+        EquipGradeUp.AddRange(Named("EquipGradeUpTable", "EquipGradeUpData"));
+        foreach (Row r in Named("EquipLevelUpTable", "EquipLevelUpData"))
+        {
+            EquipLevelUp[r.Int("EquipLevel")] = r;
+        }
+        foreach (string[] row in ReadRows("EquipRarityInfo"))
+        {
+            int rarity, max;
+            if (row.Length > 1 && int.TryParse(row[0], out rarity) && int.TryParse(row[1], out max))
+            {
+                RarityMaxLevel[rarity] = max;
+            }
+        }
         foreach (string[] row in ReadRows("EquipBreakRewardTable"))
         {
             if (row.Length > 3)
