@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests.Items
 {
     // Job 18: pieces taken off and put on in the character's equipment window, one locked (its sale refused), two sold
-    // from the character menu's equipment sale for their table price.
+    // from the character menu's equipment sale for their table price, the equipment bag expanded for its price.
     public class InventoryTests : IDisposable
     {
         private const string Equip = "Screen2D/WindowList/WindowCharacterEquip_New/EquipInventoryBox/";
@@ -61,6 +61,22 @@ namespace Tests.Items
             Assert.Equal(gold + price, player.gold);
             Assert.Equal(4, player.inventoryEquipItemList.Count);
             Assert.Contains(locked, player.inventoryEquipItemList);
+
+            // The equipment bag expanded (from the upgrade windows' buy button) for the inventory shop's gold.
+            gold = player.gold;
+            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            _session.Frames(10);
+            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonItem");
+            _session.Frames(10);
+            _session.Tap("Screen2D/WindowList/WindowItemMenu/ButtonList/ButtonGradeUp");
+            _session.Frames(10);
+            Assert.Equal("4/100", ItemsSteps.Label("Screen2D/WindowList/WindowGradeUp/BottomBox/InvenCountBox/Count"));
+            _session.Tap("Screen2D/WindowList/WindowGradeUp/BottomBox/ButtonBuyInven");
+            _session.Frames(5);
+            _session.Tap("Screen2D/PopupList/PopupBuyInventory/Window/BtnOk");
+            Assert.True(ItemsSteps.Answered(_session, "/shop/inventoryshop", 1));
+            Assert.Equal("4/110", ItemsSteps.Label("Screen2D/WindowList/WindowGradeUp/BottomBox/InvenCountBox/Count"));
+            Assert.Equal(gold - 1000, player.gold);
             Assert.Empty(EngineLoop.Exceptions);
         }
     }

@@ -14,6 +14,8 @@ internal sealed partial class Api
         OnPlayer("/new/equipment/break", BreakEquipment);
         OnPlayer("/new/equipment/levelup", LevelUpEquipment);
         OnPlayer("/new/equipment/gradeup", GradeUpEquipment);
+        OnPlayer("/shop/inventoryshopinfo", InventoryShopInfo);
+        OnPlayer("/shop/inventoryshop", InventoryShop);
     }
 
     // ---- QA cheats -------------------------------------------------------------------------
@@ -341,6 +343,102 @@ internal sealed partial class Api
         o["UpdateItemList"] = new JArray(PlayerState.ItemJson(material));
         o["Gold"] = p.Gold;
         p.Items.RemoveAll(i => i.Count <= 0);
+        return o;
+    }
+
+    // ---- inventory expansion ---------------------------------------------------------------
+
+    // The inventory shop: no data table holds it (the server's own list), so the plainest one: each bag
+    // (INVENTORY_TYPE EQUIP, AVATAR, ETC) in three steps of 10 slots for 1000, 2000 and 3000 gold (CostID 1, GOLD),
+    // shop ids 4TS (T the bag, S the step).
+    private static readonly string[] ShopBags = { "EQUIP", "AVATAR", "ETC" };
+    private const int ShopSteps = 3;
+    private const int ShopSlots = 10;
+
+    private static JObject ShopStepJson(int bag, int step)
+    {
+        JObject o = new JObject();
+        o["ShopId"] = 400 + bag * 10 + step;
+        o["InventoryType"] = ShopBags[bag];
+        o["CostID"] = 1;
+        o["CostAmount"] = 1000 * step;
+        o["ExpandCount"] = ShopSlots;
+        return o;
+    }
+
+    private JObject InventoryShopInfo(Ctx ctx)
+    {
+        JArray lists = new JArray();
+        for (int bag = 0; bag < ShopBags.Length; ++bag)
+        {
+            JArray steps = new JArray();
+            for (int step = 1; step <= ShopSteps; ++step)
+            {
+                steps.Add(ShopStepJson(bag, step));
+            }
+            JObject list = new JObject();
+            list["List"] = steps;
+            lists.Add(list);
+        }
+        JObject o = Ok();
+        o["InventoryShopList"] = lists;
+        o["ShopType"] = "Normal";
+        return o;
+    }
+
+    /// <summary>
+    /// Buys a bag's next expansion step (ShopId): with its gold ("dia", the currency way) or with one
+    /// expansion ticket ("item": EtcItem 11021 for equipment, 11023 for the others, as the client picks).
+    /// </summary>
+    private JObject InventoryShop(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        int id = ctx.FormInt("ShopId");
+        int bag = (id - 400) / 10;
+        int step = (id - 400) % 10;
+        if (id < 400 || bag >= ShopBags.Length || step < 1 || step > ShopSteps)
+        {
+            return Error("Invalid shop");
+        }
+        if (step != p.BoughtSteps[bag] + 1)
+        {
+            return Error("Invalid step");
+        }
+        JArray items = new JArray();
+        if (ctx.Form("type") == "item")
+        {
+            PlayerState.Item ticket = p.Items.Find(i => i.ItemId == (bag == 0 ? 11021 : 11023) && i.Count > 0);
+            if (ticket == null)
+            {
+                return Error("Not enough ticket");
+            }
+            ticket.Count -= 1;
+            items.Add(PlayerState.ItemJson(ticket));
+            p.Items.RemoveAll(i => i.Count <= 0);
+        }
+        else
+        {
+            int cost = (int)ShopStepJson(bag, step)["CostAmount"];
+            if (p.Gold < cost)
+            {
+                return Error("Not enough gold");
+            }
+            p.Gold -= cost;
+        }
+        p.BoughtSteps[bag] = step;
+        p.BoughtSlots[bag] += ShopSlots;
+
+        JObject o = Ok();
+        o["_shopid"] = id;
+        o["_inventoryType"] = ShopBags[bag];
+        o["_gold"] = p.Gold;
+        o["_cash"] = p.Cash;
+        o["_free_cash"] = p.FreeCash;
+        o["_crystal"] = p.Crystal;
+        o["_status"] = 0;
+        o["_msg"] = string.Empty;
+        o["ItemDataList"] = items;
+        o["Buyinventory"] = p.BuyinventoryJson();
         return o;
     }
 }

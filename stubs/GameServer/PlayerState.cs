@@ -110,6 +110,10 @@ internal sealed class PlayerState
     public readonly List<Item> Items = new List<Item>();
     public readonly List<Mail> Mails = new List<Mail>();
     public readonly Dictionary<long, ClearedQuest> ClearedQuests = new Dictionary<long, ClearedQuest>();
+    // Items: inventory expansions bought per bag (equipment, avatar, item, friend: INVENTORY_TYPE order) and the slots
+    // they added.
+    public readonly int[] BoughtSteps = new int[4];
+    public readonly int[] BoughtSlots = new int[4];
 
     private long _nextKey = 1;
 
@@ -347,16 +351,22 @@ internal sealed class PlayerState
         o["CountdownAttendance"] = new JArray();
         o["GachaCount"] = new JArray();
         o["EquipmentLockRank"] = 0;
-        // Items: the inventory slots bought per bag (none yet), as JsonBuyinventory reads them.
+        o["Buyinventory"] = BuyinventoryJson();
+        return o;
+    }
+
+    /// <summary>Items: the inventory expansions bought per bag, as JsonBuyinventory reads them.</summary>
+    public JObject BuyinventoryJson()
+    {
         JObject bought = new JObject();
-        foreach (string bag in new[] { "equipment", "item", "avatar", "friend" })
+        string[] bags = { "equipment", "avatar", "item", "friend" };
+        for (int i = 0; i < bags.Length; ++i)
         {
             JObject record = new JObject();
-            record["addslot"] = 0;
-            record["buycnt"] = 0;
-            bought[bag] = record;
+            record["addslot"] = BoughtSlots[i];
+            record["buycnt"] = BoughtSteps[i];
+            bought[bags[i]] = record;
         }
-        o["Buyinventory"] = bought;
-        return o;
+        return bought;
     }
 }
