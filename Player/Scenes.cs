@@ -85,6 +85,14 @@ namespace Player
             new[] { "UIRequestJobItem", "BtnAccept", "OnAccept" },
             new[] { "UIRequestJobItem", "BtnCancel", "OnCancel" },
             new[] { "UIRequestJobItem", "BtnComplete", "OnClear" },
+            // the item menu's break, make, jewel mix, level-up and grade-up buttons; the level-up and grade-up windows' buttons
+            new[] { "WindowItemMenu", "ButtonList/ButtonItemBreak", "OnEquipBreak" },
+            new[] { "WindowItemMenu", "ButtonList/ButtonItemMake", "OnEquipMake" },
+            new[] { "WindowItemMenu", "ButtonList/ButtonSocketMix", "OnJewelMix" },
+            new[] { "WindowItemMenu", "ButtonList/ButtonLevelUp", "OnLevelUp" },
+            new[] { "WindowItemMenu", "ButtonList/ButtonGradeUp", "OnGradeUp" },
+            new[] { "WindowLevelUp", "BottomBox/ButtonLevelUp", "OnLevelUp" },
+            new[] { "WindowGradeUp", "BottomBox/ButtonGradeUp", "OnGradeUp" },
         };
 
         // Wires the buttons of the Buttons list whose root script is on an active object.

@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests.Items
 {
     // Job 18: pieces taken off and put on in the character's equipment window, one locked (its sale refused), two sold
-    // from the character menu's equipment sale for their table price.
+    // from the character menu's equipment sale for their table price, the equipment bag expanded for its price.
     public class InventoryTests : IDisposable
     {
         private const string Equip = "Screen2D/WindowList/WindowCharacterEquip_New/EquipInventoryBox/";
@@ -26,18 +26,9 @@ namespace Tests.Items
             _session.ToVillage();
             ItemsSteps.CreateCharacter(_session, "Brann");
             PlayerData player = GameManager.instance.playerData;
-            ItemsSteps.OpenCharacterMenu(_session);
-            _session.Tap("Screen2D/WindowList/WindowCharacterMenu/MenuButtonList/Scroll View/Grid/ButtonCharacter");
-            _session.Tap("Screen2D/WindowList/WindowCharacterSelect/Window/Scroll View/Grid/001");
-            _session.Frames(10);
 
-            // Four pieces taken off (the worn ones list first), one put back on.
-            for (int i = 0; i < 4; i++)
-            {
-                _session.Tap(Equip + "Scroll View/EquipIcon_0");
-                _session.Tap(Popup + "BottomBtnBox/BtnEquipClear");
-                Assert.True(ItemsSteps.Answered(_session, "/new/character/equip", i + 1));
-            }
+            // Four pieces taken off, one put back on.
+            ItemsSteps.TakeOff(_session, 4);
             Assert.Equal(4, player.inventoryEquipItemList.Count(e => !e.characterGUID.IsValid()));
             _session.Tap(Equip + "Scroll View/EquipIcon_2");
             _session.Tap(Popup + "BottomBtnBox/BtnEquip");
@@ -70,6 +61,22 @@ namespace Tests.Items
             Assert.Equal(gold + price, player.gold);
             Assert.Equal(4, player.inventoryEquipItemList.Count);
             Assert.Contains(locked, player.inventoryEquipItemList);
+
+            // The equipment bag expanded (from the upgrade windows' buy button) for the inventory shop's gold.
+            gold = player.gold;
+            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            _session.Frames(10);
+            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonItem");
+            _session.Frames(10);
+            _session.Tap("Screen2D/WindowList/WindowItemMenu/ButtonList/ButtonGradeUp");
+            _session.Frames(10);
+            Assert.Equal("4/100", ItemsSteps.Label("Screen2D/WindowList/WindowGradeUp/BottomBox/InvenCountBox/Count"));
+            _session.Tap("Screen2D/WindowList/WindowGradeUp/BottomBox/ButtonBuyInven");
+            _session.Frames(5);
+            _session.Tap("Screen2D/PopupList/PopupBuyInventory/Window/BtnOk");
+            Assert.True(ItemsSteps.Answered(_session, "/shop/inventoryshop", 1));
+            Assert.Equal("4/110", ItemsSteps.Label("Screen2D/WindowList/WindowGradeUp/BottomBox/InvenCountBox/Count"));
+            Assert.Equal(gold - 1000, player.gold);
             Assert.Empty(EngineLoop.Exceptions);
         }
     }

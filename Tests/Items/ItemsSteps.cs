@@ -8,14 +8,10 @@ namespace Tests.Items
     // The steps the items jobs share after the README's start.
     internal static class ItemsSteps
     {
-        // A new account has no character: the call of the character menu's create button, as StartChainTests makes it.
+        // A new account has no character: a warrior made through the HUD's menu and the creation scene.
         public static void CreateCharacter(StartSession s, string name)
         {
-            GameManager.instance.ChangeMode(GameManager.GameMode.CREATE_CHARACTER);
-            Assert.True(s.FramesUntil(() => Player.Program.Find("CharacterCreate/CharacterNameInput") != null, 600), "creation shows");
-            Player.Program.Run("type CharacterCreate/CharacterNameInput " + name, TextWriter.Null);
-            s.Tap("CharacterCreate/Anchor_Bottom/Button_Create");
-            Assert.True(s.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun(), 9000), "back in the village");
+            s.CreateCharacter("Button_Worrior", name);
         }
 
         // The HUD's folded menu, then its character button.
@@ -27,12 +23,29 @@ namespace Tests.Items
             s.Frames(10);
         }
 
+        // The character's equipment window (menu, equipment, its card), then n pieces taken off (the worn ones list first).
+        public static void TakeOff(StartSession s, int n)
+        {
+            const string equip = "Screen2D/WindowList/WindowCharacterEquip_New/EquipInventoryBox/";
+            OpenCharacterMenu(s);
+            s.Tap("Screen2D/WindowList/WindowCharacterMenu/MenuButtonList/Scroll View/Grid/ButtonCharacter");
+            s.Tap("Screen2D/WindowList/WindowCharacterSelect/Window/Scroll View/Grid/001");
+            s.Frames(10);
+            for (int i = 1; i <= n; i++)
+            {
+                s.Tap(equip + "Scroll View/EquipIcon_0");
+                s.Tap(equip + "PopEquipInfoR/Window/BottomBtnBox/BtnEquipClear");
+                Assert.True(Answered(s, "/new/character/equip", i));
+            }
+        }
+
         // Frames until the server has answered the call n times (and the game a few frames more).
         public static bool Answered(StartSession s, string uri, int n)
         {
             string needle = "GameServer: " + uri + " ";
             bool done = s.FramesUntil(() => s.ServerLog.ToString().Split('\n').Count(l => l.StartsWith(needle)) >= n, 600);
-            s.Frames(20);
+            s.FramesUntil(() => !Overlay.instance.IsActiveLoadingIndicator(), 600);
+            s.Frames(5);
             return done;
         }
 

@@ -111,6 +111,10 @@ internal sealed class PlayerState
     public readonly List<Item> Items = new List<Item>();
     public readonly List<Mail> Mails = new List<Mail>();
     public readonly Dictionary<long, ClearedQuest> ClearedQuests = new Dictionary<long, ClearedQuest>();
+    // Items: inventory expansions bought per bag (equipment, avatar, item, friend: INVENTORY_TYPE order) and the slots
+    // they added.
+    public readonly int[] BoughtSteps = new int[4];
+    public readonly int[] BoughtSlots = new int[4];
 
     // ---- realtime: rankings and PVP ----
     /// <summary>Attack and defence points per character GUID, as the village reports them (/ranking/update/classes).</summary>
@@ -387,6 +391,22 @@ internal sealed class PlayerState
         o["CountdownAttendance"] = new JArray();
         o["GachaCount"] = new JArray();
         o["EquipmentLockRank"] = 0;
+        o["Buyinventory"] = BuyinventoryJson();
         return o;
+    }
+
+    /// <summary>Items: the inventory expansions bought per bag, as JsonBuyinventory reads them.</summary>
+    public JObject BuyinventoryJson()
+    {
+        JObject bought = new JObject();
+        string[] bags = { "equipment", "avatar", "item", "friend" };
+        for (int i = 0; i < bags.Length; ++i)
+        {
+            JObject record = new JObject();
+            record["addslot"] = BoughtSlots[i];
+            record["buycnt"] = BoughtSteps[i];
+            bought[bags[i]] = record;
+        }
+        return bought;
     }
 }
