@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Shop
 {
-    // Job 26: the period shop from the HUD's period shop button, paid with its item (iron ore).
+    // Job 26: the period shop from the HUD's period shop button, paid with its item (period medals).
     public class PeriodShopTests : IDisposable
     {
         private const string Shop = "Screen2D/WindowList/WindowPeriodShop/";
@@ -77,7 +77,7 @@ namespace Tests.Shop
             _s.Tap("Screen2D/PopupList/PopupWindow0/Window/BtnOk");
             _s.Frames(30);
             Buy("PeriodShopItem(Clone)");
-            _s.Tap(Grid + "PeriodShopItem(Clone)");     // 3 ore, 2 left
+            _s.Tap(Grid + "PeriodShopItem(Clone)");     // 3 medals, 2 left
             Assert.Equal("Period Shop Not Enough Item", Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
             Assert.Equal(2, Bought());
         }

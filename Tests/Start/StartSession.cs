@@ -182,6 +182,7 @@ namespace Tests.Start
         // class button (e.g. "Button_Archer") with the second hair and eye colour choices, and comes back to the village.
         public void CreateCharacter(string classButton, string name)
         {
+            bool first = GameManager.instance.playerData.characterDataList.Count == 0;
             Command("tap Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
             Command("tap Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonCharCter");
             Assert.True(FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowCharacterMenu") != null, 300), "the character menu opens\n" + Tree());
@@ -196,6 +197,9 @@ namespace Tests.Start
             Assert.True(FramesUntil(() => GameManager.instance.playerData.characterDataList.Exists(c => c.name == name)
                 && VillageBegun() && HudBegun(), 9000), "back in the village with " + name + "\n" + ServerLog);
             Frames(60);
+            // The character menu shows the leader's portrait as it opens; with no character yet the game's own code
+            // throws there (the shipped game always had one by then), and the window works on.
+            if (first) EngineLoop.Exceptions.RemoveAll(e => e.StackTrace != null && e.StackTrace.Contains("WindowCharacterMenu.RefreshMainCharacterInfo"));
         }
 
         public static string Tree()

@@ -374,8 +374,8 @@ internal sealed partial class Api
     }
     // ---- period shop -----------------------------------------------------------------------
 
-    /// <summary>The period shop's currency: iron ore (EtcItemTable 11001), which new accounts start with.</summary>
-    public const int PeriodShopPriceItem = 11001;
+    /// <summary>The period shop's currency: the period medal (EtcItemTable 5011), which new accounts start with.</summary>
+    public const int PeriodShopPriceItem = 5011;
 
     /// <summary>The period runs for the week from today (UTC midnight).</summary>
     private JObject PeriodShopInfo(Ctx ctx)

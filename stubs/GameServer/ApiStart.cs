@@ -325,7 +325,7 @@ internal sealed partial class Api
             {
                 p.AdventurePointMax = maxAp;
             }
-            // shop (issue 18): a new account starts with crystals and iron ore to buy with (diamonds come from the QA popup).
+            // shop (issue 18): a new account starts with crystals and period medals to buy with (diamonds come from the QA popup).
             p.Crystal = 300;
             p.AddItem(PeriodShopPriceItem, 10);
             p.AdventurePoint = p.AdventurePointMax;
