@@ -60,6 +60,13 @@ namespace Player
             new[] { "MainMenuButtonGroup", "Menu/ButtonFriend", "OnFriendMenu" },
             // the character menu window
             new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtonCreate", "OnClickCreateCharacter" },
+            // the character menu's skill button (then a character card opens WindowCharacterSkill_New)
+            new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtonSkill", "OnSkill" },
+            // the skill window: a skill row's attribute skill slot (sent with itself to its SkillIconData), the skill
+            // popups' OK button, the reset ticket
+            new[] { "CharacterSkillListItem", "AttributeSkill", "OnAttributeSkill", "AttributeSkill" },
+            new[] { "SkillInfoPopup", "BtnOk", "OnClick" },
+            new[] { "WindowCharacterSkill_New", "Window/ResetBox/ResetItem", "OnUseResetItem" },
             // the creation scene (M5_Create): the class buttons of the classes whose actors the data holds, and the
             // customise rows' choices (CharacterCustomizingTable has two hair and eye colours per class)
             new[] { "CreateCharacterScript", "CheckBoxGroup/Button_Worrior", "OnChangeCharacter" },

@@ -516,8 +516,8 @@ public static class GameResource
             {
                 return ECONFIRM_BTN.MAX;
             }
-            // The next level's row is the id plus 10.
-            next = skillTable.GetAttributeSkillData(charData.classType, attributeSkillId + 10);
+            // The next level's row is the id plus 1 (an id's last digit is its level, as CharacterData reads it).
+            next = skillTable.GetAttributeSkillData(charData.classType, attributeSkillId + 1);
             if (next == null)
             {
                 return ECONFIRM_BTN.MAX;
@@ -551,8 +551,8 @@ public static class GameResource
         }
 
         int ownId = own.attributeSkillData.Count > 0 ? own.attributeSkillData[0].attributeSkillId : 0;
-        // Never learned: the first level; otherwise the next level is the owned id plus 10.
-        int attributeSkillId = ownId == 0 ? baseTable.attributeSkillList[0] : ownId + 10;
+        // Never learned: the first level; otherwise the next level is the owned id plus 1.
+        int attributeSkillId = ownId == 0 ? baseTable.attributeSkillList[0] : ownId + 1;
         AttributeSkillTableData table = skillTable.GetAttributeSkillData(charData.classType, attributeSkillId);
         if (table == null)
         {

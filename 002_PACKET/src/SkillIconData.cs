@@ -61,10 +61,14 @@ public class SkillIconData : MonoBehaviour {
         }
 
         // The table's attribute skill id is the fallback; it is replaced only when the player has
-        // a base skill and a learned attribute skill at this index with an id above zero.
+        // a base skill and a learned attribute skill at this index with an id above zero (then by its next level).
         int nSkillId = BaseSkillTableData_.attributeSkillList[nAttributeIndex];
         if(BaseSkillData_ != null && BaseSkillData_.baseSkillId > 0 && BaseSkillData_.attributeSkillData.Count > nAttributeIndex && BaseSkillData_.attributeSkillData[nAttributeIndex].attributeSkillId > 0) {
             nSkillId = BaseSkillData_.attributeSkillData[nAttributeIndex].attributeSkillId;
+            // A learned skill opens its next level (the id plus 1), the one to buy, while the table has it: the popup
+            // offers only a close button for a level already learned.
+            if (TableManager.instance.GetTable<SkillTable>().GetAttributeSkillData(BaseSkillTableData_.classType, nSkillId + 1) != null)
+                nSkillId += 1;
         }
 
         // Attribute popups go to WindowCharacterSkill_New, while common and passive popups go to

@@ -66,6 +66,7 @@ internal sealed partial class Api
         AddShopRoutes();
         AddRewardRoutes();
         AddSocialRoutes();
+        AddSkillRoutes();
     }
 
     private void On(string path, Func<Ctx, JObject> handler)

@@ -331,6 +331,8 @@ internal sealed partial class Api
             p.TutorialSteps = "[NONE]";
             // A new account finds one welcome mail waiting (1000 gold).
             AddMail(p, "Gold", 0, 1000);
+            // skills (issue 18): a new account starts with one skill reset ticket.
+            p.AddItem(SkillResetItemId, 1);
         }
         return p.MyDataJson();
     }
@@ -451,6 +453,7 @@ internal sealed partial class Api
             c.Class = cls;
             c.PartyPos = p.Characters.Count == 0 ? 0 : -1;
             p.Characters.Add(c);
+            GiveBaseSkills(c); // skills (issue 18): the class's base skills
 
             List<int> parts;
             if (_tables.DefaultParts.TryGetValue(cls, out parts))

@@ -32,6 +32,10 @@ internal sealed class PlayerState
         public float HairIntensity;
         public string FaceType = string.Empty;
         public string HairType = string.Empty;
+        // ---- skills (issue 18, job 23) ----
+        /// <summary>The base skills known (BaseSkill Skill_ID), each with its two attribute slots: the attribute
+        /// skill level's id learned in the slot, 0 for none.</summary>
+        public readonly SortedDictionary<int, int[]> Skills = new SortedDictionary<int, int[]>();
 
         public Character()
         {
@@ -149,6 +153,34 @@ internal sealed class PlayerState
         public int JobId;
         public DateTime Started;
         public int Reported;
+    }
+
+    // ---- skills (issue 18, job 23) ----
+    /// <summary>Skill training state per SkillTrainingTable UniqueID: { completed, rewarded }.</summary>
+    public readonly Dictionary<int, bool[]> Trainings = new Dictionary<int, bool[]>();
+
+    /// <summary>The character's skills as BaseSkillData (the JsonCharacter BaseSkillData list).</summary>
+    public static JArray SkillDataJson(Character c)
+    {
+        JArray a = new JArray();
+        foreach (KeyValuePair<int, int[]> skill in c.Skills)
+        {
+            JObject o = new JObject();
+            o["baseSkillId"] = skill.Key;
+            o["promotionQuestID"] = 0;
+            o["isPromotionQuestClear"] = true;
+            JArray slots = new JArray();
+            foreach (int id in skill.Value)
+            {
+                JObject slot = new JObject();
+                slot["baseSkillId"] = skill.Key;
+                slot["attributeSkillId"] = id;
+                slots.Add(slot);
+            }
+            o["attributeSkillData"] = slots;
+            a.Add(o);
+        }
+        return a;
     }
 
     private long _nextKey = 1;
@@ -278,7 +310,7 @@ internal sealed class PlayerState
         o["AvatarShowFlags"] = avatarFlags;
         o["AvatarSetIndex"] = c.AvatarSetIndex;
         o["EquipShowFlags"] = equipFlags;
-        o["BaseSkillData"] = new JArray();
+        o["BaseSkillData"] = SkillDataJson(c);
         o["PassiveSkillData"] = new JArray();
         o["EyeColor"] = c.EyeColor;
         o["HairColor1"] = c.HairColor1;
