@@ -10,6 +10,8 @@ namespace Player
     //     Pandora: the GachaType order the window casts the checked index to); its odds and warning popups start hidden;
     //     its result panel (GachaResult) has ten icon slots in each layout root, and its skip, next, again and back
     //     buttons call the panel's OnSkip, OnNext, OnAgain and OnBack
+    //   Info_Training (the training area's zone info, GeneralSetting TrainingSceneSetting): the start area (ID 0) where
+    //     the trainee stands and the training monster's area (the trigger type of TrainingMonsterSetting, NORMAL)
     public static class Prefabs
     {
         // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
@@ -20,11 +22,18 @@ namespace Player
             { "WindowWorldMap", new[] { "MapIllust/WorldMapBox/WorldMap01/1" } },
             { "WindowWorldMapR", new[] { "MapIllust/WorldMapBox/WorldMap01/1" } },
             { "Chapter1", new[] { "Stage/1", "Stage/2", "Stage/3" } },
+            // the training window: a class's five gauges (attack, defence, assistance, parts break, stun break) and
+            // its difficulty stars
+            { "WindowTraining", new[] { "Window/RightBox/InfoBox/GaugeBox/Attack", "Window/RightBox/InfoBox/GaugeBox/Defence",
+                "Window/RightBox/InfoBox/GaugeBox/Assistant", "Window/RightBox/InfoBox/GaugeBox/Partsbreak",
+                "Window/RightBox/InfoBox/GaugeBox/Stunbreak", "Window/RightBox/InfoBox/DifficultyBox/StarBox/Star1/On",
+                "Window/RightBox/InfoBox/DifficultyBox/StarBox/Star2/On", "Window/RightBox/InfoBox/DifficultyBox/StarBox/Star3/On" } },
         };
 
         private static readonly Dictionary<string, Action<GameObject>> Data = new Dictionary<string, Action<GameObject>>
         {
             { "WindowGachaShop", GachaCategories },
+            { "Info_Training", TrainingAreas },
         };
 
         public static void Install()
@@ -41,6 +50,16 @@ namespace Player
             }
             Action<GameObject> give;
             if (Data.TryGetValue(prefab.name, out give)) give(prefab);
+        }
+
+        private static void TrainingAreas(GameObject prefab)
+        {
+            GameArea start = prefab.transform.Find("Start").gameObject.AddComponent<GameArea>();
+            start.ID = 0;
+            start.TriggerType = TriggerType.NORMAL;
+            GameArea monster = prefab.transform.Find("Monster Spawn").gameObject.AddComponent<GameArea>();
+            monster.ID = 1;
+            monster.TriggerType = TriggerType.NORMAL;
         }
 
         private static void GachaCategories(GameObject prefab)

@@ -62,6 +62,8 @@ namespace Player
             new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtonCreate", "OnClickCreateCharacter" },
             // the character menu's skill button (then a character card opens WindowCharacterSkill_New)
             new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtonSkill", "OnSkill" },
+            // the character menu's training button (the training area, whose HUD opens WindowTraining)
+            new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtionTraining", "OnClickTraining" },
             // the skill window: a skill row's attribute skill slot (sent with itself to its SkillIconData), the skill
             // popups' OK button, the reset ticket
             new[] { "CharacterSkillListItem", "AttributeSkill", "OnAttributeSkill", "AttributeSkill" },

@@ -209,6 +209,21 @@ internal sealed partial class Api
         return _tables.Cells("SkillTrainingTable").FindAll(r => r.Length > 5 && TrainingClassId(r[1]) == cls);
     }
 
+    /// <summary>The classes of the training table, in its order.</summary>
+    private List<int> TrainingClasses()
+    {
+        List<int> classes = new List<int>();
+        foreach (string[] r in _tables.Cells("SkillTrainingTable"))
+        {
+            int cls = r.Length > 5 ? TrainingClassId(r[1]) : 0;
+            if (cls != 0 && !classes.Contains(cls))
+            {
+                classes.Add(cls);
+            }
+        }
+        return classes;
+    }
+
     private static int TrainingClassId(string name)
     {
         switch (name.ToUpperInvariant())
@@ -242,15 +257,16 @@ internal sealed partial class Api
         return info;
     }
 
-    /// <summary>The training state of each class the player has a character of.</summary>
+    /// <summary>The player's training state of each class of the training table (one entry per class, as
+    /// JsonSkillTrainingList holds it: the list is read once, at load, before a new account has characters).</summary>
     private JObject SkillTrainingList(Ctx ctx)
     {
         PlayerState p = ctx.Player;
         JObject o = Ok();
         JArray infos = new JArray();
-        foreach (PlayerState.Character c in p.Characters)
+        foreach (int cls in TrainingClasses())
         {
-            infos.Add(TrainingInfoJson(p, c.Class, TrainingRows(c.Class)));
+            infos.Add(TrainingInfoJson(p, cls, TrainingRows(cls)));
         }
         o["TrainingInfos"] = infos;
         return o;
