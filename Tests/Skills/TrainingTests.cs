@@ -53,8 +53,11 @@ namespace Tests.Skills
             Assert.True(_session.FramesUntil(() => Answers("/skill/training/clear") == 1, 300), StartSession.Tree());
             _session.Frames(30);
             Assert.Contains("\"UniqueID\":901,\"IsCompleted\":true,\"IsRewarded\":true", _session.ServerLog.ToString());
-            // Its reward, the row's RewardDiaCount (100), is paid diamonds.
+            // Its reward, the row's RewardDiaCount (100), is paid diamonds; a second tap sends nothing (taken already).
             Assert.Equal(cash + 100, GameManager.instance.playerData.cash);
+            _session.Command("tap " + List + "SkillTrainingItem_0/TrainingBaseSKill/RewardBox");
+            _session.Frames(30);
+            Assert.Equal(1, Answers("/skill/training/clear"));
             Assert.DoesNotContain(EngineLoop.Exceptions, e => !e.StackTrace.Contains("WindowCharacterMenu"));
         }
     }
