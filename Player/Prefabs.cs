@@ -18,6 +18,8 @@ namespace Player
     //   RequestJobList (UI/M4_UI/ScrollViewItem): a request job's row carries its script, UIRequestJobItem (the window
     //     fills rows made under the hidden accepted list too, where a script grown later would not wake)
     //   FX_UI_Request_on (the request job window's accept effect): its TweenPosition, which the window moves to the tab
+    //   Info_Training (the training area's zone info, GeneralSetting TrainingSceneSetting): the start area (ID 0) where
+    //     the trainee stands and the training monster's area (the trigger type of TrainingMonsterSetting, NORMAL)
     public static class Prefabs
     {
         // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
@@ -28,6 +30,12 @@ namespace Player
             { "WindowWorldMap", new[] { "MapIllust/WorldMapBox/WorldMap01/1" } },
             { "WindowWorldMapR", new[] { "MapIllust/WorldMapBox/WorldMap01/1" } },
             { "Chapter1", new[] { "Stage/1", "Stage/2", "Stage/3" } },
+            // the training window: a class's five gauges (attack, defence, assistance, parts break, stun break) and
+            // its difficulty stars
+            { "WindowTraining", new[] { "Window/RightBox/InfoBox/GaugeBox/Attack", "Window/RightBox/InfoBox/GaugeBox/Defence",
+                "Window/RightBox/InfoBox/GaugeBox/Assistant", "Window/RightBox/InfoBox/GaugeBox/Partsbreak",
+                "Window/RightBox/InfoBox/GaugeBox/Stunbreak", "Window/RightBox/InfoBox/DifficultyBox/StarBox/Star1/On",
+                "Window/RightBox/InfoBox/DifficultyBox/StarBox/Star2/On", "Window/RightBox/InfoBox/DifficultyBox/StarBox/Star3/On" } },
         };
 
         private static readonly Dictionary<string, Action<GameObject>> Data = new Dictionary<string, Action<GameObject>>
@@ -38,6 +46,7 @@ namespace Player
             { "WindowRequestJob", prefab => CheckBoxes(prefab, "Window/Category", "Tab01", "Tab02") },
             { "RequestJobList", prefab => prefab.AddComponent<UIRequestJobItem>() },
             { "FX_UI_Request_on", prefab => prefab.AddComponent<TweenPosition>() },
+            { "Info_Training", TrainingAreas },
         };
 
         public static void Install()
@@ -69,6 +78,16 @@ namespace Player
                 box.StartingState = group.checkBoxGroupList.Count == 0;
                 group.checkBoxGroupList.Add(box);
             }
+        }
+
+        private static void TrainingAreas(GameObject prefab)
+        {
+            GameArea start = prefab.transform.Find("Start").gameObject.AddComponent<GameArea>();
+            start.ID = 0;
+            start.TriggerType = TriggerType.NORMAL;
+            GameArea monster = prefab.transform.Find("Monster Spawn").gameObject.AddComponent<GameArea>();
+            monster.ID = 1;
+            monster.TriggerType = TriggerType.NORMAL;
         }
 
         private static void GachaCategories(GameObject prefab)
