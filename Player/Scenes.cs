@@ -14,6 +14,7 @@ namespace Player
     //     VillageHudUI; and the root script (ScenarioUIMgr) of the scenario overlay prefab UI/UIScenarioRoot that
     //     VillageHud instantiates; the mode carousel (RightButton/MainbuttonList/Scroll View, MainMenuScrollView) with
     //     its items Grid/Button_Quest, Button_Event, Button_Week, Button_Nest, Button_DarkLare, Button_Colosseum
+    //   quest zones: the quest HUD's auto-play toggle Screen2D/Screen_Auto, sending OnClickAutoButton to the HUD
     //   M5_Create: Screen3D/Camera3D, and CharacterCreate carrying CreateCharacterScript, whose create button sends
     //     OnCreateCharacter to it (a UIButtonMessage, as NGUI scenes do)
     public static class Scenes
@@ -53,6 +54,15 @@ namespace Player
 
         private static void OnPrefabMade(string path, GameObject prefab)
         {
+            if (path.StartsWith("ZoneInfo/") && path.Contains("_Zone_"))
+            {
+                // A quest zone's marked places (ZoneInfo/Info_<scene>): the party's start (area 0, the first zone's
+                // gate) and two monster spawn points ahead of it (areas 1 and 2, NORMAL triggers).
+                AddArea(prefab, "Start", 0, TriggerType.NONE, Vector3.zero);
+                AddArea(prefab, "Spawn1", 1, TriggerType.NORMAL, new Vector3(-1.5f, 0f, 4f));
+                AddArea(prefab, "Spawn2", 2, TriggerType.NORMAL, new Vector3(1.5f, 0f, 4f));
+                return;
+            }
             string[] children;
             if (PrefabChildren.TryGetValue(path.Substring(path.LastIndexOf('/') + 1), out children))
             {
@@ -61,6 +71,16 @@ namespace Player
                     prefab.transform.Find(child);
                 }
             }
+        }
+
+        private static void AddArea(GameObject zone, string name, int id, TriggerType trigger, Vector3 position)
+        {
+            Transform t = zone.transform.Find(name);
+            t.localPosition = position;
+            t.rotation = Quaternion.LookRotation(new Vector3(-position.x, 0f, -position.z + (id == 0 ? 1f : 0f)));
+            GameArea area = t.gameObject.AddComponent<GameArea>();
+            area.ID = id;
+            area.TriggerType = trigger;
         }
 
         private static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
@@ -85,6 +105,13 @@ namespace Player
             foreach (string path in paths)
             {
                 GameObject.Find(path);
+            }
+            if (scene.name.Contains("_Zone_"))
+            {
+                // The quest HUD (its root Screen2D, MissionClearQuestModeController's InitHud): the auto-play toggle.
+                UIButtonMessage auto = GameObject.Find("Screen2D/Screen_Auto").AddComponent<UIButtonMessage>();
+                auto.target = GameObject.Find("Screen2D");
+                auto.functionName = "OnClickAutoButton";
             }
             if (scene.name == "M5_Create")
             {

@@ -1082,7 +1082,7 @@ public class PlayerData
 		}
 		leaderCharacterGuid = leader.guid;
 
-		PlayerActor leaderActor = SpawnCharacter(teamId, leader, leaderControllerType, string.Empty, spawnTransform, 0, false);
+		PlayerActor leaderActor = SpawnCharacter(teamId, leader, leaderControllerType, leader.aiId, spawnTransform, 0, false);
 
 		List<CharacterData> members = characterDataList.FindAll(x => x.partyPosition >= 0 && x != leader);
 		members.Sort((a, b) => a.partyPosition.CompareTo(b.partyPosition));
