@@ -866,7 +866,9 @@ public class SoundManager : MonoBehaviour
 			}
 			else
 			{
-				AudioClip clip = jRes.LoadData_Sound <AudioClip> (soundName);
+				// The clip is kept in the sound's info, which is looked up here as in the bundle branch.
+				uiSoundInfo = uiSoundInfos.Find(x => x.name == soundName);
+				AudioClip clip = uiSoundInfo != null ? jRes.LoadData_Sound <AudioClip> (soundName) : null;
 				if(null != clip)
 				{
 					actPlayUISound(clip);

@@ -111,6 +111,11 @@ internal sealed class PlayerState
     public readonly List<Mail> Mails = new List<Mail>();
     public readonly Dictionary<long, ClearedQuest> ClearedQuests = new Dictionary<long, ClearedQuest>();
 
+    // quests: request-job progress reported at a mission's end ("TermsType/SubTermsType" -> count), the chapter star
+    // rewards received (StarRewardTable UniqueID)
+    public readonly Dictionary<string, int> RequestJobProgress = new Dictionary<string, int>();
+    public readonly List<int> StarRewardsReceived = new List<int>();
+
     private long _nextKey = 1;
 
     public PlayerState(string userId, long number)
