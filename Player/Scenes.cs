@@ -44,6 +44,20 @@ namespace Player
             { "Chapter1", new[] { "Stage/1", "Stage/2", "Stage/3" } },
         };
 
+        private static readonly string[] ResultButtons =
+        {
+            "Background", "OnTouchScreen", "ResultButton/Container/NextButton", "OnClickNextButton",
+            "ResultButton/Container/RetryButton", "OnClickRetryButton", "ResultButton/Container/ExitButton", "OnClickExitButton",
+        };
+
+        // Prefab -> the buttons that it wired to its root script by the inspector (child path, method name):
+        //   a mission's result window: a touch on its background steps it on; next stage, retry, exit
+        public static readonly Dictionary<string, string[]> PrefabButtons = new Dictionary<string, string[]>
+        {
+            { "WindowResult_Mission", ResultButtons },
+            { "WindowResult_Mission_Potrait", ResultButtons },
+        };
+
         // Subscribes once to the engine's scene-load and prefab notifications (a second call changes nothing).
         public static void Install()
         {
@@ -62,6 +76,16 @@ namespace Player
                 AddArea(prefab, "Spawn1", 1, TriggerType.NORMAL, new Vector3(-1.5f, 0f, 4f));
                 AddArea(prefab, "Spawn2", 2, TriggerType.NORMAL, new Vector3(1.5f, 0f, 4f));
                 return;
+            }
+            string[] wiring;
+            if (PrefabButtons.TryGetValue(path.Substring(path.LastIndexOf('/') + 1), out wiring))
+            {
+                for (int i = 0; i + 1 < wiring.Length; i += 2)
+                {
+                    UIButtonMessage button = prefab.transform.Find(wiring[i]).gameObject.AddComponent<UIButtonMessage>();
+                    button.target = prefab;
+                    button.functionName = wiring[i + 1];
+                }
             }
             string[] children;
             if (PrefabChildren.TryGetValue(path.Substring(path.LastIndexOf('/') + 1), out children))

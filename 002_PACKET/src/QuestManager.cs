@@ -1460,6 +1460,15 @@ public class QuestManager : MonoBehaviour
                 result.RewardData, boost != null ? boost.ItemData : null, result.EquipmentData, boost != null ? boost.EquipmentData : null);
         }
 
+        // Each party member's level and experience after the clear, which the result window shows against the
+        // character's own (updated when the player is loaded again).
+        rewardData.rewardExpList.Clear();
+        for (int i = 0; result.CharacterData != null && i < result.CharacterData.Count; ++i)
+        {
+            JsonCharacter c = result.CharacterData[i];
+            rewardData.rewardExpList.Add(new RewardData.RewardExp { _characterGUID = c.GUID, _characterPromotionLevel = c.PromotionLevel, _characterLevel = c.Level, _characterExp = c.EXP });
+        }
+
         processQuestRecvItemData.rewardItemList = result.RewardData;
         processQuestRecvItemData.rewardEquipList = result.EquipmentData;
         processQuestRecvItemData.rewardAvatarList = result.AvatarData;
