@@ -1484,6 +1484,8 @@ public class QuestManager : MonoBehaviour
         else if (processQuestInfo != null)
         {
             TableManager.instance.GetTable<QuestTable>().SetQuestProcessInfo(processQuestInfo.chapterID, processQuestInfo.questID, GetQuestClearRankList(), QuestProcess.CLEARED, true);
+            // The clear opens the quests that wait for it and counts the chapter's stars.
+            TableManager.instance.GetTable<QuestTable>().UpdateQuestProcess(true);
         }
 
         StartCoroutine(CoShowResult());
