@@ -51,9 +51,12 @@ namespace Player
         };
 
         // Prefab -> the buttons that it wired to its root script by the inspector (child path, method name):
+        //   the HUD's menu: the character menu; the character menu: a new character (the creation mode)
         //   a mission's result window: a touch on its background steps it on; next stage, retry, exit
         public static readonly Dictionary<string, string[]> PrefabButtons = new Dictionary<string, string[]>
         {
+            { "MainMenuButtonGroup", new[] { "Menu/ButtonCharCter", "OnCharacterMenu" } },
+            { "WindowCharacterMenu", new[] { "MenuButtonList/Scroll View/Grid/ButtonCreate", "OnClickCreateCharacter" } },
             { "WindowResult_Mission", ResultButtons },
             { "WindowResult_Mission_Potrait", ResultButtons },
         };
