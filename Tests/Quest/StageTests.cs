@@ -130,5 +130,65 @@ namespace Tests.Quest
             Assert.Null(Player.Program.Find(Team + "BtnBattle"));
             Assert.Equal(2, Count("/quest/start"));
         }
+    
+        // Chapter 1's star rewards (StarRewardTable 2001 at one star, 2002 at three): nothing can be taken with no star;
+        // a clear's star makes the first one takeable from the stage window, the second stays out of reach.
+        [Fact]
+        public void AChaptersStarRewardIsTakenOnceItsStarsAreReached()
+        {
+            const string Boxes = Stage + "StarCountBox/ItemBox/StarRewardBox(Clone)/";
+            ToVillageWithCharacter();
+            _s.Tap(QuestButton);
+            Assert.True(_s.FramesUntil(() => Player.Program.Find(Chapter) != null, 300), "the world map");
+            _s.Tap(Chapter);
+            Assert.True(_s.FramesUntil(() => Player.Program.Find(Boxes + "Off") != null, 300), "the star rewards show");
+            Assert.Equal("0/9", Label(Stage + "StarCountBox/StarCount"));
+            _s.Tap(Boxes + "Off");
+            Assert.Equal(0, Count("/starreward/clear"));
+
+            _s.Tap(Stage + "QuestBox/Chapter1(Clone)/Stage/1");
+            PlayOpenStage(1);
+            TouchResultToItsButtons();
+            _s.Tap(Result + "ResultButton/Container/ExitButton");
+            Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && Player.Program.Find(QuestButton) != null, 9000), "back in the village");
+            _s.Tap(QuestButton);
+            Assert.True(_s.FramesUntil(() => Player.Program.Find(Chapter) != null, 300), "the world map");
+            _s.Tap(Chapter);
+            Assert.True(_s.FramesUntil(() => Player.Program.Find(Boxes + "On") != null, 300), "the one-star reward can be taken\n" + StartSession.Tree());
+            Assert.Equal("1/9", Label(Stage + "StarCountBox/StarCount"));
+            _s.Tap(Boxes + "On");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find(Boxes + "Clear") != null, 300), "the reward is taken\n" + StartSession.Tree());
+            Assert.Contains("\"ClearedStarRewardID\":\"2001\"", _s.ServerLog.ToString());
+            Assert.Equal(5, GameManager.instance.playerData.GetEtcItemData(11001).itemCount);
+            Assert.Equal(1, Count("/starreward/clear"));
+        }
+
+        // The server's rule behind the boxes: a reward whose stars are not reached is refused, and one is given once.
+        [Fact]
+        public void TheServerRefusesAStarRewardBeforeItsStarsAndASecondTime()
+        {
+            var server = new GameServer();
+            server.Start(0, Path.Combine(AppContext.BaseDirectory, "Resources"));
+            try
+            {
+                using (var http = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { CookieContainer = new System.Net.CookieContainer() }))
+                {
+                    Func<string, string, string> post = (path, form) => http.PostAsync("http://127.0.0.1:" + server.Port + path,
+                        new System.Net.Http.StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
+                    post("/login", "UserID=star-test");
+                    post("/player/create", "");
+                    Assert.Contains("Not enough stars", post("/starreward/clear", "StarRewardID=2001"));
+                    string key = (string)Newtonsoft.Json.Linq.JObject.Parse(post("/quest/start", "ChapterID=1&QuestID=1001&CharacterData="))["QuestKey"];
+                    post("/quest/clear", "ChapterID=1&QuestID=1001&QuestScore=1,0,0&QuestKey=" + key);
+                    Assert.Contains("\"ClearedStarRewardID\":\"2001\"", post("/starreward/clear", "StarRewardID=2001"));
+                    Assert.Contains("Already received", post("/starreward/clear", "StarRewardID=2001"));
+                    Assert.Contains("Not enough stars", post("/starreward/clear", "StarRewardID=2002"));
+                }
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
     }
 }

@@ -493,7 +493,7 @@ internal sealed partial class Api
         }
         JObject o = Ok();
         o["QuestClearData"] = list;
-        o["StarRewardData"] = new JArray();
+        o["StarRewardData"] = StarRewardList(ctx.Player);
         return o;
     }
 }

@@ -42,6 +42,8 @@ internal sealed class DataTables
     public readonly Dictionary<int, Row> EtcItems = new Dictionary<int, Row>();
     public readonly Dictionary<long, Row> Quests = new Dictionary<long, Row>();
     public readonly Dictionary<int, Row> Rewards = new Dictionary<int, Row>();
+    // quests: chapter star rewards by UniqueID (StarRewardTable)
+    public readonly Dictionary<int, Row> StarRewards = new Dictionary<int, Row>();
     /// <summary>Days between account name changes (GeneralSetting change_nickname_cooltime).</summary>
     public readonly int NicknameCoolDays;
 
@@ -115,6 +117,10 @@ internal sealed class DataTables
         foreach (Row r in Named("RewardTable", "RewardData"))
         {
             Rewards[r.Int("RewardID")] = r;
+        }
+        foreach (Row r in Named("StarRewardTable", "StarRewardTable"))
+        {
+            StarRewards[r.Int("UniqueID")] = r;
         }
     }
 
