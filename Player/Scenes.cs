@@ -14,9 +14,10 @@ namespace Player
     //     VillageHudUI; and the root script (ScenarioUIMgr) of the scenario overlay prefab UI/UIScenarioRoot that
     //     VillageHud instantiates; the mode carousel (RightButton/MainbuttonList/Scroll View, MainMenuScrollView) with
     //     its items Grid/Button_Quest, Button_Event, Button_Week, Button_Nest, Button_DarkLare, Button_Colosseum
-    //   quest zones: the quest HUD's auto-play toggle Screen2D/Screen_Auto, sending OnClickAutoButton to the HUD
     //   M5_Create: Screen3D/Camera3D, and CharacterCreate carrying CreateCharacterScript, whose create button sends
     //     OnCreateCharacter to it (a UIButtonMessage, as NGUI scenes do)
+    // Buttons that a scene or prefab wired to its root script by the inspector (Buttons below) are wired as they are
+    // tapped or printed: the root script's object is found, the button made under it if blank, and given that message.
     public static class Scenes
     {
         public const string ScenarioOverlay = "UI/UIScenarioRoot";
@@ -34,6 +35,52 @@ namespace Player
             { "M5_Create", new[] { "Screen3D/Camera3D", "CharacterCreate" } },
         };
 
+        // Root script, button path under its object, the method the button sends (with itself) to the script[, the path
+        // under the script's object of the object that takes it, where not the script's own].
+        public static readonly string[][] Buttons =
+        {
+            // the village HUD's top bar: the QA button
+            new[] { "VillageDialog", "BtnCheat", "OnShowCheatPopup" },
+            // the QA cheat popup: each row's get/level-up button
+            new[] { "PopupCheat4QA", "Window/MoneyDataCheat/Gold/BtnGet", "OnClickGetGold" },
+            new[] { "PopupCheat4QA", "Window/MoneyDataCheat/Dia/BtnGet", "OnClickGetDia" },
+            new[] { "PopupCheat4QA", "Window/MoneyDataCheat/AP/BtnGet", "OnClickGetAP" },
+            new[] { "PopupCheat4QA", "Window/PlayerDataCheat/Account/BtnGet", "OnClickAccountLevelup" },
+            new[] { "PopupCheat4QA", "Window/PlayerDataCheat/Character/BtnGet", "OnClickCharacterLevelup" },
+            new[] { "PopupCheat4QA", "Window/PlayerDataCheat/SkillPoint/BtnGet", "OnClickGetSp" },
+            // the item windows: equipment sale (its OK and its price box), the piece popup's lock toggle
+            new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtonEquipInventory", "OnEquipSell" },
+            new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtonEtcInventory", "OnEtcSell" },
+            new[] { "WindowInventory", "Button/ButtonOk", "OnOkButton" },
+            new[] { "WindowInventory", "Button/SellPriceBox", "OnOkButton" },
+            new[] { "WindowCharacterEquip_New", "EquipInventoryBox/PopEquipInfoR/Window/ItemLock", "OnEquipLock", "EquipInventoryBox/PopEquipInfoR" },
+            // the village HUD's menu group (prefab UI/M4_UI/Hud/MainMenuButtonGroup)
+            new[] { "MainMenuButtonGroup", "Menu/ButtonCharCter", "OnCharacterMenu" },
+            new[] { "MainMenuButtonGroup", "Menu/ButtonItem", "OnItemMenu" },
+            new[] { "MainMenuButtonGroup", "Menu/ButtonFriend", "OnFriendMenu" },
+            new[] { "MainMenuButtonGroup", "Menu/ButtonShop", "OnShopMenu" },
+            new[] { "MainMenuButtonGroup", "Menu/ButtonGacha", "OnGachaMenu" },
+            new[] { "MainMenuButtonGroup", "Menu/ButtonSkill", "OnSkillMenu" },
+            // the character menu window
+            new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtonCharacter", "OnCharacterEquip" },
+            new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtonCreate", "OnClickCreateCharacter" },
+            // the creation scene (M5_Create): the class buttons of the classes whose actors the data holds, and the
+            // customise rows' choices (CharacterCustomizingTable has two hair and eye colours per class)
+            new[] { "CreateCharacterScript", "CheckBoxGroup/Button_Worrior", "OnChangeCharacter" },
+            new[] { "CreateCharacterScript", "CheckBoxGroup/Button_Archer", "OnChangeCharacter" },
+            new[] { "HairColor", "Choice0", "OnClickChoice" },
+            new[] { "HairColor", "Choice1", "OnClickChoice" },
+            new[] { "EyesColor", "Choice0", "OnClickChoice" },
+            new[] { "EyesColor", "Choice1", "OnClickChoice" },
+            // the quest HUD: the auto-play toggle; a mission's result window: a touch on its background steps it on,
+            // then next stage, retry, exit
+            new[] { "MissionClearQuestHud", "Screen_Auto", "OnClickAutoButton" },
+            new[] { "WindowResultMission", "Background", "OnTouchScreen" },
+            new[] { "WindowResultMission", "ResultButton/Container/NextButton", "OnClickNextButton" },
+            new[] { "WindowResultMission", "ResultButton/Container/RetryButton", "OnClickRetryButton" },
+            new[] { "WindowResultMission", "ResultButton/Container/ExitButton", "OnClickExitButton" },
+        };
+
         // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
         //   the world map (portrait and landscape): a marker per season-1 chapter, named after the chapter's ID
         //   a chapter's stage map (UI/M4_UI/StageInfo/ChapterN): a marker per stage, named after its area ID
@@ -44,22 +91,25 @@ namespace Player
             { "Chapter1", new[] { "Stage/1", "Stage/2", "Stage/3" } },
         };
 
-        private static readonly string[] ResultButtons =
+        // Wires the buttons of the Buttons list whose root script is on an active object.
+        public static void WireButtons()
         {
-            "Background", "OnTouchScreen", "ResultButton/Container/NextButton", "OnClickNextButton",
-            "ResultButton/Container/RetryButton", "OnClickRetryButton", "ResultButton/Container/ExitButton", "OnClickExitButton",
-        };
-
-        // Prefab -> the buttons that it wired to its root script by the inspector (child path, method name):
-        //   the HUD's menu: the character menu; the character menu: a new character (the creation mode)
-        //   a mission's result window: a touch on its background steps it on; next stage, retry, exit
-        public static readonly Dictionary<string, string[]> PrefabButtons = new Dictionary<string, string[]>
-        {
-            { "MainMenuButtonGroup", new[] { "Menu/ButtonCharCter", "OnCharacterMenu" } },
-            { "WindowCharacterMenu", new[] { "MenuButtonList/Scroll View/Grid/ButtonCreate", "OnClickCreateCharacter" } },
-            { "WindowResult_Mission", ResultButtons },
-            { "WindowResult_Mission_Potrait", ResultButtons },
-        };
+            foreach (MonoBehaviour script in Object.FindObjectsOfType<MonoBehaviour>())
+            {
+                if (!script.gameObject.activeInHierarchy) continue;
+                foreach (string[] button in Buttons)
+                {
+                    if (script.GetType().Name != button[0]) continue;
+                    Transform t = script.transform.Find(button[1]);
+                    if (t == null) continue;
+                    GameObject go = t.gameObject;
+                    if (go.GetComponents<UIButtonMessage>().Length > 0) continue;
+                    UIButtonMessage message = go.AddComponent<UIButtonMessage>();
+                    message.target = button.Length > 3 ? script.transform.Find(button[3]).gameObject : script.gameObject;
+                    message.functionName = button[2];
+                }
+            }
+        }
 
         // Subscribes once to the engine's scene-load and prefab notifications (a second call changes nothing).
         public static void Install()
@@ -79,16 +129,6 @@ namespace Player
                 AddArea(prefab, "Spawn1", 1, TriggerType.NORMAL, new Vector3(-1.5f, 0f, 4f));
                 AddArea(prefab, "Spawn2", 2, TriggerType.NORMAL, new Vector3(1.5f, 0f, 4f));
                 return;
-            }
-            string[] wiring;
-            if (PrefabButtons.TryGetValue(path.Substring(path.LastIndexOf('/') + 1), out wiring))
-            {
-                for (int i = 0; i + 1 < wiring.Length; i += 2)
-                {
-                    UIButtonMessage button = prefab.transform.Find(wiring[i]).gameObject.AddComponent<UIButtonMessage>();
-                    button.target = prefab;
-                    button.functionName = wiring[i + 1];
-                }
             }
             string[] children;
             if (PrefabChildren.TryGetValue(path.Substring(path.LastIndexOf('/') + 1), out children))
@@ -132,13 +172,6 @@ namespace Player
             foreach (string path in paths)
             {
                 GameObject.Find(path);
-            }
-            if (scene.name.Contains("_Zone_"))
-            {
-                // The quest HUD (its root Screen2D, MissionClearQuestModeController's InitHud): the auto-play toggle.
-                UIButtonMessage auto = GameObject.Find("Screen2D/Screen_Auto").AddComponent<UIButtonMessage>();
-                auto.target = GameObject.Find("Screen2D");
-                auto.functionName = "OnClickAutoButton";
             }
             if (scene.name == "M5_Create")
             {

@@ -88,6 +88,7 @@ namespace Tests.Quest
         public void TwoStagesArePlayedInARowAndTheThirdIsRefusedWithoutEnoughEnergy()
         {
             ToVillageWithCharacter();
+            int gold = GameManager.instance.playerData.gold;
             _s.Tap(QuestButton);
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Chapter) != null, 300), "the world map shows chapter 1");
             _s.Tap(Chapter);
@@ -98,7 +99,7 @@ namespace Tests.Quest
 
             PlayOpenStage(1);
             Assert.True(_s.FramesUntil(() => Label(Result + "Step1/GoldBox/GetGold") == "100", 900), "the gold counts up to 100");
-            Assert.Contains("\"Gold\":10100", _s.ServerLog.ToString());
+            Assert.Contains("\"Gold\":" + (gold + 100), _s.ServerLog.ToString());
             TouchResultToItsButtons();
             Assert.Equal("+50", Label(Result + "Step2/Grid/ResultCharacter_Mission01/LabelExp"));
 
@@ -116,7 +117,8 @@ namespace Tests.Quest
             TouchResultToItsButtons();
             _s.Tap(Result + "ResultButton/Container/ExitButton");
             Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && Player.Program.Find(QuestButton) != null, 9000), "back in the village");
-            Assert.True(_s.FramesUntil(() => Label("Screen2D/VillageHud/VillageHud/TopUi/MoneyBox/GoldBox/LabelGoldCount") == "10,250", 300), "the village shows the gold");
+            string shown = (gold + 250).ToString("N0", System.Globalization.CultureInfo.InvariantCulture);
+            Assert.True(_s.FramesUntil(() => Label("Screen2D/VillageHud/VillageHud/TopUi/MoneyBox/GoldBox/LabelGoldCount") == shown, 300), "the village shows the gold");
 
             // Stage 1-3 costs 50 energy; 45 are left: the game refuses it and nothing is sent.
             _s.Tap(QuestButton);
@@ -156,10 +158,12 @@ namespace Tests.Quest
             _s.Tap(Chapter);
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Boxes + "On") != null, 300), "the one-star reward can be taken\n" + StartSession.Tree());
             Assert.Equal("1/9", Label(Stage + "StarCountBox/StarCount"));
+            ItemData ore = GameManager.instance.playerData.GetEtcItemData(11001);
+            int oreBefore = ore != null ? ore.itemCount : 0;
             _s.Tap(Boxes + "On");
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Boxes + "Clear") != null, 300), "the reward is taken\n" + StartSession.Tree());
             Assert.Contains("\"ClearedStarRewardID\":\"2001\"", _s.ServerLog.ToString());
-            Assert.Equal(5, GameManager.instance.playerData.GetEtcItemData(11001).itemCount);
+            Assert.Equal(oreBefore + 5, GameManager.instance.playerData.GetEtcItemData(11001).itemCount);
             Assert.Equal(1, Count("/starreward/clear"));
         }
 

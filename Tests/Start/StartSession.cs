@@ -17,15 +17,29 @@ namespace Tests.Start
 
         public readonly StringWriter Log = new StringWriter();
         public readonly StringWriter ServerLog = new StringWriter();
+        private readonly string _data;
+
+        /// <summary>The server stand-in's HTTP port (another player's client calls it too).</summary>
+        public int ServerPort
+        {
+            get { return _server.Port; }
+        }
 
         public StartSession()
+            : this(0)
+        {
+        }
+
+        // relayPort: the relay/chat socket's port (0: a free one; the game's chat client dials 1997).
+        public StartSession(int relayPort)
         {
             // The game finds its server through BuildSettings: a copy of the data names this test's server.
             string data = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
+            _data = data;
             CopyTree(Path.Combine(AppContext.BaseDirectory, "Resources"), data);
             Console.SetOut(TextWriter.Synchronized(ServerLog));
             _server.Verbose = true; // each request it serves, on the console
-            _server.Start(0, data);
+            _server.Start(0, data, relayPort);
             File.WriteAllText(Path.Combine(data, "Settings", "BuildSettings.txt"),
                 "localeType: INT\nbaseHost: http://127.0.0.1:" + _server.Port + "\nrelayHost: 127.0.0.1\nrelayGameHost: 127.0.0.1\n");
             EngineLoop.Reset();
@@ -122,10 +136,54 @@ namespace Tests.Start
 
         public void Tap(string path)
         {
+            Player.Scenes.WireButtons();
             GameObject target = Player.Program.Find(path);
             Assert.True(target != null, "no object at " + path + "\n" + Tree());
             UICamera.Tap(target);
             Frames(1);
+        }
+
+        // The player quits (its preferences written out) and starts again on the same data folder while the server keeps
+        // running: on the same save folder (the README's second start) or another device's (saveSuffix), with the first
+        // scene's start mode (Player --mode).
+        public void Restart(string mode = "TITLE", string saveSuffix = "-save")
+        {
+            PlayerPrefs.Save();
+            EngineLoop.Reset();
+            VillageHud.ResetForLogout();
+            Player.Program.Boot(_data, _data + saveSuffix, mode);
+        }
+
+        // Where the server stand-in listens (for a call that no screen of the game makes).
+        public string ServerUrl
+        {
+            get { return "http://127.0.0.1:" + _server.Port; }
+        }
+
+        // A typed command of the start program (a tap through it wires the buttons its scenes and prefabs wired).
+        public void Command(string line)
+        {
+            Player.Program.Run(line, TextWriter.Null);
+        }
+
+        // From the village, through the HUD's menu and the character menu's create button, creates a character of the
+        // class button (e.g. "Button_Archer") with the second hair and eye colour choices, and comes back to the village.
+        public void CreateCharacter(string classButton, string name)
+        {
+            Command("tap Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            Command("tap Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonCharCter");
+            Assert.True(FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowCharacterMenu") != null, 300), "the character menu opens\n" + Tree());
+            Command("tap Screen2D/WindowList/WindowCharacterMenu/MenuButtonList/Scroll View/Grid/ButtonCreate");
+            Assert.True(FramesUntil(() => Player.Program.Find("CharacterCreate/CharacterNameInput") != null, 900), "creation shows\n" + Tree());
+            Frames(30);
+            Command("tap CharacterCreate/CheckBoxGroup/" + classButton);
+            Command("tap CharacterCreate/color/Choice1");
+            Command("tap CharacterCreate/eyes/Choice1");
+            Command("type CharacterCreate/CharacterNameInput " + name);
+            Command("tap CharacterCreate/Anchor_Bottom/Button_Create");
+            Assert.True(FramesUntil(() => GameManager.instance.playerData.characterDataList.Exists(c => c.name == name)
+                && VillageBegun() && HudBegun(), 9000), "back in the village with " + name + "\n" + ServerLog);
+            Frames(60);
         }
 
         public static string Tree()

@@ -80,7 +80,6 @@ internal sealed partial class Api
             o["NeighborDataList"] = new JArray();
             return o;
         });
-        OnPlayer("/ranking/update/classes", ctx => Ok());
         OnPlayer("/player/ap", ctx =>
         {
             PlayerState p = ctx.Player;
@@ -319,6 +318,16 @@ internal sealed partial class Api
         {
             p.Created = true;
             p.Gold = 10000;
+            // A new account starts with full energy, capped as its level's AccountLvTable row says.
+            int maxAp;
+            if (_tables.MaxApByLevel.TryGetValue(p.AccountLevel, out maxAp))
+            {
+                p.AdventurePointMax = maxAp;
+            }
+            // shop (issue 18): a new account starts with diamonds and crystals to draw and buy with.
+            p.FreeCash = 3000;
+            p.Crystal = 300;
+            p.AddItem(PeriodShopPriceItem, 10);
             p.AdventurePoint = p.AdventurePointMax;
             // No tutorial record yet: the game's own EventManager reads "[NONE]" as that.
             p.TutorialSteps = "[NONE]";
@@ -423,9 +432,18 @@ internal sealed partial class Api
     {
         PlayerState p = ctx.Player;
         PlayerState.Character c = p.FindCharacter(ctx.Form("GUID"));
+        if (ctx.Form("CharacterName").Trim().Length == 0)
+        {
+            return Error("Invalid character name");
+        }
         if (c == null)
         {
             int cls = NormalizeClass(ctx.FormInt("Class"));
+            // One character of each class (the game finds a player's character by its class).
+            if (p.Characters.Exists(other => other.Class == cls))
+            {
+                return Error("Class already created");
+            }
             if (!_tables.DefaultParts.ContainsKey(cls) && _tables.DefaultParts.Count > 0)
             {
                 return Error("Invalid class");

@@ -44,8 +44,20 @@ internal sealed class DataTables
     public readonly Dictionary<int, Row> Rewards = new Dictionary<int, Row>();
     // quests: chapter star rewards by UniqueID (StarRewardTable)
     public readonly Dictionary<int, Row> StarRewards = new Dictionary<int, Row>();
+    // ---- Items ----
+    /// <summary>LVXPTable rows by level: account exp and character exp needed to pass that level.</summary>
+    public readonly List<int[]> LevelExp = new List<int[]>();
+    // ---- end Items ----
     /// <summary>Days between account name changes (GeneralSetting change_nickname_cooltime).</summary>
     public readonly int NicknameCoolDays;
+    // account: the energy (adventure point) cap of each account level (AccountLvTable: level, maxAp, ...)
+    public readonly Dictionary<int, int> MaxApByLevel = new Dictionary<int, int>();
+    // realtime: PVP tiers (PvpRankData, in file order) and the seeded PVP rivals (PvpBotTable).
+    public readonly List<Row> PvpRanks = new List<Row>();
+    public readonly List<Row> PvpBots = new List<Row>();
+    public readonly List<Row> Colosseums = new List<Row>();
+    // social: the friend limit per account level (AccountLvTable, read with MaxApByLevel).
+    public readonly Dictionary<int, int> MaxFriends = new Dictionary<int, int>();
 
     private readonly Dictionary<string, string[]> _manifest = new Dictionary<string, string[]>();
     private readonly string _folder;
@@ -102,6 +114,30 @@ internal sealed class DataTables
             }
         }
 
+        // account, social: AccountLvTable rows (level, maxAp, rewardAP, maxFriend)
+        foreach (string[] row in ReadRows("AccountLvTable"))
+        {
+            int level, maxAp, maxFriend;
+            if (row.Length > 1 && int.TryParse(row[0], out level) && int.TryParse(row[1], out maxAp))
+            {
+                MaxApByLevel[level] = maxAp;
+            }
+            if (row.Length > 3 && int.TryParse(row[0], out level) && int.TryParse(row[3], out maxFriend))
+            {
+                MaxFriends[level] = maxFriend;
+            }
+        }
+
+        // Items: LVXPTable columns lvId, accountLv, accountExp, characterLv, characterExp.
+        foreach (string[] row in ReadRows("LVXPTable"))
+        {
+            int account, character;
+            if (row.Length > 4 && int.TryParse(row[2], out account) && int.TryParse(row[4], out character))
+            {
+                LevelExp.Add(new[] { account, character });
+            }
+        }
+
         foreach (Row r in Named("EquipBaseTable", "EquipBaseData"))
         {
             Equipment[r.Int("EquipmentID")] = r;
@@ -122,6 +158,10 @@ internal sealed class DataTables
         {
             StarRewards[r.Int("UniqueID")] = r;
         }
+        // realtime
+        PvpRanks.AddRange(Named("PvpRankTable", "PvpRankData"));
+        PvpBots.AddRange(Named("PvpBotTable", "PvpBotTable"));
+        Colosseums.AddRange(Named("ColosseumTable", "ColosseumData"));
     }
 
     /// <summary>
@@ -171,6 +211,27 @@ internal sealed class DataTables
             }
             yield return new Row(values);
         }
+    }
+
+    // ---- rewards: the sheets of the daily missions, achievements, attendance and login bonus ----
+    /// <summary>A sheet's rows by the column names of its manifest entry.</summary>
+    public List<Row> Sheet(string file, string sheet)
+    {
+        return new List<Row>(Named(file, sheet));
+    }
+
+    // ---- shop (issue 18: gacha, shops, packages) ------------------------------------------
+
+    /// <summary>Data rows of a table read by position (no manifest entry), as their cells.</summary>
+    public List<string[]> Cells(string file)
+    {
+        return new List<string[]>(ReadRows(file));
+    }
+
+    /// <summary>Data rows of a table by its manifest sheet's column names.</summary>
+    public List<Row> Rows(string file, string sheet)
+    {
+        return new List<Row>(Named(file, sheet));
     }
 
     /// <summary>Equipment slot (0-based: helmet, armor, pants, glove, boots, main and sub weapon).</summary>

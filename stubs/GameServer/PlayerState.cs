@@ -105,6 +105,7 @@ internal sealed class PlayerState
     public long ActiveQuestId;
     public int ActiveChapterId;
 
+
     public readonly List<Character> Characters = new List<Character>();
     public readonly List<Equipment> Equipments = new List<Equipment>();
     public readonly List<Item> Items = new List<Item>();
@@ -115,6 +116,44 @@ internal sealed class PlayerState
     // rewards received (StarRewardTable UniqueID)
     public readonly Dictionary<string, int> RequestJobProgress = new Dictionary<string, int>();
     public readonly List<int> StarRewardsReceived = new List<int>();
+    // ---- realtime: rankings and PVP ----
+    /// <summary>Attack and defence points per character GUID, as the village reports them (/ranking/update/classes).</summary>
+    public readonly Dictionary<string, long[]> ClassPoints = new Dictionary<string, long[]>();
+    /// <summary>PVP record: battle point (-1 until the first PVP call gives the starting point), battles, wins.</summary>
+    public int PvpBattlePoint = -1;
+    public int PvpBattleCount;
+    public int PvpWinCount;
+    /// <summary>The tier test's results so far (true: won), the last battles, the offered opponents (user ids).</summary>
+    public readonly List<bool> TierTestResults = new List<bool>();
+    public readonly List<JObject> PvpHistory = new List<JObject>();
+    public readonly List<string> PvpTargets = new List<string>();
+    public DateTime PvpLastRenew = DateTime.MinValue;
+    public string PvpTarget;
+    public string PvpKey;
+    // ---- rewards: the records that the daily missions, achievements, attendance and login bonus read ----
+    /// <summary>Each call the server answered with success for this player: its path and when (UTC).</summary>
+    public readonly List<KeyValuePair<string, DateTime>> Served = new List<KeyValuePair<string, DateTime>>();
+    /// <summary>Daily mission ids ("1", "final_1") whose reward was taken, with the day it was taken.</summary>
+    public readonly Dictionary<string, DateTime> MissionsRewarded = new Dictionary<string, DateTime>();
+    public readonly HashSet<int> AchievementsRewarded = new HashSet<int>();
+    /// <summary>Attendance: days stamped so far and the last day stamped; the same for each login bonus event.</summary>
+    public int AttendanceCount;
+    public DateTime AttendanceDay = DateTime.MinValue;
+    public readonly Dictionary<int, int> LoginBonusCounts = new Dictionary<int, int>();
+    /// <summary>The event tasks (JsonEventClearData UniqueID) whose reward was taken.</summary>
+    public readonly HashSet<int> EventTasksRewarded = new HashSet<int>();
+    /// <summary>Request jobs: the offered job ids, the accepted ones (id, when, progress reported), the renewals.</summary>
+    public readonly List<int> JobsOffered = new List<int>();
+    public readonly List<AcceptedJob> JobsAccepted = new List<AcceptedJob>();
+    public DateTime JobsRenewed = DateTime.MinValue;
+    public int JobsRenewCount;
+
+    public sealed class AcceptedJob
+    {
+        public int JobId;
+        public DateTime Started;
+        public int Reported;
+    }
 
     private long _nextKey = 1;
 
