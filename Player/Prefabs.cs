@@ -11,6 +11,8 @@ namespace Player
     //     its result panel (GachaResult) has ten icon slots in each layout root, and its skip, next, again and back
     //     buttons call the panel's OnSkip, OnNext, OnAgain and OnBack
     //   WindowShopMenu: its shop buttons call the window's ShowPackageShop, ShowDiaShop, ShowCrystalShop and ShowEventShop
+    //   a quest zone's info (ZoneInfo/Info_<scene>): its marked places (GameArea), the party's start (area 0, the first
+    //     zone's gate) and two monster spawn points ahead of it (areas 1 and 2, NORMAL triggers)
     public static class Prefabs
     {
         // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
@@ -43,6 +45,22 @@ namespace Player
             }
             Action<GameObject> give;
             if (Data.TryGetValue(prefab.name, out give)) give(prefab);
+            if (path.StartsWith("ZoneInfo/") && path.Contains("_Zone_"))
+            {
+                AddArea(prefab, "Start", 0, TriggerType.NONE, Vector3.zero);
+                AddArea(prefab, "Spawn1", 1, TriggerType.NORMAL, new Vector3(-1.5f, 0f, 4f));
+                AddArea(prefab, "Spawn2", 2, TriggerType.NORMAL, new Vector3(1.5f, 0f, 4f));
+            }
+        }
+
+        private static void AddArea(GameObject zone, string name, int id, TriggerType trigger, Vector3 position)
+        {
+            Transform t = zone.transform.Find(name);
+            t.localPosition = position;
+            t.rotation = Quaternion.LookRotation(new Vector3(-position.x, 0f, -position.z + (id == 0 ? 1f : 0f)));
+            GameArea area = t.gameObject.AddComponent<GameArea>();
+            area.ID = id;
+            area.TriggerType = trigger;
         }
 
         private static void GachaCategories(GameObject prefab)

@@ -81,16 +81,6 @@ namespace Player
             new[] { "WindowResultMission", "ResultButton/Container/ExitButton", "OnClickExitButton" },
         };
 
-        // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
-        //   the world map (portrait and landscape): a marker per season-1 chapter, named after the chapter's ID
-        //   a chapter's stage map (UI/M4_UI/StageInfo/ChapterN): a marker per stage, named after its area ID
-        public static readonly Dictionary<string, string[]> PrefabChildren = new Dictionary<string, string[]>
-        {
-            { "WindowWorldMap", new[] { "MapIllust/WorldMapBox/WorldMap01/1" } },
-            { "WindowWorldMapR", new[] { "MapIllust/WorldMapBox/WorldMap01/1" } },
-            { "Chapter1", new[] { "Stage/1", "Stage/2", "Stage/3" } },
-        };
-
         // Wires the buttons of the Buttons list whose root script is on an active object.
         public static void WireButtons()
         {
@@ -111,43 +101,11 @@ namespace Player
             }
         }
 
-        // Subscribes once to the engine's scene-load and prefab notifications (a second call changes nothing).
+        // Subscribes once to the engine's scene-load notification (a second call changes nothing).
         public static void Install()
         {
             SceneManager.sceneLoaded -= OnSceneLoaded;
             SceneManager.sceneLoaded += OnSceneLoaded;
-            EngineLoop.PrefabMade = OnPrefabMade;
-        }
-
-        private static void OnPrefabMade(string path, GameObject prefab)
-        {
-            if (path.StartsWith("ZoneInfo/") && path.Contains("_Zone_"))
-            {
-                // A quest zone's marked places (ZoneInfo/Info_<scene>): the party's start (area 0, the first zone's
-                // gate) and two monster spawn points ahead of it (areas 1 and 2, NORMAL triggers).
-                AddArea(prefab, "Start", 0, TriggerType.NONE, Vector3.zero);
-                AddArea(prefab, "Spawn1", 1, TriggerType.NORMAL, new Vector3(-1.5f, 0f, 4f));
-                AddArea(prefab, "Spawn2", 2, TriggerType.NORMAL, new Vector3(1.5f, 0f, 4f));
-                return;
-            }
-            string[] children;
-            if (PrefabChildren.TryGetValue(path.Substring(path.LastIndexOf('/') + 1), out children))
-            {
-                foreach (string child in children)
-                {
-                    prefab.transform.Find(child);
-                }
-            }
-        }
-
-        private static void AddArea(GameObject zone, string name, int id, TriggerType trigger, Vector3 position)
-        {
-            Transform t = zone.transform.Find(name);
-            t.localPosition = position;
-            t.rotation = Quaternion.LookRotation(new Vector3(-position.x, 0f, -position.z + (id == 0 ? 1f : 0f)));
-            GameArea area = t.gameObject.AddComponent<GameArea>();
-            area.ID = id;
-            area.TriggerType = trigger;
         }
 
         private static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
