@@ -13,6 +13,13 @@ namespace Player
     //   WindowShopMenu: its shop buttons call the window's ShowPackageShop, ShowDiaShop, ShowCrystalShop and ShowEventShop
     //   a quest zone's info (ZoneInfo/Info_<scene>): its marked places (GameArea), the party's start (area 0, the first
     //     zone's gate) and two monster spawn points ahead of it (areas 1 and 2, NORMAL triggers)
+    //   WindowAchievement: its check box group (Window/Category) holds the three category tabs' check boxes (Category01-03:
+    //     the AchievementGroupType order the window casts the checked index to), the first checked as it is enabled
+    //   WindowRequestJob: its check box group (Window/Category) holds the offered and accepted tabs' check boxes (Tab01,
+    //     Tab02: Init checks index 0, the offered list)
+    //   RequestJobList (UI/M4_UI/ScrollViewItem): a request job's row carries its script, UIRequestJobItem (the window
+    //     fills rows made under the hidden accepted list too, where a script grown later would not wake)
+    //   FX_UI_Request_on (the request job window's accept effect): its TweenPosition, which the window moves to the tab
     public static class Prefabs
     {
         // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
@@ -29,6 +36,10 @@ namespace Player
         {
             { "WindowGachaShop", GachaCategories },
             { "WindowShopMenu", ShopMenuButtons },
+            { "WindowAchievement", prefab => CheckBoxes(prefab, "Window/Category", "Category01", "Category02", "Category03") },
+            { "WindowRequestJob", prefab => CheckBoxes(prefab, "Window/Category", "Tab01", "Tab02") },
+            { "RequestJobList", prefab => prefab.AddComponent<UIRequestJobItem>() },
+            { "FX_UI_Request_on", prefab => prefab.AddComponent<TweenPosition>() },
         };
 
         public static void Install()
@@ -61,6 +72,21 @@ namespace Player
             GameArea area = t.gameObject.AddComponent<GameArea>();
             area.ID = id;
             area.TriggerType = trigger;
+        }
+
+        // A check box group on the object at the path, holding a check box on each named child; the first is the one
+        // the group checks as it is enabled.
+        private static void CheckBoxes(GameObject prefab, string path, params string[] boxes)
+        {
+            Transform category = prefab.transform.Find(path);
+            UI_CheckBoxGroup group = category.gameObject.AddComponent<UI_CheckBoxGroup>();
+            foreach (string name in boxes)
+            {
+                UI_CheckBox box = category.Find(name).gameObject.AddComponent<UI_CheckBox>();
+                box.parent = group;
+                box.StartingState = group.checkBoxGroupList.Count == 0;
+                group.checkBoxGroupList.Add(box);
+            }
         }
 
         private static void GachaCategories(GameObject prefab)

@@ -101,7 +101,8 @@ internal sealed partial class Api
     private JObject Version(Ctx ctx)
     {
         JObject o = Ok();
-        o["server_state"] = 1; // open (GameManager.OnGetCDNConfigFile: 0 down, -1 config error)
+        // 1 open (GameManager.OnGetCDNConfigFile: 0 down, -1 config error); 2 the service has ended (EServerState.Closed).
+        o["server_state"] = _server.ServiceClosed ? 2 : 1;
         o["service_message"] = string.Empty;
         o["version_min"] = 1;
         o["version_current"] = 1;
@@ -324,8 +325,7 @@ internal sealed partial class Api
             {
                 p.AdventurePointMax = maxAp;
             }
-            // shop (issue 18): a new account starts with diamonds and crystals to draw and buy with.
-            p.FreeCash = 3000;
+            // shop (issue 18): a new account starts with crystals and iron ore to buy with (diamonds come from the QA popup).
             p.Crystal = 300;
             p.AddItem(PeriodShopPriceItem, 10);
             p.AdventurePoint = p.AdventurePointMax;

@@ -58,6 +58,8 @@ internal sealed class DataTables
     public readonly List<Row> Colosseums = new List<Row>();
     // social: the friend limit per account level (AccountLvTable, read with MaxApByLevel).
     public readonly Dictionary<int, int> MaxFriends = new Dictionary<int, int>();
+    // social: what a guild costs to create (GeneralSetting guild_create_gold).
+    public readonly int GuildCreateGold;
 
     private readonly Dictionary<string, string[]> _manifest = new Dictionary<string, string[]>();
     private readonly string _folder;
@@ -111,6 +113,10 @@ internal sealed class DataTables
             if (row.Length > 2 && row[0] == "change_nickname_cooltime")
             {
                 int.TryParse(row[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out NicknameCoolDays);
+            }
+            if (row.Length > 2 && row[0] == "guild_create_gold") // social
+            {
+                int.TryParse(row[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out GuildCreateGold);
             }
         }
 

@@ -112,9 +112,7 @@ internal sealed class PlayerState
     public readonly List<Mail> Mails = new List<Mail>();
     public readonly Dictionary<long, ClearedQuest> ClearedQuests = new Dictionary<long, ClearedQuest>();
 
-    // quests: request-job progress reported at a mission's end ("TermsType/SubTermsType" -> count), the chapter star
-    // rewards received (StarRewardTable UniqueID)
-    public readonly Dictionary<string, int> RequestJobProgress = new Dictionary<string, int>();
+    // quests: the chapter star rewards received (StarRewardTable UniqueID)
     public readonly List<int> StarRewardsReceived = new List<int>();
     // ---- realtime: rankings and PVP ----
     /// <summary>Attack and defence points per character GUID, as the village reports them (/ranking/update/classes).</summary>
