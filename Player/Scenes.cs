@@ -81,6 +81,13 @@ namespace Player
             new[] { "HairColor", "Choice1", "OnClickChoice" },
             new[] { "EyesColor", "Choice0", "OnClickChoice" },
             new[] { "EyesColor", "Choice1", "OnClickChoice" },
+            // the quest HUD: the auto-play toggle; a mission's result window: a touch on its background steps it on,
+            // then next stage, retry, exit
+            new[] { "MissionClearQuestHud", "Screen_Auto", "OnClickAutoButton" },
+            new[] { "WindowResultMission", "Background", "OnTouchScreen" },
+            new[] { "WindowResultMission", "ResultButton/Container/NextButton", "OnClickNextButton" },
+            new[] { "WindowResultMission", "ResultButton/Container/RetryButton", "OnClickRetryButton" },
+            new[] { "WindowResultMission", "ResultButton/Container/ExitButton", "OnClickExitButton" },
             // the achievement window: the category tabs, the claim-all button, the achievement popup's close button
             new[] { "WindowAchievement", "Window/Category/Category01", "OnChangeCheckBox" },
             new[] { "WindowAchievement", "Window/Category/Category02", "OnChangeCheckBox" },

@@ -1460,6 +1460,15 @@ public class QuestManager : MonoBehaviour
                 result.RewardData, boost != null ? boost.ItemData : null, result.EquipmentData, boost != null ? boost.EquipmentData : null);
         }
 
+        // Each party member's level and experience after the clear, which the result window shows against the
+        // character's own (updated when the player is loaded again).
+        rewardData.rewardExpList.Clear();
+        for (int i = 0; result.CharacterData != null && i < result.CharacterData.Count; ++i)
+        {
+            JsonCharacter c = result.CharacterData[i];
+            rewardData.rewardExpList.Add(new RewardData.RewardExp { _characterGUID = c.GUID, _characterPromotionLevel = c.PromotionLevel, _characterLevel = c.Level, _characterExp = c.EXP });
+        }
+
         processQuestRecvItemData.rewardItemList = result.RewardData;
         processQuestRecvItemData.rewardEquipList = result.EquipmentData;
         processQuestRecvItemData.rewardAvatarList = result.AvatarData;
@@ -1475,6 +1484,8 @@ public class QuestManager : MonoBehaviour
         else if (processQuestInfo != null)
         {
             TableManager.instance.GetTable<QuestTable>().SetQuestProcessInfo(processQuestInfo.chapterID, processQuestInfo.questID, GetQuestClearRankList(), QuestProcess.CLEARED, true);
+            // The clear opens the quests that wait for it and counts the chapter's stars.
+            TableManager.instance.GetTable<QuestTable>().UpdateQuestProcess(true);
         }
 
         StartCoroutine(CoShowResult());

@@ -120,6 +120,8 @@ internal sealed class PlayerState
     public readonly int[] BoughtSteps = new int[4];
     public readonly int[] BoughtSlots = new int[4];
 
+    // quests: the chapter star rewards received (StarRewardTable UniqueID)
+    public readonly List<int> StarRewardsReceived = new List<int>();
     // ---- realtime: rankings and PVP ----
     /// <summary>Attack and defence points per character GUID, as the village reports them (/ranking/update/classes).</summary>
     public readonly Dictionary<string, long[]> ClassPoints = new Dictionary<string, long[]>();
