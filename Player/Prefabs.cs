@@ -10,6 +10,10 @@ namespace Player
     //     Pandora: the GachaType order the window casts the checked index to); its odds and warning popups start hidden;
     //     its result panel (GachaResult) has ten icon slots in each layout root, and its skip, next, again and back
     //     buttons call the panel's OnSkip, OnNext, OnAgain and OnBack
+    //   an actor's model (Units/...): its lock-on bone (ActorController.m_LockOnBone, which the camera locks onto) is a
+    //     plain bone, carrying no script (asked for its ActorController, it has none)
+    //   the PVP arena's zone info (ZoneInfo/Info_PVP): the ally team's three spawn areas (1000001-1000003) and the
+    //     enemy team's (2000001-2000003) facing them, NONE triggers
     public static class Prefabs
     {
         // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
@@ -25,6 +29,7 @@ namespace Player
         private static readonly Dictionary<string, Action<GameObject>> Data = new Dictionary<string, Action<GameObject>>
         {
             { "WindowGachaShop", GachaCategories },
+            { "Info_PVP", PvpAreas },
         };
 
         public static void Install()
@@ -34,6 +39,10 @@ namespace Player
 
         private static void OnPrefabMade(string path, GameObject prefab)
         {
+            if (path.StartsWith("Units/"))
+            {
+                new GameObject("LockOnBone").transform.SetParent(prefab.transform, false);
+            }
             string[] children;
             if (Children.TryGetValue(prefab.name, out children))
             {
@@ -41,6 +50,25 @@ namespace Player
             }
             Action<GameObject> give;
             if (Data.TryGetValue(prefab.name, out give)) give(prefab);
+        }
+
+        private static void PvpAreas(GameObject prefab)
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                AddArea(prefab, "Ally" + i, 1000001 + i, new Vector3((i - 1) * 1.5f, 0f, -3f));
+                AddArea(prefab, "Enemy" + i, 2000001 + i, new Vector3((i - 1) * 1.5f, 0f, 3f));
+            }
+        }
+
+        private static void AddArea(GameObject zone, string name, int id, Vector3 position)
+        {
+            Transform t = zone.transform.Find(name);
+            t.localPosition = position;
+            t.rotation = Quaternion.LookRotation(new Vector3(0f, 0f, -position.z));
+            GameArea area = t.gameObject.AddComponent<GameArea>();
+            area.ID = id;
+            area.TriggerType = TriggerType.NONE;
         }
 
         private static void GachaCategories(GameObject prefab)

@@ -7,13 +7,15 @@ namespace Player
     // The Unity player's part of the scenes that are not written: as a placeholder prefab carries its root script, a
     // blank scene carries the root objects whose scripts the game's code waits for or that register themselves (made
     // as placeholders carrying the scripts named after them), and the one button that the scene wired to a script.
-    //   maps (the village, the quest zones, the guild room, the nest waiting room):
+    //   maps (the village, the quest zones, the guild room, the nest waiting room, the PVP arena Promotion_01):
     //     Screen3D/Camera3D - Camera3D, CameraController.camera3d
     //     Screen3D/Game3D   - Game3D, CameraController.game3d (actors' effects go through it)
     //   VillageHudScene: Screen2D/VillageHud - VillageHud (VillageHud.instance), whose child VillageHud carries
     //     VillageHudUI; and the root script (ScenarioUIMgr) of the scenario overlay prefab UI/UIScenarioRoot that
     //     VillageHud instantiates; the mode carousel (RightButton/MainbuttonList/Scroll View, MainMenuScrollView) with
     //     its items Grid/Button_Quest, Button_Event, Button_Week, Button_Nest, Button_DarkLare, Button_Colosseum
+    //   the PVP arena (Promotion_01): the battle HUD's auto-play toggle Screen2D/Screen_Auto, sending OnClickAutoButton
+    //     to the HUD (its root Screen2D)
     //   M5_Create: Screen3D/Camera3D, and CharacterCreate carrying CreateCharacterScript, whose create button sends
     //     OnCreateCharacter to it (a UIButtonMessage, as NGUI scenes do)
     // Buttons that a scene or prefab wired to its root script by the inspector (Buttons below) are wired as they are
@@ -31,6 +33,7 @@ namespace Player
             { "A00_Zone_01", MapObjects },
             { "Guild_Room_01", MapObjects },
             { "Nest_Waitting_Room", MapObjects },
+            { "Promotion_01", MapObjects },
             { "VillageHudScene", new[] { "Screen2D/VillageHud" } },
             { "M5_Create", new[] { "Screen3D/Camera3D", "CharacterCreate" } },
         };
@@ -146,6 +149,12 @@ namespace Player
                     menu.Find("Grid/" + item + "/ButtonOn");
                 }
                 menu.GetComponent<MainMenuScrollView>();
+            }
+            if (scene.name == "Promotion_01")
+            {
+                UIButtonMessage auto = GameObject.Find("Screen2D/Screen_Auto").AddComponent<UIButtonMessage>();
+                auto.target = GameObject.Find("Screen2D");
+                auto.functionName = "OnClickAutoButton";
             }
         }
 

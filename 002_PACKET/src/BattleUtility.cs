@@ -660,6 +660,8 @@ public static class BattleUtility
         defender.PlayHit(totalDamage, effectType, attacker, hit.hitSP);
         if (defender.dead == false)
             PlayHitReaction(defender, hit.hitAction, hit.hitDistance, attacker);
+        else if (defender.IsPvpPlayer())
+            KillPvpPlayer((PlayerActor)defender, attacker);
         else
             LaunchKilledMonster(defender);
 
@@ -716,6 +718,18 @@ public static class BattleUtility
 
         controller.SetAnimation(ActionKind.HIT_IN_AIR, 0, 0.05f);
         controller.JumpSpeed(DEATH_LAUNCH_HEIGHT, 0f);
+    }
+
+    /// <summary>
+    /// A killing blow in PVP: the hero's AI stops and it plays its death (ActorController ends it with
+    /// EndDeadAnimation), and the quest manager counts the death, ending the battle once a team is down.
+    /// </summary>
+    private static void KillPvpPlayer(PlayerActor defender, Actor attacker)
+    {
+        defender.EnterDeadAnimation();
+        defender.actorAi.DeactiveAI(true);
+        defender.actorController.SetAnimation(ActionKind.DIE, 0, 0.2f);
+        QuestManager.instance.PlayerDead(defender, attacker);
     }
 
     /// <summary>

@@ -1884,7 +1884,7 @@ public class QuestManager : MonoBehaviour
 
         for (int i = 0; i < actors.Count; ++i)
         {
-            if (actors[i] != null && actors[i].actorType == ActorType.PLAYER && !actors[i].dead)
+            if (actors[i] is PlayerActor && !actors[i].dead)
                 return false;
         }
 

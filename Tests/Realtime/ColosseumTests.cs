@@ -13,6 +13,7 @@ namespace Tests.Realtime
     {
         private const string Window = "Screen2D/WindowList/WindowColosseum/";
         private const string Team = "Screen2D/WindowList/WindowTeam/";
+        private const string Result = "Screen2D/WindowList/WindowResult_Pvp/";
         private readonly StartSession _session = new StartSession();
         public void Dispose()
         {
@@ -54,20 +55,38 @@ namespace Tests.Realtime
             Assert.DoesNotContain("/pvp/tiertest/start", _session.ServerLog.ToString());
             Assert.Empty(EngineLoop.Exceptions);
 
-            // The warrior chosen, the fight starts: the server answers with Bob's team for the game's AI to field.
+            // The warrior chosen, the fight starts: the server answers with this player's team as sent (Bob's is the
+            // offered target's), and the arena spawns both.
             _session.Tap(Team + "Window/SelectBox/CharacterList/Scroll View/Grid/CharIconWARRIOR");
             _session.Tap(Team + "Window/BtnBattle");
             string guid = (string)GameManager.instance.playerData.characterDataList[0].guid;
             Assert.True(_session.FramesUntil(() => ColosseumManager.Instance.selectPlayerData != null, 300), "the fight starts\n" + _session.ServerLog);
             Assert.Contains("/pvp/tiertest/start {\"CharacterData\":\"" + guid + "\"}", _session.ServerLog.ToString());
-            Assert.Equal("Bors", ColosseumManager.Instance.selectPlayerData.CharacterData.Single().CharacterName);
+            Assert.Equal("Brann", ColosseumManager.Instance.selectPlayerData.CharacterData.Single().CharacterName);
+
+            // The HUD's auto toggle: the hero fights by its PVP AI as Bob's does, until one falls; the result is
+            // reported and shown, and its exit leads back to the village, where the colosseum shows the battle.
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/Screen_Auto") != null
+                && GameManager.instance.currentGameModeController.teamManager.GetPlayerControllerActor() != null, 3000), "the arena\n" + StartSession.Tree());
+            _session.Tap("Screen2D/Screen_Auto");
+            Assert.True(_session.FramesUntil(() => Player.Program.Find(Result + "ResultButton/Container/ExitButton") != null, 9000), "the result\n" + StartSession.Tree());
+            bool win = _session.ServerLog.ToString().Contains("/pvp/tiertest/clear {\"BattleResult\":\"WIN\"}");
+            Assert.True(win || _session.ServerLog.ToString().Contains("/pvp/tiertest/clear {\"BattleResult\":\"LOSE\"}"), _session.ServerLog.ToString());
+            Assert.NotNull(Player.Program.Find(Result + "Position/Screen_PvpResult_" + (win ? "Win" : "Lose") + "(Clone)"));
+            Assert.Empty(EngineLoop.Exceptions);
+            _session.Tap(Result + "ResultButton/Container/ExitButton");
+            Assert.True(_session.FramesUntil(() => StartSession.VillageBegun(), 6000), "back in the village");
+            UIHelper.instance.PushColosseumWindow(true);
+            Assert.True(_session.FramesUntil(() => Player.Program.Find(Window + "Right/BatchBox/ButtonBattle") != null, 300), "the colosseum");
+            UISprite first = Player.Program.Find(Window + "Left/BatchBox/ResultBox/BattleCountBox").transform.GetChild(0).Find("Result").GetComponent<UISprite>();
+            Assert.Equal(win ? "pvpbatch_win" : "pvpbatch_lose", first.spriteName);
         }
 
         // The rules the colosseum rests on, as another player's client meets them: five tier test battles, then ranked
-        // matches against the offered opponents only, a win +20 BP; a renewal within the cool time costs dia, refused
-        // without.
+        // matches against the offered opponents only, a win +20 BP; a renewal within the cool time is refused unless paid
+        // with dia.
         [Fact]
-        public void AfterFiveTierTestBattlesOnlyOfferedOpponentsAreFoughtAndARenewalWithoutDiaIsRefused()
+        public void AfterFiveTierTestBattlesOnlyOfferedOpponentsAreFoughtAndAnEarlyRenewalCostsDia()
         {
             var carl = new OtherPlayer(_session.ServerPort, "carl", "Carl");
             string guid = carl.AddCharacter(101, "Cato", 100, 100);
@@ -88,7 +107,8 @@ namespace Tests.Realtime
             string key = (string)carl.Call("/pvp/start", "TargetID", target, "CharacterData", guid)["PVPKey"];
             var end = carl.Call("/pvp/end", "TargetID", target, "PVPKey", key, "BattleResult", "WIN", "PlayTime", "30");
             Assert.Equal(1060, (int)end["Score"]);
-            Assert.Equal("not enough cash", (string)carl.Call("/pvp/target/renew", "UseCash", "True")["err"]);
+            Assert.Equal("renew cool time", (string)carl.Call("/pvp/target/renew", "UseCash", "False")["err"]);
+            Assert.Equal(2990, (int)carl.Call("/pvp/target/renew", "UseCash", "True")["Free_Cash"]); // a new account's 3000 less 10
         }
     }
 }

@@ -133,7 +133,7 @@ internal sealed partial class Api
                 return Error(err);
             }
             JObject o = Ok();
-            o["PartyData"] = TargetJson(target);
+            o["PartyData"] = TargetJson(ctx.Player, Team(ctx));
             return o;
         });
         OnPlayer("/pvp/tiertest/clear", ctx =>
@@ -212,7 +212,7 @@ internal sealed partial class Api
             p.PvpKey = Guid.NewGuid().ToString("N");
             JObject o = Ok();
             o["PVPKey"] = p.PvpKey;
-            o["PartyData"] = TargetJson(target);
+            o["PartyData"] = TargetJson(p, Team(ctx));
             return o;
         });
         OnPlayer("/pvp/end", ctx =>
@@ -489,6 +489,17 @@ internal sealed partial class Api
         return null;
     }
 
+    /// <summary>The team sent (checked by CheckTeam), in the order sent: the fight's own side (PartyData of the start).</summary>
+    private List<PlayerState.Character> Team(Ctx ctx)
+    {
+        List<PlayerState.Character> team = new List<PlayerState.Character>();
+        foreach (string id in ctx.Form("CharacterData").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+        {
+            team.Add(ctx.Player.FindCharacter(id));
+        }
+        return team;
+    }
+
     private void RecordBattle(PlayerState p, PlayerState target, bool win)
     {
         int before = PvpPoint(p);
@@ -518,7 +529,7 @@ internal sealed partial class Api
     }
 
     /// <summary>An opponent as PvpTargetPlayerData: the player, its team (party order) and their equipment.</summary>
-    private JObject TargetJson(PlayerState t)
+    private JObject TargetJson(PlayerState t, List<PlayerState.Character> chosen = null)
     {
         JObject player = new JObject();
         player["GUID"] = t.Guid;
@@ -528,7 +539,7 @@ internal sealed partial class Api
         player["UserCode"] = t.UserCode;
         List<PlayerState.Character> team = new List<PlayerState.Character>(t.Characters);
         team.Sort((a, b) => (a.PartyPos < 0 ? int.MaxValue : a.PartyPos).CompareTo(b.PartyPos < 0 ? int.MaxValue : b.PartyPos));
-        team = team.GetRange(0, Math.Min(team.Count, Math.Max(1, Colosseum().Int("PartyMemberLimit"))));
+        team = chosen ?? team.GetRange(0, Math.Min(team.Count, Math.Max(1, Colosseum().Int("PartyMemberLimit"))));
         JArray characters = new JArray();
         JArray equipment = new JArray();
         foreach (PlayerState.Character c in team)
