@@ -22,6 +22,10 @@ namespace Player
     //   FX_UI_Request_on (the request job window's accept effect): its TweenPosition, which the window moves to the tab
     //   Info_Training (the training area's zone info, GeneralSetting TrainingSceneSetting): the start area (ID 0) where
     //     the trainee stands and the training monster's area (the trigger type of TrainingMonsterSetting, NORMAL)
+    //   an actor's model (Units/...): its lock-on bone (ActorController.m_LockOnBone, which the camera locks onto) is a
+    //     plain bone, carrying no script (asked for its ActorController, it has none)
+    //   the PVP arena's zone info (ZoneInfo/Info_PVP): the ally team's three spawn areas (1000001-1000003) and the
+    //     enemy team's (2000001-2000003) facing them, NONE triggers
     public static class Prefabs
     {
         // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
@@ -49,6 +53,7 @@ namespace Player
             { "RequestJobList", prefab => prefab.AddComponent<UIRequestJobItem>() },
             { "FX_UI_Request_on", prefab => prefab.AddComponent<TweenPosition>() },
             { "Info_Training", TrainingAreas },
+            { "Info_PVP", PvpAreas },
         };
 
         public static void Install()
@@ -58,6 +63,10 @@ namespace Player
 
         private static void OnPrefabMade(string path, GameObject prefab)
         {
+            if (path.StartsWith("Units/"))
+            {
+                new GameObject("LockOnBone").transform.SetParent(prefab.transform, false);
+            }
             string[] children;
             if (Children.TryGetValue(prefab.name, out children))
             {
@@ -106,6 +115,15 @@ namespace Player
             GameArea monster = prefab.transform.Find("Monster Spawn").gameObject.AddComponent<GameArea>();
             monster.ID = 1;
             monster.TriggerType = TriggerType.NORMAL;
+        }
+
+        private static void PvpAreas(GameObject prefab)
+        {
+            for (int i = 0; i < 3; i++)
+            {
+                AddArea(prefab, "Ally" + i, 1000001 + i, TriggerType.NONE, new Vector3((i - 1) * 1.5f, 0f, -3f));
+                AddArea(prefab, "Enemy" + i, 2000001 + i, TriggerType.NONE, new Vector3((i - 1) * 1.5f, 0f, 3f));
+            }
         }
 
         private static void GachaCategories(GameObject prefab)
