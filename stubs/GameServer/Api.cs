@@ -66,6 +66,7 @@ internal sealed partial class Api
         AddShopRoutes();
         AddRewardRoutes();
         AddSocialRoutes();
+        AddCostumeRoutes();
     }
 
     private void On(string path, Func<Ctx, JObject> handler)

@@ -463,6 +463,7 @@ internal sealed partial class Api
                     c.EquipSets[0][_tables.SlotOf(id)] = e.Guid;
                 }
             }
+            GiveStartingCostumes(p, c); // costumes
         }
 
         c.Name = ctx.Form("CharacterName");

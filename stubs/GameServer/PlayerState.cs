@@ -32,6 +32,12 @@ internal sealed class PlayerState
         public float HairIntensity;
         public string FaceType = string.Empty;
         public string HairType = string.Empty;
+        // ---- costumes: the avatar sets (avatar GUIDs by slot), each set's show flags, the open customise choices ----
+        public string[][] AvatarSets;
+        public int[][] AvatarShowFlags;
+        public int[][] EquipShowFlags;
+        public readonly List<int> OpenCustomizeIds = new List<int>();
+        // ---- end costumes ----
 
         public Character()
         {
@@ -42,6 +48,28 @@ internal sealed class PlayerState
                 for (int s = 0; s < SlotCount; ++s)
                 {
                     EquipSets[i][s] = "0";
+                }
+            }
+            // costumes
+            AvatarSets = new string[AvatarSetCount][];
+            AvatarShowFlags = new int[AvatarSetCount][];
+            EquipShowFlags = new int[EquipSetCount][];
+            for (int i = 0; i < AvatarSetCount; ++i)
+            {
+                AvatarSets[i] = new string[SlotCount];
+                AvatarShowFlags[i] = new int[SlotCount];
+                for (int s = 0; s < SlotCount; ++s)
+                {
+                    AvatarSets[i][s] = "0";
+                    AvatarShowFlags[i][s] = 1;
+                }
+            }
+            for (int i = 0; i < EquipSetCount; ++i)
+            {
+                EquipShowFlags[i] = new int[SlotCount];
+                for (int s = 0; s < SlotCount; ++s)
+                {
+                    EquipShowFlags[i][s] = 1;
                 }
             }
         }
@@ -56,6 +84,15 @@ internal sealed class PlayerState
         public int Grade = 1;
         public int Rarity = 0;
         public int Tier = 1;
+        public string CharacterGuid = "0";
+        public bool Lock;
+    }
+
+    // costumes: one owned avatar item (AvatarData)
+    public sealed class Avatar
+    {
+        public string Guid;
+        public int AvatarId;
         public string CharacterGuid = "0";
         public bool Lock;
     }
@@ -109,6 +146,7 @@ internal sealed class PlayerState
     public readonly List<Character> Characters = new List<Character>();
     public readonly List<Equipment> Equipments = new List<Equipment>();
     public readonly List<Item> Items = new List<Item>();
+    public readonly List<Avatar> Avatars = new List<Avatar>(); // costumes
     public readonly List<Mail> Mails = new List<Mail>();
     public readonly Dictionary<long, ClearedQuest> ClearedQuests = new Dictionary<long, ClearedQuest>();
 
@@ -247,37 +285,16 @@ internal sealed class PlayerState
         o["SkillPoint"] = c.SkillPoint;
         o["PromotionLevel"] = c.PromotionLevel;
         JArray sets = new JArray();
-        JArray equipFlags = new JArray();
         foreach (string[] set in c.EquipSets)
         {
             sets.Add(new JArray(set));
-            JArray flags = new JArray();
-            for (int s = 0; s < SlotCount; ++s)
-            {
-                flags.Add(1);
-            }
-            equipFlags.Add(flags);
         }
         o["EquipItemData"] = sets;
         o["EquipmentSetIndex"] = c.EquipSetIndex;
-        JArray avatarSets = new JArray();
-        JArray avatarFlags = new JArray();
-        for (int i = 0; i < AvatarSetCount; ++i)
-        {
-            JArray set = new JArray();
-            JArray flags = new JArray();
-            for (int s = 0; s < SlotCount; ++s)
-            {
-                set.Add("0");
-                flags.Add(1);
-            }
-            avatarSets.Add(set);
-            avatarFlags.Add(flags);
-        }
-        o["AvatarData"] = avatarSets;
-        o["AvatarShowFlags"] = avatarFlags;
+        o["AvatarData"] = ArrayOfArrays(c.AvatarSets);
+        o["AvatarShowFlags"] = ArrayOfArrays(c.AvatarShowFlags);
         o["AvatarSetIndex"] = c.AvatarSetIndex;
-        o["EquipShowFlags"] = equipFlags;
+        o["EquipShowFlags"] = ArrayOfArrays(c.EquipShowFlags);
         o["BaseSkillData"] = new JArray();
         o["PassiveSkillData"] = new JArray();
         o["EyeColor"] = c.EyeColor;
@@ -291,9 +308,51 @@ internal sealed class PlayerState
         o["EyesForm"] = string.Empty;
         o["Makeup"] = string.Empty;
         o["PartyPos"] = c.PartyPos;
-        o["OpenCustomizeIDs"] = new JArray();
+        o["OpenCustomizeIDs"] = new JArray(c.OpenCustomizeIds);
         return o;
     }
+
+    // ---- costumes ----
+    public static JArray ArrayOfArrays<T>(T[][] sets)
+    {
+        JArray a = new JArray();
+        foreach (T[] set in sets)
+        {
+            a.Add(new JArray(set));
+        }
+        return a;
+    }
+
+    public static JObject AvatarJson(Avatar a)
+    {
+        // AvatarData's serialized fields.
+        JObject o = new JObject();
+        o["_avatarID"] = a.AvatarId;
+        o["_guid"] = a.Guid;
+        o["_rank"] = 1;
+        o["_equipOptions"] = new JArray();
+        o["_count"] = 1;
+        o["_characterGUID"] = a.CharacterGuid;
+        o["_isNewItem"] = false;
+        o["_lock"] = a.Lock;
+        return o;
+    }
+
+    public JArray AvatarListJson()
+    {
+        JArray list = new JArray();
+        foreach (Avatar a in Avatars)
+        {
+            list.Add(AvatarJson(a));
+        }
+        return list;
+    }
+
+    public Avatar FindAvatar(string guid)
+    {
+        return Avatars.Find(a => a.Guid == guid);
+    }
+    // ---- end costumes ----
 
     public JArray EquipmentListJson()
     {
@@ -342,7 +401,7 @@ internal sealed class PlayerState
         o["UserCode"] = UserCode;
         AddTotalsJson(o);
         o["EquipmentData"] = EquipmentListJson();
-        o["AvatarData"] = new JArray();
+        o["AvatarData"] = AvatarListJson();
         o["ItemData"] = ItemListJson();
         JArray chars = new JArray();
         foreach (Character c in Characters)
