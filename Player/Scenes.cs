@@ -54,6 +54,11 @@ namespace Player
             new[] { "WindowInventory", "Button/ButtonOk", "OnOkButton" },
             new[] { "WindowInventory", "Button/SellPriceBox", "OnOkButton" },
             new[] { "WindowCharacterEquip_New", "EquipInventoryBox/PopEquipInfoR/Window/ItemLock", "OnEquipLock", "EquipInventoryBox/PopEquipInfoR" },
+            // costumes: the equipment window's costume and equipment tabs, its costume slots' show switches
+            new[] { "WindowCharacterEquip_New", "TabBox/BtnAvatar", "OnClickAvatarTab" },
+            new[] { "WindowCharacterEquip_New", "TabBox/BtnEquip", "OnClickEquipTab" },
+            new[] { "WindowCharacterEquip_New", "AvatarShow/Hat", "OnClickAvatarShow" },
+            new[] { "WindowCharacterEquip_New", "AvatarShow/Dress", "OnClickAvatarShow" },
             // the village HUD's menu group (prefab UI/M4_UI/Hud/MainMenuButtonGroup)
             new[] { "MainMenuButtonGroup", "Menu/ButtonCharCter", "OnCharacterMenu" },
             new[] { "MainMenuButtonGroup", "Menu/ButtonItem", "OnItemMenu" },

@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The selected character's equipment screen: the character with what it wears, and the
-/// equipment inventory (equip, sell, break). Selling totals the chosen pieces and asks once.
+/// equipment inventory (equip, sell, break), or, on its costume tab, the avatar inventory (put on,
+/// take off) and a show switch per costume slot. Selling totals the chosen pieces and asks once.
 /// </summary>
 [WindowPrefab(WindowPrefabPath.M4_UI__WindowUI__WindowCharacterEquip_New)]
 public class WindowCharacterEquip_New : BaseMainWindow
@@ -81,6 +82,48 @@ public class WindowCharacterEquip_New : BaseMainWindow
         RefreshCharacterWindow(INVENTORY_TYPE.EQUIP);
     }
 
+    /// <summary>The equipment tab: the equipment inventory again.</summary>
+    public void OnClickEquipTab()
+    {
+        OnEnterWindow(E_MAIN_WINDOW_ID.MW_NONE);
+    }
+
+    /// <summary>
+    /// The costume tab: the box lists the avatar items, the selected character's avatar set taken
+    /// as the working set; a tapped costume is put on or taken off through the item popup.
+    /// </summary>
+    public void OnClickAvatarTab()
+    {
+        if (_inventoryBox == null)
+        {
+            return;
+        }
+        _inventoryBox.CloseAllPopup();
+        _inventoryBox.Init(ItemMenuType.AVATAR_EQUIP);
+        _inventoryBox.SetAvatarInventoryItem(WindowSort.FilterCharacterClassType_ALL, FilterCharacterAvatarParts.ALL, IconDisplayType.RARITY, true);
+        RefreshCharacterWindow(INVENTORY_TYPE.AVATAR);
+    }
+
+    /// <summary>
+    /// A costume slot's show switch (AvatarShow/Hat, AvatarShow/Dress, ... named after the slot):
+    /// flips whether that slot's costume is shown in the selected avatar set and sends the set's
+    /// flags; the box applies the reply.
+    /// </summary>
+    public void OnClickAvatarShow(GameObject button)
+    {
+        CharacterData character = GameManager.instance.playerData.GetSelectedCharacterData();
+        CharacterAvatarParts part;
+        if (character == null || _inventoryBox == null || !System.Enum.TryParse(button.name, out part) || part <= CharacterAvatarParts.None || part >= CharacterAvatarParts.All)
+        {
+            return;
+        }
+        AvatarShowFlagSet flags = new AvatarShowFlagSet();
+        flags.flagList = new System.Collections.Generic.List<int>(character.GetSelectAvatarShowFlagSet().flagList);
+        int slot = (int)part - 1;
+        flags.flagList[slot] = flags.flagList[slot] > 0 ? 0 : 1;
+        MetaNetworkManager.SendAvatarShowFlags(_inventoryBox.OnRecvAvatarShowFlags, character.guid, character.selectAvatarItemSetIndex, flags);
+    }
+
     public override void OnExitWindow()
     {
         if (_inventoryBox != null)
@@ -112,6 +155,13 @@ public class WindowCharacterEquip_New : BaseMainWindow
         {
             _characterNameLabel.text = StaticFunction.CharacterClassToString(character.classType);
             _characterLevelLabel.text = "Lv." + character.level;
+
+            // Each costume slot's show switch is checked while the slot's costume is shown.
+            AvatarShowFlagSet flags = character.GetSelectAvatarShowFlagSet();
+            for (int part = (int)CharacterAvatarParts.Hat; part < (int)CharacterAvatarParts.All && flags.flagList != null && part - 1 < flags.flagList.Count; part++)
+            {
+                transform.Find("AvatarShow/" + (CharacterAvatarParts)part + "/Check").gameObject.SetActive(flags.flagList[part - 1] > 0);
+            }
         }
 
         if (_inventoryBox != null)

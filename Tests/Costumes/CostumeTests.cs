@@ -1,0 +1,100 @@
+using System;
+using System.Linq;
+using Tests.Start;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Costumes
+{
+    // Job 22: costumes and customising, from the README's start; a created warrior owns its class's costumes
+    // (AvatarTable 4901 hat, 4902 coat).
+    public class CostumeTests : IDisposable
+    {
+        private const string Window = "Screen2D/WindowList/WindowCharacterEquip_New/";
+        private const string Box = Window + "EquipInventoryBox/";
+        private const string Popup = Box + "PopEquipInfoR/Window/BottomBtnBox/";
+        private readonly StartSession _session = new StartSession();
+
+        public void Dispose()
+        {
+            _session.Dispose();
+            VillageHud.ResetForLogout();
+        }
+
+        [Fact]
+        public void TwoCostumesArePutOnOneTakenOffAndASlotHiddenAndShown()
+        {
+            _session.ToVillage();
+            _session.CreateCharacter("Button_Worrior", "Brann");
+            OpenCostumeTab();
+            CharacterData brann = GameManager.instance.playerData.GetSelectedCharacterData();
+
+            // Both costumes put on from the item popup: each in its slot of the avatar set.
+            TapCostume(4901, "BtnEquip", "/new/character/avatar", 1);
+            TapCostume(4902, "BtnEquip", "/new/character/avatar", 2);
+            Assert.Equal(new[] { 4901, 4902 }, Worn(brann));
+
+            // The hat taken off again.
+            TapCostume(4901, "BtnEquipClear", "/new/character/avatar", 3);
+            Assert.Equal(new[] { 4902 }, Worn(brann));
+            Assert.Contains("\"AvatarID\":\"0\",\"AvatarPartIndex\":\"0\"", _session.ServerLog.ToString());
+
+            // The coat's slot hidden, then shown again: its switch's check follows the server's flags.
+            _session.Command("tap " + Window + "AvatarShow/Dress");
+            Assert.True(Answered("/new/character/avatarshowflags", 4));
+            Assert.Equal(0, brann.GetSelectAvatarShowFlagSet().flagList[1]);
+            Assert.False(Player.Program.Find(Window + "AvatarShow/Dress/Check") != null);
+            _session.Command("tap " + Window + "AvatarShow/Dress");
+            Assert.True(Answered("/new/character/avatarshowflags", 5));
+            Assert.Equal(1, brann.GetSelectAvatarShowFlagSet().flagList[1]);
+            Assert.NotNull(Player.Program.Find(Window + "AvatarShow/Dress/Check"));
+        }
+
+        // The HUD menu's character button, the equipment button, the first card, then the window's costume tab.
+        private void OpenCostumeTab()
+        {
+            _session.Command("tap Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            _session.Command("tap Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonCharCter");
+            _session.Frames(10);
+            _session.Command("tap Screen2D/WindowList/WindowCharacterMenu/MenuButtonList/Scroll View/Grid/ButtonCharacter");
+            _session.Command("tap Screen2D/WindowList/WindowCharacterSelect/Window/Scroll View/Grid/001");
+            _session.Frames(10);
+            _session.Command("tap " + Window + "TabBox/BtnAvatar");
+            _session.Frames(5);
+        }
+
+        // Taps the list's icon of that costume (the list's cells are AvatarIcon_N), then the popup's button, until the server answered the call n times.
+        private void TapCostume(int avatarId, string button, string uri, int n)
+        {
+            foreach (Transform t in Player.Program.Find(Box + "Scroll View").transform)
+            {
+                InventoryAvatarListItem item = t.GetComponent<InventoryAvatarListItem>();
+                if (t.name.StartsWith("AvatarIcon_") && item != null && item.avatarIcon != null && item.avatarIcon.GetAvatarData() != null
+                    && item.avatarIcon.GetAvatarData().avatartId == avatarId)
+                {
+                    UICamera.Tap(t.gameObject);
+                    _session.Frames(2);
+                    _session.Tap(Popup + button);
+                    Assert.True(Answered(uri, n), uri + " answered " + n + " times\n" + _session.ServerLog);
+                    return;
+                }
+            }
+            throw new Xunit.Sdk.XunitException("no icon of " + avatarId + "\n" + StartSession.Tree());
+        }
+
+        private bool Answered(string uri, int n)
+        {
+            string needle = "GameServer: " + uri + " ";
+            bool done = _session.FramesUntil(() => _session.ServerLog.ToString().Split('\n').Count(l => l.StartsWith(needle)) >= n, 600);
+            _session.FramesUntil(() => !Overlay.instance.IsActiveLoadingIndicator(), 600);
+            _session.Frames(5);
+            return done;
+        }
+
+        private static int[] Worn(CharacterData c)
+        {
+            PlayerData player = GameManager.instance.playerData;
+            return c.GetSelectAvatarItemSet().partsList.Where(g => g.IsValid()).Select(g => player.GetAvatarData(g).avatartId).ToArray();
+        }
+    }
+}
