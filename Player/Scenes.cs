@@ -59,6 +59,10 @@ namespace Player
             new[] { "WindowCharacterEquip_New", "TabBox/BtnEquip", "OnClickEquipTab" },
             new[] { "WindowCharacterEquip_New", "AvatarShow/Hat", "OnClickAvatarShow" },
             new[] { "WindowCharacterEquip_New", "AvatarShow/Dress", "OnClickAvatarShow" },
+            // the character menu's customise button (to the salon) and the salon HUD's powder room and dress room buttons
+            new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtonCustomize", "OnClickCustomize" },
+            new[] { "SalonHud", "MenuBox/ButtonPowderRoom", "OnClickPowderRoom" },
+            new[] { "SalonHud", "MenuBox/ButtonDressRoom", "OnClickDressRoom" },
             // the village HUD's menu group (prefab UI/M4_UI/Hud/MainMenuButtonGroup)
             new[] { "MainMenuButtonGroup", "Menu/ButtonCharCter", "OnCharacterMenu" },
             new[] { "MainMenuButtonGroup", "Menu/ButtonItem", "OnItemMenu" },

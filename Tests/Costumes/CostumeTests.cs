@@ -50,6 +50,39 @@ namespace Tests.Costumes
             Assert.NotNull(Player.Program.Find(Window + "AvatarShow/Dress/Check"));
         }
 
+        [Fact]
+        public void TheHairColourIsChangedInThePowderRoomAndALockedOneRefused()
+        {
+            const string Room = "Screen2D/WindowList/WindowPowderRoom/";
+            _session.ToVillage();
+            _session.CreateCharacter("Button_Worrior", "Brann");
+            _session.Command("tap Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            _session.Command("tap Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonCharCter");
+            _session.Frames(10);
+            _session.Command("tap Screen2D/WindowList/WindowCharacterMenu/MenuButtonList/Scroll View/Grid/ButtonCustomize");
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/SalonHud/MenuBox/ButtonPowderRoom") != null, 3000), "the salon\n" + StartSession.Tree());
+            _session.Frames(30);
+            _session.Command("tap Screen2D/SalonHud/MenuBox/ButtonPowderRoom");
+            _session.Frames(10);
+            CharacterData brann = GameManager.instance.playerData.GetSelectedCharacterData();
+
+            // Created with the second hair colour (index 1): the first is taken back.
+            Assert.NotNull(Player.Program.Find(Room + "HairColor/Choice1/Select"));
+            _session.Command("tap " + Room + "HairColor/Choice0");
+            Assert.True(Answered("/new/character/decorate", 1));
+            Assert.NotNull(Player.Program.Find(Room + "HairColor/Choice0/Select"));
+            Assert.Null(Player.Program.Find(Room + "HairColor/Choice1/Select"));
+            Assert.Equal(new Color(0x40 / 255f, 0x20 / 255f, 0x10 / 255f, 1f).ToString(), brann.hairColor1.ToString());
+
+            // The priced third colour is locked: a toast, nothing sent.
+            Assert.NotNull(Player.Program.Find(Room + "HairColor/Choice2/Lock"));
+            _session.Command("tap " + Room + "HairColor/Choice2");
+            _session.Frames(5);
+            Assert.NotNull(Player.Program.Find("Overlay/Toast"));
+            Assert.Single(_session.ServerLog.ToString().Split('\n'), l => l.StartsWith("GameServer: /new/character/decorate "));
+            Assert.NotNull(Player.Program.Find(Room + "HairColor/Choice0/Select"));
+        }
+
         // The HUD menu's character button, the equipment button, the first card, then the window's costume tab.
         private void OpenCostumeTab()
         {
