@@ -83,6 +83,29 @@ namespace Tests.Costumes
             Assert.NotNull(Player.Program.Find(Room + "HairColor/Choice0/Select"));
         }
 
+        // The server's own refusals (the screens never send these): a locked look, a costume on a slot not its own.
+        [Fact]
+        public void TheServerRefusesALockedLookAndACostumeOnAnotherSlot()
+        {
+            _session.ToVillage();
+            _session.CreateCharacter("Button_Worrior", "Brann");
+            PlayerData player = GameManager.instance.playerData;
+            CharacterData brann = player.characterDataList.Single();
+            string hair = brann.hairColor1.ToString();
+            AvatarData hat = player.inventoryAvatarItemList.Single(a => a.avatartId == 4901);
+
+            // (an error reply drops the requests queued behind it: the second is sent once the first is handled)
+            bool handled = false;
+            ApiClient.instance.SendPacket(new PktDecorateCharacter(brann, 0, 4901, 0, 0, 0), (r, c) => handled = true, false);
+            Assert.True(_session.FramesUntil(() => handled, 600));
+            MetaNetworkManager.SendAvatarSet(null, brann.guid, 0, hat.guid, (int)CharacterAvatarParts.Dress - 1);
+            Assert.True(Answered("/new/character/avatar", 1));
+            Assert.Contains("\"err\":\"Customize Locked\"", _session.ServerLog.ToString());
+            Assert.Contains("\"err\":\"Invalid avatar\"", _session.ServerLog.ToString());
+            Assert.Equal(hair, brann.hairColor1.ToString());
+            Assert.DoesNotContain(brann.GetSelectAvatarItemSet().partsList, g => g.IsValid());
+        }
+
         // The HUD menu's character button, the equipment button, the first card, then the window's costume tab.
         private void OpenCostumeTab()
         {
