@@ -154,13 +154,16 @@ public class WindowPowderRoom : BaseMainWindow
             return;
         }
 
-        if (TryToPopWindow())
+        if (TryToPopWindow() == false)
         {
-            return;
+            OnExitWindow();
+            SetWindowActive(false);
         }
-
-        OnExitWindow();
-        SetWindowActive(false);
+        // The salon's menu comes back, as the dress room's back does.
+        if (SalonHud.instance != null)
+        {
+            SalonHud.instance.ChangeCenterMenu();
+        }
     }
 
     /// <summary>Hides the room's own UI so a screenshot shows only the character.</summary>
