@@ -67,6 +67,7 @@ internal sealed partial class Api
         AddRewardRoutes();
         AddSocialRoutes();
         AddSkillRoutes();
+        AddCostumeRoutes();
     }
 
     private void On(string path, Func<Ctx, JObject> handler)
