@@ -10,6 +10,9 @@ namespace Player
     //     Pandora: the GachaType order the window casts the checked index to); its odds and warning popups start hidden;
     //     its result panel (GachaResult) has ten icon slots in each layout root, and its skip, next, again and back
     //     buttons call the panel's OnSkip, OnNext, OnAgain and OnBack
+    //   ScreenTutorial (UI/TutorialUI/ScreenTutorial, made by GameManager.LoadTutorialUI): its root scripts UITutorial
+    //     (indicators, touch box, skip button) and UITutorialDialog (the speech line); its parts start hidden until a
+    //     tutorial step shows them
     public static class Prefabs
     {
         // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
@@ -25,6 +28,7 @@ namespace Player
         private static readonly Dictionary<string, Action<GameObject>> Data = new Dictionary<string, Action<GameObject>>
         {
             { "WindowGachaShop", GachaCategories },
+            { "ScreenTutorial", TutorialScreen },
         };
 
         public static void Install()
@@ -41,6 +45,16 @@ namespace Player
             }
             Action<GameObject> give;
             if (Data.TryGetValue(prefab.name, out give)) give(prefab);
+        }
+
+        private static void TutorialScreen(GameObject prefab)
+        {
+            prefab.AddComponent<UITutorial>();
+            prefab.AddComponent<UITutorialDialog>();
+            foreach (string part in new[] { "box_indicator", "dim_box", "dim_screen", "touch_box", "skip_panel/skip" })
+            {
+                prefab.transform.Find(part).gameObject.SetActive(false);
+            }
         }
 
         private static void GachaCategories(GameObject prefab)

@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using System.Linq;
+using Tests.Start;
+using UnityEngine;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace Tests.Tutorial
+{
+    // Job 35, tutorial and scenario: a new account's first village step (event script Tutorial_8001) and the scenario
+    // scene it opens, with the step kept on the server through /player/savetutorial.
+    public class TutorialTests : IDisposable
+    {
+        private const string Scenario = "Screen2D/VillageHud/UIScenarioRoot/Camera_Scenario/UI_Scenario/Window_BT/";
+        private readonly StartSession _session = new StartSession();
+        private readonly ITestOutputHelper _out;
+
+        public TutorialTests(ITestOutputHelper output)
+        {
+            _out = output;
+        }
+
+        public void Dispose()
+        {
+            _session.Dispose();
+            VillageHud.ResetForLogout();
+        }
+
+        private static string Text(string path)
+        {
+            GameObject go = Player.Program.Find(path);
+            return go == null ? null : go.GetComponent<UILabel>().text;
+        }
+
+        private string[] Saves()
+        {
+            return _session.ServerLog.ToString().Split('\n').Where(l => l.Contains("/player/savetutorial")).ToArray();
+        }
+
+        [Fact]
+        public void ANewAccountMeetsTheVillageStepAndItsScenarioOnceAndTheStepIsSaved()
+        {
+            _session.ToVillage();
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("ScreenTutorial/touch_box") != null, 300), StartSession.Tree());
+            _out.WriteLine(string.Join("\n", Saves()));
+            Assert.Contains(Saves(), l => l.Contains("Tutorial_8001"));
+            _session.Tap("ScreenTutorial/touch_box");
+            _session.Frames(30);
+            _session.CreateCharacter("Button_Archer", "Sela");
+            Assert.True(_session.FramesUntil(() => Text(Scenario + "Label_SmallText") == "So you are the new adventurer, Sela.", 600),
+                StartSession.Tree() + _session.Log);
+            _out.WriteLine(Text(Scenario + "Label_Name"));
+        }
+    }
+}
