@@ -50,7 +50,27 @@ namespace Tests.Tutorial
             _session.CreateCharacter("Button_Archer", "Sela");
             Assert.True(_session.FramesUntil(() => Text(Scenario + "Label_SmallText") == "So you are the new adventurer, Sela.", 600),
                 StartSession.Tree() + _session.Log);
-            _out.WriteLine(Text(Scenario + "Label_Name"));
+            Assert.Equal("Elder Rowan", Text(Scenario + "Label_Name"));
+            _session.Frames(60);
+            _session.Tap(Scenario + "Button_Next");
+            Assert.True(_session.FramesUntil(() => Text(Scenario + "Label_SmallText") == "The village is yours to explore. Come to me when you are ready.", 300),
+                StartSession.Tree());
+            _session.Frames(60);
+            _session.Tap(Scenario + "Button_Next");
+            Assert.True(_session.FramesUntil(() => !ScenarioUIMgr.Instance.IsActiveScenario(), 300), "the scene ends");
+            // The step is over: the server's record no longer lists it.
+            Assert.True(_session.FramesUntil(() => !Saves().Last().Contains("Tutorial_8001"), 60), string.Join("\n", Saves()));
+
+            // The second start: the server has a record, so the step is not met again.
+            _session.Restart();
+            int saves = Saves().Length;
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("UI Root/Intro/Fade/Background") != null, 1200), StartSession.Tree());
+            _session.Tap("UI Root/Intro/Fade/Background");
+            Assert.True(_session.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun(), 9000), StartSession.Tree());
+            _session.Frames(120);
+            Assert.Null(Player.Program.Find("ScreenTutorial/touch_box"));
+            Assert.False(ScenarioUIMgr.Instance.IsActiveScenario());
+            Assert.DoesNotContain(Saves().Skip(saves), l => l.Contains("Tutorial_8001"));
         }
     }
 }
