@@ -71,15 +71,6 @@ public static class LuaScriptInterface
 	}
 
 	/// <summary>
-	/// Shows a tutorial speech line (closes by itself).
-	/// </summary>
-	public static void PushTutorialDialog(int dialogID)
-	{
-		if (null != UITutorialDialog.Instance)
-			UITutorialDialog.Instance.PushTutorialDialogNoneTouch(dialogID, 0f);
-	}
-
-	/// <summary>
 	/// Shows the screen-wide touch box; a tap on it sends UI_CLICK with TOUCH_BOX.
 	/// </summary>
 	public static void ShowTouchBox()

@@ -4,7 +4,6 @@ using System.Linq;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests.Tutorial
 {
@@ -13,14 +12,8 @@ namespace Tests.Tutorial
     public class TutorialTests : IDisposable
     {
         private const string Scenario = "Screen2D/VillageHud/UIScenarioRoot/Camera_Scenario/UI_Scenario/Window_BT/";
+        private const string Line2 = "The village is yours to explore. Come to me when you are ready.";
         private readonly StartSession _session = new StartSession();
-        private readonly ITestOutputHelper _out;
-
-        public TutorialTests(ITestOutputHelper output)
-        {
-            _out = output;
-        }
-
         public void Dispose()
         {
             _session.Dispose();
@@ -38,24 +31,41 @@ namespace Tests.Tutorial
             return _session.ServerLog.ToString().Split('\n').Where(l => l.Contains("/player/savetutorial")).ToArray();
         }
 
+        // The step is kept on the server while it is not over: a start before it ends meets it again.
+        [Fact]
+        public void AFirstStepNotOverIsMetAgainOnTheNextStart()
+        {
+            _session.ToVillage();
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("ScreenTutorial/touch_box") != null, 300), StartSession.Tree());
+            _session.Restart();
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("UI Root/Intro/Fade/Background") != null, 1200), StartSession.Tree());
+            _session.Tap("UI Root/Intro/Fade/Background");
+            Assert.True(_session.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun(), 9000), StartSession.Tree());
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("ScreenTutorial/touch_box") != null, 300), StartSession.Tree());
+            Assert.True(EventManager.Instance.IsExistActiveEventScript("Tutorial_8001"));
+        }
+
         [Fact]
         public void ANewAccountMeetsTheVillageStepAndItsScenarioOnceAndTheStepIsSaved()
         {
             _session.ToVillage();
             Assert.True(_session.FramesUntil(() => Player.Program.Find("ScreenTutorial/touch_box") != null, 300), StartSession.Tree());
-            _out.WriteLine(string.Join("\n", Saves()));
             Assert.Contains(Saves(), l => l.Contains("Tutorial_8001"));
             _session.Tap("ScreenTutorial/touch_box");
             _session.Frames(30);
             _session.CreateCharacter("Button_Archer", "Sela");
             Assert.True(_session.FramesUntil(() => Text(Scenario + "Label_SmallText") == "So you are the new adventurer, Sela.", 600),
-                StartSession.Tree() + _session.Log);
+                StartSession.Tree());
             Assert.Equal("Elder Rowan", Text(Scenario + "Label_Name"));
             _session.Frames(60);
             _session.Tap(Scenario + "Button_Next");
-            Assert.True(_session.FramesUntil(() => Text(Scenario + "Label_SmallText") == "The village is yours to explore. Come to me when you are ready.", 300),
-                StartSession.Tree());
-            _session.Frames(60);
+            // A tap while the next line still types shows the whole line and does not pass it.
+            _session.Frames(30);
+            Assert.NotEqual(Line2, Text(Scenario + "Label_SmallText"));
+            _session.Tap(Scenario + "Button_Next");
+            Assert.Equal(Line2, Text(Scenario + "Label_SmallText"));
+            _session.Frames(30);
+            Assert.True(ScenarioUIMgr.Instance.IsActiveScenario());
             _session.Tap(Scenario + "Button_Next");
             Assert.True(_session.FramesUntil(() => !ScenarioUIMgr.Instance.IsActiveScenario(), 300), "the scene ends");
             // The step is over: the server's record no longer lists it.

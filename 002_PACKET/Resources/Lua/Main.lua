@@ -45,7 +45,7 @@ TUTORIAL_DIALOG_DELAY = 0.5
 
 -- As the village HUD shows: the HUD is named for the tutorial steps (UI_OPEN with HUD_VILLAGE each time it opens), and
 -- an account the server has no tutorial record for (a new one) meets the village's first step (event script
--- Tutorial_8001: a speech line and the touch box; once the account has a leader, the village's first scenario scene).
+-- Tutorial_8001: the touch box; once the account has a leader, the village's first scenario scene).
 function OnInitializeUI(name)
 	if name == "HUD_VILLAGE" then
 		LuaScriptInterface.RegisterNewSceneUIObject("HUD_VILLAGE", HUD_VILLAGE, "")
