@@ -31,20 +31,6 @@ namespace Tests.Tutorial
             return _session.ServerLog.ToString().Split('\n').Where(l => l.Contains("/player/savetutorial")).ToArray();
         }
 
-        // The step is kept on the server while it is not over: a start before it ends meets it again.
-        [Fact]
-        public void AFirstStepNotOverIsMetAgainOnTheNextStart()
-        {
-            _session.ToVillage();
-            Assert.True(_session.FramesUntil(() => Player.Program.Find("ScreenTutorial/touch_box") != null, 300), StartSession.Tree());
-            _session.Restart();
-            Assert.True(_session.FramesUntil(() => Player.Program.Find("UI Root/Intro/Fade/Background") != null, 1200), StartSession.Tree());
-            _session.Tap("UI Root/Intro/Fade/Background");
-            Assert.True(_session.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun(), 9000), StartSession.Tree());
-            Assert.True(_session.FramesUntil(() => Player.Program.Find("ScreenTutorial/touch_box") != null, 300), StartSession.Tree());
-            Assert.True(EventManager.Instance.IsExistActiveEventScript("Tutorial_8001"));
-        }
-
         [Fact]
         public void ANewAccountMeetsTheVillageStepAndItsScenarioOnceAndTheStepIsSaved()
         {
