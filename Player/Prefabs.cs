@@ -26,6 +26,9 @@ namespace Player
     //     plain bone, carrying no script (asked for its ActorController, it has none)
     //   the PVP arena's zone info (ZoneInfo/Info_PVP): the ally team's three spawn areas (1000001-1000003) and the
     //     enemy team's (2000001-2000003) facing them, NONE triggers
+    //   ScreenTutorial (UI/TutorialUI/ScreenTutorial, made by GameManager.LoadTutorialUI): its root scripts UITutorial
+    //     (indicators, touch box, skip button) and UITutorialDialog (the speech line); its parts start hidden until a
+    //     tutorial step shows them
     public static class Prefabs
     {
         // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
@@ -54,6 +57,7 @@ namespace Player
             { "FX_UI_Request_on", prefab => prefab.AddComponent<TweenPosition>() },
             { "Info_Training", TrainingAreas },
             { "Info_PVP", PvpAreas },
+            { "ScreenTutorial", TutorialScreen },
         };
 
         public static void Install()
@@ -123,6 +127,16 @@ namespace Player
             {
                 AddArea(prefab, "Ally" + i, 1000001 + i, TriggerType.NONE, new Vector3((i - 1) * 1.5f, 0f, -3f));
                 AddArea(prefab, "Enemy" + i, 2000001 + i, TriggerType.NONE, new Vector3((i - 1) * 1.5f, 0f, 3f));
+            }
+        }
+
+        private static void TutorialScreen(GameObject prefab)
+        {
+            prefab.AddComponent<UITutorial>();
+            prefab.AddComponent<UITutorialDialog>();
+            foreach (string part in new[] { "box_indicator", "dim_box", "dim_screen", "touch_box", "skip_panel/skip" })
+            {
+                prefab.transform.Find(part).gameObject.SetActive(false);
             }
         }
 
