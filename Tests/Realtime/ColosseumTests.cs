@@ -108,7 +108,9 @@ namespace Tests.Realtime
             var end = carl.Call("/pvp/end", "TargetID", target, "PVPKey", key, "BattleResult", "WIN", "PlayTime", "30");
             Assert.Equal(1060, (int)end["Score"]);
             Assert.Equal("renew cool time", (string)carl.Call("/pvp/target/renew", "UseCash", "False")["err"]);
-            Assert.Equal(2990, (int)carl.Call("/pvp/target/renew", "UseCash", "True")["Free_Cash"]); // a new account's 3000 less 10
+            Assert.Equal("not enough cash", (string)carl.Call("/pvp/target/renew", "UseCash", "True")["err"]);
+            carl.Call("/test/reward", "Type", "Cash", "Amount", "100"); // the QA popup's diamonds
+            Assert.Equal(90, (int)carl.Call("/pvp/target/renew", "UseCash", "True")["Free_Cash"]);
         }
     }
 }
