@@ -18,6 +18,13 @@ namespace Player
     //   RequestJobList (UI/M4_UI/ScrollViewItem): a request job's row carries its script, UIRequestJobItem (the window
     //     fills rows made under the hidden accepted list too, where a script grown later would not wake)
     //   FX_UI_Request_on (the request job window's accept effect): its TweenPosition, which the window moves to the tab
+    //   WindowFriend: its check box group (Window/CategoryBox) holds the four tabs' check boxes (BtnFriendList,
+    //     BtnFriendRequest, BtnFriendSearch, BtnBlackList: the order ChangeCategory reads), the first checked as it is
+    //     enabled; the search box's code input (ScrollFriendSearch/SearchBox/InputBox) shows in its Label
+    //   WindowGuildLobby: its check box group (Window/CategoryBox) holds the search, application and create tabs' check
+    //     boxes (BtnGuildSearch, BtnGuildApplication, BtnGuildMake), the first checked as it is enabled
+    //   WindowOption: the inquiry form (Inquiry, InquiryView) and its review (InquiryCheck, InquiryCheckView) know each
+    //     other, the review the options' main panel (Window) it returns to; both and the form's type list start hidden
     public static class Prefabs
     {
         // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
@@ -38,6 +45,9 @@ namespace Player
             { "WindowRequestJob", prefab => CheckBoxes(prefab, "Window/Category", "Tab01", "Tab02") },
             { "RequestJobList", prefab => prefab.AddComponent<UIRequestJobItem>() },
             { "FX_UI_Request_on", prefab => prefab.AddComponent<TweenPosition>() },
+            { "WindowFriend", FriendControls },
+            { "WindowGuildLobby", prefab => CheckBoxes(prefab, "Window/CategoryBox", "BtnGuildSearch", "BtnGuildApplication", "BtnGuildMake") },
+            { "WindowOption", InquiryViews },
         };
 
         public static void Install()
@@ -108,6 +118,32 @@ namespace Player
                 UIButton b = prefab.transform.Find("Window/ShopItemBox/Scroll View/Grid/" + button[0]).GetComponent<UIButton>();
                 b.onClick.Add(new EventDelegate(menu, button[1]));
             }
+        }
+   
+        private static void FriendControls(GameObject prefab)
+        {
+            CheckBoxes(prefab, "Window/CategoryBox", "BtnFriendList", "BtnFriendRequest", "BtnFriendSearch", "BtnBlackList");
+            Transform box = prefab.transform.Find("Window/ScrollBox/ScrollFriendSearch/SearchBox/InputBox");
+            box.gameObject.AddComponent<UIInput>().label = box.Find("Label").GetComponent<UILabel>();
+        }
+
+        private static void InquiryViews(GameObject prefab)
+        {
+            InquiryCheckView check = prefab.transform.Find("InquiryCheck").GetComponent<InquiryCheckView>();
+            InquiryView form = prefab.transform.Find("Inquiry").GetComponent<InquiryView>();
+            if (form.inquirtCheckView != check)
+            {
+                form.inquirtCheckView.gameObject.SetActive(false);
+                form.inquirtCheckView = check;
+            }
+            GameObject optionMain = prefab.transform.Find("Window").gameObject;
+            if (check.inquirtView != form) check.inquirtView.gameObject.SetActive(false);
+            if (check.optionMain != optionMain) check.optionMain.SetActive(false);
+            check.inquirtView = form;
+            check.optionMain = optionMain;
+            form.inquiryTypeListObj.SetActive(false);
+            form.gameObject.SetActive(false);
+            check.gameObject.SetActive(false);
         }
     }
 }

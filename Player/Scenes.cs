@@ -58,6 +58,7 @@ namespace Player
             new[] { "MainMenuButtonGroup", "Menu/ButtonCharCter", "OnCharacterMenu" },
             new[] { "MainMenuButtonGroup", "Menu/ButtonItem", "OnItemMenu" },
             new[] { "MainMenuButtonGroup", "Menu/ButtonFriend", "OnFriendMenu" },
+            new[] { "MainMenuButtonGroup", "Menu/ButtonGuild", "OnGuildMenu" },
             new[] { "MainMenuButtonGroup", "Menu/ButtonShop", "OnShopMenu" },
             new[] { "MainMenuButtonGroup", "Menu/ButtonGacha", "OnGachaMenu" },
             new[] { "MainMenuButtonGroup", "Menu/ButtonSkill", "OnSkillMenu" },
@@ -85,6 +86,30 @@ namespace Player
             new[] { "UIRequestJobItem", "BtnAccept", "OnAccept" },
             new[] { "UIRequestJobItem", "BtnCancel", "OnCancel" },
             new[] { "UIRequestJobItem", "BtnComplete", "OnClear" },
+            // the friend window: the category tabs, the search button
+            new[] { "WindowFriend", "Window/CategoryBox/BtnFriendList", "ChangeCategory" },
+            new[] { "WindowFriend", "Window/CategoryBox/BtnFriendRequest", "ChangeCategory" },
+            new[] { "WindowFriend", "Window/CategoryBox/BtnFriendSearch", "ChangeCategory" },
+            new[] { "WindowFriend", "Window/CategoryBox/BtnBlackList", "ChangeCategory" },
+            new[] { "WindowFriend", "Window/ScrollBox/ScrollFriendSearch/SearchBox/BtnSearch", "OnClickSearch" },
+            // the guild lobby: the category tabs, the create button, the creation popup's OK and cancel
+            new[] { "WindowGuildLobby", "Window/CategoryBox/BtnGuildSearch", "ChangeCategory" },
+            new[] { "WindowGuildLobby", "Window/CategoryBox/BtnGuildApplication", "ChangeCategory" },
+            new[] { "WindowGuildLobby", "Window/CategoryBox/BtnGuildMake", "ChangeCategory" },
+            new[] { "WindowGuildLobby", "Window/CategoryItem/ScrollGuildMake/BtnMake", "OnClickCreateGuild" },
+            new[] { "WindowGuildLobby", "PopGuildMakeInfo/Window/BtnOk", "DoCreateGuild" },
+            new[] { "WindowGuildLobby", "PopGuildMakeInfo/Window/BtnCancel", "OnClickClosePopup" },
+            // the options window's inquiry button; the inquiry form's reply check, type list and OK; its review's OK, cancel
+            new[] { "WindowOptionMenu", "Window/BtnInquiry", "OnClickInquiry" },
+            new[] { "InquiryView", "needReplyButton", "OnClickNeedReply" },
+            new[] { "InquiryView", "inquiryTypeButton", "OnClickInquiryTypeButton" },
+            new[] { "InquiryView", "inquiryTypeListObj/Type1", "OnClickInquiryTypeSelect1" },
+            new[] { "InquiryView", "inquiryTypeListObj/Type2", "OnClickInquiryTypeSelect2" },
+            new[] { "InquiryView", "inquiryTypeListObj/Type3", "OnClickInquiryTypeSelect3" },
+            new[] { "InquiryView", "inquiryTypeListObj/Type4", "OnClickInquiryTypeSelect4" },
+            new[] { "InquiryView", "BtnOk", "OnClickOK" },
+            new[] { "InquiryCheckView", "BtnOk", "OnClickOK" },
+            new[] { "InquiryCheckView", "BtnCancel", "OnClickCancel" },
         };
 
         // Wires the buttons of the Buttons list whose root script is on an active object.

@@ -182,13 +182,11 @@ public class MainMenuButtonGroup : BaseSubWindow
         if (_buttonFriendObj == null)
         {
             _buttonFriendObj = transform.Find("Menu/ButtonFriend").gameObject;
-            WireMenuButton(_buttonFriendObj, "OnFriendMenu");
         }
 
         if (_buttonGuildObj == null)
         {
             _buttonGuildObj = transform.Find("Menu/ButtonGuild").gameObject;
-            WireMenuButton(_buttonGuildObj, "OnGuildMenu");
         }
 
         if (_buttonMenuNaviIcon == null)
@@ -417,22 +415,6 @@ public class MainMenuButtonGroup : BaseSubWindow
         }
 
         SetBlindObjActive( _isMenuObjOpen );
-    }
-
-    /// <summary>
-    /// The prefab wires each menu button to its handler; a button wired to none gets it here (as ButtonMenu).
-    /// </summary>
-    void WireMenuButton(GameObject button, string method)
-    {
-        UIButton uiButton = button.GetComponent<UIButton>();
-        if (uiButton.onClick == null)
-        {
-            uiButton.onClick = new List<EventDelegate>();
-        }
-        if (uiButton.onClick.Count == 0)
-        {
-            uiButton.onClick.Add(new EventDelegate(this, method));
-        }
     }
 
     public void OnBtnMenuOnOff()

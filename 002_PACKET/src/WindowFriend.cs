@@ -307,34 +307,9 @@ public class WindowFriend : BaseMainWindow
 
 		_requestNevigatorParent = transform.Find("Window/CategoryBox/BtnFriendRequest").gameObject;
 		_categoryCheckBoxGroup = transform.Find("Window/CategoryBox").GetComponent<UI_CheckBoxGroup>();
-		if (_categoryCheckBoxGroup.checkBoxGroupList.Count == 0)
-		{
-			WirePrefabControls();
-		}
 		// The empty-message objects are collected once here, keyed by the parent names that
 		// SetListView later passes in.
 		_emptyMessageObjectDic = StaticFunction.GetEmptyMessageObjectForListView(this.gameObject);
-	}
-
-	/// <summary>
-	/// The controls the prefab wires to this window, for a window built without them: the category tabs
-	/// (friends, requests, search, block list) that call ChangeCategory, the code input and its search button.
-	/// </summary>
-	void WirePrefabControls()
-	{
-		string[] tabs = { "BtnFriendList", "BtnFriendRequest", "BtnFriendSearch", "BtnBlackList" };
-		for (int i = 0; i < tabs.Length; ++i)
-		{
-			GameObject tab = _categoryCheckBoxGroup.transform.Find(tabs[i]).gameObject;
-			UI_CheckBox checkBox = tab.AddComponent<UI_CheckBox>();
-			checkBox.parent = _categoryCheckBoxGroup;
-			checkBox.StartingState = i == 0;
-			_categoryCheckBoxGroup.AddItem(checkBox);
-			EventDelegate.Set(tab.AddComponent<UIButton>().onClick, ChangeCategory);
-		}
-		UIInput input = _searchBoxGameObject.transform.Find("SearchBox/InputBox").gameObject.AddComponent<UIInput>();
-		input.label = _searchIdLabel;
-		EventDelegate.Set(_searchBoxGameObject.transform.Find("SearchBox/BtnSearch").gameObject.AddComponent<UIButton>().onClick, OnClickSearch);
 	}
 
 	void OnDisable()

@@ -155,10 +155,6 @@ public class WindowGuildLobby : BaseMainWindow
 		// Popup Create
 		popupGuildCreateObj = transform.Find("PopGuildMakeInfo").gameObject;
 		popupGuildCreateObj.SetActive(false);
-		if (guildContentsGroup.checkBoxGroupList.Count == 0)
-		{
-			WirePrefabControls();
-		}
 		popupGuildName = transform.Find("PopGuildMakeInfo/Window/InfoBox/Info/GuildName").GetComponent<UILabel>();
 		popupGuildPolicy = transform.Find("PopGuildMakeInfo/Window/InfoBox/Info/GuildPolicy").GetComponent<UILabel>();
 		popupGuildActivityHour = transform.Find("PopGuildMakeInfo/Window/InfoBox/Info/GuildActivityHour").GetComponent<UILabel>();
@@ -208,27 +204,6 @@ public class WindowGuildLobby : BaseMainWindow
 					iter.Current.Value.SetActive( false );
 			}
 		}
-	}
-
-	/// <summary>
-	/// The controls the prefab wires to this window, for a window built without them: the category tabs (search,
-	/// requests, create) that call ChangeCategory, the create button and the confirmation popup's buttons.
-	/// </summary>
-	void WirePrefabControls()
-	{
-		string[] tabs = { "BtnGuildSearch", "BtnGuildApplication", "BtnGuildMake" };
-		for (int i = 0; i < tabs.Length; ++i)
-		{
-			GameObject tab = guildContentsGroup.transform.Find(tabs[i]).gameObject;
-			UI_CheckBox checkBox = tab.AddComponent<UI_CheckBox>();
-			checkBox.parent = guildContentsGroup;
-			checkBox.StartingState = i == 0;
-			guildContentsGroup.AddItem(checkBox);
-			EventDelegate.Set(tab.AddComponent<UIButton>().onClick, ChangeCategory);
-		}
-		EventDelegate.Set(createGuildPanel.transform.Find("BtnMake").gameObject.AddComponent<UIButton>().onClick, OnClickCreateGuild);
-		EventDelegate.Set(popupGuildCreateObj.transform.Find("Window/BtnOk").gameObject.AddComponent<UIButton>().onClick, DoCreateGuild);
-		EventDelegate.Set(popupGuildCreateObj.transform.Find("Window/BtnCancel").gameObject.AddComponent<UIButton>().onClick, OnClickClosePopup);
 	}
 
 	void UpdateGuildEmblemList()

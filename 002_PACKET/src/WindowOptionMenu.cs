@@ -31,56 +31,15 @@ public class WindowOptionMenu : BaseSubWindow
 
         UIButton close = transform.Find("Window/BtnClose").GetComponent<UIButton>();
         EventDelegate.Set(close.onClick, OnClickBackButton);
-
-        WireInquiry();
     }
 
     /// <summary>
-    /// The support inquiry: the form (InquiryView) opens from the options (Window/BtnInquiry) over
-    /// them, and its review (InquiryCheckView) sends it; each button calls its view's handler.
+    /// The support inquiry (Window/BtnInquiry): the form (InquiryView) is shown in place of the options.
     /// </summary>
-    private void WireInquiry()
+    public void OnClickInquiry()
     {
-        GameObject optionMain = transform.Find("Window").gameObject;
-        InquiryView form = transform.Find("Inquiry").GetComponent<InquiryView>();
-        InquiryCheckView check = transform.Find("InquiryCheck").GetComponent<InquiryCheckView>();
-        if (form.inquirtCheckView != check)
-        {
-            form.inquirtCheckView.gameObject.SetActive(false);
-            form.inquirtCheckView = check;
-        }
-        check.inquirtView = form;
-        check.optionMain = optionMain;
-        form.inquiryTypeListObj.SetActive(false);
-        optionMain.SetActive(true);
-        form.gameObject.SetActive(false);
-        check.gameObject.SetActive(false);
-
-        SetButton(optionMain.transform, "BtnInquiry", () =>
-        {
-            optionMain.SetActive(false);
-            form.gameObject.SetActive(true);
-        });
-        SetButton(form.needReplyButton.transform, string.Empty, form.OnClickNeedReply);
-        SetButton(form.inquiryTypeButton.transform, string.Empty, form.OnClickInquiryTypeButton);
-        SetButton(form.inquiryTypeListObj.transform, "Type1", form.OnClickInquiryTypeSelect1);
-        SetButton(form.inquiryTypeListObj.transform, "Type2", form.OnClickInquiryTypeSelect2);
-        SetButton(form.inquiryTypeListObj.transform, "Type3", form.OnClickInquiryTypeSelect3);
-        SetButton(form.inquiryTypeListObj.transform, "Type4", form.OnClickInquiryTypeSelect4);
-        SetButton(form.transform, "BtnOk", form.OnClickOK);
-        SetButton(check.transform, "BtnOk", check.OnClickOK);
-        SetButton(check.transform, "BtnCancel", check.OnClickCancel);
-    }
-
-    private static void SetButton(Transform parent, string path, EventDelegate.Callback onClick)
-    {
-        Transform target = string.IsNullOrEmpty(path) ? parent : parent.Find(path);
-        UIButton button = target.GetComponent<UIButton>();
-        if (button == null)
-        {
-            button = target.gameObject.AddComponent<UIButton>();
-        }
-        EventDelegate.Set(button.onClick, onClick);
+        transform.Find("Window").gameObject.SetActive(false);
+        transform.Find("Inquiry").gameObject.SetActive(true);
     }
 
     private void SetRow(string rowName, int selected, System.Action<int> save, int choices = CHOICES)
