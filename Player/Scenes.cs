@@ -99,6 +99,13 @@ namespace Player
             new[] { "WindowGuildLobby", "Window/CategoryItem/ScrollGuildMake/BtnMake", "OnClickCreateGuild" },
             new[] { "WindowGuildLobby", "PopGuildMakeInfo/Window/BtnOk", "DoCreateGuild" },
             new[] { "WindowGuildLobby", "PopGuildMakeInfo/Window/BtnCancel", "OnClickClosePopup" },
+            // the guild lobby: the creation's approval switch (on: instant join; off: the master approves each request)
+            new[] { "WindowGuildLobby", "Window/CategoryItem/ScrollGuildMake/Scroll View/List/GuildPolicyBox/ApprobationBox/Button/BtnOn", "ToggleCreateGuildApproveButton" },
+            new[] { "WindowGuildLobby", "Window/CategoryItem/ScrollGuildMake/Scroll View/List/GuildPolicyBox/ApprobationBox/Button/BtnOff", "ToggleCreateGuildApproveButton" },
+            // a guild row of the lobby's lists: join (instant or by request) and cancel the request
+            new[] { "GuildListItem", "ButtonBox/ButtonJoin", "OnClickRequestJoin" },
+            new[] { "GuildListItem", "ButtonBox/ButtonRequest", "OnClickRequestJoin" },
+            new[] { "GuildListItem", "ButtonBox/ButtonCancel", "OnClickCancelJoin" },
             // the options window's inquiry button; the inquiry form's reply check, type list and OK; its review's OK, cancel
             new[] { "WindowOptionMenu", "Window/BtnInquiry", "OnClickInquiry" },
             new[] { "InquiryView", "needReplyButton", "OnClickNeedReply" },

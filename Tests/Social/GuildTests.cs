@@ -71,5 +71,54 @@ namespace Tests.Social
             Assert.Equal("0", Player.Program.Find("Screen2D/VillageHud/VillageHud/TopUi/MoneyBox/GoldBox/LabelGoldCount").GetComponent<UILabel>().text);
             Assert.Empty(EngineLoop.Exceptions);
         }
+
+        // The game starts again on the same save (the server keeps the account) and comes back to the village.
+        private void SecondStart()
+        {
+            _session.Restart();
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("UI Root/Intro/Fade/Background") != null, 1200), StartSession.Tree());
+            _session.Tap("UI Root/Intro/Fade/Background");
+            Assert.True(_session.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun(), 9000), StartSession.Tree());
+            _session.Frames(60);
+        }
+
+        [Fact]
+        public void AJoinRequestWaitsForTheMasterWhoAcceptsIt()
+        {
+            const string Row = "Screen2D/WindowList/WindowGuildLobby/Window/CategoryItem/ScrollGuildSearch/SearchList/Scroll View/Grid/GuildListItem(Clone)/";
+            _session.ToVillage();
+            var master = new OtherPlayer(_session.Server.Port, "other", "Borin");
+            string guild = (string)master.Call("/guild/create", "GuildName", "Dawnguard", "GuildTagActivity", "1", "GuildTagPolicy", "1",
+                "GuildAutoAccept", "false")["Guild"]["GUID"];
+
+            // The lobby lists the guild, which asks for approval: the row's request button, then the question's yes.
+            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            _session.Frames(30);
+            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonGuild");
+            Assert.True(_session.FramesUntil(() => Player.Program.Find(Row + "ButtonBox/ButtonRequest") != null, 600), StartSession.Tree());
+            _session.Tap(Row + "ButtonBox/ButtonRequest");
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/PopupList/PopupYesNo/button1") != null, 300));
+            _session.Frames(10);
+            _session.Tap("Screen2D/PopupList/PopupYesNo/button1");
+            Assert.True(_session.FramesUntil(() => Player.Program.Find(Row + "ButtonBox/ButtonCancel") != null, 300), StartSession.Tree());
+            Assert.Null(Player.Program.Find(Row + "ButtonBox/ButtonRequest"));
+            Assert.False(GameManager.instance.guild.isInGuild);
+
+            // The master sees the request and accepts it: the guild has two members, and the game's guild button finds it.
+            var request = master.Call("/guild/master/join/requestlist", "GuildID", guild)["RequestData"].Single();
+            Assert.Equal(GameManager.instance.playerData.guid.ToString(), (string)request["PlayerID"]);
+            Assert.Equal("already in guild", (string)master.Call("/guild/join/request", "GuildID", guild)["err"]);
+            master.Call("/guild/master/join/accept", "GuildID", guild, "PlayerID", (string)request["PlayerID"]);
+            Assert.Equal(2, master.Call("/guild/member/list", "GuildID", guild)["GuildMemberData"].Count());
+            SecondStart();
+            Assert.True(GameManager.instance.guild.isInGuild);
+            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            _session.Frames(30);
+            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonGuild");
+            Assert.True(_session.FramesUntil(() => GameManager.instance.guild.isInGuild, 300));
+            Assert.Equal("Dawnguard", GameManager.instance.guild.guildInfo.guildName);
+            Assert.Equal(2, GameManager.instance.guild.guildInfo.guildMembers);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
     }
 }

@@ -5,6 +5,9 @@
 // Guilds: a player without a guild creates one for GeneralSetting's guild_create_gold, under a name no other guild
 // has (compared without case); the creator is its master and only member. A search by name lists the guilds whose
 // name holds the text; a search by tags those with the asked activity and policy (a tag left unset, 0, matches any).
+// Joining: a guild with AutoAccept (the game's instant join) takes a player without a guild at once; any other keeps the
+// request until its master accepts (the player becomes a member, its other requests dropped) or rejects it. A guild
+// holds as many members as GuildExpTable's member count for its level.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -33,6 +36,8 @@ internal sealed partial class Api
         public string MasterId;
         public readonly List<string> Members = new List<string>();
         public int DonatePoint;
+        public readonly List<string> Requests = new List<string>();
+        public readonly Dictionary<string, int> MemberPoints = new Dictionary<string, int>();
     }
 
     private readonly List<Guild> _guilds = new List<Guild>();
@@ -58,6 +63,14 @@ internal sealed partial class Api
         OnPlayer("/guild/getmyguild", MyGuild);
         OnPlayer("/guild/create", CreateGuild);
         OnPlayer("/guild/list", GuildList);
+        OnPlayer("/guild/join/request", GuildJoinRequest);
+        OnPlayer("/guild/join/requestlist", GuildJoinRequestList);
+        OnPlayer("/guild/join/cancel", GuildJoinCancel);
+        OnPlayer("/guild/master/join/requestlist", GuildMasterRequestList);
+        OnPlayer("/guild/master/join/accept", ctx => GuildMasterAnswer(ctx, true));
+        OnPlayer("/guild/master/join/reject", ctx => GuildMasterAnswer(ctx, false));
+        OnPlayer("/guild/member/list", GuildMemberList);
+        OnPlayer("/guild/member", GuildMember);
     }
 
     private Social SocialOf(PlayerState p)
@@ -520,6 +533,202 @@ internal sealed partial class Api
         o["GuildTagPolicy"] = policy;
         o["GuildAutoAccept"] = string.Equals(ctx.Form("GuildAutoAccept"), "true", StringComparison.OrdinalIgnoreCase);
         o["GuildData"] = a;
+        return o;
+    }
+
+    private Guild GuildById(string id)
+    {
+        return _guilds.Find(g => g.Guid == id);
+    }
+
+    private PlayerState PlayerByGuid(string guid)
+    {
+        foreach (PlayerState q in _players.Values)
+        {
+            if (q.Guid == guid) return q;
+        }
+        return null;
+    }
+
+    // JSonGuildMemberData of a member (its level: the main character's, else the account's).
+    private static JObject MemberJson(Guild g, PlayerState q)
+    {
+        PlayerState.Character c = MainCharacter(q);
+        int points;
+        g.MemberPoints.TryGetValue(q.UserId, out points);
+        JObject o = new JObject();
+        o["GUID"] = q.Guid;
+        o["PlayerID"] = q.Guid;
+        o["UserID"] = q.UserId;
+        o["NickName"] = q.AccountName;
+        o["Level"] = c != null ? c.Level : q.AccountLevel;
+        o["MainCharacterType"] = c != null ? c.Class.ToString() : string.Empty;
+        o["DonatePoint"] = points;
+        o["Role"] = g.MasterId == q.UserId ? "master" : "member";
+        o["LastBoxDate"] = string.Empty;
+        o["LatestActiveTime"] = Time(DateTime.Now);
+        return o;
+    }
+
+    private JObject GuildJoinRequest(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        Guild g = GuildById(ctx.Form("GuildID"));
+        if (g == null)
+        {
+            return Error("no guild");
+        }
+        if (GuildOf(p) != null)
+        {
+            return Error("already in guild");
+        }
+        JObject o = Ok();
+        o["GuildID"] = g.Guid;
+        o["ban_time"] = Time(DateTime.Now);
+        if (g.AutoAccept)
+        {
+            if (g.Members.Count >= _tables.GuildMaxMembers(1))
+            {
+                return Error("guild is full");
+            }
+            Join(g, p);
+            o["Status"] = "accepted";
+        }
+        else
+        {
+            if (!g.Requests.Contains(p.UserId)) g.Requests.Add(p.UserId);
+            o["Status"] = "requested";
+        }
+        return o;
+    }
+
+    private void Join(Guild g, PlayerState p)
+    {
+        foreach (Guild other in _guilds) other.Requests.Remove(p.UserId);
+        g.Members.Add(p.UserId);
+    }
+
+    private JObject GuildJoinRequestList(Ctx ctx)
+    {
+        JArray a = new JArray();
+        foreach (Guild g in _guilds)
+        {
+            if (g.Requests.Contains(ctx.Player.UserId)) a.Add(GuildJson(g));
+        }
+        JObject o = Ok();
+        o["GuildData"] = a;
+        return o;
+    }
+
+    private JObject GuildJoinCancel(Ctx ctx)
+    {
+        Guild g = GuildById(ctx.Form("GuildID"));
+        if (g == null || !g.Requests.Remove(ctx.Player.UserId))
+        {
+            return Error("no join request");
+        }
+        JObject o = Ok();
+        o["GuildID"] = g.Guid;
+        return o;
+    }
+
+    // The guild of which the player is master, named by the call's GuildID; null otherwise.
+    private Guild MastersGuild(Ctx ctx)
+    {
+        Guild g = GuildById(ctx.Form("GuildID"));
+        return g != null && g.MasterId == ctx.Player.UserId ? g : null;
+    }
+
+    private JObject GuildMasterRequestList(Ctx ctx)
+    {
+        Guild g = MastersGuild(ctx);
+        if (g == null)
+        {
+            return Error("not guild master");
+        }
+        JArray a = new JArray();
+        foreach (string id in g.Requests)
+        {
+            PlayerState q;
+            if (!_players.TryGetValue(id, out q)) continue;
+            JObject r = MemberJson(g, q);
+            r.Remove("UserID");
+            r.Remove("DonatePoint");
+            r.Remove("Role");
+            r.Remove("LastBoxDate");
+            r.Remove("LatestActiveTime");
+            a.Add(r);
+        }
+        JObject o = Ok();
+        o["GuildID"] = g.Guid;
+        o["RequestData"] = a;
+        return o;
+    }
+
+    private JObject GuildMasterAnswer(Ctx ctx, bool accept)
+    {
+        Guild g = MastersGuild(ctx);
+        if (g == null)
+        {
+            return Error("not guild master");
+        }
+        PlayerState q = PlayerByGuid(ctx.Form("PlayerID"));
+        if (q == null || !g.Requests.Contains(q.UserId))
+        {
+            return Error("no join request");
+        }
+        JObject o = Ok();
+        o["GuildID"] = g.Guid;
+        o["PlayerID"] = long.Parse(q.Guid);
+        if (!accept)
+        {
+            g.Requests.Remove(q.UserId);
+            return o;
+        }
+        if (GuildOf(q) != null)
+        {
+            g.Requests.Remove(q.UserId);
+            return Error("already in guild");
+        }
+        if (g.Members.Count >= _tables.GuildMaxMembers(1))
+        {
+            return Error("guild is full");
+        }
+        Join(g, q);
+        o["GuildMember"] = MemberJson(g, q);
+        return o;
+    }
+
+    private JObject GuildMemberList(Ctx ctx)
+    {
+        Guild g = GuildById(ctx.Form("GuildID"));
+        if (g == null)
+        {
+            return Error("no guild");
+        }
+        JArray a = new JArray();
+        foreach (string id in g.Members)
+        {
+            PlayerState q;
+            if (_players.TryGetValue(id, out q)) a.Add(MemberJson(g, q));
+        }
+        JObject o = Ok();
+        o["GuildID"] = g.Guid;
+        o["GuildMemberData"] = a;
+        return o;
+    }
+
+    private JObject GuildMember(Ctx ctx)
+    {
+        Guild g = GuildById(ctx.Form("GuildID"));
+        PlayerState q = PlayerByGuid(ctx.Form("PlayerID"));
+        if (g == null || q == null || !g.Members.Contains(q.UserId))
+        {
+            return Error("no guild member");
+        }
+        JObject o = Ok();
+        o["GuildID"] = g.Guid;
+        o["GuildMemberData"] = MemberJson(g, q);
         return o;
     }
 }

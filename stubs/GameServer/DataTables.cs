@@ -58,6 +58,13 @@ internal sealed class DataTables
     public readonly Dictionary<int, int> MaxFriends = new Dictionary<int, int>();
     // social: what a guild costs to create (GeneralSetting guild_create_gold).
     public readonly int GuildCreateGold;
+    // social: a guild's member limit per guild level (GuildExpTable: level, name, exp, members).
+    private readonly Dictionary<int, int> _guildMaxMembers = new Dictionary<int, int>();
+    public int GuildMaxMembers(int level)
+    {
+        int max;
+        return _guildMaxMembers.TryGetValue(level, out max) ? max : 0;
+    }
 
     private readonly Dictionary<string, string[]> _manifest = new Dictionary<string, string[]>();
     private readonly string _folder;
@@ -115,6 +122,16 @@ internal sealed class DataTables
             if (row.Length > 2 && row[0] == "guild_create_gold") // social
             {
                 int.TryParse(row[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out GuildCreateGold);
+            }
+        }
+
+        // social: GuildExpTable rows
+        foreach (string[] row in ReadRows("GuildExpTable"))
+        {
+            int level, members;
+            if (row.Length > 3 && int.TryParse(row[0], out level) && int.TryParse(row[3], out members))
+            {
+                _guildMaxMembers[level] = members;
             }
         }
 
