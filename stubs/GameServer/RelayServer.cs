@@ -158,6 +158,7 @@ internal sealed partial class RelayServer : LoopbackListener
             }
             LeaveLocked(conn, false);
             LeaveLocked(conn, true);
+            LeaveGuildRoomLocked(conn);
             LeaveNestLocked(conn);
         }
         conn.tcp.Close();
@@ -321,6 +322,7 @@ internal sealed partial class RelayServer : LoopbackListener
                 }
 
                 default:
+                    if (HandleGuildRoom(conn, id, index)) break;
                     HandleNest(conn, id, index, req, payload);
                     break;
             }
