@@ -120,5 +120,31 @@ namespace Tests.Social
             Assert.Equal(2, GameManager.instance.guild.guildInfo.guildMembers);
             Assert.Empty(EngineLoop.Exceptions);
         }
+
+        [Fact]
+        public void DonationsTakeTheItemAndOnlyTheMasterChangesOrDismissesTheGuild()
+        {
+            var master = new OtherPlayer(_session.Server.Port, "master", "Borin");
+            var member = new OtherPlayer(_session.Server.Port, "member", "Cara");
+            string guild = (string)master.Call("/guild/create", "GuildName", "Dawnguard", "GuildAutoAccept", "true")["Guild"]["GUID"];
+            Assert.Equal("accepted", (string)member.Call("/guild/join/request", "GuildID", guild)["Status"]);
+
+            // Iron ore (GeneralSetting's guild_donate_item, 10 held) at 10 points each; more than held is refused.
+            var donated = member.Call("/guild/donate", "GuildID", guild, "Count", "4");
+            Assert.Equal(6, (int)donated["DonateItem"]["ItemCount"]);
+            Assert.Equal(40, (int)donated["GuildMember"]["DonatePoint"]);
+            Assert.Equal(40, (int)donated["Guild"]["DonatePoint"]);
+            Assert.Equal("not enough item", (string)member.Call("/guild/donate", "GuildID", guild, "Count", "7")["err"]);
+
+            Assert.Equal("not guild master", (string)member.Call("/guild/master/update/setting", "GuildID", guild, "GuildComment", "x")["err"]);
+            var changed = master.Call("/guild/master/update/setting", "GuildID", guild, "GuildComment", "Weekend raids",
+                "GuildTagActivity", "6", "GuildTagPolicy", "5", "GuildAutoAccept", "false");
+            Assert.Equal("Weekend raids", (string)changed["Guild"]["Comment"]);
+            Assert.False((bool)changed["Guild"]["AutoAccept"]);
+
+            Assert.Equal("not guild master", (string)member.Call("/guild/master/destroy", "GuildID", guild)["err"]);
+            Assert.True((bool)master.Call("/guild/master/destroy", "GuildID", guild)["success"]);
+            Assert.False((bool)member.Call("/guild/getmyguild")["IsInGuild"]);
+        }
     }
 }

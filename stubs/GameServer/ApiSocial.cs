@@ -8,6 +8,9 @@
 // Joining: a guild with AutoAccept (the game's instant join) takes a player without a guild at once; any other keeps the
 // request until its master accepts (the player becomes a member, its other requests dropped) or rejects it. A guild
 // holds as many members as GuildExpTable's member count for its level.
+// A member donates GeneralSetting's guild_donate_item, each worth guild_donate_point to the member and to the guild,
+// whose exp is its donated points: it reaches the next level at GuildExpTable's exp for its level. The master changes
+// the comment, tags and approval, and dismisses the guild (every member is then without one).
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -38,6 +41,7 @@ internal sealed partial class Api
         public int DonatePoint;
         public readonly List<string> Requests = new List<string>();
         public readonly Dictionary<string, int> MemberPoints = new Dictionary<string, int>();
+        public readonly Dictionary<string, int> Donations = new Dictionary<string, int>();
     }
 
     private readonly List<Guild> _guilds = new List<Guild>();
@@ -71,6 +75,9 @@ internal sealed partial class Api
         OnPlayer("/guild/master/join/reject", ctx => GuildMasterAnswer(ctx, false));
         OnPlayer("/guild/member/list", GuildMemberList);
         OnPlayer("/guild/member", GuildMember);
+        OnPlayer("/guild/donate", GuildDonate);
+        OnPlayer("/guild/master/update/setting", GuildSetting);
+        OnPlayer("/guild/master/destroy", GuildDestroy);
     }
 
     private Social SocialOf(PlayerState p)
@@ -429,8 +436,14 @@ internal sealed partial class Api
     }
 
     // JsonGuildData.
-    private static JObject GuildJson(Guild g)
+    private JObject GuildJson(Guild g)
     {
+        int level = 1, need;
+        while (_tables.GuildLevelExp.TryGetValue(level, out need) && need > 0 && g.DonatePoint >= need
+            && _tables.GuildLevelExp.ContainsKey(level + 1))
+        {
+            ++level;
+        }
         JObject o = new JObject();
         o["GUID"] = g.Guid;
         o["CreaterID"] = g.MasterId;
@@ -440,9 +453,9 @@ internal sealed partial class Api
         o["Policy"] = g.Policy;
         o["Activity"] = g.Activity;
         o["Emblem"] = g.Emblem;
-        o["Level"] = 1;
-        o["Exp"] = 0;
-        o["MaxExp"] = 0;
+        o["Level"] = level;
+        o["Exp"] = g.DonatePoint;
+        o["MaxExp"] = _tables.GuildLevelExp.TryGetValue(level, out need) ? need : 0;
         o["DonatePoint"] = g.DonatePoint;
         o["Decoration"] = string.Empty;
         o["MemberCount"] = g.Members.Count;
@@ -729,6 +742,84 @@ internal sealed partial class Api
         JObject o = Ok();
         o["GuildID"] = g.Guid;
         o["GuildMemberData"] = MemberJson(g, q);
+        return o;
+    }
+
+    // The guild named by the call's GuildID, when the player is its member.
+    private Guild MembersGuild(Ctx ctx)
+    {
+        Guild g = GuildById(ctx.Form("GuildID"));
+        return g != null && g.Members.Contains(ctx.Player.UserId) ? g : null;
+    }
+
+    private JObject GuildDonate(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        Guild g = MembersGuild(ctx);
+        if (g == null)
+        {
+            return Error("not guild member");
+        }
+        int count = ctx.FormInt("Count");
+        PlayerState.Item item = p.Items.Find(i => i.ItemId == _tables.GuildDonateItem);
+        if (count <= 0 || item == null || item.Count < count)
+        {
+            return Error("not enough item");
+        }
+        item.Count -= count;
+        int points = count * _tables.GuildDonatePoint;
+        g.DonatePoint += points;
+        int mine, times;
+        g.MemberPoints.TryGetValue(p.UserId, out mine);
+        g.MemberPoints[p.UserId] = mine + points;
+        g.Donations.TryGetValue(p.UserId, out times);
+        g.Donations[p.UserId] = times + 1;
+
+        JObject o = Ok();
+        o["GuildID"] = g.Guid;
+        o["Count"] = count;
+        o["Guild"] = GuildJson(g);
+        o["GuildMember"] = MemberJson(g, p);
+        o["DonateCount"] = times + 1;
+        JObject donated = new JObject();
+        donated["GUID"] = item.Guid;
+        donated["ItemID"] = item.ItemId;
+        donated["ItemCount"] = item.Count;
+        o["DonateItem"] = donated;
+        return o;
+    }
+
+    private JObject GuildSetting(Ctx ctx)
+    {
+        Guild g = MastersGuild(ctx);
+        if (g == null)
+        {
+            return Error("not guild master");
+        }
+        g.Comment = ctx.Form("GuildComment");
+        g.Activity = ctx.FormInt("GuildTagActivity");
+        g.Policy = ctx.FormInt("GuildTagPolicy");
+        g.AutoAccept = string.Equals(ctx.Form("GuildAutoAccept"), "true", StringComparison.OrdinalIgnoreCase);
+        JObject o = Ok();
+        o["GuildID"] = g.Guid;
+        o["GuildComment"] = g.Comment;
+        o["GuildTagActivity"] = g.Activity;
+        o["GuildTagPolicy"] = g.Policy;
+        o["GuildAutoAccept"] = g.AutoAccept ? 1 : 0;
+        o["Guild"] = GuildJson(g);
+        return o;
+    }
+
+    private JObject GuildDestroy(Ctx ctx)
+    {
+        Guild g = MastersGuild(ctx);
+        if (g == null)
+        {
+            return Error("not guild master");
+        }
+        _guilds.Remove(g);
+        JObject o = Ok();
+        o["GuildID"] = g.Guid;
         return o;
     }
 }

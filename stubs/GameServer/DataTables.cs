@@ -58,6 +58,10 @@ internal sealed class DataTables
     public readonly Dictionary<int, int> MaxFriends = new Dictionary<int, int>();
     // social: what a guild costs to create (GeneralSetting guild_create_gold).
     public readonly int GuildCreateGold;
+    // social: the guild donation's item and the points one gives (GeneralSetting guild_donate_item, guild_donate_point).
+    public int GuildDonateItem, GuildDonatePoint;
+    // social: the exp each guild level needs for the next (GuildExpTable's third column).
+    public readonly Dictionary<int, int> GuildLevelExp = new Dictionary<int, int>();
     // social: a guild's member limit per guild level (GuildExpTable: level, name, exp, members).
     private readonly Dictionary<int, int> _guildMaxMembers = new Dictionary<int, int>();
     public int GuildMaxMembers(int level)
@@ -123,15 +127,27 @@ internal sealed class DataTables
             {
                 int.TryParse(row[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out GuildCreateGold);
             }
+            if (row.Length > 2 && row[0] == "guild_donate_item") // social
+            {
+                int.TryParse(row[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out GuildDonateItem);
+            }
+            if (row.Length > 2 && row[0] == "guild_donate_point") // social
+            {
+                int.TryParse(row[2], NumberStyles.Integer, CultureInfo.InvariantCulture, out GuildDonatePoint);
+            }
         }
 
         // social: GuildExpTable rows
         foreach (string[] row in ReadRows("GuildExpTable"))
         {
-            int level, members;
+            int level, members, exp;
             if (row.Length > 3 && int.TryParse(row[0], out level) && int.TryParse(row[3], out members))
             {
                 _guildMaxMembers[level] = members;
+            }
+            if (row.Length > 2 && int.TryParse(row[0], out level) && int.TryParse(row[2], out exp))
+            {
+                GuildLevelExp[level] = exp;
             }
         }
 
