@@ -122,7 +122,7 @@ namespace Tests.Social
         }
 
         [Fact]
-        public void DonationsTakeTheItemAndOnlyTheMasterChangesOrDismissesTheGuild()
+        public void DonationsTakeTheItemTheMasterSetsTheNoticeAndOnlyTheMasterChangesOrDismissesTheGuild()
         {
             var master = new OtherPlayer(_session.Server.Port, "master", "Borin");
             var member = new OtherPlayer(_session.Server.Port, "member", "Cara");
@@ -141,6 +141,14 @@ namespace Tests.Social
                 "GuildTagActivity", "6", "GuildTagPolicy", "5", "GuildAutoAccept", "false");
             Assert.Equal("Weekend raids", (string)changed["Guild"]["Comment"]);
             Assert.False((bool)changed["Guild"]["AutoAccept"]);
+
+            // The board: both write, the master makes the member's message the notice; a member sets none.
+            member.Call("/guild/board/write", "GuildID", guild, "MessageText", "Hello all");
+            var board = master.Call("/guild/board/write", "GuildID", guild, "MessageText", "Welcome, Cara");
+            Assert.Equal(new[] { "Welcome, Cara", "Hello all" }, board["messages"].Select(m => (string)m["Text"]));
+            Assert.Equal("not guild master", (string)member.Call("/guild/board/notice/write", "GuildID", guild, "MessageText", "Mine")["err"]);
+            string hello = (string)board["messages"][1]["MessageID"];
+            Assert.Equal("Hello all", (string)master.Call("/guild/board/notice/copy", "GuildID", guild, "MessageID", hello)["notice"][0]["Text"]);
 
             Assert.Equal("not guild master", (string)member.Call("/guild/master/destroy", "GuildID", guild)["err"]);
             Assert.True((bool)master.Call("/guild/master/destroy", "GuildID", guild)["success"]);

@@ -11,6 +11,8 @@
 // A member donates GeneralSetting's guild_donate_item, each worth guild_donate_point to the member and to the guild,
 // whose exp is its donated points: it reaches the next level at GuildExpTable's exp for its level. The master changes
 // the comment, tags and approval, and dismisses the guild (every member is then without one).
+// The board: members write messages; the master sets the notice, written or copied from a message; a message is deleted
+// by its writer or the master. Every board call answers the notice and the messages, newest first.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -42,7 +44,11 @@ internal sealed partial class Api
         public readonly List<string> Requests = new List<string>();
         public readonly Dictionary<string, int> MemberPoints = new Dictionary<string, int>();
         public readonly Dictionary<string, int> Donations = new Dictionary<string, int>();
+        public readonly List<JObject> Board = new List<JObject>();
+        public JObject Notice;
     }
+
+    private long _nextMessageId = 1;
 
     private readonly List<Guild> _guilds = new List<Guild>();
     private long _nextGuildId = 1;
@@ -78,6 +84,11 @@ internal sealed partial class Api
         OnPlayer("/guild/donate", GuildDonate);
         OnPlayer("/guild/master/update/setting", GuildSetting);
         OnPlayer("/guild/master/destroy", GuildDestroy);
+        OnPlayer("/guild/board/list", ctx => BoardCall(ctx, null));
+        OnPlayer("/guild/board/write", ctx => BoardCall(ctx, BoardWrite));
+        OnPlayer("/guild/board/delete", ctx => BoardCall(ctx, BoardDelete));
+        OnPlayer("/guild/board/notice/write", ctx => BoardCall(ctx, NoticeWrite));
+        OnPlayer("/guild/board/notice/copy", ctx => BoardCall(ctx, NoticeCopy));
     }
 
     private Social SocialOf(PlayerState p)
@@ -821,5 +832,76 @@ internal sealed partial class Api
         JObject o = Ok();
         o["GuildID"] = g.Guid;
         return o;
+    }
+
+    // A board call of a member: the change (null: none; it answers an error text, or null), then the whole board.
+    private JObject BoardCall(Ctx ctx, Func<Ctx, Guild, string> change)
+    {
+        Guild g = MembersGuild(ctx);
+        if (g == null)
+        {
+            return Error("not guild member");
+        }
+        string err = change != null ? change(ctx, g) : null;
+        if (err != null)
+        {
+            return Error(err);
+        }
+        JObject o = Ok();
+        JArray notice = new JArray();
+        if (g.Notice != null) notice.Add(g.Notice);
+        JArray messages = new JArray();
+        for (int i = g.Board.Count - 1; i >= 0; --i) messages.Add(g.Board[i]);
+        o["notice"] = notice;
+        o["messages"] = messages;
+        return o;
+    }
+
+    // GuildBoardInfo.
+    private JObject BoardMessage(Guild g, PlayerState p, string text)
+    {
+        JObject m = new JObject();
+        m["MessageID"] = (_nextMessageId++).ToString();
+        m["GuildID"] = g.Guid;
+        m["Text"] = text;
+        m["Nickname"] = p.AccountName;
+        m["PlayerID"] = p.Guid;
+        m["CreatedAt"] = Time(DateTime.Now);
+        return m;
+    }
+
+    private string BoardWrite(Ctx ctx, Guild g)
+    {
+        string text = ctx.Form("MessageText").Trim();
+        if (text.Length == 0) return "empty message";
+        g.Board.Add(BoardMessage(g, ctx.Player, text));
+        return null;
+    }
+
+    private string BoardDelete(Ctx ctx, Guild g)
+    {
+        JObject m = g.Board.Find(x => (string)x["MessageID"] == ctx.Form("MessageID"));
+        if (m == null) return "no message";
+        if ((string)m["PlayerID"] != ctx.Player.Guid && g.MasterId != ctx.Player.UserId) return "not guild master";
+        g.Board.Remove(m);
+        return null;
+    }
+
+    private string NoticeWrite(Ctx ctx, Guild g)
+    {
+        if (g.MasterId != ctx.Player.UserId) return "not guild master";
+        string text = ctx.Form("MessageText").Trim();
+        if (text.Length == 0) return "empty message";
+        g.Notice = BoardMessage(g, ctx.Player, text);
+        return null;
+    }
+
+    private string NoticeCopy(Ctx ctx, Guild g)
+    {
+        if (g.MasterId != ctx.Player.UserId) return "not guild master";
+        JObject m = g.Board.Find(x => (string)x["MessageID"] == ctx.Form("MessageID"));
+        if (m == null) return "no message";
+        g.Notice = (JObject)m.DeepClone();
+        return null;
     }
 }
