@@ -122,7 +122,7 @@ namespace Tests.Social
         }
 
         [Fact]
-        public void DonationsTakeTheItemTheMasterSetsTheNoticeAndOnlyTheMasterChangesOrDismissesTheGuild()
+        public void DonationsTakeTheItemTheBoxGivesItsRowsOnceTheMasterSetsTheNoticeAndOnlyTheMasterChangesOrDismissesTheGuild()
         {
             var master = new OtherPlayer(_session.Server.Port, "master", "Borin");
             var member = new OtherPlayer(_session.Server.Port, "member", "Cara");
@@ -141,6 +141,13 @@ namespace Tests.Social
                 "GuildTagActivity", "6", "GuildTagPolicy", "5", "GuildAutoAccept", "false");
             Assert.Equal("Weekend raids", (string)changed["Guild"]["Comment"]);
             Assert.False((bool)changed["Guild"]["AutoAccept"]);
+
+            // The treasure box: GuildBoxRewardTable's group 0 (2 iron ore, 500 gold) once per cool time.
+            var box = member.Call("/guild/guildbox", "GuildID", guild);
+            Assert.Equal(new[] { 7001, 7002 }, box["ReceivedGuildBox"].Select(id => (int)id));
+            Assert.Equal(8, (int)box["ItemData"][0]["ItemCount"]);
+            Assert.Equal(10500, (int)box["Gold"]);
+            Assert.Equal("guild box not ready", (string)member.Call("/guild/guildbox", "GuildID", guild)["err"]);
 
             // The board: both write, the master makes the member's message the notice; a member sets none.
             member.Call("/guild/board/write", "GuildID", guild, "MessageText", "Hello all");

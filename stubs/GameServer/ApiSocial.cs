@@ -13,6 +13,8 @@
 // the comment, tags and approval, and dismisses the guild (every member is then without one).
 // The board: members write messages; the master sets the notice, written or copied from a message; a message is deleted
 // by its writer or the master. Every board call answers the notice and the messages, newest first.
+// The treasure box: a member receives it once per GuildExpTable's box cool time (seconds) for the guild's level, with
+// every GuildBoxRewardTable row of that level's reward group.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -46,6 +48,7 @@ internal sealed partial class Api
         public readonly Dictionary<string, int> Donations = new Dictionary<string, int>();
         public readonly List<JObject> Board = new List<JObject>();
         public JObject Notice;
+        public readonly Dictionary<string, DateTime> BoxDates = new Dictionary<string, DateTime>();
     }
 
     private long _nextMessageId = 1;
@@ -84,6 +87,7 @@ internal sealed partial class Api
         OnPlayer("/guild/donate", GuildDonate);
         OnPlayer("/guild/master/update/setting", GuildSetting);
         OnPlayer("/guild/master/destroy", GuildDestroy);
+        OnPlayer("/guild/guildbox", GuildBox);
         OnPlayer("/guild/board/list", ctx => BoardCall(ctx, null));
         OnPlayer("/guild/board/write", ctx => BoardCall(ctx, BoardWrite));
         OnPlayer("/guild/board/delete", ctx => BoardCall(ctx, BoardDelete));
@@ -447,7 +451,7 @@ internal sealed partial class Api
     }
 
     // JsonGuildData.
-    private JObject GuildJson(Guild g)
+    private int GuildLevel(Guild g)
     {
         int level = 1, need;
         while (_tables.GuildLevelExp.TryGetValue(level, out need) && need > 0 && g.DonatePoint >= need
@@ -455,6 +459,12 @@ internal sealed partial class Api
         {
             ++level;
         }
+        return level;
+    }
+
+    private JObject GuildJson(Guild g)
+    {
+        int level = GuildLevel(g), need;
         JObject o = new JObject();
         o["GUID"] = g.Guid;
         o["CreaterID"] = g.MasterId;
@@ -589,7 +599,8 @@ internal sealed partial class Api
         o["MainCharacterType"] = c != null ? c.Class.ToString() : string.Empty;
         o["DonatePoint"] = points;
         o["Role"] = g.MasterId == q.UserId ? "master" : "member";
-        o["LastBoxDate"] = string.Empty;
+        DateTime box;
+        o["LastBoxDate"] = g.BoxDates.TryGetValue(q.UserId, out box) ? Time(box) : string.Empty;
         o["LatestActiveTime"] = Time(DateTime.Now);
         return o;
     }
@@ -903,5 +914,43 @@ internal sealed partial class Api
         if (m == null) return "no message";
         g.Notice = (JObject)m.DeepClone();
         return null;
+    }
+
+    private JObject GuildBox(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        Guild g = MembersGuild(ctx);
+        if (g == null)
+        {
+            return Error("not guild member");
+        }
+        string level = GuildLevel(g).ToString();
+        string[] row = _tables.Cells("GuildExpTable").Find(r => r.Length > 5 && r[0] == level);
+        DateTime last;
+        if (row == null || (g.BoxDates.TryGetValue(p.UserId, out last) && DateTime.Now < last.AddSeconds(double.Parse(row[5]))))
+        {
+            return Error("guild box not ready");
+        }
+        g.BoxDates[p.UserId] = DateTime.Now;
+        JArray items = new JArray();
+        JArray equipments = new JArray();
+        JArray received = new JArray();
+        foreach (string[] reward in _tables.Cells("GuildBoxRewardTable"))
+        {
+            if (reward.Length > 4 && reward[1] == row[4]
+                && GiveReward(p, reward[2], int.Parse(reward[3]), int.Parse(reward[4]), items, equipments))
+            {
+                received.Add(int.Parse(reward[0]));
+            }
+        }
+        JObject o = Ok();
+        p.AddTotalsJson(o);
+        o["ItemData"] = items;
+        o["EquipmentData"] = equipments;
+        o["AvatarData"] = new JArray();
+        o["GuildMember"] = MemberJson(g, p);
+        o["ReceivedGuildBox"] = received;
+        o["BonusHeroPoint"] = 0;
+        return o;
     }
 }
