@@ -71,5 +71,95 @@ namespace Tests.Social
             Assert.Equal("0", Player.Program.Find("Screen2D/VillageHud/VillageHud/TopUi/MoneyBox/GoldBox/LabelGoldCount").GetComponent<UILabel>().text);
             Assert.Empty(EngineLoop.Exceptions);
         }
+
+        // The game starts again on the same save (the server keeps the account) and comes back to the village.
+        private void SecondStart()
+        {
+            _session.Restart();
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("UI Root/Intro/Fade/Background") != null, 1200), StartSession.Tree());
+            _session.Tap("UI Root/Intro/Fade/Background");
+            Assert.True(_session.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun(), 9000), StartSession.Tree());
+            _session.Frames(60);
+        }
+
+        [Fact]
+        public void AJoinRequestWaitsForTheMasterWhoAcceptsIt()
+        {
+            const string Row = "Screen2D/WindowList/WindowGuildLobby/Window/CategoryItem/ScrollGuildSearch/SearchList/Scroll View/Grid/GuildListItem(Clone)/";
+            _session.ToVillage();
+            var master = new OtherPlayer(_session.Server.Port, "other", "Borin");
+            string guild = (string)master.Call("/guild/create", "GuildName", "Dawnguard", "GuildTagActivity", "1", "GuildTagPolicy", "1",
+                "GuildAutoAccept", "false")["Guild"]["GUID"];
+
+            // The lobby lists the guild, which asks for approval: the row's request button, then the question's yes.
+            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            _session.Frames(30);
+            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonGuild");
+            Assert.True(_session.FramesUntil(() => Player.Program.Find(Row + "ButtonBox/ButtonRequest") != null, 600), StartSession.Tree());
+            _session.Tap(Row + "ButtonBox/ButtonRequest");
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/PopupList/PopupYesNo/button1") != null, 300));
+            _session.Frames(10);
+            _session.Tap("Screen2D/PopupList/PopupYesNo/button1");
+            Assert.True(_session.FramesUntil(() => Player.Program.Find(Row + "ButtonBox/ButtonCancel") != null, 300), StartSession.Tree());
+            Assert.Null(Player.Program.Find(Row + "ButtonBox/ButtonRequest"));
+            Assert.False(GameManager.instance.guild.isInGuild);
+
+            // The master sees the request and accepts it: the guild has two members, and the game's guild button finds it.
+            var request = master.Call("/guild/master/join/requestlist", "GuildID", guild)["RequestData"].Single();
+            Assert.Equal(GameManager.instance.playerData.guid.ToString(), (string)request["PlayerID"]);
+            Assert.Equal("already in guild", (string)master.Call("/guild/join/request", "GuildID", guild)["err"]);
+            master.Call("/guild/master/join/accept", "GuildID", guild, "PlayerID", (string)request["PlayerID"]);
+            Assert.Equal(2, master.Call("/guild/member/list", "GuildID", guild)["GuildMemberData"].Count());
+            SecondStart();
+            Assert.True(GameManager.instance.guild.isInGuild);
+            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            _session.Frames(30);
+            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonGuild");
+            Assert.True(_session.FramesUntil(() => GameManager.instance.guild.isInGuild, 300));
+            Assert.Equal("Dawnguard", GameManager.instance.guild.guildInfo.guildName);
+            Assert.Equal(2, GameManager.instance.guild.guildInfo.guildMembers);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void DonationsTakeTheItemTheBoxGivesItsRowsOnceTheMasterSetsTheNoticeAndOnlyTheMasterChangesOrDismissesTheGuild()
+        {
+            var master = new OtherPlayer(_session.Server.Port, "master", "Borin");
+            var member = new OtherPlayer(_session.Server.Port, "member", "Cara");
+            string guild = (string)master.Call("/guild/create", "GuildName", "Dawnguard", "GuildAutoAccept", "true")["Guild"]["GUID"];
+            Assert.Equal("accepted", (string)member.Call("/guild/join/request", "GuildID", guild)["Status"]);
+
+            // Iron ore (GeneralSetting's guild_donate_item, 10 held) at 10 points each; more than held is refused.
+            var donated = member.Call("/guild/donate", "GuildID", guild, "Count", "4");
+            Assert.Equal(6, (int)donated["DonateItem"]["ItemCount"]);
+            Assert.Equal(40, (int)donated["GuildMember"]["DonatePoint"]);
+            Assert.Equal(40, (int)donated["Guild"]["DonatePoint"]);
+            Assert.Equal("not enough item", (string)member.Call("/guild/donate", "GuildID", guild, "Count", "7")["err"]);
+
+            Assert.Equal("not guild master", (string)member.Call("/guild/master/update/setting", "GuildID", guild, "GuildComment", "x")["err"]);
+            var changed = master.Call("/guild/master/update/setting", "GuildID", guild, "GuildComment", "Weekend raids",
+                "GuildTagActivity", "6", "GuildTagPolicy", "5", "GuildAutoAccept", "false");
+            Assert.Equal("Weekend raids", (string)changed["Guild"]["Comment"]);
+            Assert.False((bool)changed["Guild"]["AutoAccept"]);
+
+            // The treasure box: GuildBoxRewardTable's group 0 (2 iron ore, 500 gold) once per cool time.
+            var box = member.Call("/guild/guildbox", "GuildID", guild);
+            Assert.Equal(new[] { 7001, 7002 }, box["ReceivedGuildBox"].Select(id => (int)id));
+            Assert.Equal(8, (int)box["ItemData"][0]["ItemCount"]);
+            Assert.Equal(10500, (int)box["Gold"]);
+            Assert.Equal("guild box not ready", (string)member.Call("/guild/guildbox", "GuildID", guild)["err"]);
+
+            // The board: both write, the master makes the member's message the notice; a member sets none.
+            member.Call("/guild/board/write", "GuildID", guild, "MessageText", "Hello all");
+            var board = master.Call("/guild/board/write", "GuildID", guild, "MessageText", "Welcome, Cara");
+            Assert.Equal(new[] { "Welcome, Cara", "Hello all" }, board["messages"].Select(m => (string)m["Text"]));
+            Assert.Equal("not guild master", (string)member.Call("/guild/board/notice/write", "GuildID", guild, "MessageText", "Mine")["err"]);
+            string hello = (string)board["messages"][1]["MessageID"];
+            Assert.Equal("Hello all", (string)master.Call("/guild/board/notice/copy", "GuildID", guild, "MessageID", hello)["notice"][0]["Text"]);
+
+            Assert.Equal("not guild master", (string)member.Call("/guild/master/destroy", "GuildID", guild)["err"]);
+            Assert.True((bool)master.Call("/guild/master/destroy", "GuildID", guild)["success"]);
+            Assert.False((bool)member.Call("/guild/getmyguild")["IsInGuild"]);
+        }
     }
 }

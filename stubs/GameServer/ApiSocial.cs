@@ -5,6 +5,16 @@
 // Guilds: a player without a guild creates one for GeneralSetting's guild_create_gold, under a name no other guild
 // has (compared without case); the creator is its master and only member. A search by name lists the guilds whose
 // name holds the text; a search by tags those with the asked activity and policy (a tag left unset, 0, matches any).
+// Joining: a guild with AutoAccept (the game's instant join) takes a player without a guild at once; any other keeps the
+// request until its master accepts (the player becomes a member, its other requests dropped) or rejects it. A guild
+// holds as many members as GuildExpTable's member count for its level.
+// A member donates GeneralSetting's guild_donate_item, each worth guild_donate_point to the member and to the guild,
+// whose exp is its donated points: it reaches the next level at GuildExpTable's exp for its level. The master changes
+// the comment, tags and approval, and dismisses the guild (every member is then without one).
+// The board: members write messages; the master sets the notice, written or copied from a message; a message is deleted
+// by its writer or the master. Every board call answers the notice and the messages, newest first.
+// The treasure box: a member receives it once per GuildExpTable's box cool time (seconds) for the guild's level, with
+// every GuildBoxRewardTable row of that level's reward group.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -33,7 +43,15 @@ internal sealed partial class Api
         public string MasterId;
         public readonly List<string> Members = new List<string>();
         public int DonatePoint;
+        public readonly List<string> Requests = new List<string>();
+        public readonly Dictionary<string, int> MemberPoints = new Dictionary<string, int>();
+        public readonly Dictionary<string, int> Donations = new Dictionary<string, int>();
+        public readonly List<JObject> Board = new List<JObject>();
+        public JObject Notice;
+        public readonly Dictionary<string, DateTime> BoxDates = new Dictionary<string, DateTime>();
     }
+
+    private long _nextMessageId = 1;
 
     private readonly List<Guild> _guilds = new List<Guild>();
     private long _nextGuildId = 1;
@@ -58,6 +76,23 @@ internal sealed partial class Api
         OnPlayer("/guild/getmyguild", MyGuild);
         OnPlayer("/guild/create", CreateGuild);
         OnPlayer("/guild/list", GuildList);
+        OnPlayer("/guild/join/request", GuildJoinRequest);
+        OnPlayer("/guild/join/requestlist", GuildJoinRequestList);
+        OnPlayer("/guild/join/cancel", GuildJoinCancel);
+        OnPlayer("/guild/master/join/requestlist", GuildMasterRequestList);
+        OnPlayer("/guild/master/join/accept", ctx => GuildMasterAnswer(ctx, true));
+        OnPlayer("/guild/master/join/reject", ctx => GuildMasterAnswer(ctx, false));
+        OnPlayer("/guild/member/list", GuildMemberList);
+        OnPlayer("/guild/member", GuildMember);
+        OnPlayer("/guild/donate", GuildDonate);
+        OnPlayer("/guild/master/update/setting", GuildSetting);
+        OnPlayer("/guild/master/destroy", GuildDestroy);
+        OnPlayer("/guild/guildbox", GuildBox);
+        OnPlayer("/guild/board/list", ctx => BoardCall(ctx, null));
+        OnPlayer("/guild/board/write", ctx => BoardCall(ctx, BoardWrite));
+        OnPlayer("/guild/board/delete", ctx => BoardCall(ctx, BoardDelete));
+        OnPlayer("/guild/board/notice/write", ctx => BoardCall(ctx, NoticeWrite));
+        OnPlayer("/guild/board/notice/copy", ctx => BoardCall(ctx, NoticeCopy));
     }
 
     private Social SocialOf(PlayerState p)
@@ -416,8 +451,20 @@ internal sealed partial class Api
     }
 
     // JsonGuildData.
-    private static JObject GuildJson(Guild g)
+    private int GuildLevel(Guild g)
     {
+        int level = 1, need;
+        while (_tables.GuildLevelExp.TryGetValue(level, out need) && need > 0 && g.DonatePoint >= need
+            && _tables.GuildLevelExp.ContainsKey(level + 1))
+        {
+            ++level;
+        }
+        return level;
+    }
+
+    private JObject GuildJson(Guild g)
+    {
+        int level = GuildLevel(g), need;
         JObject o = new JObject();
         o["GUID"] = g.Guid;
         o["CreaterID"] = g.MasterId;
@@ -427,9 +474,9 @@ internal sealed partial class Api
         o["Policy"] = g.Policy;
         o["Activity"] = g.Activity;
         o["Emblem"] = g.Emblem;
-        o["Level"] = 1;
-        o["Exp"] = 0;
-        o["MaxExp"] = 0;
+        o["Level"] = level;
+        o["Exp"] = g.DonatePoint;
+        o["MaxExp"] = _tables.GuildLevelExp.TryGetValue(level, out need) ? need : 0;
         o["DonatePoint"] = g.DonatePoint;
         o["Decoration"] = string.Empty;
         o["MemberCount"] = g.Members.Count;
@@ -520,6 +567,390 @@ internal sealed partial class Api
         o["GuildTagPolicy"] = policy;
         o["GuildAutoAccept"] = string.Equals(ctx.Form("GuildAutoAccept"), "true", StringComparison.OrdinalIgnoreCase);
         o["GuildData"] = a;
+        return o;
+    }
+
+    private Guild GuildById(string id)
+    {
+        return _guilds.Find(g => g.Guid == id);
+    }
+
+    private PlayerState PlayerByGuid(string guid)
+    {
+        foreach (PlayerState q in _players.Values)
+        {
+            if (q.Guid == guid) return q;
+        }
+        return null;
+    }
+
+    // JSonGuildMemberData of a member (its level: the main character's, else the account's).
+    private static JObject MemberJson(Guild g, PlayerState q)
+    {
+        PlayerState.Character c = MainCharacter(q);
+        int points;
+        g.MemberPoints.TryGetValue(q.UserId, out points);
+        JObject o = new JObject();
+        o["GUID"] = q.Guid;
+        o["PlayerID"] = q.Guid;
+        o["UserID"] = q.UserId;
+        o["NickName"] = q.AccountName;
+        o["Level"] = c != null ? c.Level : q.AccountLevel;
+        o["MainCharacterType"] = c != null ? c.Class.ToString() : string.Empty;
+        o["DonatePoint"] = points;
+        o["Role"] = g.MasterId == q.UserId ? "master" : "member";
+        DateTime box;
+        o["LastBoxDate"] = g.BoxDates.TryGetValue(q.UserId, out box) ? Time(box) : string.Empty;
+        o["LatestActiveTime"] = Time(DateTime.Now);
+        return o;
+    }
+
+    private JObject GuildJoinRequest(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        Guild g = GuildById(ctx.Form("GuildID"));
+        if (g == null)
+        {
+            return Error("no guild");
+        }
+        if (GuildOf(p) != null)
+        {
+            return Error("already in guild");
+        }
+        JObject o = Ok();
+        o["GuildID"] = g.Guid;
+        o["ban_time"] = Time(DateTime.Now);
+        if (g.AutoAccept)
+        {
+            if (g.Members.Count >= _tables.GuildMaxMembers(1))
+            {
+                return Error("guild is full");
+            }
+            Join(g, p);
+            o["Status"] = "accepted";
+        }
+        else
+        {
+            if (!g.Requests.Contains(p.UserId)) g.Requests.Add(p.UserId);
+            o["Status"] = "requested";
+        }
+        return o;
+    }
+
+    private void Join(Guild g, PlayerState p)
+    {
+        foreach (Guild other in _guilds) other.Requests.Remove(p.UserId);
+        g.Members.Add(p.UserId);
+    }
+
+    private JObject GuildJoinRequestList(Ctx ctx)
+    {
+        JArray a = new JArray();
+        foreach (Guild g in _guilds)
+        {
+            if (g.Requests.Contains(ctx.Player.UserId)) a.Add(GuildJson(g));
+        }
+        JObject o = Ok();
+        o["GuildData"] = a;
+        return o;
+    }
+
+    private JObject GuildJoinCancel(Ctx ctx)
+    {
+        Guild g = GuildById(ctx.Form("GuildID"));
+        if (g == null || !g.Requests.Remove(ctx.Player.UserId))
+        {
+            return Error("no join request");
+        }
+        JObject o = Ok();
+        o["GuildID"] = g.Guid;
+        return o;
+    }
+
+    // The guild of which the player is master, named by the call's GuildID; null otherwise.
+    private Guild MastersGuild(Ctx ctx)
+    {
+        Guild g = GuildById(ctx.Form("GuildID"));
+        return g != null && g.MasterId == ctx.Player.UserId ? g : null;
+    }
+
+    private JObject GuildMasterRequestList(Ctx ctx)
+    {
+        Guild g = MastersGuild(ctx);
+        if (g == null)
+        {
+            return Error("not guild master");
+        }
+        JArray a = new JArray();
+        foreach (string id in g.Requests)
+        {
+            PlayerState q;
+            if (!_players.TryGetValue(id, out q)) continue;
+            JObject r = MemberJson(g, q);
+            r.Remove("UserID");
+            r.Remove("DonatePoint");
+            r.Remove("Role");
+            r.Remove("LastBoxDate");
+            r.Remove("LatestActiveTime");
+            a.Add(r);
+        }
+        JObject o = Ok();
+        o["GuildID"] = g.Guid;
+        o["RequestData"] = a;
+        return o;
+    }
+
+    private JObject GuildMasterAnswer(Ctx ctx, bool accept)
+    {
+        Guild g = MastersGuild(ctx);
+        if (g == null)
+        {
+            return Error("not guild master");
+        }
+        PlayerState q = PlayerByGuid(ctx.Form("PlayerID"));
+        if (q == null || !g.Requests.Contains(q.UserId))
+        {
+            return Error("no join request");
+        }
+        JObject o = Ok();
+        o["GuildID"] = g.Guid;
+        o["PlayerID"] = long.Parse(q.Guid);
+        if (!accept)
+        {
+            g.Requests.Remove(q.UserId);
+            return o;
+        }
+        if (GuildOf(q) != null)
+        {
+            g.Requests.Remove(q.UserId);
+            return Error("already in guild");
+        }
+        if (g.Members.Count >= _tables.GuildMaxMembers(1))
+        {
+            return Error("guild is full");
+        }
+        Join(g, q);
+        o["GuildMember"] = MemberJson(g, q);
+        return o;
+    }
+
+    private JObject GuildMemberList(Ctx ctx)
+    {
+        Guild g = GuildById(ctx.Form("GuildID"));
+        if (g == null)
+        {
+            return Error("no guild");
+        }
+        JArray a = new JArray();
+        foreach (string id in g.Members)
+        {
+            PlayerState q;
+            if (_players.TryGetValue(id, out q)) a.Add(MemberJson(g, q));
+        }
+        JObject o = Ok();
+        o["GuildID"] = g.Guid;
+        o["GuildMemberData"] = a;
+        return o;
+    }
+
+    private JObject GuildMember(Ctx ctx)
+    {
+        Guild g = GuildById(ctx.Form("GuildID"));
+        PlayerState q = PlayerByGuid(ctx.Form("PlayerID"));
+        if (g == null || q == null || !g.Members.Contains(q.UserId))
+        {
+            return Error("no guild member");
+        }
+        JObject o = Ok();
+        o["GuildID"] = g.Guid;
+        o["GuildMemberData"] = MemberJson(g, q);
+        return o;
+    }
+
+    // The guild named by the call's GuildID, when the player is its member.
+    private Guild MembersGuild(Ctx ctx)
+    {
+        Guild g = GuildById(ctx.Form("GuildID"));
+        return g != null && g.Members.Contains(ctx.Player.UserId) ? g : null;
+    }
+
+    private JObject GuildDonate(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        Guild g = MembersGuild(ctx);
+        if (g == null)
+        {
+            return Error("not guild member");
+        }
+        int count = ctx.FormInt("Count");
+        PlayerState.Item item = p.Items.Find(i => i.ItemId == _tables.GuildDonateItem);
+        if (count <= 0 || item == null || item.Count < count)
+        {
+            return Error("not enough item");
+        }
+        item.Count -= count;
+        int points = count * _tables.GuildDonatePoint;
+        g.DonatePoint += points;
+        int mine, times;
+        g.MemberPoints.TryGetValue(p.UserId, out mine);
+        g.MemberPoints[p.UserId] = mine + points;
+        g.Donations.TryGetValue(p.UserId, out times);
+        g.Donations[p.UserId] = times + 1;
+
+        JObject o = Ok();
+        o["GuildID"] = g.Guid;
+        o["Count"] = count;
+        o["Guild"] = GuildJson(g);
+        o["GuildMember"] = MemberJson(g, p);
+        o["DonateCount"] = times + 1;
+        JObject donated = new JObject();
+        donated["GUID"] = item.Guid;
+        donated["ItemID"] = item.ItemId;
+        donated["ItemCount"] = item.Count;
+        o["DonateItem"] = donated;
+        return o;
+    }
+
+    private JObject GuildSetting(Ctx ctx)
+    {
+        Guild g = MastersGuild(ctx);
+        if (g == null)
+        {
+            return Error("not guild master");
+        }
+        g.Comment = ctx.Form("GuildComment");
+        g.Activity = ctx.FormInt("GuildTagActivity");
+        g.Policy = ctx.FormInt("GuildTagPolicy");
+        g.AutoAccept = string.Equals(ctx.Form("GuildAutoAccept"), "true", StringComparison.OrdinalIgnoreCase);
+        JObject o = Ok();
+        o["GuildID"] = g.Guid;
+        o["GuildComment"] = g.Comment;
+        o["GuildTagActivity"] = g.Activity;
+        o["GuildTagPolicy"] = g.Policy;
+        o["GuildAutoAccept"] = g.AutoAccept ? 1 : 0;
+        o["Guild"] = GuildJson(g);
+        return o;
+    }
+
+    private JObject GuildDestroy(Ctx ctx)
+    {
+        Guild g = MastersGuild(ctx);
+        if (g == null)
+        {
+            return Error("not guild master");
+        }
+        _guilds.Remove(g);
+        JObject o = Ok();
+        o["GuildID"] = g.Guid;
+        return o;
+    }
+
+    // A board call of a member: the change (null: none; it answers an error text, or null), then the whole board.
+    private JObject BoardCall(Ctx ctx, Func<Ctx, Guild, string> change)
+    {
+        Guild g = MembersGuild(ctx);
+        if (g == null)
+        {
+            return Error("not guild member");
+        }
+        string err = change != null ? change(ctx, g) : null;
+        if (err != null)
+        {
+            return Error(err);
+        }
+        JObject o = Ok();
+        JArray notice = new JArray();
+        if (g.Notice != null) notice.Add(g.Notice);
+        JArray messages = new JArray();
+        for (int i = g.Board.Count - 1; i >= 0; --i) messages.Add(g.Board[i]);
+        o["notice"] = notice;
+        o["messages"] = messages;
+        return o;
+    }
+
+    // GuildBoardInfo.
+    private JObject BoardMessage(Guild g, PlayerState p, string text)
+    {
+        JObject m = new JObject();
+        m["MessageID"] = (_nextMessageId++).ToString();
+        m["GuildID"] = g.Guid;
+        m["Text"] = text;
+        m["Nickname"] = p.AccountName;
+        m["PlayerID"] = p.Guid;
+        m["CreatedAt"] = Time(DateTime.Now);
+        return m;
+    }
+
+    private string BoardWrite(Ctx ctx, Guild g)
+    {
+        string text = ctx.Form("MessageText").Trim();
+        if (text.Length == 0) return "empty message";
+        g.Board.Add(BoardMessage(g, ctx.Player, text));
+        return null;
+    }
+
+    private string BoardDelete(Ctx ctx, Guild g)
+    {
+        JObject m = g.Board.Find(x => (string)x["MessageID"] == ctx.Form("MessageID"));
+        if (m == null) return "no message";
+        if ((string)m["PlayerID"] != ctx.Player.Guid && g.MasterId != ctx.Player.UserId) return "not guild master";
+        g.Board.Remove(m);
+        return null;
+    }
+
+    private string NoticeWrite(Ctx ctx, Guild g)
+    {
+        if (g.MasterId != ctx.Player.UserId) return "not guild master";
+        string text = ctx.Form("MessageText").Trim();
+        if (text.Length == 0) return "empty message";
+        g.Notice = BoardMessage(g, ctx.Player, text);
+        return null;
+    }
+
+    private string NoticeCopy(Ctx ctx, Guild g)
+    {
+        if (g.MasterId != ctx.Player.UserId) return "not guild master";
+        JObject m = g.Board.Find(x => (string)x["MessageID"] == ctx.Form("MessageID"));
+        if (m == null) return "no message";
+        g.Notice = (JObject)m.DeepClone();
+        return null;
+    }
+
+    private JObject GuildBox(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        Guild g = MembersGuild(ctx);
+        if (g == null)
+        {
+            return Error("not guild member");
+        }
+        string level = GuildLevel(g).ToString();
+        string[] row = _tables.Cells("GuildExpTable").Find(r => r.Length > 5 && r[0] == level);
+        DateTime last;
+        if (row == null || (g.BoxDates.TryGetValue(p.UserId, out last) && DateTime.Now < last.AddSeconds(double.Parse(row[5]))))
+        {
+            return Error("guild box not ready");
+        }
+        g.BoxDates[p.UserId] = DateTime.Now;
+        JArray items = new JArray();
+        JArray equipments = new JArray();
+        JArray received = new JArray();
+        foreach (string[] reward in _tables.Cells("GuildBoxRewardTable"))
+        {
+            if (reward.Length > 4 && reward[1] == row[4]
+                && GiveReward(p, reward[2], int.Parse(reward[3]), int.Parse(reward[4]), items, equipments))
+            {
+                received.Add(int.Parse(reward[0]));
+            }
+        }
+        JObject o = Ok();
+        p.AddTotalsJson(o);
+        o["ItemData"] = items;
+        o["EquipmentData"] = equipments;
+        o["AvatarData"] = new JArray();
+        o["GuildMember"] = MemberJson(g, p);
+        o["ReceivedGuildBox"] = received;
+        o["BonusHeroPoint"] = 0;
         return o;
     }
 }
