@@ -129,25 +129,25 @@ namespace Tests.Social
             string guild = (string)master.Call("/guild/create", "GuildName", "Dawnguard", "GuildAutoAccept", "true")["Guild"]["GUID"];
             Assert.Equal("accepted", (string)member.Call("/guild/join/request", "GuildID", guild)["Status"]);
 
-            // Iron ore (GeneralSetting's guild_donate_item, 10 held) at 10 points each; more than held is refused.
-            var donated = member.Call("/guild/donate", "GuildID", guild, "Count", "4");
-            Assert.Equal(6, (int)donated["DonateItem"]["ItemCount"]);
-            Assert.Equal(40, (int)donated["GuildMember"]["DonatePoint"]);
-            Assert.Equal(40, (int)donated["Guild"]["DonatePoint"]);
-            Assert.Equal("not enough item", (string)member.Call("/guild/donate", "GuildID", guild, "Count", "7")["err"]);
+            // The treasure box: GuildBoxRewardTable's group 0 (2 iron ore, 500 gold) once per cool time.
+            var box = member.Call("/guild/guildbox", "GuildID", guild);
+            Assert.Equal(new[] { 7001, 7002 }, box["ReceivedGuildBox"].Select(id => (int)id));
+            Assert.Equal(2, (int)box["ItemData"][0]["ItemCount"]);
+            Assert.Equal(10500, (int)box["Gold"]);
+            Assert.Equal("guild box not ready", (string)member.Call("/guild/guildbox", "GuildID", guild)["err"]);
+
+            // The box's iron ore (GeneralSetting's guild_donate_item) donated at 10 points each; more than held is refused.
+            var donated = member.Call("/guild/donate", "GuildID", guild, "Count", "2");
+            Assert.Equal(0, (int)donated["DonateItem"]["ItemCount"]);
+            Assert.Equal(20, (int)donated["GuildMember"]["DonatePoint"]);
+            Assert.Equal(20, (int)donated["Guild"]["DonatePoint"]);
+            Assert.Equal("not enough item", (string)member.Call("/guild/donate", "GuildID", guild, "Count", "1")["err"]);
 
             Assert.Equal("not guild master", (string)member.Call("/guild/master/update/setting", "GuildID", guild, "GuildComment", "x")["err"]);
             var changed = master.Call("/guild/master/update/setting", "GuildID", guild, "GuildComment", "Weekend raids",
                 "GuildTagActivity", "6", "GuildTagPolicy", "5", "GuildAutoAccept", "false");
             Assert.Equal("Weekend raids", (string)changed["Guild"]["Comment"]);
             Assert.False((bool)changed["Guild"]["AutoAccept"]);
-
-            // The treasure box: GuildBoxRewardTable's group 0 (2 iron ore, 500 gold) once per cool time.
-            var box = member.Call("/guild/guildbox", "GuildID", guild);
-            Assert.Equal(new[] { 7001, 7002 }, box["ReceivedGuildBox"].Select(id => (int)id));
-            Assert.Equal(8, (int)box["ItemData"][0]["ItemCount"]);
-            Assert.Equal(10500, (int)box["Gold"]);
-            Assert.Equal("guild box not ready", (string)member.Call("/guild/guildbox", "GuildID", guild)["err"]);
 
             // The board: both write, the master makes the member's message the notice; a member sets none.
             member.Call("/guild/board/write", "GuildID", guild, "MessageText", "Hello all");
