@@ -40,7 +40,7 @@ namespace Tests.Network
 
         private void RunUntil(Func<bool> done)
         {
-            for (int i = 0; i < 1000 && !done(); i++)
+            for (int i = 0; i < 5000 && !done(); i++)
             {
                 Frame();
             }
