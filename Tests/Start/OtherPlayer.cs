@@ -3,7 +3,7 @@ using System.Net;
 using System.Net.Http;
 using Newtonsoft.Json.Linq;
 
-namespace Tests.Realtime
+namespace Tests.Start
 {
     // A second player on the same server stand-in, sending the HTTP calls its own game client sends: sign-in, the
     // account, a name, characters and the points its village reports for them.
@@ -11,6 +11,7 @@ namespace Tests.Realtime
     {
         private readonly HttpClient _http;
         public readonly string UserId;
+        public readonly string UserCode;
 
         public OtherPlayer(int port, string userId, string name)
         {
@@ -18,7 +19,7 @@ namespace Tests.Realtime
             _http.BaseAddress = new System.Uri("http://127.0.0.1:" + port);
             UserId = userId;
             Call("/login", "UserID", userId);
-            Call("/player/create");
+            UserCode = (string)Call("/player/create")["UserCode"];
             Call("/player/changenickname", "AccountName", name);
         }
 
