@@ -26,6 +26,9 @@ namespace Player
     //     plain bone, carrying no script (asked for its ActorController, it has none)
     //   the PVP arena's zone info (ZoneInfo/Info_PVP): the ally team's three spawn areas (1000001-1000003) and the
     //     enemy team's (2000001-2000003) facing them, NONE triggers
+    //   ScreenTutorial (UI/TutorialUI/ScreenTutorial, made by GameManager.LoadTutorialUI): its root scripts UITutorial
+    //     (indicators, touch box, skip button) and UITutorialDialog (the speech line); its parts start hidden until a
+    //     tutorial step shows them
     //   WindowFriend: its check box group (Window/CategoryBox) holds the four tabs' check boxes (BtnFriendList,
     //     BtnFriendRequest, BtnFriendSearch, BtnBlackList: the order ChangeCategory reads), the first checked as it is
     //     enabled; the search box's code input (ScrollFriendSearch/SearchBox/InputBox) shows in its Label
@@ -61,6 +64,7 @@ namespace Player
             { "FX_UI_Request_on", prefab => prefab.AddComponent<TweenPosition>() },
             { "Info_Training", TrainingAreas },
             { "Info_PVP", PvpAreas },
+            { "ScreenTutorial", TutorialScreen },
             { "WindowFriend", FriendControls },
             { "WindowGuildLobby", prefab => CheckBoxes(prefab, "Window/CategoryBox", "BtnGuildSearch", "BtnGuildApplication", "BtnGuildMake") },
             { "WindowOption", InquiryViews },
@@ -133,6 +137,16 @@ namespace Player
             {
                 AddArea(prefab, "Ally" + i, 1000001 + i, TriggerType.NONE, new Vector3((i - 1) * 1.5f, 0f, -3f));
                 AddArea(prefab, "Enemy" + i, 2000001 + i, TriggerType.NONE, new Vector3((i - 1) * 1.5f, 0f, 3f));
+            }
+        }
+
+        private static void TutorialScreen(GameObject prefab)
+        {
+            prefab.AddComponent<UITutorial>();
+            prefab.AddComponent<UITutorialDialog>();
+            foreach (string part in new[] { "box_indicator", "dim_box", "dim_screen", "touch_box", "skip_panel/skip" })
+            {
+                prefab.transform.Find(part).gameObject.SetActive(false);
             }
         }
 

@@ -1521,7 +1521,8 @@ public class CharacterData : ITeamListData
 		XmlNode nodeEquipItemSetList = xmlDoc.CreateNode(XmlNodeType.Element, "EquipItemSetList", string.Empty);
 		xmlNode.AppendChild(nodeEquipItemSetList);
 
-		for (int i = 0; i < 5; i++)
+		// The character's own sets (GameSetupTable MaxCharacterEquipItemSet of them), each with its parts.
+		for (int i = 0; i < equipItemSetData.Count; i++)
 		{
 			XmlNode nodeEquipItemSetData = xmlDoc.CreateNode(XmlNodeType.Element, "EquipItemData", string.Empty);
 			nodeEquipItemSetList.AppendChild(nodeEquipItemSetData);
@@ -1603,6 +1604,9 @@ public class CharacterData : ITeamListData
 				for (int j = 0; j < baseSkillList[i].attributeSkillList.Count; j++)
 				{
 					AttributeSkillTableData attrSkillTable = TableManager.instance.GetTable<SkillTable>().GetAttributeSkillData(classType, baseSkillList[i].attributeSkillList[j]);
+					// An empty attribute slot (id 0) has no row; it is passed over, as UILoadingBase does.
+					if (attrSkillTable == null)
+						continue;
 
 					XmlAttribute nodeAttrAttrSkill = xmlDoc.CreateAttribute(string.Format("AttributeSkillID{0}", j + 1));
 					// Each attribute skill is saved as its top level: the first id plus

@@ -974,6 +974,11 @@ public class EventManager : MonoBehaviour
         s_lastServerSaveText = saveText;
     }
 
+    public static string GetLastServerSaveText()
+    {
+        return s_lastServerSaveText;
+    }
+
     public static void SetServerLoginTime(string serverTimeText)
     {
         s_lastServerLoginTimeStr = serverTimeText;

@@ -44,6 +44,57 @@ public static class LuaScriptInterface
 			RotationManager.Instance.SetLockRotation(true, false);
 	}
 
+	/// <summary>
+	/// True while the server has no tutorial record for the account ("[NONE]": a new one), until
+	/// the first save gives it one.
+	/// </summary>
+	public static bool HasNoTutorialRecord()
+	{
+		return EventManager.GetLastServerSaveText() == "[NONE]";
+	}
+
+	/// <summary>
+	/// Names a UI object (a HUD's or a window's, by its Lua id, at the path under it) for the
+	/// tutorial steps: it sends UI_OPEN, UI_CLOSE and UI_CLICK with the name's Lua value.
+	/// </summary>
+	public static void RegisterNewSceneUIObject(string nameKey, int uiObjectID, string transformPath)
+	{
+		WindowManager.instance.RegisterNewSceneUIObject(nameKey, uiObjectID, transformPath);
+	}
+
+	/// <summary>
+	/// Starts an event script on the next update (once; not while it runs).
+	/// </summary>
+	public static void LatentPushEventScript(string scriptName)
+	{
+		EventManager.Instance.LatentPushEventScript(scriptName);
+	}
+
+	/// <summary>
+	/// Shows the screen-wide touch box; a tap on it sends UI_CLICK with TOUCH_BOX.
+	/// </summary>
+	public static void ShowTouchBox()
+	{
+		if (null != UITutorial.Instance)
+			UITutorial.Instance.ShowTouchBox();
+	}
+
+	/// <summary>
+	/// Whether the account has a leader character (the scenario lines name it).
+	/// </summary>
+	public static bool HasLeaderCharacter()
+	{
+		return null != GameManager.instance.playerData.GetLeaderCharacter();
+	}
+
+	/// <summary>
+	/// Plays a scenario scene of the scenario files, by its file name.
+	/// </summary>
+	public static void PlayScenario(string scenarioName)
+	{
+		ScenarioControlMgr.Instance.PlayScenario(scenarioName, false);
+	}
+
 	private static BaseModeController CurrentController()
 	{
 		if (null == GameManager.instance)

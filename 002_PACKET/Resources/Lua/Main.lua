@@ -40,3 +40,17 @@ CHAR_SKILL_LEARN = 1
 REMOVE_BLOCK_DELAY_FRAME = 2
 SCENARIO_CLOSE_DELAY_FRAME = 2
 TUTORIAL_DIALOG_DELAY = 0.5
+
+-- Hooks.
+
+-- As the village HUD shows: the HUD is named for the tutorial steps (UI_OPEN with HUD_VILLAGE each time it opens), and
+-- an account the server has no tutorial record for (a new one) meets the village's first step (event script
+-- Tutorial_8001: the touch box; once the account has a leader, the village's first scenario scene).
+function OnInitializeUI(name)
+	if name == "HUD_VILLAGE" then
+		LuaScriptInterface.RegisterNewSceneUIObject("HUD_VILLAGE", HUD_VILLAGE, "")
+		if LuaScriptInterface.HasNoTutorialRecord() then
+			LuaScriptInterface.LatentPushEventScript("Tutorial_8001")
+		end
+	end
+end
