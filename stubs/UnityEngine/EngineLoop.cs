@@ -137,9 +137,12 @@ namespace UnityEngine
         /// <summary>Destroys every object and clears scenes, timers and input, so a test starts clean.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in s_Objects.ToArray())
+            // Again while a script's OnDestroy made new objects (a singleton asked for after its own destruction):
+            // those would otherwise outlive the reset unseen, still held by the singleton's static.
+            GameObject[] roots;
+            while ((roots = s_Objects.FindAll(go => !go.m_Destroyed && go.transform.m_Parent == null).ToArray()).Length > 0)
             {
-                if (!go.m_Destroyed && go.transform.m_Parent == null)
+                foreach (GameObject go in roots)
                 {
                     DestroyNow(go);
                 }
