@@ -191,6 +191,19 @@ internal sealed class PlayerState
     public readonly List<AcceptedJob> JobsAccepted = new List<AcceptedJob>();
     public DateTime JobsRenewed = DateTime.MinValue;
     public int JobsRenewCount;
+    // ---- event quests: weekly chapters opened for a price, the event chapters' clears, the Dark Lair ----
+    /// <summary>Weekly chapter id -> when the paid opening ends (UTC).</summary>
+    public readonly Dictionary<int, DateTime> WeeklyOpened = new Dictionary<int, DateTime>();
+    /// <summary>Each clear of an event chapter's quest: the chapter and when (UTC).</summary>
+    public readonly List<KeyValuePair<int, DateTime>> EventClears = new List<KeyValuePair<int, DateTime>>();
+    /// <summary>Dark Lair: when the day's ticket was used, the open lair (0: none), its last saved floor (-1: none), reward taken, the game's saved state.</summary>
+    public DateTime DarkLairTicketUsed = DateTime.MinValue;
+    public int DarkLairOpenId;
+    public int DarkLairFloor = -1;
+    public bool DarkLairReceived;
+    public string DarkLairState = string.Empty;
+    /// <summary>Set by the Api: adds the weekly, event and Dark Lair entries to a MyData reply.</summary>
+    public static Action<PlayerState, JObject> AddEventQuestsJson;
 
     public sealed class AcceptedJob
     {
@@ -485,6 +498,10 @@ internal sealed class PlayerState
         o["GachaCount"] = new JArray();
         o["EquipmentLockRank"] = 0;
         o["Buyinventory"] = BuyinventoryJson();
+        if (AddEventQuestsJson != null)
+        {
+            AddEventQuestsJson(this, o); // event quests
+        }
         return o;
     }
 
