@@ -140,5 +140,72 @@ namespace Tests.EventQuest
             Assert.Equal("Clears left 1/2", Label(ev + "/JoinCountBox/Count"));
             Assert.Equal("Clears left 2/2", Label(ev + "#2/JoinCountBox/Count"));
         }
+
+        private const string Lair = "Screen2D/WindowList/WindowDarkLairMain/";
+        private const string LairItem = Lair + "Window/Scroll View/Grid/DarkLairListItem(Clone)/";
+
+        // From the village, the lair's window (the carousel's Dark Lair item), its open button (opens the lair or goes
+        // to its tower), the tower's start button, the team and the floor's battle in auto mode until it is saved.
+        private void ClearNextFloor(int floor)
+        {
+            _s.Tap(Carousel + "Button_DarkLare/ButtonOn");
+            Assert.True(_s.FramesUntil(() => Find(LairItem + "PriceBox") != null, 300), "the Dark Lair window\n" + StartSession.Tree());
+            _s.Tap(LairItem + "PriceBox");
+            if (floor == 1)
+            {
+                _s.Frames(30);
+                _s.Tap("Screen2D/PopupList/PopupYesNo/button1");
+            }
+            string tower = "Screen2D/WindowList/WindowDarkLairMission/InfoBox/";
+            Assert.True(_s.FramesUntil(() => Find(tower + "MissionNameBox/Floor") != null, 300), "the tower\n" + _s.ServerLog);
+            Assert.Equal(floor + "F", Label(tower + "MissionNameBox/Floor"));
+            _s.Tap(tower + "ButtonStart");
+            Assert.True(_s.FramesUntil(() => Find(Team + "BtnBattle") != null, 300), "the team window\n" + StartSession.Tree());
+            if (floor == 1)
+            {
+                // The lair's team starts empty: the game's toast asks for a character and nothing is sent.
+                _s.Tap(Team + "BtnBattle");
+                Assert.Equal("Must Select Character", Label("Overlay/Toast"));
+                _s.Tap(Team + "SelectBox/CharacterList/Scroll View/Grid/CharIconWARRIOR");
+            }
+            _s.Tap(Team + "BtnBattle");
+            Assert.True(_s.FramesUntil(() => Find("Screen2D/Screen_Auto") != null && Find("Screen2D/Screen_Mission") != null, 3000), "the floor's battle\n" + _s.ServerLog);
+            _s.Frames(100);
+            if (Find("Screen2D/Screen_Auto/Auto_Off") != null)
+            {
+                _s.Tap("Screen2D/Screen_Auto");
+            }
+            Assert.True(_s.FramesUntil(() => Count("/event/darklairquest/savefloor") == floor, 20000), "the floor is saved\n" + StartSession.Tree());
+            Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && Find(Carousel + "Button_DarkLare/ButtonOn") != null, 9000), "back in the village");
+            _s.Frames(60);
+        }
+
+        [Fact]
+        public void TheDarkLairIsOpenedItsTwoFloorsClearedItsRewardReceivedAndItIsReset()
+        {
+            ToVillageWithStageOneCleared();
+            ClearNextFloor(1);
+            Assert.Contains("/event/darklairquest/savefloor {\"DarkLairID\":\"1\",\"Floor\":\"0\"}", _s.ServerLog.ToString());
+            ClearNextFloor(2);
+            Assert.Contains("/event/darklairquest/savefloor {\"DarkLairID\":\"1\",\"Floor\":\"1\"}", _s.ServerLog.ToString());
+
+            _s.Tap(Carousel + "Button_DarkLare/ButtonOn");
+            Assert.True(_s.FramesUntil(() => Find(LairItem + "ButtonAllClear") != null, 300), "the Dark Lair window");
+            int gold = GameManager.instance.playerData.gold;
+            _s.Tap(LairItem + "ButtonAllClear");
+            Assert.True(_s.FramesUntil(() => GameManager.instance.playerData.gold == gold + 500, 300), "the clear reward\n" + _s.ServerLog);
+            Assert.NotNull(Find("Screen2D/WindowList/WindowReward/Window/RewardBox/Scroll View/Grid/RewardListItem(Clone)/Etc/Icon"));
+            _s.Tap("Screen2D/WindowList/WindowReward/Window/BtnOk");
+
+            // Reset closes the lair; the day's one ticket is spent, so opening again is refused with the game's toast.
+            _s.Tap(Lair + "ButtonReset");
+            _s.Frames(30);
+            _s.Tap("Screen2D/PopupList/PopupYesNo/button1");
+            Assert.True(_s.FramesUntil(() => Find(LairItem + "PriceBox/closed") != null, 300), "the reset\n" + _s.ServerLog);
+            Assert.Equal("0 / 1", Label(Lair + "TicketBox/Count"));
+            _s.Tap(LairItem + "PriceBox");
+            Assert.Equal("Not Enough Dark Lair Ticket", Label("Overlay/Toast"));
+            Assert.Equal(1, Count("/event/darklairquest/open"));
+        }
     }
 }

@@ -193,6 +193,10 @@ internal sealed partial class Api
     private JObject ChallengeQuestStart(Ctx ctx, Func<Ctx, JObject> start)
     {
         PlayerState p = ctx.Player;
+        if (ctx.FormInt("ChapterID") == DarkLairChapterId)
+        {
+            return DarkLairFloorStart(ctx);
+        }
         string category = QuestCategory(ctx.FormLong("QuestID"));
         if (category == "WEEK" && !WeeklyOpen(p, ctx.FormInt("ChapterID")))
         {
@@ -225,6 +229,47 @@ internal sealed partial class Api
     // Opening a lair takes the day's one ticket (the game shows "x / 1"; it comes back at the next day's start). Each
     // cleared floor is saved in order; once the last floor of the lair's group is saved, the clear reward (the
     // RewardTable row of the last floor's reward id) is received once. Reset closes the lair.
+    // A floor's stage is started as chapter 999 with the quest id that WindowTeam packs from the floor:
+    // 900000000000 + group * 10^10 + floor * 10^8 + mission id.
+    private const int DarkLairChapterId = 999;
+
+    /// <summary>
+    /// A floor's battle: only the open lair's next floor starts (it costs no energy; the lair's reward comes with its
+    /// clear reward). /quest/clear then takes it as any stage's clear, with nothing given.
+    /// </summary>
+    private JObject DarkLairFloorStart(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        long questId = ctx.FormLong("QuestID");
+        int floor = (int)(questId / 100000000L % 100L);
+        List<string[]> floors = DarkLairFloors(p.DarkLairOpenId);
+        if (p.DarkLairOpenId == 0 || floor != p.DarkLairFloor + 2 || floor > floors.Count
+            || questId % 100000000L != long.Parse(floors[floor - 1][2], CultureInfo.InvariantCulture))
+        {
+            return Error("Invalid dark lair floor");
+        }
+        foreach (string guid in ctx.Form("CharacterData").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+        {
+            if (p.FindCharacter(guid) == null)
+            {
+                return Error("Invalid character");
+            }
+        }
+        p.ActiveQuestKey = Guid.NewGuid().ToString("N");
+        p.ActiveQuestId = questId;
+        p.ActiveChapterId = DarkLairChapterId;
+        JObject o = Ok();
+        o["QuestKey"] = p.ActiveQuestKey;
+        o["ItemData"] = new JArray();
+        o["RewardData"] = RewardJson(0);
+        o["BoostRewardData"] = RewardJson(0);
+        o["FirstClearRewardData"] = RewardJson(0);
+        o["TreasureData"] = new JArray();
+        o["BossPartsData"] = new JArray();
+        o["EventMonsterData"] = new JArray();
+        return o;
+    }
+
     private List<string[]> DarkLairFloors(int darkLairId)
     {
         string group = null;
