@@ -33,6 +33,8 @@ namespace Player
     //     boxes (BtnGuildSearch, BtnGuildApplication, BtnGuildMake), the first checked as it is enabled
     //   WindowOption: the inquiry form (Inquiry, InquiryView) and its review (InquiryCheck, InquiryCheckView) know each
     //     other, the review the options' main panel (Window) it returns to; both and the form's type list start hidden
+    //   QuestBox (UI/M4_UI/ScrollViewItem, GameResource.DEFAULT_QUEST_LIST_ITEM): a quest row of the weekly and event
+    //     lists, whose script is QuestListItem (LoadQuestListItem reads it), not the stage window's QuestBox
     public static class Prefabs
     {
         // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
@@ -64,11 +66,18 @@ namespace Player
             { "WindowFriend", FriendControls },
             { "WindowGuildLobby", prefab => CheckBoxes(prefab, "Window/CategoryBox", "BtnGuildSearch", "BtnGuildApplication", "BtnGuildMake") },
             { "WindowOption", InquiryViews },
+            { "QuestBox", QuestListRow },
         };
 
         public static void Install()
         {
             EngineLoop.PrefabMade = OnPrefabMade;
+        }
+
+        private static void QuestListRow(GameObject prefab)
+        {
+            UnityEngine.Object.DestroyImmediate(prefab.GetComponent<QuestBox>());
+            prefab.AddComponent<QuestListItem>();
         }
 
         private static void OnPrefabMade(string path, GameObject prefab)

@@ -139,6 +139,7 @@ namespace Tests.EventQuest
             Assert.True(_s.FramesUntil(() => Find(ev + "#2") != null, 300), "the event chapters again");
             Assert.Equal("Clears left 1/2", Label(ev + "/JoinCountBox/Count"));
             Assert.Equal("Clears left 2/2", Label(ev + "#2/JoinCountBox/Count"));
+            Assert.Empty(EngineLoop.Exceptions);
         }
 
         private const string Lair = "Screen2D/WindowList/WindowDarkLairMain/";
@@ -206,6 +207,7 @@ namespace Tests.EventQuest
             _s.Tap(LairItem + "PriceBox");
             Assert.Equal("Not Enough Dark Lair Ticket", Label("Overlay/Toast"));
             Assert.Equal(1, Count("/event/darklairquest/open"));
+            Assert.Empty(EngineLoop.Exceptions);
         }
     }
 }
