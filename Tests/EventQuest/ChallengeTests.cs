@@ -209,5 +209,33 @@ namespace Tests.EventQuest
             Assert.Equal(1, Count("/event/darklairquest/open"));
             Assert.Empty(EngineLoop.Exceptions);
         }
+
+        // The server's rules under these jobs, as a second client over HTTP meets them.
+        [Fact]
+        public void TheServerRefusesAShutWeeklyStageASpentEventAndDarkLairFloorsOutOfOrder()
+        {
+            var bob = new OtherPlayer(_s.ServerPort, "bob", "Bob");
+            string guid = bob.AddCharacter(101, "Bors", 900, 700);
+
+            // Tomorrow's weekly chapter (chapter id: the weekday, Sunday 7) is shut today, and opening it takes diamonds.
+            string tomorrow = ((int)DateTime.UtcNow.AddDays(1).DayOfWeek == 0 ? 7 : (int)DateTime.UtcNow.AddDays(1).DayOfWeek).ToString();
+            Assert.Equal("Weekly quest not open", (string)bob.Call("/quest/start", "ChapterID", tomorrow, "QuestID", "820" + tomorrow, "CharacterData", guid)["err"]);
+            Assert.Equal("Not enough cash", (string)bob.Call("/event/weeklyquest/open", "ChapterID", tomorrow)["err"]);
+
+            // An event chapter's quest clears twice a day (GeneralSetting eventquest_play_max); the third start is refused.
+            for (int i = 0; i < 2; i++)
+            {
+                string key = (string)bob.Call("/quest/start", "ChapterID", "8201", "QuestID", "8211", "CharacterData", guid)["QuestKey"];
+                Assert.True((bool)bob.Call("/quest/clear", "ChapterID", "8201", "QuestID", "8211", "QuestKey", key, "QuestScore", "1,0,0")["success"]);
+            }
+            Assert.Equal("Event quest play count exceeded", (string)bob.Call("/quest/start", "ChapterID", "8201", "QuestID", "8211", "CharacterData", guid)["err"]);
+
+            // The Dark Lair's floors are saved in order, and its reward waits for the last one.
+            Assert.True((bool)bob.Call("/event/darklairquest/open", "DarkLairID", "1")["success"]);
+            Assert.Equal("Invalid floor", (string)bob.Call("/event/darklairquest/savefloor", "DarkLairID", "1", "Floor", "1")["err"]);
+            Assert.Equal("Invalid dark lair floor", (string)bob.Call("/quest/start", "ChapterID", "999", "QuestID", "910200008202", "CharacterData", guid)["err"]);
+            Assert.True((bool)bob.Call("/event/darklairquest/savefloor", "DarkLairID", "1", "Floor", "0")["success"]);
+            Assert.Equal("Dark lair not cleared", (string)bob.Call("/event/darklairquest/receiveclearreward", "DarkLairID", "1")["err"]);
+        }
     }
 }
