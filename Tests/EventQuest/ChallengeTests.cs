@@ -204,6 +204,7 @@ namespace Tests.EventQuest
             _s.Tap("Screen2D/PopupList/PopupYesNo/button1");
             Assert.True(_s.FramesUntil(() => Find(LairItem + "PriceBox/closed") != null, 300), "the reset\n" + _s.ServerLog);
             Assert.Equal("0 / 1", Label(Lair + "TicketBox/Count"));
+            Assert.Equal("A new ticket at 0:00", Label(Lair + "TicketBox/Timer"));
             _s.Tap(LairItem + "PriceBox");
             Assert.Equal("Not Enough Dark Lair Ticket", Label("Overlay/Toast"));
             Assert.Equal(1, Count("/event/darklairquest/open"));
