@@ -101,6 +101,11 @@ namespace Player
             new[] { "WindowResultMission", "ResultButton/Container/NextButton", "OnClickNextButton" },
             new[] { "WindowResultMission", "ResultButton/Container/RetryButton", "OnClickRetryButton" },
             new[] { "WindowResultMission", "ResultButton/Container/ExitButton", "OnClickExitButton" },
+            // promotion quests: the character menu's promote button, the stage info's enter button, the promotion
+            // result's exit button
+            new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtionPromote", "OnClickPromoteCharacter" },
+            new[] { "PromoteQuestStageInfo", "Window/Right/BtnEnter", "OnClickEnter" },
+            new[] { "WindowResultPromote", "BtnExit", "OnClickExit" },
             // the achievement window: the category tabs, the claim-all button, the achievement popup's close button
             new[] { "WindowAchievement", "Window/Category/Category01", "OnChangeCheckBox" },
             new[] { "WindowAchievement", "Window/Category/Category02", "OnChangeCheckBox" },

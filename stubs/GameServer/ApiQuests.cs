@@ -1,6 +1,7 @@
 // Stand-in for the game's server: the calls of the jobs of stages, star rewards, promotion, weekly/event/challenge quests, hard mode, Dark Lair.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Newtonsoft.Json.Linq;
 
 internal sealed partial class Api
@@ -8,6 +9,12 @@ internal sealed partial class Api
     private void AddQuestRoutes()
     {
         OnPlayer("/starreward/clear", StarRewardClear);
+
+        // promotion: a promotion quest's start and clear come before the story stages' (ApiJobs).
+        Func<Ctx, JObject> questStart = _routes["/quest/start"].Handler;
+        Func<Ctx, JObject> questClear = _routes["/quest/clear"].Handler;
+        OnPlayer("/quest/start", ctx => PromoteQuestStart(ctx) ?? questStart(ctx));
+        OnPlayer("/quest/clear", ctx => PromoteQuestClear(ctx) ?? questClear(ctx));
     }
 
     // A chapter's stars: one for each star slot that a cleared quest of the chapter won (QuestScore above 0).
@@ -70,8 +77,122 @@ internal sealed partial class Api
         o["ItemData"] = items;
         o["EquipmentData"] = new JArray();
         o["AvatarData"] = new JArray();
-        o["ClearedStarRewardID"] = id.ToString(System.Globalization.CultureInfo.InvariantCulture);
+        o["ClearedStarRewardID"] = id.ToString(CultureInfo.InvariantCulture);
         return o;
     }
 
+    // ---- promotion (issue 15, job 11) -------------------------------------------------------
+
+    // The character that each player's running promotion quest was started with.
+    private readonly Dictionary<PlayerState, string> _promoteCharacters = new Dictionary<PlayerState, string>();
+
+    // PromotionQuestTable's row of a quest (read by position, as the game reads it): 1 chapter, 2 quest, 16 entry
+    // class, 17 entry level, 18 energy, 19 reward, 21 the promotion level that the quest is taken at.
+    private string[] PromoteQuestRow(long questId)
+    {
+        return _tables.Cells("PromotionQuestTable").Find(r => r.Length > 21 && r[2] == questId.ToString(CultureInfo.InvariantCulture));
+    }
+
+    // The party's character that may take the quest: of its entry class, at its promotion level.
+    private static PlayerState.Character PromoteCharacter(PlayerState p, Ctx ctx, string[] row)
+    {
+        foreach (string guid in ctx.Form("CharacterData").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+        {
+            PlayerState.Character c = p.FindCharacter(guid);
+            if (c != null && c.Class.ToString(CultureInfo.InvariantCulture) == row[16])
+            {
+                return c;
+            }
+        }
+        return null;
+    }
+
+    /// <summary>
+    /// A promotion quest's start (null for any other quest): refused without a character of its entry class in the
+    /// party, below its entry level (as the quest list refuses it), already promoted past it, or without its energy;
+    /// the energy is taken and the quest key given. It drops nothing (the table has no drop reward for it).
+    /// </summary>
+    private JObject PromoteQuestStart(Ctx ctx)
+    {
+        string[] row = PromoteQuestRow(ctx.FormLong("QuestID"));
+        if (row == null)
+        {
+            return null;
+        }
+        PlayerState p = ctx.Player;
+        PlayerState.Character c = PromoteCharacter(p, ctx, row);
+        if (c == null)
+        {
+            return Error("Invalid character");
+        }
+        if (c.Level < int.Parse(row[17], CultureInfo.InvariantCulture))
+        {
+            return Error("Not enough level");
+        }
+        if (c.PromotionLevel != int.Parse(row[21], CultureInfo.InvariantCulture))
+        {
+            return Error("Already promoted");
+        }
+        int ap = int.Parse(row[18], CultureInfo.InvariantCulture);
+        if (p.AdventurePoint < ap)
+        {
+            return Error("Not enough AP");
+        }
+        p.AdventurePoint -= ap;
+        _promoteCharacters[p] = c.Guid;
+        p.ActiveQuestKey = Guid.NewGuid().ToString("N");
+        p.ActiveQuestId = ctx.FormLong("QuestID");
+        p.ActiveChapterId = ctx.FormInt("ChapterID");
+        JObject o = Ok();
+        o["QuestKey"] = p.ActiveQuestKey;
+        o["ItemData"] = new JArray();
+        o["RewardData"] = RewardJson(0);
+        o["BoostRewardData"] = RewardJson(0);
+        o["FirstClearRewardData"] = RewardJson(0);
+        o["TreasureData"] = new JArray();
+        o["BossPartsData"] = new JArray();
+        o["EventMonsterData"] = new JArray();
+        return o;
+    }
+
+    /// <summary>
+    /// A promotion quest's clear (null for any other quest): the character that it was started with is promoted one
+    /// level (while PromotionTable has the next level of its class) and takes the quest's reward (RewardTable:
+    /// diamonds to the account, skill points to the character); the story stages' clear then records the quest and
+    /// replies with the account and the party.
+    /// </summary>
+    private JObject PromoteQuestClear(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        string[] row = PromoteQuestRow(ctx.FormLong("QuestID"));
+        if (row == null || p.ActiveQuestKey == null || ctx.Form("QuestKey") != p.ActiveQuestKey || ctx.FormLong("QuestID") != p.ActiveQuestId)
+        {
+            return null;
+        }
+        string guid;
+        PlayerState.Character c = _promoteCharacters.TryGetValue(p, out guid) ? p.FindCharacter(guid) : null;
+        if (c == null)
+        {
+            return Error("Invalid character");
+        }
+        string className = null;
+        foreach (string[] r in _tables.Cells("PromotionTable"))
+        {
+            if (r.Length > 2 && r[0] == ClassName(c.Class) && r[1] == (c.PromotionLevel + 1).ToString(CultureInfo.InvariantCulture))
+            {
+                className = r[2];
+            }
+        }
+        if (className != null)
+        {
+            c.PromotionLevel++;
+        }
+        DataTables.Row reward;
+        if (_tables.Rewards.TryGetValue(int.Parse(row[19], CultureInfo.InvariantCulture), out reward))
+        {
+            p.FreeCash += reward.Int("Cash");
+            c.SkillPoint += reward.Int("CharacterSP");
+        }
+        return null;
+    }
 }

@@ -1,0 +1,117 @@
+using System;
+using System.IO;
+using System.Linq;
+using Tests.Start;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Quest
+{
+    // Class-promotion quests from the character menu's promote button: the chapter (PromotionChapterTable 81) and its
+    // quests (PromotionQuestTable 8101 warrior, 8102 archer, entry level 5), the level refusal, the stage info, the
+    // mission in auto mode, the promotion result, and the promoted class on the character card.
+    public class PromotionTests : IDisposable
+    {
+        private const string Menu = "Screen2D/WindowList/WindowCharacterMenu/MenuButtonList/Scroll View/Grid/";
+        private const string Dialog = "Screen2D/WindowList/WindowPromoteQuest/";
+        private const string Result = "Screen2D/WindowList/WindowResult_PromoteR/";
+        private readonly StartSession _s = new StartSession();
+
+        public void Dispose()
+        {
+            _s.Dispose();
+            VillageHud.ResetForLogout();
+        }
+
+        private void OpenCharacterMenu()
+        {
+            _s.Command("tap Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            _s.Command("tap Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonCharCter");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find(Menu + "ButtionPromote") != null, 300), "the character menu\n" + StartSession.Tree());
+        }
+
+        private string Label(string path)
+        {
+            GameObject go = Player.Program.Find(path);
+            Assert.True(go != null, "no " + path + "\n" + StartSession.Tree());
+            return go.GetComponent<UILabel>().text;
+        }
+
+        [Fact]
+        public void TheWarriorsPromotionQuestIsRefusedBelowItsLevelThenPlayedAndPromotesIt()
+        {
+            _s.ToVillage();
+            _s.CreateCharacter("Button_Worrior", "Brann");
+            OpenCharacterMenu();
+            _s.Tap(Menu + "ButtionPromote");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find(Dialog + "ChapterBox/chapterGrid/00") != null, 300), "the promotion chapters");
+            Assert.Equal("First promotion", Label(Dialog + "ChapterBox/chapterGrid/00/LabelChapter"));
+            _s.Tap(Dialog + "ChapterBox/chapterGrid/00");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find(Dialog + "QuestBox/grid/01") != null, 300), "the chapter's quests");
+            Assert.Equal("Warrior", Label(Dialog + "QuestBox/grid/02/View1/LabelClassName"));
+            Assert.Equal("Archer", Label(Dialog + "QuestBox/grid/01/View1/LabelClassName"));
+
+            // Level 1, the quest asks for level 5: the game's toast, nothing sent.
+            _s.Tap(Dialog + "QuestBox/grid/02");
+            Assert.Equal("Promotion Not Enough Level", Label("Overlay/Toast"));
+            Assert.DoesNotContain("/quest/start", _s.ServerLog.ToString());
+
+            _s.Tap("Screen2D/VillageHud/VillageHud/TopUi/BtnCheat");
+            _s.Command("type Screen2D/PopupList/PopupCheat4QA/inputCharacterLevel 4");
+            _s.Tap("Screen2D/PopupList/PopupCheat4QA/Window/PlayerDataCheat/Character/BtnGet");
+            Assert.True(_s.FramesUntil(() => GameManager.instance.playerData.characterDataList[0].level == 5, 600), "level 5");
+            _s.Tap(Dialog + "QuestBox/grid/02");
+            Assert.Equal("Warrior's trial", Label(Dialog + "StageInfoBox/stageTitle"));
+            _s.Tap(Dialog + "StageInfoBox/Window/Right/BtnEnter");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/Screen_Auto") != null && Player.Program.Find("Screen2D/Screen_Mission") != null, 3000), "the mission begins");
+            _s.Frames(100);
+            if (Player.Program.Find("Screen2D/Screen_Auto/Auto_Off") != null)
+            {
+                _s.Tap("Screen2D/Screen_Auto");
+            }
+            Assert.True(_s.FramesUntil(() => Player.Program.Find(Result + "ResultQuestBox/MissionList/Reward02") != null, 20000), "the promotion result\n" + StartSession.Tree());
+            Assert.Equal("Skill points +3", Label(Result + "ResultQuestBox/MissionList/Reward01/Label"));
+            Assert.Equal("Diamonds +20", Label(Result + "ResultQuestBox/MissionList/Reward02/Label"));
+            Assert.Contains("\"PromotionLevel\":2", _s.ServerLog.ToString().Split('\n').Single(l => l.StartsWith("GameServer: /quest/clear ")));
+
+            _s.Tap(Result + "BtnExit");
+            Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun()
+                && GameManager.instance.playerData.characterDataList[0].promotionLevel == 2, 9000), "back in the village, promoted");
+            Assert.Equal(20, GameManager.instance.playerData.cash);
+            OpenCharacterMenu();
+            _s.Tap(Menu + "ButtonCharacter");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowCharacterSelect/Window/Scroll View/Grid/001/InfoBox/ClassName") != null, 300), "the character card");
+            Assert.Equal("Berserker", Label("Screen2D/WindowList/WindowCharacterSelect/Window/Scroll View/Grid/001/InfoBox/ClassName"));
+        }
+
+        // The server's rule behind the quest list: a promotion quest is refused below its entry level and, once the
+        // character is promoted past it, taken no more.
+        [Fact]
+        public void TheServerRefusesAPromotionQuestBelowItsLevelAndAfterThePromotion()
+        {
+            var server = new GameServer();
+            server.Start(0, Path.Combine(AppContext.BaseDirectory, "Resources"));
+            try
+            {
+                using (var http = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { CookieContainer = new System.Net.CookieContainer() }))
+                {
+                    Func<string, string, string> post = (path, form) => http.PostAsync("http://127.0.0.1:" + server.Port + path,
+                        new System.Net.Http.StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
+                    post("/login", "UserID=promote-test");
+                    post("/player/create", "");
+                    string guid = (string)Newtonsoft.Json.Linq.JObject.Parse(post("/character/create", "CharacterName=Brann&Class=1"))["GUID"];
+                    string start = "ChapterID=81&QuestID=8101&CharacterData=" + guid;
+                    Assert.Contains("Not enough level", post("/quest/start", start));
+                    post("/test/levelup/character", "CharacterGUID=" + guid + "&Amount=4");
+                    string key = (string)Newtonsoft.Json.Linq.JObject.Parse(post("/quest/start", start))["QuestKey"];
+                    Assert.Contains("\"PromotionLevel\":2", post("/quest/clear", "ChapterID=81&QuestID=8101&QuestScore=0,0,0&QuestKey=" + key));
+                    Assert.Contains("Already promoted", post("/quest/start", start));
+                }
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
+    }
+}
