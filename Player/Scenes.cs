@@ -106,6 +106,10 @@ namespace Player
             new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtionPromote", "OnClickPromoteCharacter" },
             new[] { "PromoteQuestStageInfo", "Window/Right/BtnEnter", "OnClickEnter" },
             new[] { "WindowResultPromote", "BtnExit", "OnClickExit" },
+            // the stage popup of a hard stage: its three effects' check boxes
+            new[] { "PopUpStageInfo", "StarIconBox/HardInfo/Info1", "OnHardModeEffectClick" },
+            new[] { "PopUpStageInfo", "StarIconBox/HardInfo/Info2", "OnHardModeEffectClick" },
+            new[] { "PopUpStageInfo", "StarIconBox/HardInfo/Info3", "OnHardModeEffectClick" },
             // the achievement window: the category tabs, the claim-all button, the achievement popup's close button
             new[] { "WindowAchievement", "Window/Category/Category01", "OnChangeCheckBox" },
             new[] { "WindowAchievement", "Window/Category/Category02", "OnChangeCheckBox" },

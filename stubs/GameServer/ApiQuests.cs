@@ -13,8 +13,11 @@ internal sealed partial class Api
         // promotion: a promotion quest's start and clear come before the story stages' (ApiJobs).
         Func<Ctx, JObject> questStart = _routes["/quest/start"].Handler;
         Func<Ctx, JObject> questClear = _routes["/quest/clear"].Handler;
-        OnPlayer("/quest/start", ctx => PromoteQuestStart(ctx) ?? questStart(ctx));
+        OnPlayer("/quest/start", ctx => PromoteQuestStart(ctx) ?? HardQuestStart(ctx) ?? questStart(ctx));
         OnPlayer("/quest/clear", ctx => PromoteQuestClear(ctx) ?? questClear(ctx));
+
+        // hard mode: the effects of the hard stages, asked for as the player loads.
+        OnPlayer("/quest/hardmode/effectlist", HardModeEffectList);
     }
 
     // A chapter's stars: one for each star slot that a cleared quest of the chapter won (QuestScore above 0).
@@ -192,6 +195,75 @@ internal sealed partial class Api
         {
             p.FreeCash += reward.Int("Cash");
             c.SkillPoint += reward.Int("CharacterSP");
+        }
+        return null;
+    }
+
+    // ---- hard mode (issue 15, job 13) -------------------------------------------------------
+
+    // The hard-mode effects: StatusEffectList's rows named SE_Hard..., in table order. The first commit gives no rule
+    // for which effects a hard stage gets, so every hard stage gets these, one per clear rank (the stage's three
+    // stars), the same every day (the reset times are the day's).
+    private List<string> HardModeEffects()
+    {
+        List<string> ids = new List<string>();
+        foreach (string[] r in _tables.Cells("StatusEffectList"))
+        {
+            if (r.Length > 22 && r[22].StartsWith("SE_Hard", StringComparison.Ordinal) && ids.Count < 3)
+            {
+                ids.Add(r[22]);
+            }
+        }
+        return ids;
+    }
+
+    /// <summary>JsonHardModeEffectList: each hard stage of QuestTable (chapter, its area, quest) with its effects.</summary>
+    private JObject HardModeEffectList(Ctx ctx)
+    {
+        JArray list = new JArray();
+        foreach (DataTables.Row q in _tables.Quests.Values)
+        {
+            if (q.Str("Category") == "HARD")
+            {
+                JObject e = new JObject();
+                e["ChapterID"] = q.Int("ChapterID");
+                e["Stage"] = q.Int("AreaID");
+                e["QuestID"] = q.Int("QuestID");
+                e["EffectIDs"] = new JArray(HardModeEffects());
+                list.Add(e);
+            }
+        }
+        JObject o = Ok();
+        o["EffectList"] = list;
+        o["LastResetTime"] = Time(DateTime.UtcNow.Date);
+        o["NextResetTime"] = Time(DateTime.UtcNow.Date.AddDays(1));
+        return o;
+    }
+
+    /// <summary>
+    /// A hard stage's start (null for any other quest, whose start goes on as a story stage's): refused while a main
+    /// quest of the tables is not cleared (hard mode opens once every main chapter is cleared, as the world map opens
+    /// it), or without an effect chosen, or with an effect that is not the stage's.
+    /// </summary>
+    private JObject HardQuestStart(Ctx ctx)
+    {
+        DataTables.Row quest;
+        if (!_tables.Quests.TryGetValue(ctx.FormLong("QuestID"), out quest) || quest.Str("Category") != "HARD")
+        {
+            return null;
+        }
+        foreach (DataTables.Row q in _tables.Quests.Values)
+        {
+            if (q.Str("Category") == "MAIN" && !ctx.Player.ClearedQuests.ContainsKey(q.Long("QuestID")))
+            {
+                return Error("Hard mode locked");
+            }
+        }
+        string[] chosen = ctx.Form("HardEffectData").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+        List<string> effects = HardModeEffects();
+        if (chosen.Length == 0 || Array.Exists(chosen, id => !effects.Contains(id)))
+        {
+            return Error("Invalid hard mode effect");
         }
         return null;
     }
