@@ -20,13 +20,15 @@ internal sealed partial class Api
         OnPlayer("/quest/hardmode/effectlist", HardModeEffectList);
     }
 
-    // A chapter's stars: one for each star slot that a cleared quest of the chapter won (QuestScore above 0).
-    private static int ChapterStars(PlayerState p, int chapterId)
+    // A chapter's stars: one for each star slot that a cleared quest of the chapter and category (MAIN, HARD: a hard
+    // chapter shares its main chapter's id) won (QuestScore above 0).
+    private int ChapterStars(PlayerState p, string category, int chapterId)
     {
         int stars = 0;
         foreach (PlayerState.ClearedQuest q in p.ClearedQuests.Values)
         {
-            if (q.ChapterId == chapterId)
+            DataTables.Row quest;
+            if (q.ChapterId == chapterId && _tables.Quests.TryGetValue(q.QuestId, out quest) && quest.Str("Category") == category)
             {
                 stars += q.Score.FindAll(v => v > 0).Count;
             }
@@ -44,7 +46,7 @@ internal sealed partial class Api
             e["StarRewardID"] = r.Int("UniqueID");
             e["Category"] = r.Str("Category");
             e["ChapterID"] = r.Int("ChapterID");
-            e["Complated"] = ChapterStars(p, r.Int("ChapterID")) >= r.Int("StarCount");
+            e["Complated"] = ChapterStars(p, r.Str("Category"), r.Int("ChapterID")) >= r.Int("StarCount");
             e["Rewarded"] = p.StarRewardsReceived.Contains(r.Int("UniqueID"));
             list.Add(e);
         }
@@ -68,7 +70,7 @@ internal sealed partial class Api
         {
             return Error("Already received");
         }
-        if (ChapterStars(p, r.Int("ChapterID")) < r.Int("StarCount"))
+        if (ChapterStars(p, r.Str("Category"), r.Int("ChapterID")) < r.Int("StarCount"))
         {
             return Error("Not enough stars");
         }
