@@ -660,8 +660,8 @@ public static class BattleUtility
         defender.PlayHit(totalDamage, effectType, attacker, hit.hitSP);
         if (defender.dead == false)
             PlayHitReaction(defender, hit.hitAction, hit.hitDistance, attacker);
-        else if (defender.IsPvpPlayer())
-            KillPvpPlayer((PlayerActor)defender, attacker);
+        else if (defender is PlayerActor)
+            KillPlayer((PlayerActor)defender, attacker);
         else
             LaunchKilledMonster(defender);
 
@@ -706,7 +706,8 @@ public static class BattleUtility
     /// <summary>
     /// A killing blow in a mission throws the monster up; on landing ActorController runs its
     /// death (the drop, the kill count), so the body goes into the air hit even where hits are
-    /// ignored. Outside a mission monsters take no hits (MonsterActor.PlayHit).
+    /// ignored. Outside a mission monsters take no hits (MonsterActor.PlayHit). Its AI stops, so it does not act on in
+    /// the air.
     /// </summary>
     private static void LaunchKilledMonster(Actor defender)
     {
@@ -716,15 +717,19 @@ public static class BattleUtility
         if ((GameManager.instance.currentGameModeController is MissionClearQuestModeController) == false)
             return;
 
+        if (defender.actorAi != null)
+            defender.actorAi.DeactiveAI(true);
+
         controller.SetAnimation(ActionKind.HIT_IN_AIR, 0, 0.05f);
         controller.JumpSpeed(DEATH_LAUNCH_HEIGHT, 0f);
     }
 
     /// <summary>
-    /// A killing blow in PVP: the hero's AI stops and it plays its death (ActorController ends it with
-    /// EndDeadAnimation), and the quest manager counts the death, ending the battle once a team is down.
+    /// A killing blow on a hero (in PVP or from a mission's monster): the hero's AI stops and it plays its death
+    /// (ActorController ends it with EndDeadAnimation, which offers the revival in a mission), and the quest manager
+    /// counts the death, ending a PVP battle once a team is down.
     /// </summary>
-    private static void KillPvpPlayer(PlayerActor defender, Actor attacker)
+    private static void KillPlayer(PlayerActor defender, Actor attacker)
     {
         defender.EnterDeadAnimation();
         defender.actorAi.DeactiveAI(true);
