@@ -33,6 +33,10 @@ namespace Player
     //     boxes (BtnGuildSearch, BtnGuildApplication, BtnGuildMake), the first checked as it is enabled
     //   WindowOption: the inquiry form (Inquiry, InquiryView) and its review (InquiryCheck, InquiryCheckView) know each
     //     other, the review the options' main panel (Window) it returns to; both and the form's type list start hidden
+    //   WindowPause (a mission's pause window): its restart, exit and continue buttons are battle controls (Button2D),
+    //     whose release the battle input handles by their names (BtnRestart, BtnExit, BtnCancle)
+    //   WindowRecover (the revival popup): each stage layout's RecoverBox is a check box group of its diamond and item
+    //     choices (BtnDia, BtnItem: the RECOVER_TYPE order the popup casts the checked index to), diamonds checked
     public static class Prefabs
     {
         // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
@@ -64,6 +68,8 @@ namespace Player
             { "WindowFriend", FriendControls },
             { "WindowGuildLobby", prefab => CheckBoxes(prefab, "Window/CategoryBox", "BtnGuildSearch", "BtnGuildApplication", "BtnGuildMake") },
             { "WindowOption", InquiryViews },
+            { "WindowRecover", prefab => { foreach (string box in new[] { "AllRecover", "Recover", "ChapterRecover" }) CheckBoxes(prefab, "PopStage/" + box + "/RecoverBox", "BtnDia", "BtnItem"); } },
+            { "WindowPause", prefab => { foreach (string b in new[] { "BtnRestart", "BtnExit", "BtnCancle" }) prefab.transform.Find("Window/ButtonBox/" + b).gameObject.AddComponent<Button2D>(); } },
         };
 
         public static void Install()

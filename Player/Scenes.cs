@@ -97,6 +97,8 @@ namespace Player
             // the quest HUD: the auto-play toggle; a mission's result window: a touch on its background steps it on,
             // then next stage, retry, exit
             new[] { "MissionClearQuestHud", "Screen_Auto", "OnClickAutoButton" },
+            // the quest HUD's option button, which opens the pause window
+            new[] { "MissionClearQuestHud", "Screen_Option", "OnClickOption" },
             new[] { "WindowResultMission", "Background", "OnTouchScreen" },
             new[] { "WindowResultMission", "ResultButton/Container/NextButton", "OnClickNextButton" },
             new[] { "WindowResultMission", "ResultButton/Container/RetryButton", "OnClickRetryButton" },

@@ -96,6 +96,7 @@ internal sealed partial class Api
             return Error("Invalid quest");
         }
         int ap = quest != null ? quest.Int("AdventurePoint") : 0;
+        RegenAdventurePoint(p); // the energy refilled since the last call (ApiStageExtras)
         if (p.AdventurePoint < ap)
         {
             return Error("Not enough AP");

@@ -83,12 +83,13 @@ internal sealed partial class Api
         OnPlayer("/player/ap", ctx =>
         {
             PlayerState p = ctx.Player;
+            RegenAdventurePoint(p); // the story stage's energy cool time (ApiStageExtras)
             JObject o = Ok();
             o["AdventurePoint"] = p.AdventurePoint;
             o["AdventurePointMax"] = p.AdventurePointMax;
-            o["AdventurePointNext"] = 0;
-            o["AdventurePointCooltime"] = 300;
-            o["AdventurePointRegen"] = Time(DateTime.UtcNow);
+            o["AdventurePointNext"] = AdventurePointNext(p);
+            o["AdventurePointCooltime"] = AdventurePointCoolSeconds;
+            o["AdventurePointRegen"] = Time(p.AdventurePointRegenFrom);
             return o;
         });
     }

@@ -160,6 +160,8 @@ internal sealed class PlayerState
 
     // quests: the chapter star rewards received (StarRewardTable UniqueID)
     public readonly List<int> StarRewardsReceived = new List<int>();
+    // story stage extras: since when the energy below its maximum refills (one point each cool time)
+    public DateTime AdventurePointRegenFrom = DateTime.UtcNow;
     // ---- realtime: rankings and PVP ----
     /// <summary>Attack and defence points per character GUID, as the village reports them (/ranking/update/classes).</summary>
     public readonly Dictionary<string, long[]> ClassPoints = new Dictionary<string, long[]>();
