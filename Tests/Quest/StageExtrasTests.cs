@@ -117,5 +117,36 @@ namespace Tests.Quest
                 server.Stop();
             }
         }
+
+        // The fellow record: another player taken along is recorded with its date; an unknown one is refused.
+        [Fact]
+        public void TheServerRecordsTheFellowTakenAlong()
+        {
+            var server = new GameServer();
+            server.Start(0, Path.Combine(AppContext.BaseDirectory, "Resources"));
+            try
+            {
+                Func<string, Func<string, string, string>> player = id =>
+                {
+                    var http = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { CookieContainer = new System.Net.CookieContainer() });
+                    Func<string, string, string> post = (path, form) => http.PostAsync("http://127.0.0.1:" + server.Port + path,
+                        new System.Net.Http.StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
+                    post("/login", "UserID=" + id);
+                    post("/player/create", "");
+                    return post;
+                };
+                Func<string, string, string> me = player("fellow-a");
+                player("fellow-b");
+                Assert.Contains("fellow-b", me("/friend/recommendlist", "FilteringList="));
+                Assert.Contains("Invalid fellow", me("/friend/fellowupdate", "FellowID=nobody"));
+                Assert.Contains("\"FellowRecord\":[]", me("/friend/fellowrecord", ""));
+                Assert.Contains("\"FellowID\":\"fellow-b\"", me("/friend/fellowupdate", "FellowID=fellow-b"));
+                Assert.Contains("\"FellowID\":\"fellow-b\"", me("/friend/fellowrecord", ""));
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the game's server: the story stage's remaining calls (job 9): a fallen party revived in a running quest
 // (/quest/revivecharacter), and the energy's cool time: one point back each AdventurePointCoolSeconds below the maximum
-// (/player/ap tells the client, whose village counts it down; /quest/start takes the refilled energy).
+// (/player/ap tells the client, whose village counts it down; /quest/start takes the refilled energy); the fellow taken
+// into a chapter's nest stage (/friend/fellowupdate records it, /friend/fellowrecord lists the record).
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -9,6 +10,8 @@ internal sealed partial class Api
 {
     // The revivals bought in each running quest (by its quest key).
     private readonly Dictionary<string, int> _revivesByQuestKey = new Dictionary<string, int>();
+    // Each player's fellows (user id) and when each was last taken along.
+    private readonly Dictionary<string, Dictionary<string, DateTime>> _fellowsByUser = new Dictionary<string, Dictionary<string, DateTime>>();
 
     // No table gives the energy's cool time; five minutes, as /player/ap answered it.
     private const int AdventurePointCoolSeconds = 300;
@@ -40,6 +43,8 @@ internal sealed partial class Api
     private void AddStageExtraRoutes()
     {
         OnPlayer("/quest/revivecharacter", QuestRevive);
+        OnPlayer("/friend/fellowrecord", ctx => FellowRecord(ctx.Player));
+        OnPlayer("/friend/fellowupdate", FellowUpdate);
     }
 
     private int SettingInt(string key)
@@ -90,5 +95,47 @@ internal sealed partial class Api
         o["ReviveCount"] = revives;
         o["ItemData"] = items;
         return o;
+    }
+
+    private Dictionary<string, DateTime> FellowsOf(PlayerState p)
+    {
+        Dictionary<string, DateTime> fellows;
+        if (!_fellowsByUser.TryGetValue(p.UserId, out fellows))
+        {
+            fellows = new Dictionary<string, DateTime>();
+            _fellowsByUser[p.UserId] = fellows;
+        }
+        return fellows;
+    }
+
+    /// <summary>The fellows taken along so far, each with its last date (JsonFellowRecord).</summary>
+    private JObject FellowRecord(PlayerState p)
+    {
+        JArray a = new JArray();
+        foreach (KeyValuePair<string, DateTime> f in FellowsOf(p))
+        {
+            JObject e = new JObject();
+            e["FellowID"] = f.Key;
+            e["LastFellowDate"] = Time(f.Value);
+            a.Add(e);
+        }
+        JObject o = Ok();
+        o["FellowRecord"] = a;
+        return o;
+    }
+
+    /// <summary>
+    /// A fellow (another player, a friend or one the recommend list offered) is taken along now; the tables give no
+    /// limit, so any other player is taken and the date recorded.
+    /// </summary>
+    private JObject FellowUpdate(Ctx ctx)
+    {
+        PlayerState q = OtherPlayer(ctx.Player, ctx.Form("FellowID"));
+        if (q == null)
+        {
+            return Error("Invalid fellow");
+        }
+        FellowsOf(ctx.Player)[q.UserId] = DateTime.UtcNow;
+        return FellowRecord(ctx.Player);
     }
 }
