@@ -69,6 +69,7 @@ internal sealed partial class Api
         AddSkillRoutes();
         AddCostumeRoutes();
         AddEventQuestRoutes();
+        AddStageExtraRoutes();
     }
 
     private void On(string path, Func<Ctx, JObject> handler)
