@@ -33,6 +33,12 @@ namespace Player
     //     boxes (BtnGuildSearch, BtnGuildApplication, BtnGuildMake), the first checked as it is enabled
     //   WindowOption: the inquiry form (Inquiry, InquiryView) and its review (InquiryCheck, InquiryCheckView) know each
     //     other, the review the options' main panel (Window) it returns to; both and the form's type list start hidden
+    //   WindowEquipMakeBossSelect: its check box group (Window/Category) holds the two category tabs' check boxes (Chapter,
+    //     HardChapter: the EquipMakeCategory order the window casts the checked index to), the first checked by Init
+    //   WindowEquipMakeList: the info panel (InfoBox, PopItemMake) has its eight material slots (MaterialIcon), and its
+    //     material inventory (InfoBox/Inventroy, EquipMakeInventory) starts hidden, shown once a slot asks for it
+    //   WindowCompose: its check box group (ComposeListBox/CategoryBox) holds the three tabs' check boxes (Jewel, Mether,
+    //     Dranium: EtcItemUseType 4, 5, 6, the order the window adds the checked index to 4 for)
     public static class Prefabs
     {
         // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
@@ -64,6 +70,9 @@ namespace Player
             { "WindowFriend", FriendControls },
             { "WindowGuildLobby", prefab => CheckBoxes(prefab, "Window/CategoryBox", "BtnGuildSearch", "BtnGuildApplication", "BtnGuildMake") },
             { "WindowOption", InquiryViews },
+            { "WindowEquipMakeBossSelect", prefab => CheckBoxes(prefab, "Window/Category", "Chapter", "HardChapter") },
+            { "WindowCompose", prefab => CheckBoxes(prefab, "ComposeListBox/CategoryBox", "Jewel", "Mether", "Dranium") },
+            { "WindowEquipMakeList", MakeListPanels },
         };
 
         public static void Install()
@@ -180,6 +189,17 @@ namespace Player
             CheckBoxes(prefab, "Window/CategoryBox", "BtnFriendList", "BtnFriendRequest", "BtnFriendSearch", "BtnBlackList");
             Transform box = prefab.transform.Find("Window/ScrollBox/ScrollFriendSearch/SearchBox/InputBox");
             box.gameObject.AddComponent<UIInput>().label = box.Find("Label").GetComponent<UILabel>();
+        }
+
+        private static void MakeListPanels(GameObject prefab)
+        {
+            PopItemMake info = prefab.transform.Find("InfoBox").GetComponent<PopItemMake>();
+            info.materialIcon = new MaterialIcon[8];
+            for (int i = 0; i < 8; i++)
+            {
+                info.materialIcon[i] = info.transform.Find("MaterialBox/Material" + (i + 1)).GetComponent<MaterialIcon>();
+            }
+            prefab.transform.Find("InfoBox/Inventroy").GetComponent<EquipMakeInventory>().gameObject.SetActive(false);
         }
 
         private static void InquiryViews(GameObject prefab)

@@ -122,6 +122,12 @@ namespace Player
             new[] { "WindowItemMenu", "ButtonList/ButtonGradeUp", "OnGradeUp" },
             new[] { "WindowLevelUp", "BottomBox/ButtonLevelUp", "OnLevelUp" },
             new[] { "WindowGradeUp", "BottomBox/ButtonGradeUp", "OnGradeUp" },
+            // crafting: a boss row of the make window (its recipes), a recipe row's OK (shows it in the info panel), the
+            // info panel's make button; the compose window's compose button
+            new[] { "EquipMakeBossInfoItem", "BtnSelect", "OnClickBossInfo" },
+            new[] { "EquipMakeInfoItem", "BtnOk", "OnClikOKButton" },
+            new[] { "PopItemMake", "makeBtn", "OnMake" },
+            new[] { "WindowCompose", "BottomBox/ButtonCompose", "OnComposeItem" },
             // the friend window: the category tabs, the search button
             new[] { "WindowFriend", "Window/CategoryBox/BtnFriendList", "ChangeCategory" },
             new[] { "WindowFriend", "Window/CategoryBox/BtnFriendRequest", "ChangeCategory" },

@@ -68,6 +68,7 @@ internal sealed partial class Api
         AddSocialRoutes();
         AddSkillRoutes();
         AddCostumeRoutes();
+        AddCraftingRoutes();
     }
 
     private void On(string path, Func<Ctx, JObject> handler)

@@ -335,6 +335,8 @@ internal sealed partial class Api
             AddMail(p, "Gold", 0, 1000);
             // skills (issue 18): a new account starts with one skill reset ticket.
             p.AddItem(SkillResetItemId, 1);
+            // crafting (issue 17): steel ingots and Mether to make and compose with.
+            AddCraftingStart(p);
         }
         return p.MyDataJson();
     }

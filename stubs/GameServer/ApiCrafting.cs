@@ -1,0 +1,154 @@
+// Stand-in for the game's server: the calls of the crafting, compose and consumables jobs (issue 17, jobs 20 and 21):
+// equipment made from EquipMake's recipes, EtcItems composed by ComposeTable, tickets and exp books used.
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json.Linq;
+
+internal sealed partial class Api
+{
+    private void AddCraftingRoutes()
+    {
+        OnPlayer("/new/equipment/make", MakeEquipment);
+        OnPlayer("/new/item/compose", ComposeItem);
+    }
+
+    /// <summary>What a new account starts with for these jobs (no table gives a first stock): four steel ingots
+    /// (EtcItemTable 8601, EquipMake's material) and six tier-one Mether (8611, ComposeTable's first material).</summary>
+    private static void AddCraftingStart(PlayerState p)
+    {
+        p.AddItem(8601, 4);
+        p.AddItem(8611, 6);
+    }
+
+    /// <summary>
+    /// Makes a recipe's result: the EquipMake row of the Category, GroupID and MakeID takes its GoldCost, its Etc
+    /// materials' amounts and its Equip materials (the pieces named in MaterialEquipmentID, one per Equip slot, of the
+    /// slot's equipment id, neither worn nor locked), and gives one piece (Equip) or costume (Avatar) of the result id.
+    /// The reply carries the new piece or costume, the pieces taken (no count left), the new stacks and the gold.
+    /// </summary>
+    private JObject MakeEquipment(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        DataTables.Row recipe = _tables.Sheet("EquipMake", "EquipMake").Find(r => r.Str("Category") == ctx.Form("Category")
+            && r.Int("GroupID") == ctx.FormInt("GroupID") && r.Int("MakeID") == ctx.FormInt("MakeID"));
+        if (recipe == null)
+        {
+            return Error("Invalid make");
+        }
+        List<string> guids = new List<string>(ctx.Form("MaterialEquipmentID").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+        List<PlayerState.Item> stacks = new List<PlayerState.Item>();
+        List<PlayerState.Equipment> pieces = new List<PlayerState.Equipment>();
+        for (int i = 1; i <= 8; ++i)
+        {
+            string type = recipe.Str("MaterialItemType_" + i);
+            int id = recipe.Int("MaterialItemID_" + i);
+            if (type == "Etc")
+            {
+                PlayerState.Item stack = p.Items.Find(it => it.ItemId == id);
+                if (stack == null || stack.Count < recipe.Int("MaterialItemAmount_" + i))
+                {
+                    return Error("Not enough material");
+                }
+                stacks.Add(stack);
+            }
+            else if (type == "Equip")
+            {
+                PlayerState.Equipment piece = guids.Count > 0 ? p.FindEquipment(guids[0].Trim()) : null;
+                if (piece == null || piece.EquipmentId != id || pieces.Contains(piece) || piece.Lock || piece.CharacterGuid != "0")
+                {
+                    return Error("Not enough material");
+                }
+                guids.RemoveAt(0);
+                pieces.Add(piece);
+            }
+        }
+        int cost = recipe.Int("GoldCost");
+        if (p.Gold < cost)
+        {
+            return Error("Not enough gold");
+        }
+
+        p.Gold -= cost;
+        for (int i = 1; i <= 8; ++i)
+        {
+            if (recipe.Str("MaterialItemType_" + i) == "Etc")
+            {
+                int id = recipe.Int("MaterialItemID_" + i);
+                p.Items.Find(it => it.ItemId == id).Count -= recipe.Int("MaterialItemAmount_" + i);
+            }
+        }
+        JArray equipment = new JArray();
+        JArray avatars = new JArray();
+        foreach (PlayerState.Equipment piece in pieces)
+        {
+            p.Equipments.Remove(piece);
+            JObject gone = PlayerState.EquipmentJson(piece);
+            gone["_count"] = 0;
+            equipment.Add(gone);
+        }
+        if (recipe.Str("ResultItemType") == "Avatar")
+        {
+            PlayerState.Avatar a = new PlayerState.Avatar();
+            a.Guid = p.NewKey();
+            a.AvatarId = recipe.Int("ResultItemID");
+            p.Avatars.Add(a);
+            avatars.Add(PlayerState.AvatarJson(a));
+        }
+        else
+        {
+            equipment.Add(PlayerState.EquipmentJson(p.AddEquipment(recipe.Int("ResultItemID"))));
+        }
+        JArray items = new JArray();
+        foreach (PlayerState.Item stack in stacks)
+        {
+            items.Add(PlayerState.ItemJson(stack));
+        }
+        p.Items.RemoveAll(it => it.Count <= 0);
+
+        JObject o = Ok();
+        o["EquipmentData"] = equipment;
+        o["AvatarData"] = avatars;
+        o["UpdateItemList"] = items;
+        o["Gold"] = p.Gold;
+        return o;
+    }
+
+    /// <summary>
+    /// Composes an item Times over: its ComposeTable row (by MaterialItemID) takes MaterialItemCount of it and GoldCost
+    /// each time and gives ResultItemCount of ResultItemID. A row whose result is its own material is the highest
+    /// tier, which composes no further. The reply carries both stacks' new counts and the gold.
+    /// </summary>
+    private JObject ComposeItem(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        int id = ctx.FormInt("MaterialItemID");
+        int times = ctx.FormInt("Times");
+        DataTables.Row row = _tables.Sheet("ComposeTable", "ComposeData").Find(r => r.Int("MaterialItemID") == id);
+        if (row == null || times <= 0)
+        {
+            return Error("Invalid compose");
+        }
+        if (row.Int("ResultItemID") == id)
+        {
+            return Error("Compose max");
+        }
+        PlayerState.Item material = p.Items.Find(it => it.ItemId == id);
+        if (material == null || material.Count < row.Int("MaterialItemCount") * times)
+        {
+            return Error("Not enough material");
+        }
+        int cost = row.Int("GoldCost") * times;
+        if (p.Gold < cost)
+        {
+            return Error("Not enough gold");
+        }
+        p.Gold -= cost;
+        material.Count -= row.Int("MaterialItemCount") * times;
+        PlayerState.Item result = p.AddItem(row.Int("ResultItemID"), row.Int("ResultItemCount") * times);
+        JObject o = Ok();
+        o["UpdateItemList"] = new JArray(PlayerState.ItemJson(material), PlayerState.ItemJson(result));
+        o["Gold"] = p.Gold;
+        p.Items.RemoveAll(it => it.Count <= 0);
+        return o;
+    }
+}
