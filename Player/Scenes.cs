@@ -128,6 +128,8 @@ namespace Player
             new[] { "EquipMakeInfoItem", "BtnOk", "OnClikOKButton" },
             new[] { "PopItemMake", "makeBtn", "OnMake" },
             new[] { "WindowCompose", "BottomBox/ButtonCompose", "OnComposeItem" },
+            // consumables: the exp book popup's OK (uses the count chosen on its slider)
+            new[] { "PopupUseExpBook", "Window/BtnOk", "OnOk" },
             // the friend window: the category tabs, the search button
             new[] { "WindowFriend", "Window/CategoryBox/BtnFriendList", "ChangeCategory" },
             new[] { "WindowFriend", "Window/CategoryBox/BtnFriendRequest", "ChangeCategory" },

@@ -1932,7 +1932,9 @@ public class VillageHudUI : MonoBehaviour
 				gameObject.name = num.ToString();
 				num++;
 				gameObject.SetActive(true);
-				gameObject.GetComponentInChildren<UITexture>().mainTexture = jRes.LoadData_UI<Texture>($"Textures/M4_Textures/UITextures/EventImg/{jsonEventData.BannerImg}");
+				// Off the home screen the banner root is hidden (UpdateHomeUI), so its texture is looked up among
+				// inactive children too; a rebuild there (e.g. after an exp book is used) would otherwise find none.
+				gameObject.GetComponentInChildren<UITexture>(true).mainTexture = jRes.LoadData_UI<Texture>($"Textures/M4_Textures/UITextures/EventImg/{jsonEventData.BannerImg}");
 				UIButton uIButton = gameObject.AddComponent<UIButton>();
 				EventDelegate eventDelegate = new EventDelegate(this, "OnClickEventItem");
 				eventDelegate.parameters[0] = new EventDelegate.Parameter(jsonEventData);

@@ -10,14 +10,17 @@ internal sealed partial class Api
     {
         OnPlayer("/new/equipment/make", MakeEquipment);
         OnPlayer("/new/item/compose", ComposeItem);
+        OnPlayer("/new/item/useticket", UseTicket);
     }
 
     /// <summary>What a new account starts with for these jobs (no table gives a first stock): four steel ingots
-    /// (EtcItemTable 8601, EquipMake's material) and six tier-one Mether (8611, ComposeTable's first material).</summary>
+    /// (EtcItemTable 8601, EquipMake's material) six tier-one Mether (8611, ComposeTable's first material)
+    /// and three warrior's books of experience (8621).</summary>
     private static void AddCraftingStart(PlayerState p)
     {
         p.AddItem(8601, 4);
         p.AddItem(8611, 6);
+        p.AddItem(8621, 3);
     }
 
     /// <summary>
@@ -148,6 +151,50 @@ internal sealed partial class Api
         JObject o = Ok();
         o["UpdateItemList"] = new JArray(PlayerState.ItemJson(material), PlayerState.ItemJson(result));
         o["Gold"] = p.Gold;
+        p.Items.RemoveAll(it => it.Count <= 0);
+        return o;
+    }
+
+    /// <summary>
+    /// Uses Count of an EtcItem held (ItemID): an ExpUpTicket gives its UseTypeValue of experience per item to the
+    /// player's character of its UseTypeTargetClass, whose level rises by LVXPTable's character experience, at most to
+    /// the table's last level (the client already holds the count to its promotion's level cap). Other kinds are not
+    /// used this way. More than the count held is refused. The reply carries the stack, the character and the records.
+    /// </summary>
+    private JObject UseTicket(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        int id = ctx.FormInt("ItemID");
+        int count = ctx.FormInt("Count");
+        DataTables.Row etc;
+        PlayerState.Item stack = p.Items.Find(it => it.ItemId == id);
+        if (!_tables.EtcItems.TryGetValue(id, out etc) || count <= 0)
+        {
+            return Error("Invalid item");
+        }
+        if (stack == null || stack.Count < count)
+        {
+            return Error("Not enough item");
+        }
+        if (etc.Str("UseType") != "ExpUpTicket")
+        {
+            return Error("Cannot use");
+        }
+        PlayerState.Character c = p.Characters.Find(x => x.Class == etc.Int("UseTypeTargetClass"));
+        if (c == null)
+        {
+            return Error("Invalid character");
+        }
+        stack.Count -= count;
+        c.Exp += count * etc.Int("UseTypeValue");
+        while (c.Level < _tables.LevelExp.Count && c.Exp >= ExpAtLevel(c.Level + 1, 1))
+        {
+            ++c.Level;
+        }
+        JObject o = Ok();
+        o["ItemData"] = new JArray(PlayerState.ItemJson(stack));
+        o["CharacterData"] = p.CharacterJson(c);
+        o["DailyMissionData"] = new JArray(); // filled with the records as the reply goes out (RecordServed)
         p.Items.RemoveAll(it => it.Count <= 0);
         return o;
     }
