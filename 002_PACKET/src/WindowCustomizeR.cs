@@ -689,6 +689,11 @@ public class WindowCustomizeR : BaseMainWindow
             }
             break;
         }
+
+        // The checks passed: the purchase is sent, and OnRecvBuyCustomize applies the reply.
+        List<CharacterCustomizingData> listBuy = new List<CharacterCustomizingData>();
+        listBuy.Add(_currentBuyCustomizingData);
+        ApiClient.instance.SendPacket(new PktBuyCustomize(_characterData.guid, listBuy), OnRecvBuyCustomize, true);
     }
 
     private void OnRecvBuyCustomize(object req, ApiClient client)

@@ -11,6 +11,7 @@ internal sealed partial class Api
         OnPlayer("/new/equipment/make", MakeEquipment);
         OnPlayer("/new/item/compose", ComposeItem);
         OnPlayer("/new/item/useticket", UseTicket);
+        OnPlayer("/new/character/customize/buy", BuyCustomize);
     }
 
     /// <summary>What a new account starts with for these jobs (no table gives a first stock): four steel ingots
@@ -196,6 +197,68 @@ internal sealed partial class Api
         o["CharacterData"] = p.CharacterJson(c);
         o["DailyMissionData"] = new JArray(); // filled with the records as the reply goes out (RecordServed)
         p.Items.RemoveAll(it => it.Count <= 0);
+        return o;
+    }
+
+    // ---- a locked look bought (issue 17: the customise window's buy button) ----
+
+    /// <summary>
+    /// Opens the character's (GUID) CharacterCustomizingTable choices named in CustomizeID (comma separated) for their
+    /// price: CostID 1 gold, 2 diamonds (the free ones first). A choice of another class or one already open is
+    /// refused. The reply carries the totals and the character's open choices.
+    /// </summary>
+    private JObject BuyCustomize(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        PlayerState.Character c = p.FindCharacter(ctx.Form("GUID"));
+        if (c == null)
+        {
+            return Error("Invalid character");
+        }
+        List<DataTables.Row> rows = new List<DataTables.Row>();
+        int gold = 0, dia = 0;
+        foreach (string id in ctx.Form("CustomizeID").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+        {
+            int uniqueId;
+            int.TryParse(id.Trim(), out uniqueId);
+            DataTables.Row row = FindRow("CharacterCustomizingTable", "CharacterCustomizingData", "UniqueID", uniqueId);
+            if (row == null || row.Str("ClassType") != ClassName(c.Class) || c.OpenCustomizeIds.Contains(row.Int("UniqueID")))
+            {
+                return Error("Invalid customize");
+            }
+            rows.Add(row);
+            if (row.Int("CostID") == 2)
+            {
+                dia += row.Int("CostAmount");
+            }
+            else
+            {
+                gold += row.Int("CostAmount");
+            }
+        }
+        if (rows.Count == 0)
+        {
+            return Error("Invalid customize");
+        }
+        if (p.Gold < gold)
+        {
+            return Error("Not enough gold");
+        }
+        if (!TakeCash(p, dia))
+        {
+            return Error("Not enough dia");
+        }
+        p.Gold -= gold;
+        foreach (DataTables.Row row in rows)
+        {
+            c.OpenCustomizeIds.Add(row.Int("UniqueID"));
+        }
+        JObject o = Ok();
+        o["GUID"] = c.Guid;
+        o["Gold"] = p.Gold;
+        o["Cash"] = p.Cash;
+        o["Free_cash"] = p.FreeCash;
+        o["OpenCustomizeIDs"] = new JArray(c.OpenCustomizeIds);
         return o;
     }
 }
