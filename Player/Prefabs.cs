@@ -37,6 +37,8 @@ namespace Player
     //     HardChapter: the EquipMakeCategory order the window casts the checked index to), the first checked by Init
     //   WindowEquipMakeList: the info panel (InfoBox, PopItemMake) has its eight material slots (MaterialIcon), and its
     //     material inventory (InfoBox/Inventroy, EquipMakeInventory) starts hidden, shown once a slot asks for it
+    //   WindowEtcInventory_New: its ticket exchange popup (PopChangeTicket) starts hidden, shown by the item popup's
+    //     change button
     //   WindowCompose: its check box group (ComposeListBox/CategoryBox) holds the three tabs' check boxes (Jewel, Mether,
     //     Dranium: EtcItemUseType 4, 5, 6, the order the window adds the checked index to 4 for)
     public static class Prefabs
@@ -73,6 +75,7 @@ namespace Player
             { "WindowEquipMakeBossSelect", prefab => CheckBoxes(prefab, "Window/Category", "Chapter", "HardChapter") },
             { "WindowCompose", prefab => CheckBoxes(prefab, "ComposeListBox/CategoryBox", "Jewel", "Mether", "Dranium") },
             { "WindowEquipMakeList", MakeListPanels },
+            { "WindowEtcInventory_New", prefab => prefab.transform.Find("PopChangeTicket").GetComponent<PopupChangeTicket>().gameObject.SetActive(false) },
         };
 
         public static void Install()

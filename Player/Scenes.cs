@@ -128,8 +128,12 @@ namespace Player
             new[] { "EquipMakeInfoItem", "BtnOk", "OnClikOKButton" },
             new[] { "PopItemMake", "makeBtn", "OnMake" },
             new[] { "WindowCompose", "BottomBox/ButtonCompose", "OnComposeItem" },
-            // consumables: the exp book popup's OK (uses the count chosen on its slider)
+            // consumables: the exp book popup's OK (uses the count chosen on its slider) and close, the level-up popup's OK
             new[] { "PopupUseExpBook", "Window/BtnOk", "OnOk" },
+            new[] { "PopupUseExpBook", "Window/BtnClose", "OnClosePopup" },
+            new[] { "PopupCharacterLevelUp", "Window/BtnOk", "OnClickOK" },
+            // the item inventory's info popup: its change button shows the ticket exchange popup
+            new[] { "WindowEtcInventory", "PopEtcItemInfo/Window/BottomBtnBox/BtnChangeTicket", "ShowChangeTicket" },
             // the friend window: the category tabs, the search button
             new[] { "WindowFriend", "Window/CategoryBox/BtnFriendList", "ChangeCategory" },
             new[] { "WindowFriend", "Window/CategoryBox/BtnFriendRequest", "ChangeCategory" },

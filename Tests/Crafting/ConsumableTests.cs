@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using Tests.Items;
 using Tests.Start;
@@ -7,11 +8,14 @@ using Xunit;
 
 namespace Tests.Crafting
 {
-    // Job 21 (consumables): books of experience (EtcItemTable 8621, 500 exp each for the warrior; a new account holds
-    // 3) used from the item inventory on the warrior; the count held bounds the use.
+    // Job 21 (consumables and tickets), from the item inventory: books of experience (EtcItemTable 8621, 500 exp each for
+    // the warrior; a new account holds 3) used on the warrior, the count held bounding the use; a choice box (8631)
+    // opened into the reward chosen; a weapon ticket (8641) exchanged for a gacha ticket (8642).
     public class ConsumableTests : IDisposable
     {
         private const string Book = "Screen2D/PopupList/PopupUseExpBook/Window/";
+        private const string Choice = "Screen2D/PopupList/PopSelectItem/";
+        private const string Inventory = "Screen2D/WindowList/WindowEtcInventory_New/";
         private readonly StartSession _session = new StartSession();
 
         public void Dispose()
@@ -21,14 +25,14 @@ namespace Tests.Crafting
         }
 
         [Fact]
-        public void TwoExpBooksRaiseTheWarriorsLevel()
+        public void BooksAreUsedABoxOpenedAndATicketExchanged()
         {
             _session.ToVillage();
             ItemsSteps.CreateCharacter(_session, "Brann");
             ItemsSteps.OpenCharacterMenu(_session);
             _session.Tap("Screen2D/WindowList/WindowCharacterMenu/MenuButtonList/Scroll View/Grid/ButtonEtcInventory");
             _session.Frames(10);
-            _session.Tap("Screen2D/WindowList/WindowEtcInventory_New/Window/InventoryBox/Scroll View/EtcIcon_3");
+            UICamera.Tap(IconOf(8621));
             _session.Frames(10);
             Assert.Equal("Book of experience", ItemsSteps.Label(Book + "LabelMessage"));
             Assert.Equal("3", ItemsSteps.Label(Book + "SliderBox/maxCount"));
@@ -47,7 +51,44 @@ namespace Tests.Crafting
             _session.Tap(Book + "SliderBox/plusObj");
             _session.Frames(10);
             Assert.Equal("1", ItemsSteps.Label(Book + "SliderBox/makeCount"));
+
+            // A choice box (8631): its rewards listed, the second chosen and sent to the mailbox.
+            _session.Tap(Book + "BtnClose");
+            _session.Frames(10);
+            UICamera.Tap(IconOf(8631));
+            _session.Frames(10);
+            _session.Tap(Choice + "Window/Scroll View/Grid/EtcIcon8601");
+            _session.Tap(Choice + "Window/BtnBuy");
+            Assert.True(ItemsSteps.Answered(_session, "/new/item/useticket", 2));
+            Assert.Equal(1, GameManager.instance.playerData.GetEtcItemData(8631).itemCount);
+            Assert.True(ItemsSteps.Answered(_session, "/mail/list", 2));
+            Assert.Contains("\"Items\":[{\"ItemID\":8601,\"ItemCount\":2}]", _session.ServerLog.ToString().Split('\n').Last(l => l.StartsWith("GameServer: /mail/list")));
+
+            // A weapon ticket (8641) exchanged for the gacha ticket (GeneralSetting default_gacha_ticket_id 8642).
+            UICamera.Tap(IconOf(8641));
+            _session.Frames(10);
+            _session.Tap(Inventory + "PopEtcItemInfo/Window/BottomBtnBox/BtnChangeTicket");
+            _session.Frames(10);
+            _session.Tap(Inventory + "PopChangeTicket/Window/BottomBtnBox/BtnChange");
+            Assert.True(ItemsSteps.Answered(_session, "/gacha/exchangeticket", 1));
+            Assert.Equal(1, GameManager.instance.playerData.GetEtcItemData(8641).itemCount);
+            Assert.Equal(1, GameManager.instance.playerData.GetEtcItemData(8642).itemCount);
             Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        // The item inventory's icon of that item.
+        private static GameObject IconOf(int itemId)
+        {
+            foreach (Transform t in Player.Program.Find("Screen2D/WindowList/WindowEtcInventory_New/Window/InventoryBox/Scroll View").transform)
+            {
+                EtcListItem item = t.GetComponent<EtcListItem>();
+                if (item != null && item.GetData() is EtcItemData && ((EtcItemData)item.GetData()).info != null
+                    && ((EtcItemData)item.GetData()).info.itemId == itemId)
+                {
+                    return t.gameObject;
+                }
+            }
+            throw new Xunit.Sdk.XunitException("no icon of " + itemId);
         }
 
         [Fact]

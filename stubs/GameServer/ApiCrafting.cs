@@ -11,17 +11,21 @@ internal sealed partial class Api
         OnPlayer("/new/equipment/make", MakeEquipment);
         OnPlayer("/new/item/compose", ComposeItem);
         OnPlayer("/new/item/useticket", UseTicket);
+        OnPlayer("/gacha/exchangeticket", ExchangeTicket);
         OnPlayer("/new/character/customize/buy", BuyCustomize);
     }
 
     /// <summary>What a new account starts with for these jobs (no table gives a first stock): four steel ingots
     /// (EtcItemTable 8601, EquipMake's material) six tier-one Mether (8611, ComposeTable's first material)
-    /// and three warrior's books of experience (8621).</summary>
+    /// three warrior's books of experience (8621), two choice boxes (8631)
+    /// and two weapon tickets (8641).</summary>
     private static void AddCraftingStart(PlayerState p)
     {
         p.AddItem(8601, 4);
         p.AddItem(8611, 6);
         p.AddItem(8621, 3);
+        p.AddItem(8631, 2);
+        p.AddItem(8641, 2);
     }
 
     /// <summary>
@@ -159,8 +163,8 @@ internal sealed partial class Api
     /// <summary>
     /// Uses Count of an EtcItem held (ItemID): an ExpUpTicket gives its UseTypeValue of experience per item to the
     /// player's character of its UseTypeTargetClass, whose level rises by LVXPTable's character experience, at most to
-    /// the table's last level (the client already holds the count to its promotion's level cap). Other kinds are not
-    /// used this way. More than the count held is refused. The reply carries the stack, the character and the records.
+    /// the table's last level (the client already holds the count to its promotion's level cap); a PickUpTicket opens
+    /// into the reward chosen (OpenChoiceBox). Other kinds are not used this way. More than the count held is refused. The reply carries the stack, the character and the records.
     /// </summary>
     private JObject UseTicket(Ctx ctx)
     {
@@ -176,6 +180,10 @@ internal sealed partial class Api
         if (stack == null || stack.Count < count)
         {
             return Error("Not enough item");
+        }
+        if (etc.Str("UseType") == "PickUpTicket")
+        {
+            return OpenChoiceBox(p, etc, stack, ctx.FormInt("UniqueID"));
         }
         if (etc.Str("UseType") != "ExpUpTicket")
         {
@@ -259,6 +267,61 @@ internal sealed partial class Api
         o["Cash"] = p.Cash;
         o["Free_cash"] = p.FreeCash;
         o["OpenCustomizeIDs"] = new JArray(c.OpenCustomizeIds);
+        return o;
+    }
+
+    /// <summary>
+    /// Opens one choice box (a PickUpTicket): the reward row UniqueID of the table its GachaTable names
+    /// (PickUpTicketInfoTable's tables: UniqueID, RewardType, RewardID, RewardCount) is sent to the mailbox, as the
+    /// client, which refreshes its mail list and tells the player to take the gift, expects. The mailbox holds item
+    /// stacks, so an EtcItem reward is the kind served. The reply carries the box's stack.
+    /// </summary>
+    private JObject OpenChoiceBox(PlayerState p, DataTables.Row box, PlayerState.Item stack, int uniqueId)
+    {
+        string[] reward = _tables.Cells(box.Str("GachaTable")).Find(r => r.Length > 3 && r[0] == uniqueId.ToString());
+        int id, count;
+        if (reward == null || reward[1] != "EtcItem" || !int.TryParse(reward[2], out id) || !int.TryParse(reward[3], out count))
+        {
+            return Error("Invalid choice");
+        }
+        stack.Count -= 1;
+        AddMail(p, "Item", id, count);
+        JObject o = Ok();
+        o["ItemData"] = new JArray(PlayerState.ItemJson(stack));
+        o["DailyMissionData"] = new JArray(); // filled with the records as the reply goes out (RecordServed)
+        p.Items.RemoveAll(it => it.Count <= 0);
+        return o;
+    }
+
+    /// <summary>
+    /// Exchanges Count tickets (TicketID, an EquipTicket, PandoraTicket or RandomBoxTicket held) for as many of
+    /// GeneralSetting's default_gacha_ticket_id, one for one (the client shows one of it for one exchanged). The reply
+    /// carries both stacks.
+    /// </summary>
+    private JObject ExchangeTicket(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        int id = ctx.FormInt("TicketID");
+        int count = ctx.FormInt("Count");
+        string v;
+        int target;
+        DataTables.Row etc;
+        if (!_tables.Settings.TryGetValue("default_gacha_ticket_id", out v) || !int.TryParse(v, out target) || target == 0 || id == target
+            || !_tables.EtcItems.TryGetValue(id, out etc) || Array.IndexOf(new[] { "EquipTicket", "PandoraTicket", "RandomBoxTicket" }, etc.Str("UseType")) < 0
+            || count <= 0)
+        {
+            return Error("Invalid ticket");
+        }
+        PlayerState.Item ticket = p.Items.Find(it => it.ItemId == id);
+        if (ticket == null || ticket.Count < count)
+        {
+            return Error("Not enough item");
+        }
+        ticket.Count -= count;
+        PlayerState.Item given = p.AddItem(target, count);
+        JObject o = Ok();
+        o["ItemData"] = new JArray(PlayerState.ItemJson(ticket), PlayerState.ItemJson(given));
+        p.Items.RemoveAll(it => it.Count <= 0);
         return o;
     }
 }
