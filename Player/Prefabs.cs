@@ -42,6 +42,14 @@ namespace Player
     //     whose release the battle input handles by their names (BtnRestart, BtnExit, BtnCancle)
     //   WindowRecover (the revival popup): each stage layout's RecoverBox is a check box group of its diamond and item
     //     choices (BtnDia, BtnItem: the RECOVER_TYPE order the popup casts the checked index to), diamonds checked
+    //   WindowEquipMakeBossSelect: its check box group (Window/Category) holds the two category tabs' check boxes (Chapter,
+    //     HardChapter: the EquipMakeCategory order the window casts the checked index to), the first checked by Init
+    //   WindowEquipMakeList: the info panel (InfoBox, PopItemMake) has its eight material slots (MaterialIcon), and its
+    //     material inventory (InfoBox/Inventroy, EquipMakeInventory) starts hidden, shown once a slot asks for it
+    //   WindowEtcInventory_New: its ticket exchange popup (PopChangeTicket) starts hidden, shown by the item popup's
+    //     change button
+    //   WindowCompose: its check box group (ComposeListBox/CategoryBox) holds the three tabs' check boxes (Jewel, Mether,
+    //     Dranium: EtcItemUseType 4, 5, 6, the order the window adds the checked index to 4 for)
     public static class Prefabs
     {
         // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
@@ -77,6 +85,10 @@ namespace Player
             { "QuestBox", QuestListRow },
             { "WindowRecover", prefab => { foreach (string box in new[] { "AllRecover", "Recover", "ChapterRecover" }) CheckBoxes(prefab, "PopStage/" + box + "/RecoverBox", "BtnDia", "BtnItem"); } },
             { "WindowPause", prefab => { foreach (string b in new[] { "BtnRestart", "BtnExit", "BtnCancle" }) prefab.transform.Find("Window/ButtonBox/" + b).gameObject.AddComponent<Button2D>(); } },
+            { "WindowEquipMakeBossSelect", prefab => CheckBoxes(prefab, "Window/Category", "Chapter", "HardChapter") },
+            { "WindowCompose", prefab => CheckBoxes(prefab, "ComposeListBox/CategoryBox", "Jewel", "Mether", "Dranium") },
+            { "WindowEquipMakeList", MakeListPanels },
+            { "WindowEtcInventory_New", prefab => prefab.transform.Find("PopChangeTicket").GetComponent<PopupChangeTicket>().gameObject.SetActive(false) },
         };
 
         public static void Install()
@@ -209,6 +221,17 @@ namespace Player
             CheckBoxes(prefab, "Window/CategoryBox", "BtnFriendList", "BtnFriendRequest", "BtnFriendSearch", "BtnBlackList");
             Transform box = prefab.transform.Find("Window/ScrollBox/ScrollFriendSearch/SearchBox/InputBox");
             box.gameObject.AddComponent<UIInput>().label = box.Find("Label").GetComponent<UILabel>();
+        }
+
+        private static void MakeListPanels(GameObject prefab)
+        {
+            PopItemMake info = prefab.transform.Find("InfoBox").GetComponent<PopItemMake>();
+            info.materialIcon = new MaterialIcon[8];
+            for (int i = 0; i < 8; i++)
+            {
+                info.materialIcon[i] = info.transform.Find("MaterialBox/Material" + (i + 1)).GetComponent<MaterialIcon>();
+            }
+            prefab.transform.Find("InfoBox/Inventroy").GetComponent<EquipMakeInventory>().gameObject.SetActive(false);
         }
 
         private static void InquiryViews(GameObject prefab)

@@ -70,6 +70,7 @@ internal sealed partial class Api
         AddCostumeRoutes();
         AddEventQuestRoutes();
         AddStageExtraRoutes();
+        AddCraftingRoutes();
     }
 
     private void On(string path, Func<Ctx, JObject> handler)
