@@ -33,6 +33,7 @@ namespace Player
     //     boxes (BtnGuildSearch, BtnGuildApplication, BtnGuildMake), the first checked as it is enabled
     //   WindowOption: the inquiry form (Inquiry, InquiryView) and its review (InquiryCheck, InquiryCheckView) know each
     //     other, the review the options' main panel (Window) it returns to; both and the form's type list start hidden
+    //   EtcIcon (an etc item's icon): its script's blind is its Blind child, which a list cell reads before a tap
     public static class Prefabs
     {
         // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
@@ -58,6 +59,9 @@ namespace Player
             { "WindowAchievement", prefab => CheckBoxes(prefab, "Window/Category", "Category01", "Category02", "Category03") },
             { "WindowRequestJob", prefab => CheckBoxes(prefab, "Window/Category", "Tab01", "Tab02") },
             { "RequestJobList", prefab => prefab.AddComponent<UIRequestJobItem>() },
+            // the etc item icon (UI/M4_UI/ItemUI/EtcIcon): its UIEtcItemIcon's blind is the icon's Blind child, the one a
+            // list cell (EtcListItem) hides and reads before taking a tap
+            { "EtcIcon", prefab => prefab.AddComponent<UIEtcItemIcon>().blindObj = prefab.transform.Find("Blind").gameObject },
             { "FX_UI_Request_on", prefab => prefab.AddComponent<TweenPosition>() },
             { "Info_Training", TrainingAreas },
             { "Info_PVP", PvpAreas },

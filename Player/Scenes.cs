@@ -122,6 +122,23 @@ namespace Player
             new[] { "WindowItemMenu", "ButtonList/ButtonGradeUp", "OnGradeUp" },
             new[] { "WindowLevelUp", "BottomBox/ButtonLevelUp", "OnLevelUp" },
             new[] { "WindowGradeUp", "BottomBox/ButtonGradeUp", "OnGradeUp" },
+            // the item menu's rarity-up, socket and promotion buttons; the rarity-up and promotion windows' buttons
+            new[] { "WindowItemMenu", "ButtonList/ButtonRarityUp", "OnRarityUp" },
+            new[] { "WindowItemMenu", "ButtonList/ButtonSocket", "OnSocket" },
+            new[] { "WindowItemMenu", "ButtonList/ButtonItemPromotion", "OnPromotionUp" },
+            new[] { "WindowRarityUp", "BottomBox/ButtonRarityUp", "OnRarityUp" },
+            new[] { "WindowPromotionUp", "BottomBox/ButtonPromotionUp", "OnPromotionUp" },
+            // the socket window: a socket slot opens the jewel list (MaterialInventoryBox), whose OK puts the chosen jewel
+            // in the slot; a slot's remove button (sent with itself); the socket button sets the chosen jewels
+            new[] { "WindowSocketUp", "BaseBox/MaterialBox/MeterialSlotBox/Slot1", "OnMeterCore1" },
+            new[] { "WindowSocketUp", "BaseBox/MaterialBox/MeterialSlotBox/Slot2", "OnMeterCore2" },
+            new[] { "WindowSocketUp", "BaseBox/MaterialBox/MeterialSlotBox/Slot3", "OnMeterCore3" },
+            new[] { "WindowSocketUp", "MaterialInventoryBox/ButtonOk", "OnSetMeterCore" },
+            new[] { "WindowSocketUp", "MaterialInventoryBox/ButtonCancel", "OnSetMeterCoreCancel" },
+            new[] { "WindowSocketUp", "BaseBox/MaterialBox/MeterialSlotBox/Slot1/ButtonRemove1", "OnRemoveStone" },
+            new[] { "WindowSocketUp", "BaseBox/MaterialBox/MeterialSlotBox/Slot2/ButtonRemove2", "OnRemoveStone" },
+            new[] { "WindowSocketUp", "BaseBox/MaterialBox/MeterialSlotBox/Slot3/ButtonRemove3", "OnRemoveStone" },
+            new[] { "WindowSocketUp", "BottomBox/ButtonSocketUp", "OnSetStone" },
             // the friend window: the category tabs, the search button
             new[] { "WindowFriend", "Window/CategoryBox/BtnFriendList", "ChangeCategory" },
             new[] { "WindowFriend", "Window/CategoryBox/BtnFriendRequest", "ChangeCategory" },

@@ -39,6 +39,46 @@ namespace Tests.Items
             }
         }
 
+        // The HUD's folded menu, its item button, then the item menu's button.
+        public static void OpenItemMenuButton(StartSession s, string button)
+        {
+            s.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            s.Frames(10);
+            s.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonItem");
+            s.Frames(10);
+            s.Tap("Screen2D/WindowList/WindowItemMenu/ButtonList/" + button);
+            s.Frames(10);
+        }
+
+        // The break window: a free piece broken for its EquipBreakRewardTable items.
+        public static void Break(StartSession s, EquipData e, int n)
+        {
+            const string window = "Screen2D/WindowList/WindowEquipBreak/";
+            OpenItemMenuButton(s, "ButtonItemBreak");
+            UICamera.Tap(IconOf(window + "InventoryBox/Scroll View", e));
+            s.Tap(window + "BottomBox/ButtonEquipBreak");
+            s.Frames(5);
+            s.Tap("Screen2D/PopupList/PopupYesNo/button1");
+            Assert.True(Answered(s, "/new/equipment/break", n));
+        }
+
+        // The level-up window: a base piece levelled with the materials.
+        public static void LevelUp(StartSession s, EquipData piece, params EquipData[] materials)
+        {
+            const string window = "Screen2D/WindowList/WindowLevelUp/";
+            OpenItemMenuButton(s, "ButtonLevelUp");
+            UICamera.Tap(IconOf(window + "InventoryBox/Scroll View", piece));
+            s.Frames(5);
+            foreach (EquipData m in materials)
+            {
+                UICamera.Tap(IconOf(window + "InventoryBox/Scroll View", m));
+                s.Frames(2);
+            }
+            int n = s.ServerLog.ToString().Split('\n').Count(l => l.StartsWith("GameServer: /new/equipment/levelup "));
+            s.Tap(window + "BottomBox/ButtonLevelUp");
+            Assert.True(Answered(s, "/new/equipment/levelup", n + 1));
+        }
+
         // Frames until the server has answered the call n times (and the game a few frames more).
         public static bool Answered(StartSession s, string uri, int n)
         {

@@ -14,6 +14,10 @@ internal sealed partial class Api
         OnPlayer("/new/equipment/break", BreakEquipment);
         OnPlayer("/new/equipment/levelup", LevelUpEquipment);
         OnPlayer("/new/equipment/gradeup", GradeUpEquipment);
+        OnPlayer("/new/equipment/rarityup", RarityUpEquipment);
+        OnPlayer("/new/equipment/stone/set", SetStone);
+        OnPlayer("/new/equipment/stone/remove", RemoveStone);
+        PlayerState.SocketsOf = SocketCount;
         OnPlayer("/shop/inventoryshopinfo", InventoryShopInfo);
         OnPlayer("/shop/inventoryshop", InventoryShop);
     }
@@ -343,6 +347,217 @@ internal sealed partial class Api
         o["UpdateItemList"] = new JArray(PlayerState.ItemJson(material));
         o["Gold"] = p.Gold;
         p.Items.RemoveAll(i => i.Count <= 0);
+        return o;
+    }
+
+    /// <summary>The EquipRankInfo row of an equipment's EquipBase rank (MaxGrade, MaxRarity, Rank, SocketCount), or null.</summary>
+    private DataTables.Row RankInfo(int equipmentId)
+    {
+        DataTables.Row baseRow;
+        if (!_tables.Equipment.TryGetValue(equipmentId, out baseRow))
+        {
+            return null;
+        }
+        return _tables.Rows("EquipRankInfo", "EquipRankInfoData").Find(r => r.Int("Rank") == baseRow.Int("EquipRank"));
+    }
+
+    /// <summary>A new piece's sockets: its rank's EquipRankInfo SocketCount.</summary>
+    private int SocketCount(int equipmentId)
+    {
+        DataTables.Row rank = RankInfo(equipmentId);
+        return rank != null ? rank.Int("SocketCount") : 0;
+    }
+
+    /// <summary>The EtcItemTable item of a use type at a rarity (at most 5, as the client's GetEtcItem caps it), of an element if given.</summary>
+    private int RarityMaterial(string useType, int rarity, string element)
+    {
+        rarity = Math.Min(rarity, 5);
+        foreach (KeyValuePair<int, DataTables.Row> kv in _tables.EtcItems)
+        {
+            if (kv.Value.Str("UseType") == useType && kv.Value.Int("Rarity") == rarity
+                && (element == null || string.Equals(kv.Value.Str("ElementalType"), element, StringComparison.OrdinalIgnoreCase)))
+            {
+                return kv.Key;
+            }
+        }
+        return 0;
+    }
+
+    /// <summary>
+    /// Raises a piece's rarity by one, by the client's own rule (WindowRarityUp): up to its rank's
+    /// EquipRankInfo MaxRarity; RarityIngredient's row of the new rarity gives, at the piece's rank,
+    /// the count of the Dranium item and of the Mether item of its element (EtcItemTable UseType at
+    /// that rarity; a material the table lacks is not asked for); EquipRarityUpTable's gold of the
+    /// current rarity. The piece starts again at level 1, as the window's preview shows it.
+    /// </summary>
+    private JObject RarityUpEquipment(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        PlayerState.Equipment e = p.FindEquipment(ctx.Form("EquipmentGUID"));
+        DataTables.Row baseRow;
+        if (e == null || !_tables.Equipment.TryGetValue(e.EquipmentId, out baseRow))
+        {
+            return Error("Invalid equipment");
+        }
+        DataTables.Row rank = RankInfo(e.EquipmentId);
+        if (rank == null || e.Rarity >= rank.Int("MaxRarity"))
+        {
+            return Error("Rarity max");
+        }
+        int target = e.Rarity + 1;
+        int column = 1 + (baseRow.Int("EquipRank") - 1) * 2;
+        string[] counts = _tables.Cells("RarityIngredient").Find(r => r[0] == target.ToString());
+        string[] cost = _tables.Cells("EquipRarityUpTable").Find(r => r[0] == e.Rarity.ToString());
+        if (counts == null || column < 1 || counts.Length <= column + 1 || cost == null || cost.Length < 2)
+        {
+            return Error("Cannot rarity up");
+        }
+        int[] ids = { RarityMaterial("Dranium", target, null), RarityMaterial("Mether", target, baseRow.Str("ElementalType")) };
+        int[] needs = { int.Parse(counts[column]), int.Parse(counts[column + 1]) };
+        List<PlayerState.Item> stacks = new List<PlayerState.Item>();
+        for (int i = 0; i < ids.Length; ++i)
+        {
+            if (ids[i] == 0 || needs[i] <= 0)
+            {
+                continue;
+            }
+            PlayerState.Item stack = p.Items.Find(it => it.ItemId == ids[i]);
+            if (stack == null || stack.Count < needs[i])
+            {
+                return Error("Not enough material");
+            }
+            stacks.Add(stack);
+        }
+        int gold = int.Parse(cost[1]);
+        if (p.Gold < gold)
+        {
+            return Error("Not enough gold");
+        }
+        p.Gold -= gold;
+        JArray items = new JArray();
+        for (int i = 0, s = 0; i < ids.Length; ++i)
+        {
+            if (ids[i] == 0 || needs[i] <= 0)
+            {
+                continue;
+            }
+            stacks[s].Count -= needs[i];
+            items.Add(PlayerState.ItemJson(stacks[s++]));
+        }
+        p.Items.RemoveAll(it => it.Count <= 0);
+        e.Rarity = target;
+        e.Level = 1;
+        e.Exp = 0;
+        JObject o = Ok();
+        o["EquipmentData"] = new JArray(PlayerState.EquipmentJson(e));
+        o["UpdateItemList"] = items;
+        o["Gold"] = p.Gold;
+        o["Protect"] = 0;
+        return o;
+    }
+
+    // ---- jewels ----------------------------------------------------------------------------
+
+    /// <summary>
+    /// Sets jewels into a piece's empty sockets (StoneGUID1..4, one jewel of the stack each): each an
+    /// EtcItemTable Jewel, costing its SocketGoldCost. The socket then holds the jewel's item id
+    /// (the gem option's OptionId, as the socket window reads it).
+    /// </summary>
+    private JObject SetStone(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        PlayerState.Equipment e = p.FindEquipment(ctx.Form("EquipmentGUID"));
+        if (e == null)
+        {
+            return Error("Invalid equipment");
+        }
+        Dictionary<int, PlayerState.Item> chosen = new Dictionary<int, PlayerState.Item>();
+        int cost = 0;
+        for (int i = 0; i < 4; ++i)
+        {
+            string guid = ctx.Form("StoneGUID" + (i + 1));
+            if (string.IsNullOrEmpty(guid) || guid == "0")
+            {
+                continue;
+            }
+            PlayerState.Item jewel = p.FindItem(guid);
+            DataTables.Row row;
+            if (jewel == null || !_tables.EtcItems.TryGetValue(jewel.ItemId, out row) || row.Str("UseType") != "Jewel")
+            {
+                return Error("Invalid jewel");
+            }
+            if (i >= e.Gems.Length || e.Gems[i] != 0)
+            {
+                return Error("Invalid socket");
+            }
+            int used = 0;
+            foreach (PlayerState.Item it in chosen.Values)
+            {
+                used += it == jewel ? 1 : 0;
+            }
+            if (jewel.Count <= used)
+            {
+                return Error("Not enough jewel");
+            }
+            chosen[i] = jewel;
+            cost += row.Int("SocketGoldCost");
+        }
+        if (chosen.Count == 0)
+        {
+            return Error("No jewel");
+        }
+        if (p.Gold < cost)
+        {
+            return Error("Not enough gold");
+        }
+        p.Gold -= cost;
+        foreach (KeyValuePair<int, PlayerState.Item> kv in chosen)
+        {
+            kv.Value.Count -= 1;
+            e.Gems[kv.Key] = kv.Value.ItemId;
+        }
+        JArray items = new JArray();
+        foreach (PlayerState.Item it in new HashSet<PlayerState.Item>(chosen.Values))
+        {
+            items.Add(PlayerState.ItemJson(it));
+        }
+        p.Items.RemoveAll(it => it.Count <= 0);
+        JObject o = Ok();
+        o["EquipmentData"] = new JArray(PlayerState.EquipmentJson(e));
+        o["UpdateItemList"] = items;
+        o["Gold"] = p.Gold;
+        return o;
+    }
+
+    // The removal item the socket window asks for before a removal (WindowSocketUp.OnRemoveStone: 11001).
+    private const int RemovalItemId = 11001;
+
+    /// <summary>
+    /// Takes the jewel out of a socket (Index, from 0) for one removal item (the plainest rule: the
+    /// window checks the player holds one); the jewel goes back to the player's stack.
+    /// </summary>
+    private JObject RemoveStone(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        PlayerState.Equipment e = p.FindEquipment(ctx.Form("EquipmentGUID"));
+        int index = ctx.FormInt("Index");
+        if (e == null || index < 0 || index >= e.Gems.Length || e.Gems[index] <= 0)
+        {
+            return Error("Invalid socket");
+        }
+        PlayerState.Item removal = p.Items.Find(it => it.ItemId == RemovalItemId && it.Count > 0);
+        if (removal == null)
+        {
+            return Error("Not enough material");
+        }
+        removal.Count -= 1;
+        PlayerState.Item jewel = p.AddItem(e.Gems[index], 1);
+        e.Gems[index] = 0;
+        JObject o = Ok();
+        o["EquipmentData"] = new JArray(PlayerState.EquipmentJson(e));
+        o["UpdateItemList"] = new JArray(PlayerState.ItemJson(removal), PlayerState.ItemJson(jewel));
+        o["Index"] = index;
+        p.Items.RemoveAll(it => it.Count <= 0);
         return o;
     }
 

@@ -90,7 +90,12 @@ internal sealed class PlayerState
         public int Tier = 1;
         public string CharacterGuid = "0";
         public bool Lock;
+        // ---- items (jewels): each socket's jewel item id, 0 empty; as many as the piece's rank gives ----
+        public int[] Gems = new int[0];
     }
+
+    // ---- items (jewels): a new piece's socket count (set by the server from EquipRankInfo) ----
+    public static Func<int, int> SocketsOf = id => 0;
 
     // costumes: one owned avatar item (AvatarData)
     public sealed class Avatar
@@ -262,6 +267,7 @@ internal sealed class PlayerState
         Equipment e = new Equipment();
         e.Guid = NewKey();
         e.EquipmentId = equipmentId;
+        e.Gems = new int[SocketsOf(equipmentId)]; // items (jewels)
         Equipments.Add(e);
         return e;
     }
@@ -295,7 +301,16 @@ internal sealed class PlayerState
         o["_rarity"] = e.Rarity;
         o["_tier"] = e.Tier;
         o["_equipOptions"] = new JArray();
-        o["_gemOptions"] = new JArray();
+        // items (jewels): one gem option per socket, its OptionId the jewel's item id (0: empty)
+        JArray gems = new JArray();
+        foreach (int gem in e.Gems)
+        {
+            JObject g = new JObject();
+            g["OptionId"] = gem;
+            g["OptionValue"] = 0;
+            gems.Add(g);
+        }
+        o["_gemOptions"] = gems;
         o["_characterGUID"] = e.CharacterGuid;
         o["_count"] = 1;
         o["_lock"] = e.Lock;
