@@ -15,6 +15,7 @@ internal sealed partial class Api
         OnPlayer("/new/equipment/levelup", LevelUpEquipment);
         OnPlayer("/new/equipment/gradeup", GradeUpEquipment);
         OnPlayer("/new/equipment/rarityup", RarityUpEquipment);
+        OnPlayer("/new/equipment/promotion", PromoteEquipment);
         OnPlayer("/new/equipment/stone/set", SetStone);
         OnPlayer("/new/equipment/stone/remove", RemoveStone);
         PlayerState.SocketsOf = SocketCount;
@@ -453,6 +454,75 @@ internal sealed partial class Api
         o["UpdateItemList"] = items;
         o["Gold"] = p.Gold;
         o["Protect"] = 0;
+        return o;
+    }
+
+    /// <summary>
+    /// Promotes a free piece at its highest rarity (EquipRankInfo) and level (EquipRarityInfo) into its EquipBase
+    /// PromotionTargetID, by the client's own checks (WindowPromotionUp): EquipPromotionTable's row of its
+    /// EquipPromotionID takes its material items and gold. The piece (MaterialEquipmentID) is gone; the promoted one is
+    /// a new piece of the target, as one is made (level 1, rarity 0, its rank's sockets: the tables carry nothing over).
+    /// </summary>
+    private JObject PromoteEquipment(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        PlayerState.Equipment e = p.FindEquipment(ctx.Form("MaterialEquipmentID"));
+        DataTables.Row baseRow;
+        if (e == null || !_tables.Equipment.TryGetValue(e.EquipmentId, out baseRow) || baseRow.Int("PromotionTargetID") == 0
+            || !_tables.Equipment.ContainsKey(baseRow.Int("PromotionTargetID")))
+        {
+            return Error("Cannot promote");
+        }
+        DataTables.Row rank = RankInfo(e.EquipmentId);
+        int maxLevel;
+        if (rank == null || e.Rarity < rank.Int("MaxRarity") || !_tables.RarityMaxLevel.TryGetValue(e.Rarity, out maxLevel) || e.Level < maxLevel)
+        {
+            return Error("Not enough level");
+        }
+        if (e.CharacterGuid != "0" || e.Lock)
+        {
+            return Error("Equipment in use or locked");
+        }
+        DataTables.Row row = _tables.Rows("EquipPromotionTable", "EquipPromotionData").Find(r => r.Str("EquipPromotionID") == baseRow.Str("EquipPromotionID"));
+        if (row == null)
+        {
+            return Error("Cannot promote");
+        }
+        List<KeyValuePair<PlayerState.Item, int>> takes = new List<KeyValuePair<PlayerState.Item, int>>();
+        for (int i = 1; i <= 4; ++i)
+        {
+            int id = row.Int("MaterialID_" + i), count = row.Int("MaterialCount_" + i);
+            if (id == 0 || count <= 0)
+            {
+                continue;
+            }
+            PlayerState.Item stack = p.Items.Find(it => it.ItemId == id);
+            if (stack == null || stack.Count < count)
+            {
+                return Error("Not enough material");
+            }
+            takes.Add(new KeyValuePair<PlayerState.Item, int>(stack, count));
+        }
+        if (p.Gold < row.Int("PromotionGoldCost"))
+        {
+            return Error("Not enough gold");
+        }
+        p.Gold -= row.Int("PromotionGoldCost");
+        JArray items = new JArray();
+        foreach (KeyValuePair<PlayerState.Item, int> take in takes)
+        {
+            take.Key.Count -= take.Value;
+            items.Add(PlayerState.ItemJson(take.Key));
+        }
+        p.Items.RemoveAll(it => it.Count <= 0);
+        p.Equipments.Remove(e);
+        PlayerState.Equipment promoted = p.AddEquipment(baseRow.Int("PromotionTargetID"));
+        JObject gone = PlayerState.EquipmentJson(e);
+        gone["_count"] = 0;
+        JObject o = Ok();
+        o["EquipmentData"] = new JArray(gone, PlayerState.EquipmentJson(promoted));
+        o["UpdateItemList"] = items;
+        o["Gold"] = p.Gold;
         return o;
     }
 
