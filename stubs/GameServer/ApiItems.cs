@@ -18,6 +18,7 @@ internal sealed partial class Api
         OnPlayer("/new/equipment/promotion", PromoteEquipment);
         OnPlayer("/new/equipment/stone/set", SetStone);
         OnPlayer("/new/equipment/stone/remove", RemoveStone);
+        OnPlayer("/new/item/stone/composite", MixJewel);
         PlayerState.SocketsOf = SocketCount;
         OnPlayer("/shop/inventoryshopinfo", InventoryShopInfo);
         OnPlayer("/shop/inventoryshop", InventoryShop);
@@ -628,6 +629,53 @@ internal sealed partial class Api
         o["UpdateItemList"] = new JArray(PlayerState.ItemJson(removal), PlayerState.ItemJson(jewel));
         o["Index"] = index;
         p.Items.RemoveAll(it => it.Count <= 0);
+        return o;
+    }
+
+    /// <summary>
+    /// Mixes a jewel (JewelType: its JewelMixTable ItemId) from its row's ingredient items (up to six pairs of item
+    /// and count) for its GoldCost; one of the jewel is given (the row's RewerdItem, the ItemId itself).
+    /// </summary>
+    private JObject MixJewel(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        DataTables.Row row = _tables.Rows("JewelMixTable", "JewelMixTable").Find(r => r.Int("ItemId") == ctx.FormInt("JewelType"));
+        if (row == null)
+        {
+            return Error("Invalid jewel");
+        }
+        string[] columns = { "Ingredient", "IngredientA", "IngredientB", "IngredientC", "IngredientD", "IngredientE" };
+        List<KeyValuePair<PlayerState.Item, int>> takes = new List<KeyValuePair<PlayerState.Item, int>>();
+        foreach (string column in columns)
+        {
+            int id = row.Int(column), count = row.Int(column + "_Count");
+            if (id == 0 || count <= 0)
+            {
+                continue;
+            }
+            PlayerState.Item stack = p.Items.Find(it => it.ItemId == id);
+            if (stack == null || stack.Count < count)
+            {
+                return Error("Not enough material");
+            }
+            takes.Add(new KeyValuePair<PlayerState.Item, int>(stack, count));
+        }
+        if (p.Gold < row.Int("GoldCost"))
+        {
+            return Error("Not enough gold");
+        }
+        p.Gold -= row.Int("GoldCost");
+        JArray items = new JArray();
+        foreach (KeyValuePair<PlayerState.Item, int> take in takes)
+        {
+            take.Key.Count -= take.Value;
+            items.Add(PlayerState.ItemJson(take.Key));
+        }
+        items.Insert(0, PlayerState.ItemJson(p.AddItem(row.Int("ItemId"), 1)));
+        p.Items.RemoveAll(it => it.Count <= 0);
+        JObject o = Ok();
+        o["UpdateItemList"] = items;
+        o["Gold"] = p.Gold;
         return o;
     }
 
