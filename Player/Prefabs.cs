@@ -59,9 +59,9 @@ namespace Player
             { "WindowAchievement", prefab => CheckBoxes(prefab, "Window/Category", "Category01", "Category02", "Category03") },
             { "WindowRequestJob", prefab => CheckBoxes(prefab, "Window/Category", "Tab01", "Tab02") },
             { "RequestJobList", prefab => prefab.AddComponent<UIRequestJobItem>() },
-            // the etc item icon (UI/M4_UI/ItemUI/EtcIcon): its UIEtcItemIcon's blind is the icon's Blind child, the one a
-            // list cell (EtcListItem) hides and reads before taking a tap
-            { "EtcIcon", prefab => prefab.AddComponent<UIEtcItemIcon>().blindObj = prefab.transform.Find("Blind").gameObject },
+            // the etc item icon (UI/M4_UI/ItemUI/EtcIcon): its UIEtcItemIcon's blind is the icon's Blind child (hidden), the
+            // one a list cell (EtcListItem) hides and reads before taking a tap
+            { "EtcIcon", EtcIconBlind },
             { "FX_UI_Request_on", prefab => prefab.AddComponent<TweenPosition>() },
             { "Info_Training", TrainingAreas },
             { "Info_PVP", PvpAreas },
@@ -119,6 +119,14 @@ namespace Player
                 box.StartingState = group.checkBoxGroupList.Count == 0;
                 group.checkBoxGroupList.Add(box);
             }
+        }
+
+        // The etc item icon's blind: its Blind child, hidden until the icon is blinded.
+        private static void EtcIconBlind(GameObject prefab)
+        {
+            GameObject blind = prefab.transform.Find("Blind").gameObject;
+            blind.SetActive(false);
+            prefab.AddComponent<UIEtcItemIcon>().blindObj = blind;
         }
 
         private static void TrainingAreas(GameObject prefab)

@@ -139,6 +139,11 @@ namespace Player
             new[] { "WindowSocketUp", "BaseBox/MaterialBox/MeterialSlotBox/Slot2/ButtonRemove2", "OnRemoveStone" },
             new[] { "WindowSocketUp", "BaseBox/MaterialBox/MeterialSlotBox/Slot3/ButtonRemove3", "OnRemoveStone" },
             new[] { "WindowSocketUp", "BottomBox/ButtonSocketUp", "OnSetStone" },
+            // the upgrade windows' smith scene: its skip button ends it (the smith's animation, which would, never plays)
+            new[] { "WindowLevelUp", "Directing/Texture/BtnSkip", "OnSkip" },
+            new[] { "WindowGradeUp", "Directing/Texture/BtnSkip", "OnSkip" },
+            new[] { "WindowRarityUp", "Directing/Texture/BtnSkip", "OnSkip" },
+            new[] { "WindowPromotionUp", "Directing/Texture/BtnSkip", "OnSkip" },
             // the friend window: the category tabs, the search button
             new[] { "WindowFriend", "Window/CategoryBox/BtnFriendList", "ChangeCategory" },
             new[] { "WindowFriend", "Window/CategoryBox/BtnFriendRequest", "ChangeCategory" },
