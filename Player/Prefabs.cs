@@ -50,6 +50,7 @@ namespace Player
     //     change button
     //   WindowCompose: its check box group (ComposeListBox/CategoryBox) holds the three tabs' check boxes (Jewel, Mether,
     //     Dranium: EtcItemUseType 4, 5, 6, the order the window adds the checked index to 4 for)
+    //   EtcIcon (an etc item's icon): its script's blind is its Blind child, which a list cell reads before a tap
     public static class Prefabs
     {
         // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
@@ -75,6 +76,9 @@ namespace Player
             { "WindowAchievement", prefab => CheckBoxes(prefab, "Window/Category", "Category01", "Category02", "Category03") },
             { "WindowRequestJob", prefab => CheckBoxes(prefab, "Window/Category", "Tab01", "Tab02") },
             { "RequestJobList", prefab => prefab.AddComponent<UIRequestJobItem>() },
+            // the etc item icon (UI/M4_UI/ItemUI/EtcIcon): its UIEtcItemIcon's blind is the icon's Blind child (hidden), the
+            // one a list cell (EtcListItem) hides and reads before taking a tap
+            { "EtcIcon", EtcIconBlind },
             { "FX_UI_Request_on", prefab => prefab.AddComponent<TweenPosition>() },
             { "Info_Training", TrainingAreas },
             { "Info_PVP", PvpAreas },
@@ -146,6 +150,14 @@ namespace Player
                 box.StartingState = group.checkBoxGroupList.Count == 0;
                 group.checkBoxGroupList.Add(box);
             }
+        }
+
+        // The etc item icon's blind: its Blind child, hidden until the icon is blinded.
+        private static void EtcIconBlind(GameObject prefab)
+        {
+            GameObject blind = prefab.transform.Find("Blind").gameObject;
+            blind.SetActive(false);
+            prefab.AddComponent<UIEtcItemIcon>().blindObj = blind;
         }
 
         private static void TrainingAreas(GameObject prefab)
