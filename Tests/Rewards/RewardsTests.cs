@@ -232,14 +232,13 @@ namespace Tests.Rewards
                     && t.transform.Find("TitleBox/Title").GetComponent<UILabel>().text == title);
         }
 
-        // Two jobs accepted from the offered list, one cancelled from the accepted tab, the other completed once the game
-        // has reported its count; the offered list renews only an hour after the last.
+        // The offered jobs listed; one accepted is not accepted again, and the offered list renews only an hour after the
+        // last (the job itself, completed by a stage's report: RequestJobStageTests).
         [Fact]
-        public void RequestJobsAreListedTwoAcceptedOneCancelledTheOtherClearedForItsReward()
+        public void RequestJobsAreListedAndOneAcceptedIsNotAcceptedAgain()
         {
             _session.ToVillage();
             CloseAttendanceAndLoginBonus();
-            int gold = GameManager.instance.playerData.gold;
 
             _session.Tap(Hud + "TopButton/Home/ButtonRequestJob");
             Assert.True(Answered("/requestjob/list", 1), "the list\n" + _session.ServerLog);
@@ -247,38 +246,13 @@ namespace Tests.Rewards
             Assert.NotNull(Player.Program.Find(RequestJob + "RequestBox/TimeBox"));
 
             // Accepting starts its effect where the finger is: a touch on the screen, then the first offered job's button.
-            for (int i = 1; i <= 2; i++)
-            {
-                Player.Program.Run("touch", System.IO.TextWriter.Null);
-                _session.Tap(RequestJob + "RequestBox/Scroll View/Grid/RequestJobList(Clone)/BtnAccept");
-                Assert.True(Answered("/requestjob/start", i), "accepted\n" + _session.ServerLog);
-            }
-            Assert.Equal(new[] { "6001", "6002" }, GameManager.instance.playerData.requestJobDataList.Select(j => j.ID));
-            // One already accepted is not accepted again.
+            Player.Program.Run("touch", System.IO.TextWriter.Null);
+            _session.Tap(RequestJob + "RequestBox/Scroll View/Grid/RequestJobList(Clone)/BtnAccept");
+            Assert.True(Answered("/requestjob/start", 1), "accepted\n" + _session.ServerLog);
+            Assert.Equal(new[] { "6001" }, GameManager.instance.playerData.requestJobDataList.Select(j => j.ID));
             MetaNetworkManager.SendRequestJobStart((req, client) => { }, "6001");
-            Assert.True(Answered("/requestjob/start", 3), "sent");
+            Assert.True(Answered("/requestjob/start", 2), "sent");
             Assert.Contains("{\"ID\":\"6001\"} -> {\"success\":false,\"err\":\"Request already accepted\"}", _session.ServerLog.ToString());
-
-            // The jester's three emoticons, as the game reports them; the cancel's reply brings the count.
-            MetaNetworkManager.SendRequestJobUpdate((req, client) => { }, new List<JsonRequestJobUpdate>
-                { new JsonRequestJobUpdate { TermsType = "Emoticon_Use", SubTermsType = "NONE", Count = 3 } });
-            Assert.True(Answered("/requestjob/update", 1), "reported");
-
-            _session.Tap(RequestJob + "Category/Tab02");
-            Assert.Equal(new[] { "The village elder", "The jester" }, Jobs("QuestBox/Grid"));
-            _session.Tap(RequestJob + "QuestBox/Grid/RequestJobList(Clone)/BtnCancel");
-            _session.Frames(30);
-            _session.Tap("Screen2D/PopupList/PopupYesNo/button1");
-            Assert.True(Answered("/requestjob/cancel", 1), "cancelled");
-            _session.Frames(5);
-            Assert.Equal(new[] { "The jester" }, Jobs("QuestBox/Grid"));
-            Assert.Equal("(3/3)", Text(RequestJob + "QuestBox/Grid/RequestJobList(Clone)/TextBox/Count"));
-            _session.Tap(RequestJob + "QuestBox/Grid/RequestJobList(Clone)/BtnComplete");
-            Assert.True(Answered("/requestjob/clear", 1), "cleared");
-            _session.Frames(5);
-            Assert.Equal(gold + 300, GameManager.instance.playerData.gold);
-            Assert.Empty(GameManager.instance.playerData.requestJobDataList);
-            Assert.Empty(Jobs("QuestBox/Grid"));
 
             // The offered list renews an hour after the last: before that, the server refuses.
             WindowManager.instance.PeekWindow<WindowRequestJob>().OnRefresh();

@@ -205,6 +205,7 @@ internal sealed partial class Api
                     case 2: p.FreeCash += count; return true;
                     case 3: p.AdventurePoint += count; return true;
                     case 4: p.Crystal += count; return true;
+                    case 12: p.HonorMedal += count; return true;
                 }
                 return false;
             case "EtcItem":
@@ -579,12 +580,13 @@ internal sealed partial class Api
     /// The server's request jobs (JsonRequestJobData reaches the game whole; the first commit's tables hold none): id,
     /// name, terms (RequestJobTermsType), target, two rewards (kind, id, count). Three are offered at a time, the next
     /// three of this list at each renewal, which opens an hour after the last; at most three are accepted. A job's
-    /// count: Target_Stage_Clear counts /quest/clear calls since it was accepted; the others add what the game reports
-    /// through /requestjob/update for their terms.
+    /// count adds what the game reports through /requestjob/update for its terms since it was accepted (a mission's
+    /// end reports Target_Stage_Play and Target_Stage_Clear, ActionAnalysisManager.FlushRequestJopUpdate). The
+    /// village elder's second reward is honor medals (kind Etc 12, the game's honor coin): the colosseum shop's money.
     /// </summary>
     private static readonly object[][] Jobs =
     {
-        new object[] { 6001, "RequestJob_6001", "Target_Stage_Clear", 1, "Etc", 1, 500, "EtcItem", 12001, 1 },
+        new object[] { 6001, "RequestJob_6001", "Target_Stage_Clear", 1, "Etc", 1, 500, "Etc", 12, 300 },
         new object[] { 6002, "RequestJob_6002", "Emoticon_Use", 3, "Etc", 1, 300, "None", 0, 0 },
         new object[] { 6003, "RequestJob_6003", "SocialFunction_Use", 1, "Etc", 1, 200, "None", 0, 0 },
         new object[] { 6004, "RequestJob_6004", "Gold_Use", 1000, "EtcItem", 12001, 2, "None", 0, 0 },
@@ -612,10 +614,7 @@ internal sealed partial class Api
     private int JobCount(PlayerState p, PlayerState.AcceptedJob a)
     {
         object[] job = Job(a.JobId);
-        int count = (string)job[2] == "Target_Stage_Clear"
-            ? p.Served.FindAll(c => c.Key == "/quest/clear" && c.Value >= a.Started).Count
-            : a.Reported;
-        return Math.Min(count, (int)job[3]);
+        return Math.Min(a.Reported, (int)job[3]);
     }
 
     private JObject JobJson(object[] job, int count)

@@ -4,7 +4,10 @@
 // DiaShopTable (sold for real money: billing is never verified, see ApiJobs), the crystal shop of CrystalShopTable and
 // the event shop of EventShopTable (the stand-in's own list: id, reward type, reward id, count, price type, price,
 // limit), bought with the player's currencies. The period shop: the stand-in's PeriodShopTable (id, permanent type,
-// reward type, reward id, count, price, limit, name string, icon, frame), paid with one etc item.
+// reward type, reward id, count, price, limit, name string, icon, frame), paid with one etc item. The colosseum shop:
+// the stand-in's ColosseumShopTable (the period shop's columns), paid with honor medals (PlayerState.HonorMedal, which
+// the request jobs' rewards of kind Etc 12, the game's honor coin, give); its goods are mailed (the game's buy reply
+// carries only the medals left and the permanent items, and it refreshes the mail list after a purchase).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,6 +31,9 @@ internal sealed partial class Api
         OnPlayer("/shop/eventshop", BuyEventShop);
         OnPlayer("/shop/periodshopinfo", PeriodShopInfo);
         OnPlayer("/shop/periodshop", BuyPeriodShop);
+        OnPlayer("/shop/colosseumshopinfo", ColosseumShopInfo);
+        OnPlayer("/shop/colosseumshop", BuyColosseumShop);
+        OnPlayer("/shop/levelpackagesend", LevelPackageSend);
     }
 
     private static DateTime TableTime(string s)
@@ -456,5 +462,66 @@ internal sealed partial class Api
         o["PermanentData"] = new JArray();
         o["CharacterData"] = new JArray();
         return o;
+    }
+
+    private JObject ColosseumShopInfo(Ctx ctx)
+    {
+        JArray list = new JArray();
+        foreach (string[] r in _tables.Cells("ColosseumShopTable"))
+        {
+            JObject o = new JObject();
+            o["ShopId"] = r[0];
+            o["RewardType"] = r[2];
+            o["RewardID"] = int.Parse(r[3], CultureInfo.InvariantCulture);
+            o["RewardCount"] = int.Parse(r[4], CultureInfo.InvariantCulture);
+            o["BuyPrice"] = int.Parse(r[5], CultureInfo.InvariantCulture);
+            o["Buylimit"] = int.Parse(r[6], CultureInfo.InvariantCulture);
+            o["BuyCount"] = Bought(ctx.Player, "Colosseum" + r[0]);
+            o["NameStringID"] = r[7];
+            o["_2DIcon"] = r[8];
+            o["_2DIconFrame"] = r[9];
+            list.Add(o);
+        }
+        JObject reply = Ok();
+        reply["ColosseumShopData"] = list;
+        return reply;
+    }
+
+    /// <summary>Takes the price in honor medals and mails the goods (etc items, the kind a mail holds).</summary>
+    private JObject BuyColosseumShop(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        string[] row = _tables.Cells("ColosseumShopTable").Find(r => r[0] == ctx.Form("ShopId"));
+        if (row == null || row[2] != "EtcItem")
+        {
+            return Error("Invalid item");
+        }
+        int limit = int.Parse(row[6], CultureInfo.InvariantCulture);
+        if (limit > 0 && Bought(p, "Colosseum" + row[0]) >= limit)
+        {
+            return Error("Sold out");
+        }
+        int price = int.Parse(row[5], CultureInfo.InvariantCulture);
+        if (p.HonorMedal < price)
+        {
+            return Error("Not enough honor medal");
+        }
+        p.HonorMedal -= price;
+        AddMail(p, "Item", int.Parse(row[3], CultureInfo.InvariantCulture), int.Parse(row[4], CultureInfo.InvariantCulture));
+        AddBought(p, "Colosseum" + row[0]);
+        JObject o = Ok();
+        o["HonorMedal"] = p.HonorMedal;
+        o["PermanentData"] = new JArray();
+        return o;
+    }
+
+    /// <summary>
+    /// A level package's reward (JsonLevelUpReward: ID, SequenceID). The package is a real-money purchase
+    /// (/payment/packageshop, LevelupPackage), which billing never grants: no player holds one, so every claim is
+    /// refused.
+    /// </summary>
+    private JObject LevelPackageSend(Ctx ctx)
+    {
+        return Error("Package not purchased");
     }
 }

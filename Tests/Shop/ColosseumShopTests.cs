@@ -1,0 +1,92 @@
+using System;
+using System.Text.RegularExpressions;
+using Tests.Rewards;
+using Tests.Start;
+using UnityEngine;
+using Xunit;
+
+namespace Tests.Shop
+{
+    // Job 26: the colosseum shop from the colosseum's shop button, paid with honor medals (the village elder's request
+    // job gives them); its goods are mailed.
+    public class ColosseumShopTests : IDisposable
+    {
+        private const string Hud = "Screen2D/VillageHud/VillageHud/";
+        private const string Shop = "Screen2D/WindowList/WindowColosseumShop/";
+        private const string Grid = Shop + "Window/Scroll View/Grid/";
+        private readonly StartSession _s = new StartSession();
+
+        public void Dispose()
+        {
+            _s.Dispose();
+            VillageHud.ResetForLogout();
+        }
+
+        private static string Text(string path)
+        {
+            return Player.Program.Find(path).GetComponent<UILabel>().text;
+        }
+
+        private int Bought()
+        {
+            return Regex.Matches(_s.ServerLog.ToString(), "GameServer: /shop/colosseumshop ").Count;
+        }
+
+        // The elder's job cleared (300 honor medals), then the HUD's colosseum item and the colosseum's shop button.
+        private void OpenShop()
+        {
+            RequestJobStageTests.ElderJobDoneByStageClear(_s);
+            _s.Tap(Hud + "TopButton/Home/ButtonRequestJob");
+            _s.Frames(30);
+            _s.Tap("Screen2D/WindowList/WindowRequestJob/Window/Category/Tab02");
+            _s.Tap("Screen2D/WindowList/WindowRequestJob/Window/QuestBox/Grid/RequestJobList(Clone)/BtnComplete");
+            Assert.True(_s.FramesUntil(() => GameManager.instance.playerData.honorMedal == 300, 300), "the medals");
+            _s.Tap(Hud + "TopButton/Sub/ButtonMenu");
+            _s.Frames(30);
+            _s.Tap(Hud + "RightButton/MainbuttonList/Scroll View/Grid/Button_Colosseum/ButtonOn");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowColosseum/Right/BtnColosseumShop") != null, 600), StartSession.Tree());
+            _s.Frames(30);
+            _s.Tap("Screen2D/WindowList/WindowColosseum/Right/BtnColosseumShop");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find(Grid + "ColosseumShopItem(Clone)#3") != null, 300), StartSession.Tree());
+        }
+
+        private void Buy(string item)
+        {
+            int bought = Bought();
+            _s.Tap(Grid + item);
+            _s.Tap(Shop + "PopupBuyInfo(Clone)/Window/BtnYes");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/PopupList/PopupWindow0/Window/BtnOk") != null, 300), item);
+            Assert.Equal(bought + 1, Bought());
+            _s.Frames(5);
+            _s.Tap("Screen2D/PopupList/PopupWindow0/Window/BtnOk");
+            _s.Frames(30);
+        }
+
+        [Fact]
+        public void TwoColosseumShopItemsAreBoughtWithHonorMedalsAndMailed()
+        {
+            OpenShop();
+            Assert.Equal("Potion", Text(Grid + "ColosseumShopItem(Clone)/LabelName"));
+            Assert.Equal("Iron ore", Text(Grid + "ColosseumShopItem(Clone)#2/LabelName"));
+            Assert.Equal("300", Text(Shop + "Window/ItemCountBox/Count"));
+
+            Buy("ColosseumShopItem(Clone)");
+            Buy("ColosseumShopItem(Clone)#2");
+            Assert.Equal("50", Text(Shop + "Window/ItemCountBox/Count"));
+            Assert.Equal("1/1", Text(Grid + "ColosseumShopItem(Clone)#2/buyCountLabel"));
+            Assert.Equal(50, GameManager.instance.playerData.honorMedal);
+            Assert.Contains("/shop/colosseumshop {\"ShopId\":\"8702\"} -> {\"success\":true,\"err\":\"\",\"HonorMedal\":50,", _s.ServerLog.ToString());
+            Assert.Empty(EngineLoop.Exceptions);
+
+            // Sold out (limit 1) and too dear (500 medals): the game refuses both with its popup, and sends nothing.
+            _s.Tap(Grid + "ColosseumShopItem(Clone)#2");
+            Assert.Equal("Guild Shop Not Enough Count", Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
+            _s.Tap("Screen2D/PopupList/PopupWindow0/Window/BtnOk");
+            _s.Frames(30);
+            _s.Tap(Grid + "ColosseumShopItem(Clone)#3");
+            Assert.Equal("Colosseum Shop Not Enough Hornor", Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
+            Assert.Equal(2, Bought());
+            System.IO.File.WriteAllText("/tmp/shop7/clog.txt", _s.ServerLog.ToString());
+        }
+    }
+}
