@@ -155,7 +155,17 @@ namespace Player
             new[] { "InquiryCheckView", "BtnCancel", "OnClickCancel" },
         };
 
-        // Wires the buttons of the Buttons list whose root script is on an active object.
+        // Battle controls that the HUD's scene gave a script of their own (root script, control path under its object):
+        // Button2D, which passes the control's presses to the player's touch input under the control's name.
+        //   the battle HUD's action buttons: attack, special, evasion
+        public static readonly string[][] Controls =
+        {
+            new[] { "MissionClearQuestHud", "Control_Action/Attack" },
+            new[] { "MissionClearQuestHud", "Control_Action/Special" },
+            new[] { "MissionClearQuestHud", "Control_Action/Evasion" },
+        };
+
+        // Wires the buttons of the Buttons list (and the Controls) whose root script is on an active object.
         public static void WireButtons()
         {
             foreach (MonoBehaviour script in Object.FindObjectsOfType<MonoBehaviour>())
@@ -171,6 +181,12 @@ namespace Player
                     UIButtonMessage message = go.AddComponent<UIButtonMessage>();
                     message.target = button.Length > 3 ? script.transform.Find(button[3]).gameObject : script.gameObject;
                     message.functionName = button[2];
+                }
+                foreach (string[] control in Controls)
+                {
+                    if (script.GetType().Name != control[0]) continue;
+                    Transform t = script.transform.Find(control[1]);
+                    if (t != null && t.GetComponents<Button2D>().Length == 0) t.gameObject.AddComponent<Button2D>();
                 }
             }
         }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Tests.Start;
 using UnityEngine;
@@ -8,7 +7,7 @@ using Xunit;
 namespace Tests.Skills
 {
     // Skill training (issue 18, job 23): the character menu's training button, the training area's WindowTraining, a
-    // training started, completed by its combo and its reward taken.
+    // training started, completed by its skill (the battle HUD's special button) and its reward taken.
     public class TrainingTests : IDisposable
     {
         private const string Window = "Screen2D/WindowList/WindowTraining/Window/RightBox/";
@@ -27,7 +26,7 @@ namespace Tests.Skills
         }
 
         [Fact]
-        public void ATrainingStartedIsCompletedByItsComboAndItsRewardTakenOnce()
+        public void ATrainingStartedIsCompletedByItsSkillAndItsRewardTakenOnce()
         {
             _session.ToVillage();
             _session.CreateCharacter("Button_Worrior", "Brann");
@@ -41,9 +40,8 @@ namespace Tests.Skills
             _session.Command("tap " + Window + "InfoBox/BtnTraining");
             Assert.True(_session.FramesUntil(() => Player.Program.Find(List + "SkillTrainingItem_0") != null, 300), StartSession.Tree());
 
-            // The warrior performs Rising Slash (SKILL_01): the HUD hears the combo as the actor reports it.
-            MissionClearQuestHud.instance.RefreshKeyActionCombo(new List<KeyId>(), new List<CameraDirection>(), new List<bool>(),
-                string.Empty, CharacterClassType.WARRIOR, false, ActionKind.SKILL_01);
+            // The battle HUD's special button: the warrior performs Rising Slash (SKILL_01), and the actor reports the combo.
+            _session.Command("tap Screen2D/Control_Action/Special");
             Assert.True(_session.FramesUntil(() => Answers("/skill/training/update") == 1, 300));
             _session.Frames(30);
             Assert.Contains("\"UniqueID\":901,\"IsCompleted\":true,\"IsRewarded\":false", _session.ServerLog.ToString());
