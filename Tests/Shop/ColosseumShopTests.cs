@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests.Shop
 {
     // Job 26: the colosseum shop from the colosseum's shop button, paid with honor medals (the village elder's request
-    // job gives them); its goods are mailed.
+    // job gives them); its goods are mailed. The level package's reward is refused (the package is never bought).
     public class ColosseumShopTests : IDisposable
     {
         private const string Hud = "Screen2D/VillageHud/VillageHud/";
@@ -86,7 +86,23 @@ namespace Tests.Shop
             _s.Tap(Grid + "ColosseumShopItem(Clone)#3");
             Assert.Equal("Colosseum Shop Not Enough Hornor", Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
             Assert.Equal(2, Bought());
-            System.IO.File.WriteAllText("/tmp/shop7/clog.txt", _s.ServerLog.ToString());
+        }
+
+        // The level package is a package shop purchase, which billing never grants: asked for a level's reward, the
+        // server refuses, the game shows its error, and the diamonds stay as they were.
+        [Fact]
+        public void ALevelPackageRewardIsRefusedWithoutThePackage()
+        {
+            _s.ToVillage();
+            int cash = GameManager.instance.playerData.cash;
+            PktLevelPackage reply = null;
+            MetaNetworkManager.SendLevelUpPackage((req, client) => reply = (PktLevelPackage)req, "1", 1);
+            Assert.True(_s.FramesUntil(() => _s.ServerLog.ToString().Contains("/shop/levelpackagesend"), 300));
+            _s.Frames(30);
+            Assert.Contains("/shop/levelpackagesend {\"ID\":\"1\",\"SequenceID\":\"1\"} -> {\"success\":false,\"err\":\"Package not purchased\",\"_cash\":0,\"_free_cash\":0}",
+                _s.ServerLog.ToString());
+            Assert.True(reply.IsError());
+            Assert.Equal(cash, GameManager.instance.playerData.cash);
         }
     }
 }

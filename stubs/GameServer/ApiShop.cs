@@ -518,10 +518,14 @@ internal sealed partial class Api
     /// <summary>
     /// A level package's reward (JsonLevelUpReward: ID, SequenceID). The package is a real-money purchase
     /// (/payment/packageshop, LevelupPackage), which billing never grants: no player holds one, so every claim is
-    /// refused.
+    /// refused. The refusal carries the diamonds held (RecvLevelUpPackage sets them from the reply without looking at
+    /// its success).
     /// </summary>
     private JObject LevelPackageSend(Ctx ctx)
     {
-        return Error("Package not purchased");
+        JObject o = Error("Package not purchased");
+        o["_cash"] = ctx.Player.Cash;
+        o["_free_cash"] = ctx.Player.FreeCash;
+        return o;
     }
 }
