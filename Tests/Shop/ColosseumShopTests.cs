@@ -89,7 +89,7 @@ namespace Tests.Shop
         }
 
         // The level package is a package shop purchase, which billing never grants: asked for a level's reward, the
-        // server refuses, the game shows its error, and the diamonds stay as they were.
+        // server refuses, and the diamonds stay as they were.
         [Fact]
         public void ALevelPackageRewardIsRefusedWithoutThePackage()
         {
@@ -97,8 +97,7 @@ namespace Tests.Shop
             int cash = GameManager.instance.playerData.cash;
             PktLevelPackage reply = null;
             MetaNetworkManager.SendLevelUpPackage((req, client) => reply = (PktLevelPackage)req, "1", 1);
-            Assert.True(_s.FramesUntil(() => _s.ServerLog.ToString().Contains("/shop/levelpackagesend"), 300));
-            _s.Frames(30);
+            Assert.True(_s.FramesUntil(() => reply != null, 300));
             Assert.Contains("/shop/levelpackagesend {\"ID\":\"1\",\"SequenceID\":\"1\"} -> {\"success\":false,\"err\":\"Package not purchased\",\"_cash\":0,\"_free_cash\":0}",
                 _s.ServerLog.ToString());
             Assert.True(reply.IsError());
