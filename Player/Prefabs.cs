@@ -31,6 +31,9 @@ namespace Player
     //     enabled; the search box's code input (ScrollFriendSearch/SearchBox/InputBox) shows in its Label
     //   WindowGuildLobby: its check box group (Window/CategoryBox) holds the search, application and create tabs' check
     //     boxes (BtnGuildSearch, BtnGuildApplication, BtnGuildMake), the first checked as it is enabled
+    //   WindowCashShop: its package shop's check box group (Shop_Package/Window/CategoryBox) holds the five category
+    //     tabs' check boxes (Category01-05: the PACKAGE_TYPE order, All to LevelupPackage, less one, that the shop casts
+    //     the checked index to), the first checked as it is enabled
     //   WindowOption: the inquiry form (Inquiry, InquiryView) and its review (InquiryCheck, InquiryCheckView) know each
     //     other, the review the options' main panel (Window) it returns to; both and the form's type list start hidden
     public static class Prefabs
@@ -64,6 +67,7 @@ namespace Player
             { "WindowFriend", FriendControls },
             { "WindowGuildLobby", prefab => CheckBoxes(prefab, "Window/CategoryBox", "BtnGuildSearch", "BtnGuildApplication", "BtnGuildMake") },
             { "WindowOption", InquiryViews },
+            { "WindowCashShop", prefab => CheckBoxes(prefab, "Shop_Package/Window/CategoryBox", "Category01", "Category02", "Category03", "Category04", "Category05") },
         };
 
         public static void Install()

@@ -107,6 +107,13 @@ namespace Player
             new[] { "WindowAchievement", "Window/Category/Category03", "OnChangeCheckBox" },
             new[] { "WindowAchievement", "BtnAllReward", "OnClickAchievementRewardAll" },
             new[] { "WindowAchievement", "PopAchievement/Window/BtnClose", "OnClosePopButton" },
+            // the package shop: the category tabs, the buy button
+            new[] { "PackageShop", "Window/CategoryBox/Category01", "OnChangeCheckBox" },
+            new[] { "PackageShop", "Window/CategoryBox/Category02", "OnChangeCheckBox" },
+            new[] { "PackageShop", "Window/CategoryBox/Category03", "OnChangeCheckBox" },
+            new[] { "PackageShop", "Window/CategoryBox/Category04", "OnChangeCheckBox" },
+            new[] { "PackageShop", "Window/CategoryBox/Category05", "OnChangeCheckBox" },
+            new[] { "PackageShop", "Window/RightBox/ButtonBuy", "BuyPackageItem" },
             // the request job window: the offered and accepted tabs, the renew button; each job's accept, cancel, complete
             new[] { "WindowRequestJob", "Window/Category/Tab01", "OnRequestJobCategory" },
             new[] { "WindowRequestJob", "Window/Category/Tab02", "OnReceivedJobCategory" },

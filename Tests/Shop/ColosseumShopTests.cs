@@ -88,20 +88,40 @@ namespace Tests.Shop
             Assert.Equal(2, Bought());
         }
 
-        // The level package is a package shop purchase, which billing never grants: asked for a level's reward, the
-        // server refuses, and the diamonds stay as they were.
+        // The level package: the package shop's level tab offers it for real money; the store takes no payment, so it is
+        // never bought, and a level's reward, asked for, is refused with the diamonds as they were.
         [Fact]
-        public void ALevelPackageRewardIsRefusedWithoutThePackage()
+        public void TheLevelPackageIsNotPaidAndItsRewardIsRefused()
         {
+            const string Package = "Screen2D/WindowList/WindowCashShop/Shop_Package/Window/";
             _s.ToVillage();
+            _s.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            _s.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonShop");
+            _s.Frames(30);
+            _s.Tap("Screen2D/WindowList/WindowShopMenu/Window/ShopItemBox/Scroll View/Grid/BtnPackage");
+            Assert.True(_s.FramesUntil(() => _s.ServerLog.ToString().Contains("/shop/packageshopinfo"), 300));
+            _s.Frames(30);
+            _s.Tap(Package + "CategoryBox/Category05");
+            Assert.NotNull(Player.Program.Find(Package + "PackageList/Scroll View/Grid/8711"));
+            Assert.Equal("1,200", Text(Package + "RightBox/ButtonBuy/Label"));
+            _s.Tap(Package + "RightBox/ButtonBuy");
+            _s.Frames(5);
+            Player.Program.Run("type Screen2D/PopupList/PopupPayment/Window/InputBox 1990/4", System.IO.TextWriter.Null);
+            _s.Tap("Screen2D/PopupList/PopupPayment/Window/BtnOk");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/PopupList/PopupWindow0") != null, 300), StartSession.Tree());
+            Assert.Equal("The payment failed; nothing was charged.", Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
+            Assert.DoesNotContain("/payment/packageshop", _s.ServerLog.ToString());
+            Assert.Null(GameManager.instance.playerData.packageReward.LevelReward);
+
             int cash = GameManager.instance.playerData.cash;
             PktLevelPackage reply = null;
-            MetaNetworkManager.SendLevelUpPackage((req, client) => reply = (PktLevelPackage)req, "1", 1);
+            MetaNetworkManager.SendLevelUpPackage((req, client) => reply = (PktLevelPackage)req, "8711", 1);
             Assert.True(_s.FramesUntil(() => reply != null, 300));
-            Assert.Contains("/shop/levelpackagesend {\"ID\":\"1\",\"SequenceID\":\"1\"} -> {\"success\":false,\"err\":\"Package not purchased\",\"_cash\":0,\"_free_cash\":0}",
+            Assert.Contains("/shop/levelpackagesend {\"ID\":\"8711\",\"SequenceID\":\"1\"} -> {\"success\":false,\"err\":\"Package not purchased\",\"_cash\":0,\"_free_cash\":0}",
                 _s.ServerLog.ToString());
             Assert.True(reply.IsError());
             Assert.Equal(cash, GameManager.instance.playerData.cash);
+            Assert.Empty(EngineLoop.Exceptions);
         }
     }
 }

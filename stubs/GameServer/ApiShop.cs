@@ -7,7 +7,8 @@
 // reward type, reward id, count, price, limit, name string, icon, frame), paid with one etc item. The colosseum shop:
 // the stand-in's ColosseumShopTable (the period shop's columns), paid with honor medals (PlayerState.HonorMedal, which
 // the request jobs' rewards of kind Etc 12, the game's honor coin, give); its goods are mailed (the game's buy reply
-// carries only the medals left and the permanent items, and it refreshes the mail list after a purchase).
+// carries only the medals left and the permanent items, and it refreshes the mail list after a purchase). The package
+// shop: the stand-in's PackageShopTable, sold for real money (never granted); so no level package is held.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -33,6 +34,7 @@ internal sealed partial class Api
         OnPlayer("/shop/periodshop", BuyPeriodShop);
         OnPlayer("/shop/colosseumshopinfo", ColosseumShopInfo);
         OnPlayer("/shop/colosseumshop", BuyColosseumShop);
+        OnPlayer("/shop/packageshopinfo", PackageShopInfo);
         OnPlayer("/shop/levelpackagesend", LevelPackageSend);
     }
 
@@ -513,6 +515,39 @@ internal sealed partial class Api
         o["HonorMedal"] = p.HonorMedal;
         o["PermanentData"] = new JArray();
         return o;
+    }
+
+    /// <summary>
+    /// The package shop: the stand-in's PackageShopTable (id, category, money type, store product id, banner, group
+    /// type, name string, buy limit, price), each sold for real money through the store (/payment/packageshop, which
+    /// billing never grants); on sale for the week from today.
+    /// </summary>
+    private JObject PackageShopInfo(Ctx ctx)
+    {
+        JArray list = new JArray();
+        foreach (string[] r in _tables.Cells("PackageShopTable"))
+        {
+            JObject o = new JObject();
+            o["ShopId"] = int.Parse(r[0], CultureInfo.InvariantCulture);
+            o["Category"] = r[1];
+            o["MoneyType"] = r[2];
+            o["ProductId"] = r[3];
+            o["BannerName"] = r[4];
+            o["IllustName"] = r[4];
+            o["GroupType"] = r[5];
+            o["NameString"] = r[6];
+            o["Buylimit"] = int.Parse(r[7], CultureInfo.InvariantCulture);
+            o["BuyPrice"] = int.Parse(r[8], CultureInfo.InvariantCulture);
+            o["BuyProductCnt"] = 0;
+            o["OpenTime"] = Time(DateTime.UtcNow.Date);
+            o["CloseTime"] = Time(DateTime.UtcNow.Date.AddDays(7));
+            o["package"] = new JArray();
+            list.Add(o);
+        }
+        JObject reply = Ok();
+        reply["Ver"] = 1;
+        reply["PackageShopList"] = list;
+        return reply;
     }
 
     /// <summary>
