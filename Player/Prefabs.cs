@@ -34,6 +34,9 @@ namespace Player
     //     enabled; the search box's code input (ScrollFriendSearch/SearchBox/InputBox) shows in its Label
     //   WindowGuildLobby: its check box group (Window/CategoryBox) holds the search, application and create tabs' check
     //     boxes (BtnGuildSearch, BtnGuildApplication, BtnGuildMake), the first checked as it is enabled
+    //   WindowCashShop: its package shop's check box group (Shop_Package/Window/CategoryBox) holds the five category
+    //     tabs' check boxes (Category01-05: the PACKAGE_TYPE order, All to LevelupPackage, less one, that the shop casts
+    //     the checked index to), the first checked as it is enabled
     //   WindowOption: the inquiry form (Inquiry, InquiryView) and its review (InquiryCheck, InquiryCheckView) know each
     //     other, the review the options' main panel (Window) it returns to; both and the form's type list start hidden
     //   QuestBox (UI/M4_UI/ScrollViewItem, GameResource.DEFAULT_QUEST_LIST_ITEM): a quest row of the weekly and event
@@ -93,6 +96,7 @@ namespace Player
             { "WindowCompose", prefab => CheckBoxes(prefab, "ComposeListBox/CategoryBox", "Jewel", "Mether", "Dranium") },
             { "WindowEquipMakeList", MakeListPanels },
             { "WindowEtcInventory_New", prefab => prefab.transform.Find("PopChangeTicket").GetComponent<PopupChangeTicket>().gameObject.SetActive(false) },
+            { "WindowCashShop", prefab => CheckBoxes(prefab, "Shop_Package/Window/CategoryBox", "Category01", "Category02", "Category03", "Category04", "Category05") },
         };
 
         public static void Install()

@@ -118,6 +118,13 @@ namespace Player
             new[] { "WindowAchievement", "Window/Category/Category03", "OnChangeCheckBox" },
             new[] { "WindowAchievement", "BtnAllReward", "OnClickAchievementRewardAll" },
             new[] { "WindowAchievement", "PopAchievement/Window/BtnClose", "OnClosePopButton" },
+            // the package shop: the category tabs, the buy button
+            new[] { "PackageShop", "Window/CategoryBox/Category01", "OnChangeCheckBox" },
+            new[] { "PackageShop", "Window/CategoryBox/Category02", "OnChangeCheckBox" },
+            new[] { "PackageShop", "Window/CategoryBox/Category03", "OnChangeCheckBox" },
+            new[] { "PackageShop", "Window/CategoryBox/Category04", "OnChangeCheckBox" },
+            new[] { "PackageShop", "Window/CategoryBox/Category05", "OnChangeCheckBox" },
+            new[] { "PackageShop", "Window/RightBox/ButtonBuy", "BuyPackageItem" },
             // the request job window: the offered and accepted tabs, the renew button; each job's accept, cancel, complete
             new[] { "WindowRequestJob", "Window/Category/Tab01", "OnRequestJobCategory" },
             new[] { "WindowRequestJob", "Window/Category/Tab02", "OnReceivedJobCategory" },
@@ -200,7 +207,17 @@ namespace Player
             new[] { "InquiryCheckView", "BtnCancel", "OnClickCancel" },
         };
 
-        // Wires the buttons of the Buttons list whose root script is on an active object.
+        // Battle controls that the HUD's scene gave a script of their own (root script, control path under its object):
+        // Button2D, which passes the control's presses to the player's touch input under the control's name.
+        //   the battle HUD's action buttons: attack, special, evasion
+        public static readonly string[][] Controls =
+        {
+            new[] { "MissionClearQuestHud", "Control_Action/Attack" },
+            new[] { "MissionClearQuestHud", "Control_Action/Special" },
+            new[] { "MissionClearQuestHud", "Control_Action/Evasion" },
+        };
+
+        // Wires the buttons of the Buttons list (and the Controls) whose root script is on an active object.
         public static void WireButtons()
         {
             foreach (MonoBehaviour script in Object.FindObjectsOfType<MonoBehaviour>())
@@ -216,6 +233,12 @@ namespace Player
                     UIButtonMessage message = go.AddComponent<UIButtonMessage>();
                     message.target = button.Length > 3 ? script.transform.Find(button[3]).gameObject : script.gameObject;
                     message.functionName = button[2];
+                }
+                foreach (string[] control in Controls)
+                {
+                    if (script.GetType().Name != control[0]) continue;
+                    Transform t = script.transform.Find(control[1]);
+                    if (t != null && t.GetComponents<Button2D>().Length == 0) t.gameObject.AddComponent<Button2D>();
                 }
             }
         }
