@@ -31,6 +31,9 @@ namespace Player
     //     enabled; the search box's code input (ScrollFriendSearch/SearchBox/InputBox) shows in its Label
     //   WindowGuildLobby: its check box group (Window/CategoryBox) holds the search, application and create tabs' check
     //     boxes (BtnGuildSearch, BtnGuildApplication, BtnGuildMake), the first checked as it is enabled
+    //   WindowMergedWaitingRoom: its check box group (Window/CategoryBox) holds the chapter, normal and event nest tabs'
+    //     check boxes (BtnChapterNest, BtnNormalNest, BtnEventNest: the order ChangeCategory reads), none checked as it
+    //     is enabled (the popup checks the one it shows)
     //   WindowOption: the inquiry form (Inquiry, InquiryView) and its review (InquiryCheck, InquiryCheckView) know each
     //     other, the review the options' main panel (Window) it returns to; both and the form's type list start hidden
     public static class Prefabs
@@ -63,6 +66,7 @@ namespace Player
             { "Info_PVP", PvpAreas },
             { "WindowFriend", FriendControls },
             { "WindowGuildLobby", prefab => CheckBoxes(prefab, "Window/CategoryBox", "BtnGuildSearch", "BtnGuildApplication", "BtnGuildMake") },
+            { "WindowMergedWaitingRoom", NestCategories },
             { "WindowOption", InquiryViews },
         };
 
@@ -115,6 +119,12 @@ namespace Player
                 box.StartingState = group.checkBoxGroupList.Count == 0;
                 group.checkBoxGroupList.Add(box);
             }
+        }
+
+        private static void NestCategories(GameObject prefab)
+        {
+            CheckBoxes(prefab, "Window/CategoryBox", "BtnChapterNest", "BtnNormalNest", "BtnEventNest");
+            prefab.transform.Find("Window/CategoryBox").GetComponent<UI_CheckBoxGroup>().SetStartingState(-1);
         }
 
         private static void TrainingAreas(GameObject prefab)

@@ -14,6 +14,8 @@ namespace Player
     //     VillageHudUI; and the root script (ScenarioUIMgr) of the scenario overlay prefab UI/UIScenarioRoot that
     //     VillageHud instantiates; the mode carousel (RightButton/MainbuttonList/Scroll View, MainMenuScrollView) with
     //     its items Grid/Button_Quest, Button_Event, Button_Week, Button_Nest, Button_DarkLare, Button_Colosseum
+    //   Nest_Waitting_Room: the HUD Screen2D/NestWaittingRoomHud (NestWaittingRoomHud.instance), its UserSlotBox holding
+    //     UserSlot1..4
     //   the PVP arena (Promotion_01): the battle HUD's auto-play toggle Screen2D/Screen_Auto, sending OnClickAutoButton
     //     to the HUD (its root Screen2D)
     //   M5_Create: Screen3D/Camera3D, and CharacterCreate carrying CreateCharacterScript, whose create button sends
@@ -94,6 +96,12 @@ namespace Player
             new[] { "HairColor", "Choice1", "OnClickChoice" },
             new[] { "EyesColor", "Choice0", "OnClickChoice" },
             new[] { "EyesColor", "Choice1", "OnClickChoice" },
+            // nest raids: the nest window's room button (the room list of its quest) and board button, the room
+            // list's create button, the waiting room HUD's ready/start button
+            new[] { "WindowNestQuest", "QuestInfoBox/ButtonMakeRoom", "OnClickCreateRoom" },
+            new[] { "WindowNestQuest", "QuestInfoBox/BtnBoard", "OnNestRoomList" },
+            new[] { "WindowWaitingRoom", "BtnCreate", "OnClickCreateRoom" },
+            new[] { "NestWaittingRoomHud", "NestWaitRoomUI/BtnStart/BackGround", "OnClickStart" },
             // the quest HUD: the auto-play toggle; a mission's result window: a touch on its background steps it on,
             // then next stage, retry, exit
             new[] { "MissionClearQuestHud", "Screen_Auto", "OnClickAutoButton" },
@@ -223,6 +231,15 @@ namespace Player
                     menu.Find("Grid/" + item + "/ButtonOn");
                 }
                 menu.GetComponent<MainMenuScrollView>();
+            }
+            if (scene.name == "Nest_Waitting_Room")
+            {
+                // The waiting room's HUD, its user slot box holding the four slots that its Awake counts.
+                for (int i = 1; i <= 4; i++)
+                {
+                    GameObject.Find("Screen2D/NestWaittingRoomHud/UserSlotBox/UserSlot" + i);
+                }
+                GameObject.Find("Screen2D/NestWaittingRoomHud").AddComponent<NestWaittingRoomHud>();
             }
             if (scene.name == "Promotion_01")
             {

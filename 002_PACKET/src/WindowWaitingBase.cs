@@ -217,10 +217,14 @@ public abstract class WindowWaitingBase : MonoBehaviour
         }
     }
 
-    public void ShowCreateBtnAndSortBtn(bool show)
+    /// <summary>
+    /// The merged list (every quest, useForMerged) offers the difficulty sort; a list opened for one
+    /// chosen quest offers creating a room for it (the merged one has no quest to create for).
+    /// </summary>
+    public void ShowCreateBtnAndSortBtn(bool merged)
     {
-        _createButton.SetActive(show);
-        _sortButton.SetActive(show);
+        _createButton.SetActive(!merged);
+        _sortButton.SetActive(merged);
     }
 
     public void OnClickRoomSearch()

@@ -107,6 +107,10 @@ internal sealed partial class Api
                 return Error("Invalid character");
             }
         }
+        if (IsNestQuest(questId) && SpendNestPlay(p) != null) // realtime: a nest raid spends a play
+        {
+            return Error("no nest plays left");
+        }
         p.AdventurePoint -= ap;
         p.ActiveQuestKey = Guid.NewGuid().ToString("N");
         p.ActiveQuestId = questId;

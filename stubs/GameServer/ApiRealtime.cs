@@ -12,6 +12,11 @@
 // PartyMemberLimit classes of CharacterTable in their starting equipment; they are offered nearest
 // in battle point first. A battle moves the player's battle point by the plainest fixed rule, a win
 // +20 and a loss -10 (never below 0); the opponent's record stays as it is.
+// Nest raids: the nests of NestInfoTable are open every day with no end; a player has
+// GeneralSetting nest_ticket_max plays, one spent by each nest quest's /quest/start (host or guest),
+// none regenerated over time (the plainest rule: they come back by charging); a charge costs
+// nest_charge_count dia and fills the plays to the max, at most nest_ticket_charge charges. The
+// nest board keeps each quest's messages in memory; the most thumbed up (at least one) is the top.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -53,6 +58,7 @@ internal sealed partial class Api
 
     private void AddRealtimeRoutes()
     {
+        AddNestRoutes();
         OnPlayer("/ranking/update/classes", UpdateClassRanking);
         OnPlayer("/ranking/top/classes", ctx =>
         {
@@ -594,6 +600,227 @@ internal sealed partial class Api
         o["Grade"] = PvpGrade(r.BattlePoint);
         o["PlayerData"] = player;
         o["CharacterData"] = new JArray(r.Classes);
+        return o;
+    }
+
+    // ---- nest raids and the nest board ----------------------------------------------------------
+
+    private sealed class NestBoardMessage
+    {
+        public string Id;
+        public long QuestId;
+        public string Text;
+        public PlayerState Writer;
+        public int ThumbUp;
+        public int ThumbDn;
+        public DateTime Created;
+        public readonly Dictionary<string, int> Votes = new Dictionary<string, int>();
+    }
+
+    private readonly List<NestBoardMessage> _nestBoard = new List<NestBoardMessage>();
+    private readonly HashSet<long> _nestQuests = new HashSet<long>();
+    private int _nextNestMessage = 1;
+
+    private void AddNestRoutes()
+    {
+        PlayerState.NestTicketMax = (int)Setting("nest_ticket_max");
+        JArray nests = new JArray();
+        foreach (string[] row in _tables.Cells("NestInfoTable"))
+        {
+            int nestId;
+            if (row.Length > 1 && int.TryParse(row[1], out nestId))
+            {
+                JObject n = new JObject();
+                n["NestID"] = nestId;
+                n["Start"] = string.Empty;
+                n["End"] = string.Empty;
+                n["WeekDays"] = new JArray(1, 1, 1, 1, 1, 1, 1);
+                n["OpenCondition"] = new JArray();
+                nests.Add(n);
+            }
+        }
+        PlayerState.NestQuestJson = nests;
+        // NestQuestTable: chapter, quest, ..., rewardID (15), repeatRewardID (16). A nest quest joins the
+        // quests /quest/start and /quest/clear serve, costing no AP and giving its rewards.
+        foreach (string[] row in _tables.Cells("NestQuestTable"))
+        {
+            long questId;
+            if (row.Length > 16 && long.TryParse(row[1], out questId))
+            {
+                _nestQuests.Add(questId);
+                Dictionary<string, string> quest = new Dictionary<string, string>();
+                quest["QuestID"] = row[1];
+                quest["AdventurePoint"] = "0";
+                quest["RewardID"] = row[15];
+                quest["RepeatRewardID"] = row[16];
+                _tables.Quests[questId] = new DataTables.Row(quest);
+            }
+        }
+
+        OnPlayer("/event/nestquest/list", ctx =>
+        {
+            JObject o = Ok();
+            o["NestQuest"] = PlayerState.NestQuestJson;
+            return o;
+        });
+        OnPlayer("/event/nestquest/play", ctx =>
+        {
+            string err = SpendNestPlay(ctx.Player);
+            if (err != null)
+            {
+                return Error(err);
+            }
+            JObject o = Ok();
+            o["NestTicket"] = ctx.Player.NestTicketJson();
+            return o;
+        });
+        OnPlayer("/event/nestquest/charge", ctx =>
+        {
+            PlayerState p = ctx.Player;
+            int cost = (int)Setting("nest_charge_count");
+            if (p.NestCharge >= (int)Setting("nest_ticket_charge"))
+            {
+                return Error("no more charges");
+            }
+            if (p.Cash + p.FreeCash < cost)
+            {
+                return Error("not enough cash");
+            }
+            // Free dia first, then paid.
+            int free = Math.Min(p.FreeCash, cost);
+            p.FreeCash -= free;
+            p.Cash -= cost - free;
+            p.NestCharge++;
+            p.NestTicketCount = PlayerState.NestTicketMax;
+            JObject o = Ok();
+            o["NestTicket"] = p.NestTicketJson();
+            o["Cash"] = p.Cash;
+            o["FreeCash"] = p.FreeCash;
+            return o;
+        });
+        OnPlayer("/nestboard/list", ctx =>
+        {
+            long questId = ctx.FormLong("QuestID");
+            List<NestBoardMessage> list = _nestBoard.FindAll(m => m.QuestId == questId);
+            // SortType time: newest first; thumb: most thumbed up first; my: this player's, newest first.
+            if (ctx.Form("SortType") == "my")
+            {
+                list = list.FindAll(m => m.Writer == ctx.Player);
+            }
+            if (ctx.Form("SortType") == "thumb")
+            {
+                list.Sort((a, b) => b.ThumbUp != a.ThumbUp ? b.ThumbUp.CompareTo(a.ThumbUp) : b.Created.CompareTo(a.Created));
+            }
+            else
+            {
+                list.Sort((a, b) => b.Created.CompareTo(a.Created));
+            }
+            JArray top = new JArray();
+            NestBoardMessage best = null;
+            foreach (NestBoardMessage m in list)
+            {
+                if (m.ThumbUp > 0 && (best == null || m.ThumbUp > best.ThumbUp))
+                {
+                    best = m;
+                }
+            }
+            if (best != null)
+            {
+                top.Add(NestBoardJson(best));
+            }
+            JArray messages = new JArray();
+            foreach (NestBoardMessage m in list)
+            {
+                messages.Add(NestBoardJson(m));
+            }
+            JObject o = Ok();
+            o["top"] = top;
+            o["messages"] = messages;
+            return o;
+        });
+        OnPlayer("/nestboard/write", ctx =>
+        {
+            string text = ctx.Form("MessageText");
+            if (string.IsNullOrEmpty(text) || !_nestQuests.Contains(ctx.FormLong("QuestID")))
+            {
+                return Error("nothing to write");
+            }
+            NestBoardMessage m = new NestBoardMessage();
+            m.Id = (_nextNestMessage++).ToString();
+            m.QuestId = ctx.FormLong("QuestID");
+            m.Text = text;
+            m.Writer = ctx.Player;
+            m.Created = DateTime.UtcNow;
+            _nestBoard.Add(m);
+            JObject o = Ok();
+            o["message"] = NestBoardJson(m);
+            return o;
+        });
+        OnPlayer("/nestboard/thumb", ctx =>
+        {
+            // One vote per player and message: a second vote replaces the first.
+            NestBoardMessage m = _nestBoard.Find(x => x.Id == ctx.Form("MessageID"));
+            if (m == null)
+            {
+                return Error("no such message");
+            }
+            int vote = ctx.FormInt("ThumbUp") > 0 ? 1 : ctx.FormInt("ThumbDn") > 0 ? -1 : 0;
+            int old;
+            if (m.Votes.TryGetValue(ctx.Player.UserId, out old))
+            {
+                m.ThumbUp -= old > 0 ? 1 : 0;
+                m.ThumbDn -= old < 0 ? 1 : 0;
+            }
+            m.Votes[ctx.Player.UserId] = vote;
+            m.ThumbUp += vote > 0 ? 1 : 0;
+            m.ThumbDn += vote < 0 ? 1 : 0;
+            JObject o = Ok();
+            o["message"] = NestBoardJson(m);
+            return o;
+        });
+        OnPlayer("/nestboard/delete", ctx =>
+        {
+            NestBoardMessage m = _nestBoard.Find(x => x.Id == ctx.Form("MessageID"));
+            if (m == null || m.Writer != ctx.Player)
+            {
+                return Error("not your message");
+            }
+            _nestBoard.Remove(m);
+            JObject o = Ok();
+            o["delete_message_id"] = m.Id;
+            return o;
+        });
+    }
+
+    /// <summary>Whether a quest is a nest quest (NestQuestTable).</summary>
+    private bool IsNestQuest(long questId)
+    {
+        return _nestQuests.Contains(questId);
+    }
+
+    /// <summary>Spends one nest play; the error when none is left.</summary>
+    private static string SpendNestPlay(PlayerState p)
+    {
+        if (p.NestTicketCount < 1)
+        {
+            return "no nest plays left";
+        }
+        p.NestTicketCount--;
+        return null;
+    }
+
+    private static JObject NestBoardJson(NestBoardMessage m)
+    {
+        JObject o = new JObject();
+        o["MessageID"] = m.Id;
+        o["QuestID"] = m.QuestId;
+        o["Text"] = m.Text;
+        o["Nickname"] = m.Writer.AccountName;
+        o["PlayerID"] = m.Writer.Guid;
+        o["ThumbUp"] = m.ThumbUp;
+        o["ThumbDn"] = m.ThumbDn;
+        o["CreatedAt"] = Time(m.Created);
+        o["best"] = false;
         return o;
     }
 }

@@ -174,6 +174,23 @@ internal sealed class PlayerState
     public DateTime PvpLastRenew = DateTime.MinValue;
     public string PvpTarget;
     public string PvpKey;
+    // ---- realtime: nest raids ----
+    /// <summary>Nest plays left (a new account has GeneralSetting nest_ticket_max), charges bought.</summary>
+    public static int NestTicketMax;
+    public int NestTicketCount = NestTicketMax;
+    public int NestCharge;
+    /// <summary>The nests open to everyone (set by the server from NestInfoTable).</summary>
+    public static JArray NestQuestJson = new JArray();
+
+    /// <summary>JsonNestTicket: plays left, no regeneration pending (the plays come back by charging), charges bought.</summary>
+    public JObject NestTicketJson()
+    {
+        JObject t = new JObject();
+        t["Count"] = NestTicketCount;
+        t["RegenTime"] = string.Empty;
+        t["Charge"] = NestCharge;
+        return t;
+    }
     // ---- rewards: the records that the daily missions, achievements, attendance and login bonus read ----
     /// <summary>Each call the server answered with success for this player: its path and when (UTC).</summary>
     public readonly List<KeyValuePair<string, DateTime>> Served = new List<KeyValuePair<string, DateTime>>();
@@ -457,18 +474,14 @@ internal sealed class PlayerState
         o["RandomBoxInfo"] = box;
         o["WeeklyQuest"] = new JArray();
         o["EventQuest"] = new JArray();
-        o["NestQuest"] = new JArray();
+        o["NestQuest"] = NestQuestJson; // realtime: the nests open (Api.NestQuestList)
         o["EventBuff"] = new JArray();
         o["DarkLairQuest"] = new JArray();
         JObject darkLairTicket = new JObject();
         darkLairTicket["Count"] = 0;
         darkLairTicket["RegenTime"] = Api.Time(DateTime.UtcNow);
         o["DarkLairTicket"] = darkLairTicket;
-        JObject nestTicket = new JObject();
-        nestTicket["Count"] = 0;
-        nestTicket["RegenTime"] = Api.Time(DateTime.UtcNow);
-        nestTicket["Charge"] = 0;
-        o["NestTicket"] = nestTicket;
+        o["NestTicket"] = NestTicketJson(); // realtime: nest plays
         o["TutorialSteps"] = TutorialSteps;
         o["DarkLairState"] = string.Empty;
         JObject slots = new JObject();
