@@ -12,7 +12,7 @@ namespace Player
     //     buttons call the panel's OnSkip, OnNext, OnAgain and OnBack
     //   WindowShopMenu: its shop buttons call the window's ShowPackageShop, ShowDiaShop, ShowCrystalShop and ShowEventShop
     //   a quest zone's info (ZoneInfo/Info_<scene>): its marked places (GameArea), the party's start (area 0, the first
-    //     zone's gate) and two monster spawn points ahead of it (areas 1 and 2, NORMAL triggers)
+    //     zone's gate), two monster spawn points ahead of it (areas 1 and 2, NORMAL triggers) and the boss's beyond them (area 3, a BOSS trigger)
     //   WindowAchievement: its check box group (Window/Category) holds the three category tabs' check boxes (Category01-03:
     //     the AchievementGroupType order the window casts the checked index to), the first checked as it is enabled
     //   WindowRequestJob: its check box group (Window/Category) holds the offered and accepted tabs' check boxes (Tab01,
@@ -46,6 +46,9 @@ namespace Player
             { "WindowWorldMap", new[] { "MapIllust/WorldMapBox/WorldMap01/1" } },
             { "WindowWorldMapR", new[] { "MapIllust/WorldMapBox/WorldMap01/1" } },
             { "Chapter1", new[] { "Stage/1", "Stage/2", "Stage/3" } },
+            // the nest result: a character slot per party member
+            { "WindowResult_Nest", new[] { "ResultBox/NormalInfo/Character1", "ResultBox/NormalInfo/Character2",
+                "ResultBox/NormalInfo/Character3", "ResultBox/NormalInfo/Character4" } },
             // the training window: a class's five gauges (attack, defence, assistance, parts break, stun break) and
             // its difficulty stars
             { "WindowTraining", new[] { "Window/RightBox/InfoBox/GaugeBox/Attack", "Window/RightBox/InfoBox/GaugeBox/Defence",
@@ -93,6 +96,7 @@ namespace Player
                 AddArea(prefab, "Start", 0, TriggerType.NONE, Vector3.zero);
                 AddArea(prefab, "Spawn1", 1, TriggerType.NORMAL, new Vector3(-1.5f, 0f, 4f));
                 AddArea(prefab, "Spawn2", 2, TriggerType.NORMAL, new Vector3(1.5f, 0f, 4f));
+                AddArea(prefab, "BossSpawn", 3, TriggerType.BOSS, new Vector3(0f, 0f, 6f));
             }
         }
 

@@ -1,50 +1,92 @@
 using System;
-using System.IO;
 using System.Linq;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests.Realtime
 {
-    // Job 15: nest raids.
+    // Job 15: nest raids. This player is the game from the README's start (it creates the room); the second is Bob, an
+    // account on the same server whose client joins the room on the relay (NestPeer).
     public class NestTests : IDisposable
     {
         private const string Menu = "Screen2D/VillageHud/VillageHud/RightButton/MainbuttonList/Scroll View/Grid/";
+        private const string Nest = "Screen2D/WindowList/WindowNestQuest/";
+        private const string Rooms = "Screen2D/PopupList/WindowMergedWaitingRoom/Window/ScrollBox/ScrollNormalNest/";
+        private const string Hud = "Screen2D/NestWaittingRoomHud/";
+        private const string Result = "Screen2D/WindowList/WindowResult_Nest/";
         private readonly StartSession _session = new StartSession();
-        private readonly ITestOutputHelper _out;
-        public NestTests(ITestOutputHelper o) { _out = o; }
+        private NestPeer _peer;
         public void Dispose()
         {
+            if (_peer != null) _peer.Close();
             _session.Dispose();
             VillageHud.ResetForLogout();
         }
 
-        [Fact]
-        public void Explore()
+        private static string Text(string path)
+        {
+            return Player.Program.Find(path).GetComponent<UILabel>().text;
+        }
+
+        // A character, the HUD's nest item (open once stage 1-1 is cleared: marked so here, as the quest tests clear it),
+        // the nest of NestInfoTable and its normal quest (8401) shown with the plays left.
+        private void OpenNestQuest()
         {
             _session.ToVillage();
             _session.CreateCharacter("Button_Worrior", "Brann");
             TableManager.instance.GetTable<QuestTable>().GetQuestInfo(1001).questProcess = QuestProcess.CLEARED;
             VillageHud.instance.GetComponentInChildren<MainMenuScrollView>().UpdateButtonState();
             _session.Tap(Menu + "Button_Nest/ButtonOn");
-            _session.Frames(100);
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowChallenge/NestBox/Window/Scroll View/Grid/ButtonNestMission(Clone)") != null, 300), "the nests\n" + StartSession.Tree());
             _session.Tap("Screen2D/WindowList/WindowChallenge/NestBox/Window/Scroll View/Grid/ButtonNestMission(Clone)/ButtonImg");
-            _session.Frames(100);
-            _session.Tap("Screen2D/WindowList/WindowNestQuest/QuestBox/QuestListBox/Scroll View/Grid/2");
             _session.Frames(30);
-            _session.Tap("Screen2D/WindowList/WindowNestQuest/QuestInfoBox/ButtonMakeRoom");
-            _session.Frames(100);
-            _session.Tap("Screen2D/PopupList/WindowMergedWaitingRoom/Window/ScrollBox/ScrollNormalNest/BtnCreate");
+            _session.Tap(Nest + "QuestBox/QuestListBox/Scroll View/Grid/2");
             _session.Frames(30);
-            _session.Tap("Screen2D/PopupList/WindowMergedWaitingRoom/Window/ScrollBox/ScrollNormalNest/WaitRoomPublicSetting/BtnPublic");
-            _session.Frames(600);
-            _out.WriteLine("MODE " + GameManager.instance.currentGameMode);
-            _out.WriteLine(StartSession.Tree());
-            _out.WriteLine(_session.Log.ToString());
-            _out.WriteLine(_session.ServerLog.ToString());
-            _out.WriteLine(string.Join("\n", EngineLoop.Exceptions.Select(e => e.ToString())));
+            Assert.Equal("Goblin Chief", Text(Nest + "QuestInfoBox/MonNameBox/MonName"));
+            Assert.Equal("Plays left 5/5", Text(Nest + "QuestInfoBox/ChallengeCount"));
+            _session.Tap(Nest + "QuestInfoBox/ButtonMakeRoom");
+            _session.Frames(30);
+        }
+
+        [Fact]
+        public void TwoPlayersRaidANestFromTheRoomTheFirstCreatedAndBothSeeTheResult()
+        {
+            OpenNestQuest();
+            var bob = new OtherPlayer(_session.ServerPort, "bob", "Bob");
+            bob.AddCharacter(101, "Bors", 900, 700);
+
+            // The quest's room list: a public room, the waiting room with this player as host.
+            _session.Tap(Rooms + "BtnCreate");
+            _session.Tap(Rooms + "WaitRoomPublicSetting/BtnPublic");
+            Assert.True(_session.FramesUntil(() => Player.Program.Find(Hud + "NestWaitRoomUI/BtnStart/BackGround") != null, 1200), "the waiting room\n" + StartSession.Tree());
+            Assert.Equal(GameManager.GameMode.NEST_WAITTING_ROOM, GameManager.instance.currentGameMode);
+
+            // Bob joins by the room's number and shows in the second slot; he readies, and the host starts.
+            _peer = new NestPeer(_session.Server.RelayPort, (string)bob.Call("/player/load")["GUID"]);
+            _peer.Join((int)SimulationManager.instance.joinedChannel);
+            Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.JOIN_NEST_AFTER) && Player.Program.Find(Hud + "UserSlotBox/UserSlot2/UserNameBox/UserName") != null
+                && Text(Hud + "UserSlotBox/UserSlot2/UserNameBox/UserName") == "Bob", 600), "Bob joins\n" + StartSession.Tree());
+            _peer.Ready();
+            Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.READY), 300), "Bob is ready");
+            _session.Frames(30);
+            _session.Tap(Hud + "NestWaitRoomUI/BtnStart/BackGround");
+            Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.START), 300), "the raid starts\n" + StartSession.Tree());
+            _peer.LoadComplete();
+
+            // In the nest map: the host's moves and attacks (its animations, with their places) and the boss's spawn reach
+            // Bob.
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/Screen_Auto") != null
+                && GameManager.instance.currentGameModeController.teamManager.GetPlayerControllerActor() != null, 3000), "the nest map\n" + StartSession.Tree());
+            Assert.Contains("/quest/start {\"ChapterID\":\"8401\",\"QuestID\":\"8401\"", _session.ServerLog.ToString());
+            _session.Tap("Screen2D/Screen_Auto");
+            Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.SPAWN) && _peer.Got(PACKET_S2C.ANIM), 3000), "the boss and the host's moves reach Bob");
+            // The boss dies; the clear is reported, the result shows both players and Bob receives the host's reward.
+            Assert.True(_session.FramesUntil(() => Player.Program.Find(Result + "ResultBox/NormalInfo/Character2/CharacterNameBox/CharacterName") != null, 9000), "the result\n" + StartSession.Tree());
+            Assert.Contains("/quest/clear {\"ChapterID\":\"8401\",\"QuestID\":\"8401\"", _session.ServerLog.ToString());
+            Assert.Equal("Bob", Text(Result + "ResultBox/NormalInfo/Character2/CharacterNameBox/CharacterName"));
+            Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.REWARD), 300), "Bob receives the reward");
+            Assert.Empty(EngineLoop.Exceptions);
         }
     }
 }

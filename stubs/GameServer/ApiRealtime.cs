@@ -624,6 +624,10 @@ internal sealed partial class Api
     private void AddNestRoutes()
     {
         PlayerState.NestTicketMax = (int)Setting("nest_ticket_max");
+        if (_server != null && _server.Relay != null)
+        {
+            _server.Relay.NestPlayerData = NestPlayerData;
+        }
         JArray nests = new JArray();
         foreach (string[] row in _tables.Cells("NestInfoTable"))
         {
@@ -790,6 +794,46 @@ internal sealed partial class Api
             o["delete_message_id"] = m.Id;
             return o;
         });
+    }
+
+    /// <summary>
+    /// PLAYER_DATA_NEST of a player's main character (USERINDEX, CHARACTERID, ACCTID, NAME, CLASSTYPE,
+    /// LEVEL, PROMOTIONLEVEL, READY, HOST, SLOTNUM, hair type and colours, shininess, intensity, eye
+    /// colour, eyes and make-up, and its equipment worn (EQUIP_NEST: ID, PARTS, RARITY, LEVEL, TIER,
+    /// GRADE, ..., SHOW); null for an unknown player or one without a character.
+    /// </summary>
+    private byte[] NestPlayerData(string guid)
+    {
+        lock (_sync)
+        {
+            PlayerState p = null;
+            foreach (PlayerState q in _players.Values)
+            {
+                if (q.Guid == guid)
+                {
+                    p = q;
+                }
+            }
+            PlayerState.Character c = p != null ? MainCharacter(p) : null;
+            if (c == null)
+            {
+                return null;
+            }
+            List<object> equips = new List<object>();
+            string[] worn = c.EquipSets != null ? c.EquipSets[c.EquipSetIndex] : new string[0];
+            for (int slot = 0; slot < worn.Length; ++slot)
+            {
+                PlayerState.Equipment e = p.Equipments.Find(x => x.Guid == worn[slot]);
+                if (e != null)
+                {
+                    equips.Add(new FbTable(e.EquipmentId, slot, e.Rarity, e.Level, e.Tier, e.Grade, null, null, null, true));
+                }
+            }
+            return new FbTable(p.Guid, c.Guid, p.UserId, p.AccountName, c.Class, c.Level, c.PromotionLevel, false, false, 0,
+                c.HairType, c.HairColor1, c.HairColor2, c.HairColor3,
+                BitConverter.SingleToInt32Bits(c.HairShininess), BitConverter.SingleToInt32Bits(c.HairIntensity),
+                c.EyeColor, c.FaceType, string.Empty, equips.ToArray()).Finish();
+        }
     }
 
     /// <summary>Whether a quest is a nest quest (NestQuestTable).</summary>

@@ -3,6 +3,7 @@
 // host starts, everyone reports loading done, then the play messages (moves, attacks, spawns,
 // ...) each client sends are relayed unchanged to the other members. The simulation itself runs
 // on the clients (the host), as the game does.
+using System;
 using System.Collections.Generic;
 
 internal sealed partial class RelayServer
@@ -21,6 +22,7 @@ internal sealed partial class RelayServer
     private const uint C2S_PLAY_LAST = 10050;   // SHOW_BOSSHPBAR
     private const uint C2S_NEST_INVITE_JOIN = 11004;
     private const uint C2S_NEST_ROOM_LIST = 11005;
+    private const uint C2S_NEST_ROOM_INFO = 11007;
 
     private const uint S2C_CREATE_NEST = 20005;
     private const uint S2C_JOIN_NEST = 20006;
@@ -36,16 +38,25 @@ internal sealed partial class RelayServer
     private const uint S2C_LOADCOMPLETE = 20020;
     private const uint S2C_LOADCOMPLETE_ALL = 20021;
     private const uint S2C_NEST_ROOM_LIST = 21007;
+    private const uint S2C_NEST_ROOM_INFO = 21009;
     private const uint S2C_ERROR_CODE = 22012;
     // A play message keeps its table; its S2C id is the C2S id plus this.
     private const uint PlayIdShift = 10004;
 
     // ERROR_CODE values.
     private const int CANT_FINE_MATCHING = 1;
-    private const int NEST_INVITE_CHANNEL_NOT_JOIN = 4;
+    private const int NEST_INVITE_CHANNEL_NOT_EXIST = 3;
+    private const int CANT_JOIN_ROOM = 8;
 
     private const int NestSlots = 4;
-    private const uint FirstNestChannel = 5000;
+    // A room's channel / 1000 names its relay server in /svrstatus/relay (ID 1).
+    private const uint FirstNestChannel = 1001;
+
+    /// <summary>
+    /// A player's PLAYER_DATA_NEST (its main character) by its GUID, from the game server's state: a
+    /// player joining a room by its number or from the list sends only its GUID.
+    /// </summary>
+    public Func<string, byte[]> NestPlayerData;
 
     private sealed class NestMember
     {
@@ -132,7 +143,7 @@ internal sealed partial class RelayServer
         Send(conn, S2C_ERROR_CODE, index, new FbTable(code).Finish());
     }
 
-    private void HandleNest(Conn conn, uint id, uint index, FbReader req, byte[] payload)
+    private void HandleNest(Conn conn, uint id, uint index, FbReader req, byte[] payload, byte[] joinData)
     {
         NestMember me;
         NestRoom room = RoomOf(conn, out me);
@@ -151,7 +162,8 @@ internal sealed partial class RelayServer
                 NestRoom created = new NestRoom();
                 created.channel = _nextNestChannel++;
                 created.questId = req.Int(0);
-                created.isPrivate = req.Bool(20);
+                // The game sends the private choice in its PLAYER_DATA_NEST's READY field.
+                created.isPrivate = req.Bool(20) || data.Bool(7);
                 created.nestType = req.Int(21);
                 NestMember host = new NestMember();
                 host.conn = conn;
@@ -197,31 +209,44 @@ internal sealed partial class RelayServer
                     SendError(conn, index, CANT_FINE_MATCHING);
                     return;
                 }
-                LeaveNestLocked(conn);
-                NestMember joiner = new NestMember();
-                joiner.conn = conn;
-                joiner.userIndex = data.String(0) ?? string.Empty;
-                joiner.data = data;
-                joiner.slot = slot;
-
-                // The joiner gets each member already there, then its own join data; the others
-                // get the joiner.
-                foreach (NestMember m in target.members)
-                {
-                    Send(conn, S2C_JOIN_NEST, target.channel, new FbTable(NestData(target, m)).Finish());
-                }
-                target.members.Add(joiner);
-                // RES_JOIN_NEST_DATA: CHANNEL, QUESTID, PRIVATE, DATA, SLOTINFOS
-                Send(conn, S2C_JOIN_IN, target.channel, new FbTable((int)target.channel, target.questId, target.isPrivate,
-                    NestData(target, joiner), SlotInfos(target)).Finish());
-                SendRoom(target, S2C_JOINED_NEST, new FbTable(NestData(target, joiner)).Finish(), joiner);
+                JoinNestLocked(conn, target, slot, data);
                 return;
             }
 
             case C2S_NEST_INVITE_JOIN:
-                // Joining a friend's room by invitation is not served by this stand-in.
-                SendError(conn, index, NEST_INVITE_CHANNEL_NOT_JOIN);
+            {
+                // REQ_NEST_INVITE_JOIN: GUID, CHANNEL, JOINTYPE. Joining a room by its number or from
+                // the list (private rooms too): a room that is gone is refused, a started or full one
+                // can't be joined.
+                NestRoom target = req != null ? _rooms.Find(r => r.channel == (uint)req.Int(1)) : null;
+                byte[] data = joinData;
+                if (target == null || data == null)
+                {
+                    SendError(conn, index, NEST_INVITE_CHANNEL_NOT_EXIST);
+                    return;
+                }
+                int slot = FreeSlot(target);
+                if (target.started || slot < 0)
+                {
+                    SendError(conn, index, CANT_JOIN_ROOM);
+                    return;
+                }
+                JoinNestLocked(conn, target, slot, FbReader.Root(data));
                 return;
+            }
+
+            case C2S_NEST_ROOM_INFO:
+            {
+                // REQ_NEST_ROOMINFO: USERINDEX, CHANNEL -> RES_NEST_ROOMINFO: ROOMDATA, whose ERRORCODE
+                // says why a room can't be joined (gone, started or full: CANT_JOIN_ROOM).
+                int channel = req != null ? req.Int(1) : 0;
+                NestRoom r = _rooms.Find(x => x.channel == (uint)channel);
+                FbTable data = r == null
+                    ? new FbTable(channel, 0, string.Empty, false, 0, false, CANT_JOIN_ROOM, new object[0])
+                    : RoomData(r, r.started || FreeSlot(r) < 0 ? CANT_JOIN_ROOM : 0);
+                Send(conn, S2C_NEST_ROOM_INFO, index, new FbTable(data).Finish());
+                return;
+            }
 
             case C2S_NEST_ROOM_LIST:
             {
@@ -237,13 +262,7 @@ internal sealed partial class RelayServer
                     {
                         continue;
                     }
-                    List<object> names = new List<object>();
-                    foreach (NestMember m in r.members)
-                    {
-                        names.Add(m.data.String(3) ?? string.Empty);
-                    }
-                    list.Add(new FbTable((int)r.channel, r.questId, r.host.data.String(3) ?? string.Empty, r.isPrivate,
-                        r.nestType, r.started, 0, names.ToArray()));
+                    list.Add(RoomData(r, 0));
                 }
                 Send(conn, S2C_NEST_ROOM_LIST, index, new FbTable(nestType, list.ToArray()).Finish());
                 return;
@@ -343,6 +362,38 @@ internal sealed partial class RelayServer
         {
             SendRoom(room, id + PlayIdShift, payload, me);
         }
+    }
+
+    // ROOM_DATA: CHANNEL, QUESTID, OWNERNAME, PRIVATE, NESTTYPE, STARTED, ERRORCODE, MEMBERLIST [string]
+    private static FbTable RoomData(NestRoom r, int errorCode)
+    {
+        List<object> names = new List<object>();
+        foreach (NestMember m in r.members)
+        {
+            names.Add(m.data.String(3) ?? string.Empty);
+        }
+        return new FbTable((int)r.channel, r.questId, r.host.data.String(3) ?? string.Empty, r.isPrivate,
+            r.nestType, r.started, errorCode, names.ToArray());
+    }
+
+    // The joiner gets each member already there, then its own join data; the others get the joiner.
+    private void JoinNestLocked(Conn conn, NestRoom target, int slot, FbReader data)
+    {
+        LeaveNestLocked(conn);
+        NestMember joiner = new NestMember();
+        joiner.conn = conn;
+        joiner.userIndex = data.String(0) ?? string.Empty;
+        joiner.data = data;
+        joiner.slot = slot;
+        foreach (NestMember m in target.members)
+        {
+            Send(conn, S2C_JOIN_NEST, target.channel, new FbTable(NestData(target, m)).Finish());
+        }
+        target.members.Add(joiner);
+        // RES_JOIN_NEST_DATA: CHANNEL, QUESTID, PRIVATE, DATA, SLOTINFOS
+        Send(conn, S2C_JOIN_IN, target.channel, new FbTable((int)target.channel, target.questId, target.isPrivate,
+            NestData(target, joiner), SlotInfos(target)).Finish());
+        SendRoom(target, S2C_JOINED_NEST, new FbTable(NestData(target, joiner)).Finish(), joiner);
     }
 
     private static int FreeSlot(NestRoom room)

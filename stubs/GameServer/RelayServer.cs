@@ -192,6 +192,8 @@ internal sealed partial class RelayServer : LoopbackListener
     private void Handle(Conn conn, uint id, uint index, byte[] payload)
     {
         FbReader req = FbReader.Root(payload);
+        // A player joining a nest room by number: its data from the game server, asked outside the relay's lock.
+        byte[] joinData = id == C2S_NEST_INVITE_JOIN && req != null && NestPlayerData != null ? NestPlayerData(req.String(0)) : null;
         lock (_sync)
         {
             switch (id)
@@ -323,7 +325,7 @@ internal sealed partial class RelayServer : LoopbackListener
 
                 default:
                     if (HandleGuildRoom(conn, id, index)) break;
-                    HandleNest(conn, id, index, req, payload);
+                    HandleNest(conn, id, index, req, payload, joinData);
                     break;
             }
         }

@@ -1,0 +1,65 @@
+using System.Collections.Generic;
+using FlatBuffers;
+
+namespace Tests.Realtime
+{
+    // The second player of a nest room on the relay, as its game client speaks there: it joins a room by its number
+    // (its data the server holds), readies, reports its loading done and moves; it keeps what the relay sends it.
+    internal sealed class NestPeer
+    {
+        private readonly wise.net.Client _client = new wise.net.Client();
+        private readonly string _guid;
+        private uint _channel;
+        public readonly List<wise.net.Client.BufferPacketData> Received = new List<wise.net.Client.BufferPacketData>();
+
+        public NestPeer(int relayPort, string guid)
+        {
+            _guid = guid;
+            _client.Connect("127.0.0.1", relayPort);
+        }
+
+        public void Join(int channel)
+        {
+            _channel = (uint)channel;
+            FlatBufferBuilder b = new FlatBufferBuilder(1);
+            b.Finish(PACKET.REQ_NEST_INVITE_JOIN.CreateREQ_NEST_INVITE_JOIN(b, b.CreateString(_guid), channel, (int)NEST_JOIN_TYPE.ROOM_NUMBER).Value);
+            _client.Send((uint)PACKET_C2S.NEST_INVITE_JOIN, b.SizedByteArray(), 0);
+        }
+
+        public void Ready()
+        {
+            FlatBufferBuilder b = new FlatBufferBuilder(1);
+            b.Finish(PACKET.REQ_READY.CreateREQ_READY(b, b.CreateString(_guid), true).Value);
+            _client.Send((uint)PACKET_C2S.READY, b.SizedByteArray(), _channel);
+        }
+
+        public void LoadComplete()
+        {
+            FlatBufferBuilder b = new FlatBufferBuilder(1);
+            b.Finish(PACKET.RES_LOADCOMPLETE.CreateRES_LOADCOMPLETE(b, b.CreateString(_guid)).Value);
+            _client.Send((uint)PACKET_C2S.LOADCOMPLETE, b.SizedByteArray(), _channel);
+        }
+
+        public void Move(string characterGuid, float x, float z)
+        {
+            FlatBufferBuilder b = new FlatBufferBuilder(1);
+            b.Finish(PACKET.RES_MOVE.CreateRES_MOVE(b, b.CreateString(characterGuid), x, z, 0f, 1f, true).Value);
+            _client.Send((uint)PACKET_C2S.MOVE, b.SizedByteArray(), _channel);
+        }
+
+        /// <summary>Reads what has arrived; whether a packet of that id is among all received.</summary>
+        public bool Got(PACKET_S2C id)
+        {
+            for (var p = _client.ReadData(); p != null; p = _client.ReadData())
+            {
+                Received.Add(p);
+            }
+            return Received.Exists(p => p.PacketID == (uint)id);
+        }
+
+        public void Close()
+        {
+            _client.Close();
+        }
+    }
+}
