@@ -96,11 +96,16 @@ namespace Player
             new[] { "HairColor", "Choice1", "OnClickChoice" },
             new[] { "EyesColor", "Choice0", "OnClickChoice" },
             new[] { "EyesColor", "Choice1", "OnClickChoice" },
-            // nest raids: the nest window's room button (the room list of its quest) and board button, the room
-            // list's create button, the waiting room HUD's ready/start button
+            // nest raids: the nest window's room button (the room list of its quest), board button and plays' charge
+            // button, the board's write button, the room list's create button and its room search (open, join the number typed), the waiting
+            // room HUD's ready/start button
             new[] { "WindowNestQuest", "QuestInfoBox/ButtonMakeRoom", "OnClickCreateRoom" },
             new[] { "WindowNestQuest", "QuestInfoBox/BtnBoard", "OnNestRoomList" },
+            new[] { "WindowNestQuest", "QuestInfoBox/ChallengeCount/BtnCharge", "ChargeTicket" },
+            new[] { "WindowNestBoard", "Window/BtnWrite", "SendNestBoardWrite" },
             new[] { "WindowWaitingRoom", "BtnCreate", "OnClickCreateRoom" },
+            new[] { "WindowWaitingRoom", "BtnRoomSearch", "OnClickRoomSearch" },
+            new[] { "WindowWaitingRoom", "RoomSearch/BtnJoin", "OnClickRoomSearchJoin" },
             new[] { "NestWaittingRoomHud", "NestWaitRoomUI/BtnStart/BackGround", "OnClickStart" },
             // the quest HUD: the auto-play toggle; a mission's result window: a touch on its background steps it on,
             // then next stage, retry, exit

@@ -60,6 +60,7 @@ public abstract class WindowWaitingBase : MonoBehaviour
             _prevDifficultyState.Add(true);
         }
 
+        waitRoomPublicSetting.gameObject.SetActive(false);
         roomSearch.gameObject.SetActive(false);
         _sortPopup.SetActive(false);
         RestoreSortOption();

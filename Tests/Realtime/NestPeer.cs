@@ -4,7 +4,7 @@ using FlatBuffers;
 namespace Tests.Realtime
 {
     // The second player of a nest room on the relay, as its game client speaks there: it joins a room by its number
-    // (its data the server holds), readies, reports its loading done and moves; it keeps what the relay sends it.
+    // (its data the server holds), says a line to the party, readies and reports its loading done; it keeps what the relay sends it.
     internal sealed class NestPeer
     {
         private readonly wise.net.Client _client = new wise.net.Client();
@@ -26,6 +26,13 @@ namespace Tests.Realtime
             _client.Send((uint)PACKET_C2S.NEST_INVITE_JOIN, b.SizedByteArray(), 0);
         }
 
+        public void Say(string json)
+        {
+            FlatBufferBuilder b = new FlatBufferBuilder(1);
+            b.Finish(PACKET.RES_NESTCHAT.CreateRES_NESTCHAT(b, b.CreateString(_guid), b.CreateString(json)).Value);
+            _client.Send((uint)PACKET_C2S.NEST_CHAT, b.SizedByteArray(), _channel);
+        }
+
         public void Ready()
         {
             FlatBufferBuilder b = new FlatBufferBuilder(1);
@@ -38,13 +45,6 @@ namespace Tests.Realtime
             FlatBufferBuilder b = new FlatBufferBuilder(1);
             b.Finish(PACKET.RES_LOADCOMPLETE.CreateRES_LOADCOMPLETE(b, b.CreateString(_guid)).Value);
             _client.Send((uint)PACKET_C2S.LOADCOMPLETE, b.SizedByteArray(), _channel);
-        }
-
-        public void Move(string characterGuid, float x, float z)
-        {
-            FlatBufferBuilder b = new FlatBufferBuilder(1);
-            b.Finish(PACKET.RES_MOVE.CreateRES_MOVE(b, b.CreateString(characterGuid), x, z, 0f, 1f, true).Value);
-            _client.Send((uint)PACKET_C2S.MOVE, b.SizedByteArray(), _channel);
         }
 
         /// <summary>Reads what has arrived; whether a packet of that id is among all received.</summary>

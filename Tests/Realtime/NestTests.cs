@@ -63,10 +63,18 @@ namespace Tests.Realtime
             Assert.Equal(GameManager.GameMode.NEST_WAITTING_ROOM, GameManager.instance.currentGameMode);
 
             // Bob joins by the room's number and shows in the second slot; he readies, and the host starts.
-            _peer = new NestPeer(_session.Server.RelayPort, (string)bob.Call("/player/load")["GUID"]);
+            string bobGuid = (string)bob.Call("/player/load")["GUID"];
+            _peer = new NestPeer(_session.Server.RelayPort, bobGuid);
             _peer.Join((int)SimulationManager.instance.joinedChannel);
             Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.JOIN_NEST_AFTER) && Player.Program.Find(Hud + "UserSlotBox/UserSlot2/UserNameBox/UserName") != null
                 && Text(Hud + "UserSlotBox/UserSlot2/UserNameBox/UserName") == "Bob", 600), "Bob joins\n" + StartSession.Tree());
+            // Party chat in the room (job 34), as the chat window's party mode sends it (SimulationManager.SendPartyMsg):
+            // the host's line reaches Bob, Bob's reaches the host's chat messages (the chat window is not open in the
+            // waiting room).
+            SimulationManager.instance.SendPartyMsg(GameManager.instance.playerData.guid, "Host", "ready?", string.Empty);
+            Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.SEND), 300), "the host's line reaches Bob");
+            _peer.Say("{\"mode\":30003,\"name\":\"Bob\",\"message\":\"go\",\"sendPlayer\":\"" + bobGuid + "\",\"recvPlayer\":\"0\",\"imoticon\":\"\"}");
+            Assert.True(_session.FramesUntil(() => ChatManager.instance.messages.Exists(m => m.mode == 30003 && m.name == "Bob" && m.message == "go"), 300), "Bob's line arrives");
             _peer.Ready();
             Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.READY), 300), "Bob is ready");
             _session.Frames(30);
@@ -87,6 +95,52 @@ namespace Tests.Realtime
             Assert.Equal("Bob", Text(Result + "ResultBox/NormalInfo/Character2/CharacterNameBox/CharacterName"));
             Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.REWARD), 300), "Bob receives the reward");
             Assert.Empty(EngineLoop.Exceptions);
+        }
+
+        [Fact]
+        public void PlaysAreChargedForDiaAndAGoneOrFullRoomIsRefused()
+        {
+            OpenNestQuest();
+
+            // Charging the plays: without the dia the game offers the diamond shop and sends nothing; with them the
+            // server takes 10 (GeneralSetting nest_charge_count) and fills the plays.
+            _session.Tap("Screen2D/PopupList/WindowMergedWaitingRoom/Window/BtnClose");
+            _session.Tap(Nest + "QuestInfoBox/ChallengeCount/BtnCharge");
+            Assert.True(StartSession.Tree().Contains("PopupYesNo"), "the diamond shop is offered\n" + StartSession.Tree());
+            Assert.DoesNotContain("/event/nestquest/charge", _session.ServerLog.ToString());
+            _session.Tap("Screen2D/PopupList/PopupYesNo/button2");
+            _session.GiveDia(30);
+            _session.Tap(Nest + "QuestInfoBox/ChallengeCount/BtnCharge");
+            Assert.True(_session.FramesUntil(() => _session.ServerLog.ToString().Contains("/event/nestquest/charge {} -> {\"success\":true"), 300), "charged");
+            Assert.Contains("\"NestTicket\":{\"Count\":5,\"RegenTime\":\"\",\"Charge\":1},\"Cash\":0,\"FreeCash\":20", _session.ServerLog.ToString());
+            Assert.Equal("Plays left 5/5", Text(Nest + "QuestInfoBox/ChallengeCount"));
+
+            // A room number that no room has: the room list's search asks the relay, which says the room can't be
+            // joined, and the game refuses with a toast and stays in the village.
+            _session.Tap(Nest + "QuestInfoBox/ButtonMakeRoom");
+            _session.Frames(30);
+            _session.Tap(Rooms + "BtnRoomSearch");
+            Player.Program.Run("type " + Rooms + "RoomSearch/Input 1999", System.IO.TextWriter.Null);
+            _session.Tap(Rooms + "RoomSearch/BtnJoin");
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Overlay/Toast") != null, 300), "a toast refuses the room\n" + StartSession.Tree());
+            Assert.Equal("Cannot Join Room", Player.Program.Find("Overlay/Toast").GetComponentInChildren<UILabel>().text);
+            Assert.Equal(GameManager.GameMode.VILLAGE, GameManager.instance.currentGameMode);
+
+            // A full room: this player's room takes three more, a fifth is refused.
+            _session.Frames(120);
+            _session.Tap(Rooms + "BtnCreate");
+            _session.Tap(Rooms + "WaitRoomPublicSetting/BtnPublic");
+            Assert.True(_session.FramesUntil(() => Player.Program.Find(Hud + "NestWaitRoomUI/BtnStart/BackGround") != null, 1200), "the waiting room");
+            var peers = Enumerable.Range(1, 4).Select(i =>
+            {
+                var other = new OtherPlayer(_session.ServerPort, "p" + i, "P" + i);
+                other.AddCharacter(101, "C" + i, 900, 700);
+                return new NestPeer(_session.Server.RelayPort, (string)other.Call("/player/load")["GUID"]);
+            }).ToList();
+            foreach (NestPeer p in peers) p.Join((int)SimulationManager.instance.joinedChannel);
+            Assert.True(_session.FramesUntil(() => peers.Count(p => p.Got(PACKET_S2C.JOIN_NEST_AFTER)) == 3 && peers.Count(p => p.Got(PACKET_S2C.ERROR_CODE)) == 1, 600), "three join, the fifth is refused");
+            Assert.Equal(8, PACKET.RES_ERROR.GetRootAsRES_ERROR(new FlatBuffers.ByteBuffer(peers.Single(p => p.Got(PACKET_S2C.ERROR_CODE)).Received.Single().BufferData)).CODE);
+            peers.ForEach(p => p.Close());
         }
     }
 }

@@ -20,6 +20,7 @@ internal sealed partial class RelayServer
     private const uint C2S_LOADCOMPLETE = 10016;
     private const uint C2S_PLAY_FIRST = 10012;  // SPAWN
     private const uint C2S_PLAY_LAST = 10050;   // SHOW_BOSSHPBAR
+    private const uint C2S_NESTCHAT = 10035;
     private const uint C2S_NEST_INVITE_JOIN = 11004;
     private const uint C2S_NEST_ROOM_LIST = 11005;
     private const uint C2S_NEST_ROOM_INFO = 11007;
@@ -356,6 +357,18 @@ internal sealed partial class RelayServer
                     SendRoom(room, S2C_LOADCOMPLETE_ALL, new FbTable().Finish(), null);
                 }
                 return;
+        }
+
+        if (id == C2S_NESTCHAT)
+        {
+            // Party chat (RES_NESTCHAT: USERID, MESSAGE, the chat JSON): to everyone in the room, the
+            // sender included, as a chat line (RES_SEND { MESSAGE: [text] }), which the nest link reads
+            // as the chat client does.
+            if (req != null && req.String(1) != null)
+            {
+                SendRoom(room, S2C_SEND, new FbTable(new object[] { new object[] { req.String(1) } }).Finish(), null);
+            }
+            return;
         }
 
         if (id >= C2S_PLAY_FIRST && id <= C2S_PLAY_LAST)
