@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -16,6 +17,10 @@ namespace Player
     //     its items Grid/Button_Quest, Button_Event, Button_Week, Button_Nest, Button_DarkLare, Button_Colosseum
     //   the PVP arena (Promotion_01): the battle HUD's auto-play toggle Screen2D/Screen_Auto, sending OnClickAutoButton
     //     to the HUD (its root Screen2D)
+    //   the guild room (Guild_Room_01): the actors' parent Actors (GameManager.actorsParent); the members' places (UserTrigger/Trigger/Seat0-3, GuildRoomArea USER, standing
+    //     idle, side by side) and the treasure box's (TreasureBox, TREASUREBOX); its HUD Screen2D/GuildRoomHud (carrying
+    //     GuildRoomHud), whose inspector list of box textures holds the closed and open box of each guild level (two a
+    //     level of GuildExpTable)
     //   M5_Create: Screen3D/Camera3D, and CharacterCreate carrying CreateCharacterScript, whose create button sends
     //     OnCreateCharacter to it (a UIButtonMessage, as NGUI scenes do)
     // Buttons that a scene or prefab wired to its root script by the inspector (Buttons below) are wired as they are
@@ -185,6 +190,7 @@ namespace Player
         private static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
         {
             string[] paths;
+            if (GameManager.instance != null && scene.name != "Guild_Room_01") GameManager.instance.actorsParent = null;
             if (!Objects.TryGetValue(scene.name, out paths))
             {
                 if (!scene.name.Contains("_Zone_")) return;
@@ -223,6 +229,30 @@ namespace Player
                     menu.Find("Grid/" + item + "/ButtonOn");
                 }
                 menu.GetComponent<MainMenuScrollView>();
+            }
+            if (scene.name == "Guild_Room_01")
+            {
+                // The parent the guild room's actors and treasure box go under (GameManager.actorsParent, an inspector
+                // reference of the first scene's GameManager that no other scene here needs: it is set for this scene
+                // only, and cleared as another loads).
+                GameManager.instance.actorsParent = GameObject.Find("Actors").transform;
+                Transform trigger = GameObject.Find("UserTrigger/Trigger").transform;
+                for (int i = 0; i < 4; i++)
+                {
+                    Transform seat = trigger.Find("Seat" + i);
+                    seat.localPosition = new Vector3((i - 1.5f) * 1.5f, 0f, 0f);
+                    seat.gameObject.AddComponent<GuildRoomArea>();
+                }
+                trigger.Find("TreasureBox").gameObject.AddComponent<GuildRoomArea>().guildRoomTriggerType = GuildRoomArea.GuildRoomTriggerType.TREASUREBOX;
+                // The HUD's serialized box textures (its inspector list _guildBoxTextures).
+                GuildRoomHud hud = GameObject.Find("Screen2D/GuildRoomHud").GetComponent<GuildRoomHud>();
+                List<Texture> textures = new List<Texture>();
+                for (int level = 1; TableManager.instance.GetTable<GuildTable>().GetExpData(level) != null; level++)
+                {
+                    textures.Add(new Texture { name = "GuildBox" + level + "_Close" });
+                    textures.Add(new Texture { name = "GuildBox" + level + "_Open" });
+                }
+                typeof(GuildRoomHud).GetField("_guildBoxTextures", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(hud, textures);
             }
             if (scene.name == "Promotion_01")
             {

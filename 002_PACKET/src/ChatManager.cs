@@ -38,6 +38,7 @@ public class ChatManager : MonoBehaviour
     private SimulationManager.OnMessageHandler _messageHandler = null;
     private List<ChatPacket> _messages = new List<ChatPacket>();
     private List<PlayerKeyType> _guildRoomMemberGUIDList = new List<PlayerKeyType>();
+    private bool _guildRoomJoinPending = false;
 
     /// <summary>
     /// Members already in the guild room when this player entered it (other members who enter
@@ -69,6 +70,13 @@ public class ChatManager : MonoBehaviour
     void Update()
     {
         _chatClient.CallUpdate(Time.frameCount, this);
+
+        // The guild room is asked for once the guild channel's reply has come (SendGuildRoomJoin).
+        if (_guildRoomJoinPending && _chatClient.IsValidChannel(true))
+        {
+            _guildRoomJoinPending = false;
+            _chatClient.SendGuildRoomJoin();
+        }
     }
 
     void OnDestroy()
@@ -209,8 +217,19 @@ public class ChatManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// Asks for the guild room. A player not yet in the guild channel (the guild joined after the chat
+    /// connection, or its reply came after it) enters the channel first, and the room is asked for on its reply.
+    /// </summary>
     public void SendGuildRoomJoin()
     {
+        Guild guild = GameManager.instance.guild;
+        if (!_chatClient.IsValidChannel(true) && guild != null && guild.isInGuild && guild.guildInfo != null)
+        {
+            _guildRoomJoinPending = true;
+            _chatClient.JoinGuildChannel(guild.guildInfo.guildGUID);
+            return;
+        }
         _chatClient.SendGuildRoomJoin();
     }
 

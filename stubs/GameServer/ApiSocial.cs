@@ -93,6 +93,23 @@ internal sealed partial class Api
         OnPlayer("/guild/board/delete", ctx => BoardCall(ctx, BoardDelete));
         OnPlayer("/guild/board/notice/write", ctx => BoardCall(ctx, NoticeWrite));
         OnPlayer("/guild/board/notice/copy", ctx => BoardCall(ctx, NoticeCopy));
+        OnPlayer("/search/character/main", ctx => MainCharacters(ctx.Form("UserID")));
+        OnPlayer("/search/characterlist", ctx => MainCharacters(ctx.Form("UserIDList")));
+    }
+
+    // The main characters of the users of a comma-separated id list, as neighbors (the guild room's members); an unknown
+    // id, or a user without a character, is left out.
+    private JObject MainCharacters(string userIds)
+    {
+        JArray a = new JArray();
+        foreach (string id in userIds.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+        {
+            PlayerState q;
+            if (_players.TryGetValue(id.Trim(), out q) && MainCharacter(q) != null) a.Add(NeighborJson(q));
+        }
+        JObject o = Ok();
+        o["NeighborDataList"] = a;
+        return o;
     }
 
     private Social SocialOf(PlayerState p)
