@@ -32,6 +32,8 @@ public class ChatManager : MonoBehaviour
 
     // ChatPacket.mode of a message said in the chat channel (30000 is a system line, 30003 party chat).
     public const int MODE_CHANNEL = 30001;
+    // ChatPacket.mode of a message said in the guild channel (the number between the channel's and the party's).
+    public const int MODE_GUILD = 30002;
 
     private RelayClient _chatClient = new RelayClient();
     private string _serverAddress = string.Empty;
@@ -168,6 +170,29 @@ public class ChatManager : MonoBehaviour
         _chatClient.SendData(guid, JsonConvert.SerializeObject(pkt));
     }
 
+    /// <summary>
+    /// Sends a chat message to everyone in the player's guild channel, the sender included; the guild room shows it
+    /// over the sender's head (BroadcastMsg).
+    /// </summary>
+    public void SendGuildMsg(PlayerKeyType guid, string name, string message, string imoticon)
+    {
+        if (!_chatClient.IsValidChannel(true))
+        {
+            GLog.Debug.LogWarning("ChatManager: not in a guild channel, message not sent");
+            return;
+        }
+
+        ChatPacket pkt = new ChatPacket();
+        pkt.mode = MODE_GUILD;
+        pkt.sendPlayer = (string)guid;
+        pkt.recvPlayer = (string)PlayerKeyType.DefaultValue;
+        pkt.name = string.Format("{0}[sub]({1})[/sub]", name, GameManager.instance.playerData.UserCode);
+        pkt.message = message;
+        pkt.imoticon = imoticon;
+
+        _chatClient.SendData(guid, JsonConvert.SerializeObject(pkt), true);
+    }
+
     public void RegisterMessageHandler(SimulationManager.OnMessageHandler handler)
     {
         _messageHandler = handler;
@@ -205,6 +230,16 @@ public class ChatManager : MonoBehaviour
         if (_messageHandler != null)
         {
             _messageHandler((int)channel, packet);
+        }
+
+        // In the guild room a guild line shows in the sender's chat box, over its seat.
+        if (packet.mode == MODE_GUILD && GameManager.instance.currentGameMode == GameManager.GameMode.GUILD_ROOM
+            && GuildRoomHud.instance != null)
+        {
+            if (string.IsNullOrEmpty(packet.message))
+                GuildRoomHud.instance.ShowEmoticon((PlayerKeyType)packet.sendPlayer, packet.imoticon);
+            else
+                GuildRoomHud.instance.ShowTextBalloon((PlayerKeyType)packet.sendPlayer, packet.message);
         }
     }
 

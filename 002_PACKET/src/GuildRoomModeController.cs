@@ -127,7 +127,8 @@ public class GuildRoomModeController : BaseModeController
 
         UILoadingBase.Instance.RemoveLoadingScene();
 
-        WindowChat windowChat = WindowManager.instance.PeekWindow<WindowChat>();
+        // The village's chat window went with its scene: the room sets its own up (its lines go to the guild channel).
+        WindowChat windowChat = StaticFunction.InitChattingWindow();
         if (windowChat != null) windowChat.SetActiveChattingWindow(true);
 
         // Must be set before the loop below, since CreateGuildMemberCharacter does not seat anyone

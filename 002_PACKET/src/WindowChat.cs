@@ -186,10 +186,15 @@ public class WindowChat : BaseSubWindow
             message = "@" + _friendName + " " + message;
         }
 
-        // Party chat goes through the nest relay; the rest through the chat server's channel.
+        // Party chat goes through the nest relay; in the guild room lines go to the guild channel; the rest through the
+        // chat server's channel.
         if (_chatType == ChatType.PARTY)
         {
             SimulationManager.instance.SendPartyMsg(playerData.guid, playerData.accountName, message, emoticon);
+        }
+        else if (GameManager.instance.currentGameMode == GameManager.GameMode.GUILD_ROOM)
+        {
+            ChatManager.instance.SendGuildMsg(playerData.guid, playerData.accountName, message, emoticon);
         }
         else
         {

@@ -29,9 +29,23 @@ namespace Tests.Social
             _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonGuild");
         }
 
-        [Fact]
-        public void Explore()
+        private static string Text(string path)
         {
+            GameObject go = Player.Program.Find(path);
+            Assert.True(go != null, "no " + path + "\n" + StartSession.Tree());
+            return go.GetComponent<UILabel>().text;
+        }
+
+        private static bool InRoom()
+        {
+            var room = GameManager.instance.currentGameModeController as GuildRoomModeController;
+            return room != null && room.isLoadedGuildRoom();
+        }
+
+        [Fact]
+        public void TwoMembersSeeEachOtherInTheGuildRoomAndExchangeAGuildLine()
+        {
+            const string Chat = "Screen2D/WindowList/WindowChat/";
             _session.ToVillage();
             _session.CreateCharacter("Button_Worrior", "Hero");
             var master = new OtherPlayer(_session.Server.Port, "master", "Borin");
@@ -39,29 +53,41 @@ namespace Tests.Social
             string guild = (string)master.Call("/guild/create", "GuildName", "Dawnguard", "GuildAutoAccept", "true")["Guild"]["GUID"];
             string masterGuid = (string)master.Call("/guild/member/list", "GuildID", guild)["GuildMemberData"][0]["PlayerID"];
 
+            // The lobby's instant join; back to the village, the guild button then enters the guild room.
             OpenGuild();
             Assert.True(_session.FramesUntil(() => Player.Program.Find(Row + "ButtonBox/ButtonJoin") != null, 600), StartSession.Tree());
             _session.Tap(Row + "ButtonBox/ButtonJoin");
-            _session.Frames(20);
-            if (Player.Program.Find("Screen2D/PopupList/PopupYesNo/button1") != null) _session.Tap("Screen2D/PopupList/PopupYesNo/button1");
-            Assert.True(_session.FramesUntil(() => GameManager.instance.guild.isInGuild, 300), _session.ServerLog.ToString());
-
-            _session.FramesUntil(() => !Overlay.instance.IsActiveLoadingIndicator(), 300);
-            File.WriteAllText("/tmp/social-back.txt", GameUtility.LockTouchState + " " + Overlay.instance.IsActiveLoadingIndicator() + " " + WindowManager.instance.GetCurrentMainWindowID() + " " + Player.Program.Find("Screen2D/PopupList/PopupYesNo"));
-            _session.Command("back");
-            File.AppendAllText("/tmp/social-back.txt", " after " + WindowManager.instance.GetCurrentMainWindowID() + " " + Player.Program.Find("Screen2D/WindowList/WindowGuildLobby"));
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/PopupList/PopupYesNo/button1") != null, 300));
             _session.Frames(10);
+            _session.Tap("Screen2D/PopupList/PopupYesNo/button1");
+            Assert.True(_session.FramesUntil(() => GameManager.instance.guild.isInGuild && !Overlay.instance.IsActiveLoadingIndicator(), 900));
+            _session.Command("back");
             _peer = new GuildPeer(1997, guild, masterGuid, "Borin");
             Assert.True(_session.FramesUntil(() => _peer.GuildChannel != 0, 300));
-            _peer.EnterRoom();
-            _session.Frames(10);
             OpenGuild();
-            bool ok = _session.FramesUntil(() => GameManager.instance.currentGameModeController is GuildRoomModeController
-                && ((GuildRoomModeController)GameManager.instance.currentGameModeController).isLoadedGuildRoom(), 3000);
-            _session.Frames(100);
-            File.WriteAllText("/tmp/social-explore.txt", ok + "\n" + StartSession.Tree() + "\n----\n" + _session.Log + "\n----\n" + _session.ServerLog
-                + "\n---- exceptions\n" + string.Join("\n", EngineLoop.Exceptions.Select(e => e.ToString())));
-            Assert.True(ok);
+            Assert.True(_session.FramesUntil(InRoom, 3000), _session.ServerLog.ToString());
+            Assert.Equal("Dawnguard", Text("Screen2D/GuildRoomHud/TopUi/AccountInfo/LabelAccountName"));
+            Assert.Equal("2", Text("Screen2D/GuildRoomHud/TopUi/AccountInfo/bg/GuildMemberCount"));
+            Assert.NotNull(Player.Program.Find("Actors/pfWarriorNormal"));
+
+            // The other member enters: each sees the other (the game shows its archer; the relay told it who was there).
+            _peer.EnterRoom();
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Actors/pfArcherNormal") != null, 600), StartSession.Tree());
+            Assert.Contains("/search/character/main {\"UserID\":\"master\"}", _session.ServerLog.ToString());
+            var join = PACKET.RES_JOIN.GetRootAsRES_JOIN(new FlatBuffers.ByteBuffer(_peer.Got(PACKET_S2C.GUILD_ROOM_JOIN).Single()));
+            Assert.Equal(new[] { (string)GameManager.instance.playerData.guid, masterGuid },
+                Enumerable.Range(0, join.PLAYERDATASLength).Select(i => join.GetPLAYERDATAS(i).ID));
+
+            // A line typed in the room's chat goes to the guild channel; the other's line shows in its chat box.
+            _session.Tap(Chat + "ChatBar");
+            _session.Command("type " + Chat + "ChattingWindow/Input hello guild");
+            _session.Tap(Chat + "ChattingWindow/BtnSend");
+            Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.GUILD_SEND).Count == 1, 300));
+            _peer.Say("{\"mode\":30002,\"name\":\"Borin\",\"message\":\"hi Hero\",\"sendPlayer\":\"" + masterGuid + "\",\"recvPlayer\":\"0\",\"imoticon\":\"\"}");
+            Assert.True(_session.FramesUntil(() => Text(Chat + "ChatBar/Label") == "Borin: hi Hero", 300), StartSession.Tree());
+            // (the balloon over the other's seat writes its text out letter by letter)
+            Assert.True(_session.FramesUntil(() => UnityEngine.Object.FindObjectsOfType<TextBalloon>().Any(b => b.textLabel.text == "hi Hero"), 60));
+            Assert.Empty(EngineLoop.Exceptions);
         }
     }
 }
