@@ -31,6 +31,10 @@ namespace Player
     //     enabled; the search box's code input (ScrollFriendSearch/SearchBox/InputBox) shows in its Label
     //   WindowGuildLobby: its check box group (Window/CategoryBox) holds the search, application and create tabs' check
     //     boxes (BtnGuildSearch, BtnGuildApplication, BtnGuildMake), the first checked as it is enabled
+    //   the guild treasure boxes (GuildTreasureBox_01, _02: a level's box model): the model's Animation, whose clips the
+    //     box samples by hand (idle, ready, open)
+    //   WindowGuildMenu: its check box group (Window/CategoryBox) holds the info, member, contribution and acceptance tabs'
+    //     check boxes (the order of its panels), the first checked as it is enabled
     //   WindowOption: the inquiry form (Inquiry, InquiryView) and its review (InquiryCheck, InquiryCheckView) know each
     //     other, the review the options' main panel (Window) it returns to; both and the form's type list start hidden
     public static class Prefabs
@@ -64,6 +68,9 @@ namespace Player
             { "WindowFriend", FriendControls },
             { "WindowGuildLobby", prefab => CheckBoxes(prefab, "Window/CategoryBox", "BtnGuildSearch", "BtnGuildApplication", "BtnGuildMake") },
             { "WindowOption", InquiryViews },
+            { "GuildTreasureBox_01", prefab => prefab.AddComponent<Animation>() },
+            { "GuildTreasureBox_02", prefab => prefab.AddComponent<Animation>() },
+            { "WindowGuildMenu", prefab => CheckBoxes(prefab, "Window/CategoryBox", "BtnGuildInfo", "BtnGuildMember", "BtnGuildContribution", "BtnGuildAcceptance") },
         };
 
         public static void Install()

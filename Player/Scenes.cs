@@ -147,6 +147,34 @@ namespace Player
             new[] { "GuildListItem", "ButtonBox/ButtonJoin", "OnClickRequestJoin" },
             new[] { "GuildListItem", "ButtonBox/ButtonRequest", "OnClickRequestJoin" },
             new[] { "GuildListItem", "ButtonBox/ButtonCancel", "OnClickCancelJoin" },
+            // the guild room's HUD: its menu, shop, home and back buttons (the board's it wires itself), and the
+            // treasure box's button
+            new[] { "GuildRoomHud", "Menu", "OnClickMenu" },
+            new[] { "GuildRoomHud", "Shop", "OnGuildShop" },
+            new[] { "GuildRoomHud", "Home", "OnClickHome" },
+            new[] { "GuildRoomHud", "ButtonBack", "OnClickBack" },
+            new[] { "GuildRoomHud", "ButtonGuildBox", "OnClickGuildBox" },
+            // the guild menu: the info, member, contribution and acceptance tabs; the info tab's dismiss and settings
+            // buttons and the settings popup's OK; the contribution tab's donate button and its popup's OK
+            new[] { "WindowGuildMenu", "Window/CategoryBox/BtnGuildInfo", "ChangeCategory" },
+            new[] { "WindowGuildMenu", "Window/CategoryBox/BtnGuildMember", "ChangeCategory" },
+            new[] { "WindowGuildMenu", "Window/CategoryBox/BtnGuildContribution", "ChangeCategory" },
+            new[] { "WindowGuildMenu", "Window/CategoryBox/BtnGuildAcceptance", "ChangeCategory" },
+            new[] { "WindowGuildMenu", "Window/CategoryItem/ScrollGuildInfo/BtnGuildClose", "OnClickGuildDismiss" },
+            new[] { "WindowGuildMenu", "Window/CategoryItem/ScrollGuildInfo/GuildInfoBox/BtnChange", "OnClickChangeGuildPolicy" },
+            new[] { "WindowGuildMenu", "Window/CategoryItem/ScrollGuildInfo/PopGuildChangePolicy/Window/BtnOk", "OnClickDoChangeGuildPolicy" },
+            new[] { "WindowGuildMenu", "Window/CategoryItem/ScrollGuildContribution/BtnContribution", "OnClickDonate" },
+            new[] { "WindowGuildMenu", "Window/CategoryItem/ScrollGuildContribution/PopGuildMakeInfo/Window/BtnOk", "OnClickDoDonate" },
+            // a guild member row (the member and acceptance lists): accept and refuse a join request
+            new[] { "GuildMemberListItem", "ButtonBox/ButtonAcceptance", "OnClickAcceptJoin" },
+            new[] { "GuildMemberListItem", "ButtonBox/ButtonRefusal", "OnClickRejectJoin" },
+            // a slider box (an amount to make or donate): its plus and max buttons
+            new[] { "UI_SliderBox", "BtnPlus", "OnPlus" },
+            new[] { "UI_SliderBox", "BtnMax", "OnMax" },
+            // the guild board: its write button; the guild shop: its renew button and the buy popup's OK
+            new[] { "WindowGuildBoard", "Window/BtnWrite", "SendGuildBoardWrite" },
+            new[] { "WindowGuildShop", "Window/BtnRenewal", "OnRenewGuildShopList" },
+            new[] { "WindowGuildShop", "PopupBuyInfo/BtnOk", "OnBuyItem" },
             // the options window's inquiry button; the inquiry form's reply check, type list and OK; its review's OK, cancel
             new[] { "WindowOptionMenu", "Window/BtnInquiry", "OnClickInquiry" },
             new[] { "InquiryView", "needReplyButton", "OnClickNeedReply" },

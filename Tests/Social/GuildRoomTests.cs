@@ -89,5 +89,72 @@ namespace Tests.Social
             Assert.True(_session.FramesUntil(() => UnityEngine.Object.FindObjectsOfType<TextBalloon>().Any(b => b.textLabel.text == "hi Hero"), 60));
             Assert.Empty(EngineLoop.Exceptions);
         }
+
+        private const string Make = "Screen2D/WindowList/WindowGuildLobby/Window/CategoryItem/ScrollGuildMake/";
+
+        // This player creates the guild in the lobby (approving each request), and enters its room from the guild button.
+        private void CreateAndEnter(string name)
+        {
+            _session.ToVillage();
+            _session.CreateCharacter("Button_Worrior", "Hero");
+            OpenGuild();
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowGuildLobby/Window/CategoryBox/BtnGuildMake") != null, 600));
+            _session.Tap("Screen2D/WindowList/WindowGuildLobby/Window/CategoryBox/BtnGuildMake");
+            _session.Command("type " + Make + "Scroll View/List/GuildNameBox/GuildName/InputBox " + name);
+            _session.Tap(Make + "Scroll View/List/GuildPolicyBox/ApprobationBox/Button/BtnOn");
+            _session.Tap(Make + "BtnMake");
+            _session.Frames(5);
+            _session.Tap("Screen2D/WindowList/WindowGuildLobby/PopGuildMakeInfo/Window/BtnOk");
+            Assert.True(_session.FramesUntil(() => GameManager.instance.guild.isInGuild && !Overlay.instance.IsActiveLoadingIndicator(), 900));
+            string diag = GameUtility.LockTouchState + " " + Overlay.instance.TryCloseToastMessage() + " " + PopupManager.instance.ProcessBackButton() + " " + WindowManager.instance.GetCurrentMainWindowID() + " " + ScenarioUIMgr.Instance.IsActiveScenario();
+            File.WriteAllText("/tmp/social-diag.txt", diag);
+            _session.Command("back");
+            Assert.True(Player.Program.Find("Screen2D/WindowList/WindowGuildLobby") == null, diag + " " + WindowManager.instance.GetCurrentMainWindowID());
+            OpenGuild();
+            Assert.True(_session.FramesUntil(InRoom, 3000), _session.ServerLog.ToString());
+        }
+
+        [Fact]
+        public void ExploreMenu()
+        {
+            const string Menu = "Screen2D/WindowList/WindowGuildMenu/Window/";
+            var log = new StringWriter();
+            CreateAndEnter("Ironhold");
+            var cara = new OtherPlayer(_session.Server.Port, "cara", "Cara");
+            cara.AddCharacter(201, "Cara", 500, 400);
+            string guild = GameManager.instance.guild.guildInfo.guildGUID;
+            Assert.Equal("requested", (string)cara.Call("/guild/join/request", "GuildID", guild)["Status"]);
+            _session.Frames(100);
+            _session.Tap("Screen2D/GuildRoomHud/Menu");
+            _session.Frames(60);
+            _session.Tap(Menu + "CategoryBox/BtnGuildAcceptance");
+            _session.Frames(60);
+            _session.Tap(Menu + "CategoryItem/ScrollGuildAcceptance/Scroll View/Grid/GuildMemberList(Clone)/ButtonBox/ButtonAcceptance");
+            _session.Frames(60);
+            log.WriteLine("== accept\n" + StartSession.Tree());
+            if (Player.Program.Find("Screen2D/PopupList/PopupYesNo/button1") != null) { _session.Tap("Screen2D/PopupList/PopupYesNo/button1"); _session.Frames(60); }
+            _session.Tap(Menu + "CategoryBox/BtnGuildContribution");
+            _session.Frames(30);
+            _session.Tap(Menu + "CategoryItem/ScrollGuildContribution/BtnContribution");
+            _session.Frames(30);
+            _session.Tap(Menu + "CategoryItem/ScrollGuildContribution/PopGuildMakeInfo/Window/BtnOk");
+            _session.Frames(30);
+            log.WriteLine("== donate nothing\n" + StartSession.Tree());
+            _session.Command("back");
+            _session.Command("back");
+            _session.Command("back");
+            _session.Frames(30);
+            _session.Tap("Screen2D/GuildRoomHud/ButtonGuildBox");
+            _session.Frames(200);
+            log.WriteLine("== box\n" + StartSession.Tree());
+            _session.Tap("Screen2D/GuildRoomHud/GuildBoard");
+            _session.Frames(60);
+            _session.Command("type Screen2D/PopupList/WindowGuildBoard/Window/InputBox hello board");
+            _session.Tap("Screen2D/PopupList/WindowGuildBoard/Window/BtnWrite");
+            _session.Frames(60);
+            log.WriteLine("== board\n" + StartSession.Tree());
+            File.WriteAllText("/tmp/social-explore.txt", log + "\n----\n" + _session.Log + "\n----\n" + _session.ServerLog
+                + "\n---- exceptions\n" + string.Join("\n", EngineLoop.Exceptions.Select(e => e.ToString())));
+        }
     }
 }

@@ -15,6 +15,11 @@
 // by its writer or the master. Every board call answers the notice and the messages, newest first.
 // The treasure box: a member receives it once per GuildExpTable's box cool time (seconds) for the guild's level, with
 // every GuildBoxRewardTable row of that level's reward group.
+// Hero points (the guild shop's currency, PlayerData.HeroPoint, which the game reads from /player/load and the box and
+// shop replies): a donation earns the donor as many as the guild points it gives (no table gives an amount).
+// The guild shop sells every GuildShopTable row (EtcItem goods, the stand-in's own table: ShopId, RewardType, RewardID,
+// RewardCount, PriceType, BuyPrice, Buylimit) for hero points, each up to its limit until the list is renewed, which costs
+// GuildShopRenewPoint hero points (no table gives the price); the list also renews itself each day.
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
@@ -50,6 +55,8 @@ internal sealed partial class Api
         public JObject Notice;
         public readonly Dictionary<string, DateTime> BoxDates = new Dictionary<string, DateTime>();
     }
+
+    private const int GuildShopRenewPoint = 10;
 
     private long _nextMessageId = 1;
 
@@ -93,6 +100,9 @@ internal sealed partial class Api
         OnPlayer("/guild/board/delete", ctx => BoardCall(ctx, BoardDelete));
         OnPlayer("/guild/board/notice/write", ctx => BoardCall(ctx, NoticeWrite));
         OnPlayer("/guild/board/notice/copy", ctx => BoardCall(ctx, NoticeCopy));
+        OnPlayer("/guild/shop/list", ctx => GuildShop(ctx, null));
+        OnPlayer("/guild/shop/buy", ctx => GuildShop(ctx, GuildShopBuy));
+        OnPlayer("/guild/shop/renew", ctx => GuildShop(ctx, GuildShopRenew));
         OnPlayer("/search/character/main", ctx => MainCharacters(ctx.Form("UserID")));
         OnPlayer("/search/characterlist", ctx => MainCharacters(ctx.Form("UserIDList")));
     }
@@ -811,6 +821,7 @@ internal sealed partial class Api
         int mine, times;
         g.MemberPoints.TryGetValue(p.UserId, out mine);
         g.MemberPoints[p.UserId] = mine + points;
+        p.HeroPoint += points;
         g.Donations.TryGetValue(p.UserId, out times);
         g.Donations[p.UserId] = times + 1;
 
@@ -969,5 +980,85 @@ internal sealed partial class Api
         o["ReceivedGuildBox"] = received;
         o["BonusHeroPoint"] = 0;
         return o;
+    }
+
+    // ---- guild shop ----------------------------------------------------------------------
+
+    private DateTime _guildShopDay = DateTime.Today;
+
+    // A guild shop call of a member: the change (null: none; it answers an error text, or null), then the list.
+    private JObject GuildShop(Ctx ctx, Func<Ctx, JObject, string> change)
+    {
+        PlayerState p = ctx.Player;
+        if (MembersGuild(ctx) == null)
+        {
+            return Error("not guild member");
+        }
+        if (DateTime.Today != _guildShopDay)
+        {
+            _guildShopDay = DateTime.Today;
+            foreach (PlayerState q in _players.Values) q.GuildShopBought.Clear();
+        }
+        JObject o = Ok();
+        string err = change != null ? change(ctx, o) : null;
+        if (err != null)
+        {
+            return Error(err);
+        }
+        JArray list = new JArray();
+        foreach (string[] r in _tables.Cells("GuildShopTable"))
+        {
+            if (r.Length < 7) continue;
+            int id = int.Parse(r[0]), bought, limit = int.Parse(r[6]);
+            p.GuildShopBought.TryGetValue(id, out bought);
+            JObject item = new JObject();
+            item["UniqueID"] = id;
+            item["ShopId"] = id;
+            item["RewardType"] = r[1];
+            item["RewardID"] = int.Parse(r[2]);
+            item["RewardCount"] = int.Parse(r[3]);
+            item["PriceType"] = int.Parse(r[4]);
+            item["BuyPrice"] = int.Parse(r[5]);
+            item["Buylimit"] = limit;
+            item["BuyCount"] = bought;
+            item["CanBuy"] = bought < limit;
+            list.Add(item);
+        }
+        o["ShowItemCount"] = list.Count;
+        o["RenewHeroPoint"] = GuildShopRenewPoint;
+        o["NextResetTime"] = Time(_guildShopDay.AddDays(1));
+        o["LastResetTime"] = Time(_guildShopDay);
+        o["HeroPoint"] = p.HeroPoint;
+        o["ShopList"] = list;
+        return o;
+    }
+
+    private string GuildShopBuy(Ctx ctx, JObject o)
+    {
+        PlayerState p = ctx.Player;
+        string[] r = _tables.Cells("GuildShopTable").Find(x => x.Length >= 7 && x[0] == ctx.Form("UniqueID"));
+        if (r == null) return "no such goods";
+        int id = int.Parse(r[0]), bought, price = int.Parse(r[5]);
+        p.GuildShopBought.TryGetValue(id, out bought);
+        if (bought >= int.Parse(r[6])) return "sold out";
+        if (p.HeroPoint < price) return "not enough hero point";
+        p.HeroPoint -= price;
+        p.GuildShopBought[id] = bought + 1;
+        JArray items = new JArray(), equipments = new JArray();
+        GiveReward(p, r[1], int.Parse(r[2]), int.Parse(r[3]), items, equipments);
+        p.AddTotalsJson(o);
+        o["ItemData"] = items;
+        o["EquipmentData"] = equipments;
+        o["AvatarData"] = new JArray();
+        return null;
+    }
+
+    private string GuildShopRenew(Ctx ctx, JObject o)
+    {
+        PlayerState p = ctx.Player;
+        if (p.HeroPoint < GuildShopRenewPoint) return "not enough hero point";
+        p.HeroPoint -= GuildShopRenewPoint;
+        p.GuildShopBought.Clear();
+        return null;
     }
 }

@@ -416,6 +416,11 @@ internal sealed class PlayerState
     }
 
     /// <summary>The account totals as the AchievementData-based replies carry them.</summary>
+    // Social (guild): the hero points the guild treasure box gives and the guild shop takes, and the guild shop
+    // goods bought since its last renewal (GuildShopTable id -> count).
+    public int HeroPoint;
+    public readonly Dictionary<int, int> GuildShopBought = new Dictionary<int, int>();
+
     public void AddTotalsJson(JObject o)
     {
         o["AccountLevel"] = AccountLevel;
@@ -425,7 +430,7 @@ internal sealed class PlayerState
         o["Free_cash"] = FreeCash;
         o["Crystal"] = Crystal;
         o["HonorMedal"] = HonorMedal;
-        o["HeroPoint"] = 0;
+        o["HeroPoint"] = HeroPoint;
         o["AdventurePoint"] = AdventurePoint;
     }
 
