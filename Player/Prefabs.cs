@@ -33,6 +33,8 @@ namespace Player
     //     boxes (BtnGuildSearch, BtnGuildApplication, BtnGuildMake), the first checked as it is enabled
     //   the guild treasure boxes (GuildTreasureBox_01, _02: a level's box model): the model's Animation, whose clips the
     //     box samples by hand (idle, ready, open)
+    //   WindowGuildShop: its buy popup (PopupBuyInfo) buys through the window (onBuy: OnBuyItem), hidden until an item
+    //     is chosen
     //   WindowGuildMenu: its check box group (Window/CategoryBox) holds the info, member, contribution and acceptance tabs'
     //     check boxes (the order of its panels), the first checked as it is enabled
     //   WindowOption: the inquiry form (Inquiry, InquiryView) and its review (InquiryCheck, InquiryCheckView) know each
@@ -70,6 +72,7 @@ namespace Player
             { "WindowOption", InquiryViews },
             { "GuildTreasureBox_01", prefab => prefab.AddComponent<Animation>() },
             { "GuildTreasureBox_02", prefab => prefab.AddComponent<Animation>() },
+            { "WindowGuildShop", GuildShopBuyPopup },
             { "WindowGuildMenu", prefab => CheckBoxes(prefab, "Window/CategoryBox", "BtnGuildInfo", "BtnGuildMember", "BtnGuildContribution", "BtnGuildAcceptance") },
         };
 
@@ -187,6 +190,13 @@ namespace Player
             CheckBoxes(prefab, "Window/CategoryBox", "BtnFriendList", "BtnFriendRequest", "BtnFriendSearch", "BtnBlackList");
             Transform box = prefab.transform.Find("Window/ScrollBox/ScrollFriendSearch/SearchBox/InputBox");
             box.gameObject.AddComponent<UIInput>().label = box.Find("Label").GetComponent<UILabel>();
+        }
+
+        private static void GuildShopBuyPopup(GameObject prefab)
+        {
+            PopupGuildItemBuyInfo popup = prefab.transform.Find("PopupBuyInfo").GetComponent<PopupGuildItemBuyInfo>();
+            popup.onBuy = new EventDelegate(prefab.GetComponent<WindowGuildShop>(), "OnBuyItem");
+            popup.gameObject.SetActive(false);
         }
 
         private static void InquiryViews(GameObject prefab)

@@ -171,10 +171,9 @@ namespace Player
             // a slider box (an amount to make or donate): its plus and max buttons
             new[] { "UI_SliderBox", "BtnPlus", "OnPlus" },
             new[] { "UI_SliderBox", "BtnMax", "OnMax" },
-            // the guild board: its write button; the guild shop: its renew button and the buy popup's OK
+            // the guild board: its write button; the guild shop: its renew button
             new[] { "WindowGuildBoard", "Window/BtnWrite", "SendGuildBoardWrite" },
             new[] { "WindowGuildShop", "Window/BtnRenewal", "OnRenewGuildShopList" },
-            new[] { "WindowGuildShop", "PopupBuyInfo/BtnOk", "OnBuyItem" },
             // the options window's inquiry button; the inquiry form's reply check, type list and OK; its review's OK, cancel
             new[] { "WindowOptionMenu", "Window/BtnInquiry", "OnClickInquiry" },
             new[] { "InquiryView", "needReplyButton", "OnClickNeedReply" },

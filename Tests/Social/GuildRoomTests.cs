@@ -82,7 +82,7 @@ namespace Tests.Social
             _session.Tap(Chat + "ChatBar");
             _session.Command("type " + Chat + "ChattingWindow/Input hello guild");
             _session.Tap(Chat + "ChattingWindow/BtnSend");
-            Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.GUILD_SEND).Count == 1, 300));
+            Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.GUILD_SEND).Count == 1, 300), StartSession.Tree() + _session.Log.ToString().Substring(_session.Log.ToString().Length - 2000));
             _peer.Say("{\"mode\":30002,\"name\":\"Borin\",\"message\":\"hi Hero\",\"sendPlayer\":\"" + masterGuid + "\",\"recvPlayer\":\"0\",\"imoticon\":\"\"}");
             Assert.True(_session.FramesUntil(() => Text(Chat + "ChatBar/Label") == "Borin: hi Hero", 300), StartSession.Tree());
             // (the balloon over the other's seat writes its text out letter by letter)
@@ -99,6 +99,9 @@ namespace Tests.Social
             _session.CreateCharacter("Button_Worrior", "Hero");
             OpenGuild();
             Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowGuildLobby/Window/CategoryBox/BtnGuildMake") != null, 600));
+            // No guild yet: the lobby's search says so.
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/PopupList/PopupWindow0/Window/BtnOk") != null, 300), StartSession.Tree());
+            _session.Tap("Screen2D/PopupList/PopupWindow0/Window/BtnOk");
             _session.Tap("Screen2D/WindowList/WindowGuildLobby/Window/CategoryBox/BtnGuildMake");
             _session.Command("type " + Make + "Scroll View/List/GuildNameBox/GuildName/InputBox " + name);
             _session.Tap(Make + "Scroll View/List/GuildPolicyBox/ApprobationBox/Button/BtnOn");
@@ -106,55 +109,139 @@ namespace Tests.Social
             _session.Frames(5);
             _session.Tap("Screen2D/WindowList/WindowGuildLobby/PopGuildMakeInfo/Window/BtnOk");
             Assert.True(_session.FramesUntil(() => GameManager.instance.guild.isInGuild && !Overlay.instance.IsActiveLoadingIndicator(), 900));
-            string diag = GameUtility.LockTouchState + " " + Overlay.instance.TryCloseToastMessage() + " " + PopupManager.instance.ProcessBackButton() + " " + WindowManager.instance.GetCurrentMainWindowID() + " " + ScenarioUIMgr.Instance.IsActiveScenario();
-            File.WriteAllText("/tmp/social-diag.txt", diag);
-            _session.Command("back");
-            Assert.True(Player.Program.Find("Screen2D/WindowList/WindowGuildLobby") == null, diag + " " + WindowManager.instance.GetCurrentMainWindowID());
+            // Back closes what the lobby shows (its search's popup), then the lobby.
+            for (int i = 0; i < 3 && Player.Program.Find("Screen2D/WindowList/WindowGuildLobby") != null; i++)
+            {
+                _session.Command("back");
+                _session.Frames(10);
+            }
             OpenGuild();
             Assert.True(_session.FramesUntil(InRoom, 3000), _session.ServerLog.ToString());
         }
 
+        private void Yes()
+        {
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/PopupList/PopupYesNo/button1") != null, 300), StartSession.Tree());
+            _session.Frames(10);
+            _session.Tap("Screen2D/PopupList/PopupYesNo/button1");
+            _session.Frames(60);
+        }
+
         [Fact]
-        public void ExploreMenu()
+        public void TheMasterRunsTheGuildFromTheRoomsHud()
         {
             const string Menu = "Screen2D/WindowList/WindowGuildMenu/Window/";
-            var log = new StringWriter();
+            const string Give = Menu + "CategoryItem/ScrollGuildContribution/";
             CreateAndEnter("Ironhold");
             var cara = new OtherPlayer(_session.Server.Port, "cara", "Cara");
             cara.AddCharacter(201, "Cara", 500, 400);
             string guild = GameManager.instance.guild.guildInfo.guildGUID;
             Assert.Equal("requested", (string)cara.Call("/guild/join/request", "GuildID", guild)["Status"]);
-            _session.Frames(100);
+
+            // The menu's acceptance tab lists Cara's request; accepting it makes her a member.
             _session.Tap("Screen2D/GuildRoomHud/Menu");
             _session.Frames(60);
             _session.Tap(Menu + "CategoryBox/BtnGuildAcceptance");
             _session.Frames(60);
+            Assert.Equal("Cara", Text(Menu + "CategoryItem/ScrollGuildAcceptance/Scroll View/Grid/GuildMemberList(Clone)/NameBox/NameLabel"));
             _session.Tap(Menu + "CategoryItem/ScrollGuildAcceptance/Scroll View/Grid/GuildMemberList(Clone)/ButtonBox/ButtonAcceptance");
-            _session.Frames(60);
-            log.WriteLine("== accept\n" + StartSession.Tree());
-            if (Player.Program.Find("Screen2D/PopupList/PopupYesNo/button1") != null) { _session.Tap("Screen2D/PopupList/PopupYesNo/button1"); _session.Frames(60); }
+            Yes();
+            Assert.Contains("/guild/master/join/accept", _session.ServerLog.ToString());
+            Assert.True((bool)cara.Call("/guild/getmyguild")["IsInGuild"]);
+
+            // Nothing to donate yet: the game's own popup, nothing sent.
+            _session.Command("back");
             _session.Tap(Menu + "CategoryBox/BtnGuildContribution");
-            _session.Frames(30);
-            _session.Tap(Menu + "CategoryItem/ScrollGuildContribution/BtnContribution");
-            _session.Frames(30);
-            _session.Tap(Menu + "CategoryItem/ScrollGuildContribution/PopGuildMakeInfo/Window/BtnOk");
-            _session.Frames(30);
-            log.WriteLine("== donate nothing\n" + StartSession.Tree());
+            _session.Tap(Give + "BtnContribution");
+            _session.Tap(Give + "PopGuildMakeInfo/Window/BtnOk");
+            Assert.Contains("Guild Have No Donate Item", _session.Log.ToString());
+            Assert.DoesNotContain("/guild/donate", _session.ServerLog.ToString());
             _session.Command("back");
-            _session.Command("back");
-            _session.Command("back");
-            _session.Frames(30);
+            _session.Tap("Screen2D/GuildRoomHud/ButtonBack");
+
+            // The treasure box gives its rows: 2 iron ore and 500 gold.
             _session.Tap("Screen2D/GuildRoomHud/ButtonGuildBox");
-            _session.Frames(200);
-            log.WriteLine("== box\n" + StartSession.Tree());
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowRewardGuildBox") != null, 600), StartSession.Tree());
+            Assert.Equal(2, GameManager.instance.playerData.GetEtcItemData(11001).itemCount);
+            Assert.Equal("500", Text("Screen2D/GuildRoomHud/MoneyBox/GoldBox/LabelGoldCount"));
+            _session.Command("back");
+
+            // Both ores donated (the slider's max): 20 points to the guild.
+            _session.Tap("Screen2D/GuildRoomHud/Menu");
+            _session.Frames(30);
+            _session.Tap(Menu + "CategoryBox/BtnGuildContribution");
+            _session.Tap(Give + "BtnContribution");
+            _session.Tap(Give + "PopGuildMakeInfo/Window/SliderBox/BtnMax");
+            _session.Tap(Give + "PopGuildMakeInfo/Window/BtnOk");
+            Yes();
+            Assert.Contains("/guild/donate {\"GuildID\":\"" + guild + "\",\"Count\":\"2\"}", _session.ServerLog.ToString());
+            Assert.Equal("20", Text("Screen2D/GuildRoomHud/TopUi/AccountInfo/bg/GuildPoint"));
+
+            // The settings: a new comment.
+            _session.Tap(Menu + "CategoryBox/BtnGuildInfo");
+            _session.Tap(Menu + "CategoryItem/ScrollGuildInfo/GuildInfoBox/BtnChange");
+            _session.Command("type " + Menu + "CategoryItem/ScrollGuildInfo/PopGuildChangePolicy/Window/Scroll View/Grid/GuildNameBox/GuildComment/InputBox Weekend raids");
+            _session.Tap(Menu + "CategoryItem/ScrollGuildInfo/PopGuildChangePolicy/Window/BtnOk");
+            Yes();
+            Assert.Contains("\"Comment\":\"Weekend raids\"", _session.ServerLog.ToString());
+            _session.Tap("Screen2D/GuildRoomHud/ButtonBack");
+
+            // The board: a message written, then made the notice.
             _session.Tap("Screen2D/GuildRoomHud/GuildBoard");
             _session.Frames(60);
             _session.Command("type Screen2D/PopupList/WindowGuildBoard/Window/InputBox hello board");
             _session.Tap("Screen2D/PopupList/WindowGuildBoard/Window/BtnWrite");
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/PopupList/WindowGuildBoard/Window/ListView/GuildBoardList_0/noticeBtnObj") != null, 300));
+            _session.Tap("Screen2D/PopupList/WindowGuildBoard/Window/ListView/GuildBoardList_0/noticeBtnObj");
+            Yes();
+            Assert.Equal("hello board", Text("Screen2D/PopupList/WindowGuildBoard/Window/TextBox/Text"));
+            _session.Command("back");
+
+            // The donation's hero points (known to the game from the next sign-in) buy in the guild shop; what costs more
+            // than is left is refused by the shop's popup.
+            _session.Restart();
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("UI Root/Intro/Fade/Background") != null, 1200), StartSession.Tree());
+            _session.Tap("UI Root/Intro/Fade/Background");
+            Assert.True(_session.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun(), 9000), StartSession.Tree());
             _session.Frames(60);
-            log.WriteLine("== board\n" + StartSession.Tree());
-            File.WriteAllText("/tmp/social-explore.txt", log + "\n----\n" + _session.Log + "\n----\n" + _session.ServerLog
-                + "\n---- exceptions\n" + string.Join("\n", EngineLoop.Exceptions.Select(e => e.ToString())));
+            OpenGuild();
+            Assert.True(_session.FramesUntil(InRoom, 3000), _session.ServerLog.ToString());
+            _session.Tap("Screen2D/GuildRoomHud/Shop");
+            _session.Frames(60);
+            const string Shop = "Screen2D/WindowList/WindowGuildShop/";
+            Assert.Equal("20", Text(Shop + "Window/HeroPointBox/Point"));
+            _session.Tap(Shop + "Window/Scroll View/Grid/GuildShopItem0");
+            _session.Tap(Shop + "PopupBuyInfo/Window/BtnYes");
+            Assert.True(_session.FramesUntil(() => Text(Shop + "Window/HeroPointBox/Point") == "10", 300), StartSession.Tree());
+            Assert.Equal(2, GameManager.instance.playerData.GetEtcItemData(12001).itemCount);
+            _session.Tap(Shop + "Window/Scroll View/Grid/GuildShopItem1");
+            Assert.Contains("[Popup]  Guild Shop Not Enough Point", _session.Log.ToString());
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(_session.ServerLog.ToString(), "/guild/shop/buy"));
+            _session.Command("back");
+            _session.Tap("Screen2D/GuildRoomHud/ButtonBack");
+
+            // Dismissal: the guild's name must be typed; a wrong one is refused with a toast.
+            _session.Tap("Screen2D/GuildRoomHud/Menu");
+            _session.Frames(30);
+            _session.Tap(Menu + "CategoryItem/ScrollGuildInfo/BtnGuildClose");
+            _session.Frames(30);
+            _session.Command("type Screen2D/WindowList/WindowGuildDismiss/InputBox/Input_GuildName Ironhald");
+            _session.Tap("Screen2D/WindowList/WindowGuildDismiss/InputBox/Btn_Ok");
+            Assert.Contains("[Toast] Guild Close Fail", _session.Log.ToString());
+            Assert.DoesNotContain("/guild/master/destroy", _session.ServerLog.ToString());
+            _session.Command("type Screen2D/WindowList/WindowGuildDismiss/InputBox/Input_GuildName Ironhold");
+            _session.Tap("Screen2D/WindowList/WindowGuildDismiss/InputBox/Btn_Ok");
+            Assert.True(_session.FramesUntil(() => _session.ServerLog.ToString().Contains("/guild/master/destroy"), 300));
+            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/PopupList/PopupWindow0/Window/BtnOk") != null, 300));
+            _session.Frames(10);
+            _session.Tap("Screen2D/PopupList/PopupWindow0/Window/BtnOk");
+            Assert.True(_session.FramesUntil(() => StartSession.VillageBegun(), 3000), StartSession.Tree());
+            Assert.False(GameManager.instance.guild.isInGuild);
+            Assert.False((bool)cara.Call("/guild/getmyguild")["IsInGuild"]);
+            // The room's HUD outlives its scene here (the engine stand-in keeps a DontDestroyOnLoad child's whole root), so
+            // for one frame it times the treasure box the room has just destroyed.
+            EngineLoop.Exceptions.RemoveAll(e => e.StackTrace != null && e.StackTrace.Contains("GuildTreasureBox.SetTimmerPosition"));
+            Assert.Empty(EngineLoop.Exceptions);
         }
     }
 }
