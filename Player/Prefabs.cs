@@ -40,6 +40,12 @@ namespace Player
     //   WindowMergedWaitingRoom: its check box group (Window/CategoryBox) holds the chapter, normal and event nest tabs'
     //     check boxes (BtnChapterNest, BtnNormalNest, BtnEventNest: the order ChangeCategory reads), none checked as it
     //     is enabled (the popup checks the one it shows)
+    //   the guild treasure boxes (GuildTreasureBox_01, _02: a level's box model): the model's Animation, whose clips the
+    //     box samples by hand (idle, ready, open)
+    //   WindowGuildShop: its buy popup (PopupBuyInfo) buys through the window (onBuy: OnBuyItem), hidden until an item
+    //     is chosen
+    //   WindowGuildMenu: its check box group (Window/CategoryBox) holds the info, member, contribution and acceptance tabs'
+    //     check boxes (the order of its panels), the first checked as it is enabled
     //   WindowOption: the inquiry form (Inquiry, InquiryView) and its review (InquiryCheck, InquiryCheckView) know each
     //     other, the review the options' main panel (Window) it returns to; both and the form's type list start hidden
     //   QuestBox (UI/M4_UI/ScrollViewItem, GameResource.DEFAULT_QUEST_LIST_ITEM): a quest row of the weekly and event
@@ -104,6 +110,10 @@ namespace Player
             { "WindowEquipMakeList", MakeListPanels },
             { "WindowEtcInventory_New", prefab => prefab.transform.Find("PopChangeTicket").GetComponent<PopupChangeTicket>().gameObject.SetActive(false) },
             { "WindowCashShop", prefab => CheckBoxes(prefab, "Shop_Package/Window/CategoryBox", "Category01", "Category02", "Category03", "Category04", "Category05") },
+            { "GuildTreasureBox_01", prefab => prefab.AddComponent<Animation>() },
+            { "GuildTreasureBox_02", prefab => prefab.AddComponent<Animation>() },
+            { "WindowGuildShop", GuildShopBuyPopup },
+            { "WindowGuildMenu", prefab => CheckBoxes(prefab, "Window/CategoryBox", "BtnGuildInfo", "BtnGuildMember", "BtnGuildContribution", "BtnGuildAcceptance") },
         };
 
         public static void Install()
@@ -263,6 +273,13 @@ namespace Player
                 info.materialIcon[i] = info.transform.Find("MaterialBox/Material" + (i + 1)).GetComponent<MaterialIcon>();
             }
             prefab.transform.Find("InfoBox/Inventroy").GetComponent<EquipMakeInventory>().gameObject.SetActive(false);
+        }
+
+        private static void GuildShopBuyPopup(GameObject prefab)
+        {
+            PopupGuildItemBuyInfo popup = prefab.transform.Find("PopupBuyInfo").GetComponent<PopupGuildItemBuyInfo>();
+            popup.onBuy = new EventDelegate(prefab.GetComponent<WindowGuildShop>(), "OnBuyItem");
+            popup.gameObject.SetActive(false);
         }
 
         private static void InquiryViews(GameObject prefab)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -18,6 +19,10 @@ namespace Player
     //     UserSlot1..4
     //   the PVP arena (Promotion_01): the battle HUD's auto-play toggle Screen2D/Screen_Auto, sending OnClickAutoButton
     //     to the HUD (its root Screen2D)
+    //   the guild room (Guild_Room_01): the actors' parent Actors (GameManager.actorsParent); the members' places (UserTrigger/Trigger/Seat0-3, GuildRoomArea USER, standing
+    //     idle, side by side) and the treasure box's (TreasureBox, TREASUREBOX); its HUD Screen2D/GuildRoomHud (carrying
+    //     GuildRoomHud), whose inspector list of box textures holds the closed and open box of each guild level (two a
+    //     level of GuildExpTable)
     //   M5_Create: Screen3D/Camera3D, and CharacterCreate carrying CreateCharacterScript, whose create button sends
     //     OnCreateCharacter to it (a UIButtonMessage, as NGUI scenes do)
     // Buttons that a scene or prefab wired to its root script by the inspector (Buttons below) are wired as they are
@@ -207,6 +212,33 @@ namespace Player
             new[] { "GuildListItem", "ButtonBox/ButtonJoin", "OnClickRequestJoin" },
             new[] { "GuildListItem", "ButtonBox/ButtonRequest", "OnClickRequestJoin" },
             new[] { "GuildListItem", "ButtonBox/ButtonCancel", "OnClickCancelJoin" },
+            // the guild room's HUD: its menu, shop, home and back buttons (the board's it wires itself), and the
+            // treasure box's button
+            new[] { "GuildRoomHud", "Menu", "OnClickMenu" },
+            new[] { "GuildRoomHud", "Shop", "OnGuildShop" },
+            new[] { "GuildRoomHud", "Home", "OnClickHome" },
+            new[] { "GuildRoomHud", "ButtonBack", "OnClickBack" },
+            new[] { "GuildRoomHud", "ButtonGuildBox", "OnClickGuildBox" },
+            // the guild menu: the info, member, contribution and acceptance tabs; the info tab's dismiss and settings
+            // buttons and the settings popup's OK; the contribution tab's donate button and its popup's OK
+            new[] { "WindowGuildMenu", "Window/CategoryBox/BtnGuildInfo", "ChangeCategory" },
+            new[] { "WindowGuildMenu", "Window/CategoryBox/BtnGuildMember", "ChangeCategory" },
+            new[] { "WindowGuildMenu", "Window/CategoryBox/BtnGuildContribution", "ChangeCategory" },
+            new[] { "WindowGuildMenu", "Window/CategoryBox/BtnGuildAcceptance", "ChangeCategory" },
+            new[] { "WindowGuildMenu", "Window/CategoryItem/ScrollGuildInfo/BtnGuildClose", "OnClickGuildDismiss" },
+            new[] { "WindowGuildMenu", "Window/CategoryItem/ScrollGuildInfo/GuildInfoBox/BtnChange", "OnClickChangeGuildPolicy" },
+            new[] { "WindowGuildMenu", "Window/CategoryItem/ScrollGuildInfo/PopGuildChangePolicy/Window/BtnOk", "OnClickDoChangeGuildPolicy" },
+            new[] { "WindowGuildMenu", "Window/CategoryItem/ScrollGuildContribution/BtnContribution", "OnClickDonate" },
+            new[] { "WindowGuildMenu", "Window/CategoryItem/ScrollGuildContribution/PopGuildMakeInfo/Window/BtnOk", "OnClickDoDonate" },
+            // a guild member row (the member and acceptance lists): accept and refuse a join request
+            new[] { "GuildMemberListItem", "ButtonBox/ButtonAcceptance", "OnClickAcceptJoin" },
+            new[] { "GuildMemberListItem", "ButtonBox/ButtonRefusal", "OnClickRejectJoin" },
+            // a slider box (an amount to make or donate): its plus and max buttons
+            new[] { "UI_SliderBox", "BtnPlus", "OnPlus" },
+            new[] { "UI_SliderBox", "BtnMax", "OnMax" },
+            // the guild board: its write button; the guild shop: its renew button
+            new[] { "WindowGuildBoard", "Window/BtnWrite", "SendGuildBoardWrite" },
+            new[] { "WindowGuildShop", "Window/BtnRenewal", "OnRenewGuildShopList" },
             // the options window's inquiry button; the inquiry form's reply check, type list and OK; its review's OK, cancel
             new[] { "WindowOptionMenu", "Window/BtnInquiry", "OnClickInquiry" },
             new[] { "InquiryView", "needReplyButton", "OnClickNeedReply" },
@@ -266,6 +298,7 @@ namespace Player
         private static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
         {
             string[] paths;
+            if (GameManager.instance != null && scene.name != "Guild_Room_01") GameManager.instance.actorsParent = null;
             if (!Objects.TryGetValue(scene.name, out paths))
             {
                 if (!scene.name.Contains("_Zone_")) return;
@@ -313,6 +346,30 @@ namespace Player
                     GameObject.Find("Screen2D/NestWaittingRoomHud/UserSlotBox/UserSlot" + i);
                 }
                 GameObject.Find("Screen2D/NestWaittingRoomHud").AddComponent<NestWaittingRoomHud>();
+            }
+            if (scene.name == "Guild_Room_01")
+            {
+                // The parent the guild room's actors and treasure box go under (GameManager.actorsParent, an inspector
+                // reference of the first scene's GameManager that no other scene here needs: it is set for this scene
+                // only, and cleared as another loads).
+                GameManager.instance.actorsParent = GameObject.Find("Actors").transform;
+                Transform trigger = GameObject.Find("UserTrigger/Trigger").transform;
+                for (int i = 0; i < 4; i++)
+                {
+                    Transform seat = trigger.Find("Seat" + i);
+                    seat.localPosition = new Vector3((i - 1.5f) * 1.5f, 0f, 0f);
+                    seat.gameObject.AddComponent<GuildRoomArea>();
+                }
+                trigger.Find("TreasureBox").gameObject.AddComponent<GuildRoomArea>().guildRoomTriggerType = GuildRoomArea.GuildRoomTriggerType.TREASUREBOX;
+                // The HUD's serialized box textures (its inspector list _guildBoxTextures).
+                GuildRoomHud hud = GameObject.Find("Screen2D/GuildRoomHud").GetComponent<GuildRoomHud>();
+                List<Texture> textures = new List<Texture>();
+                for (int level = 1; TableManager.instance.GetTable<GuildTable>().GetExpData(level) != null; level++)
+                {
+                    textures.Add(new Texture { name = "GuildBox" + level + "_Close" });
+                    textures.Add(new Texture { name = "GuildBox" + level + "_Open" });
+                }
+                typeof(GuildRoomHud).GetField("_guildBoxTextures", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(hud, textures);
             }
             if (scene.name == "Promotion_01")
             {

@@ -47,13 +47,6 @@ internal sealed partial class Api
         OnPlayer("/friend/fellowupdate", FellowUpdate);
     }
 
-    private int SettingInt(string key)
-    {
-        string v;
-        int n;
-        return _tables.Settings.TryGetValue(key, out v) && int.TryParse(v, out n) ? n : 0;
-    }
-
     /// <summary>
     /// Revives in the running quest (its key): GeneralSetting's revive_count of the revive_item (UseItem) or revive_dia
     /// diamonds, for each party member when the whole party is revived (ReviveType party), as the recover popup prices
