@@ -6,9 +6,9 @@ using Xunit;
 
 namespace Tests.EventQuest
 {
-    // Weekly and event quests from the HUD mode carousel (open once stage 1-1 is cleared): the lists come from the
-    // server, a chapter is opened from its button, and its stage is played through the team and auto battle to its
-    // result (server stand-in and typed commands).
+    // Weekly and event quests and the Dark Lair from the HUD mode carousel (open once stage 1-1 is cleared): the lists
+    // come from the server, a chapter or the lair is opened from its button, and its stages are played through the team
+    // and auto battle (server stand-in and typed commands).
     public class ChallengeTests : IDisposable
     {
         private const string Carousel = "Screen2D/VillageHud/VillageHud/RightButton/MainbuttonList/Scroll View/Grid/";
