@@ -82,7 +82,7 @@ namespace Tests.Social
             _session.Tap(Chat + "ChatBar");
             _session.Command("type " + Chat + "ChattingWindow/Input hello guild");
             _session.Tap(Chat + "ChattingWindow/BtnSend");
-            Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.GUILD_SEND).Count == 1, 300), StartSession.Tree() + _session.Log.ToString().Substring(_session.Log.ToString().Length - 2000));
+            Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.GUILD_SEND).Count == 1, 300), StartSession.Tree());
             _peer.Say("{\"mode\":30002,\"name\":\"Borin\",\"message\":\"hi Hero\",\"sendPlayer\":\"" + masterGuid + "\",\"recvPlayer\":\"0\",\"imoticon\":\"\"}");
             Assert.True(_session.FramesUntil(() => Text(Chat + "ChatBar/Label") == "Borin: hi Hero", 300), StartSession.Tree());
             // (the balloon over the other's seat writes its text out letter by letter)
