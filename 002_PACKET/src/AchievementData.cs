@@ -9,6 +9,10 @@ public class AchievementData : PacketBase
     public List<AvatarData> AvatarData = new List<AvatarData>();
     public List<ItemData> ItemData = new List<ItemData>();
     public int AdventurePoint;
+    // The energy's countdown, as /player/ap gives it (JsonPlayerAP); the load reply (MyData) carries it.
+    public int AdventurePointNext;
+    public int AdventurePointCooltime;
+    public string AdventurePointRegen;
     public int Gold;
     public int Cash;
     public int Free_cash;

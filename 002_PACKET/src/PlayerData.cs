@@ -193,6 +193,9 @@ public class PlayerData
 		honorMedal = data.HonorMedal;
 		HeroPoint = data.HeroPoint;
 		adventurePoint = data.AdventurePoint;
+		adventurePointNext = data.AdventurePointNext;
+		adventurePointCooltime = data.AdventurePointCooltime;
+		adventurePointRegen = data.AdventurePointRegen ?? string.Empty;
 		RefreshAdventurePointMax();
 
 		equipmentLockRank = data.EquipmentLockRank;

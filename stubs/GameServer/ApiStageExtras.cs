@@ -30,12 +30,21 @@ internal sealed partial class Api
         p.AdventurePointRegenFrom = p.AdventurePoint >= p.AdventurePointMax ? now : p.AdventurePointRegenFrom.AddSeconds(points * AdventurePointCoolSeconds);
     }
 
-    /// <summary>Seconds to the next point (0 at the maximum).</summary>
+    /// <summary>The countdown's fields (JsonPlayerAP; the load reply carries them too).</summary>
+    private static JObject AddAdventurePointTimes(PlayerState p, JObject o)
+    {
+        o["AdventurePointNext"] = AdventurePointNext(p);
+        o["AdventurePointCooltime"] = AdventurePointCoolSeconds;
+        o["AdventurePointRegen"] = Time(p.AdventurePointRegenFrom);
+        return o;
+    }
+
+    /// <summary>Seconds to the next point; at the maximum the whole cool time, which runs once energy is spent.</summary>
     private static int AdventurePointNext(PlayerState p)
     {
         if (p.AdventurePoint >= p.AdventurePointMax)
         {
-            return 0;
+            return AdventurePointCoolSeconds;
         }
         return Math.Max(1, AdventurePointCoolSeconds - (int)(DateTime.UtcNow - p.AdventurePointRegenFrom).TotalSeconds);
     }

@@ -23,7 +23,11 @@ internal sealed partial class Api
         On("/login", Login);
 
         OnPlayer("/player/create", CreatePlayer);
-        OnPlayer("/player/load", ctx => ctx.Player.MyDataJson());
+        OnPlayer("/player/load", ctx =>
+        {
+            RegenAdventurePoint(ctx.Player); // the energy's cool time (ApiStageExtras)
+            return AddAdventurePointTimes(ctx.Player, ctx.Player.MyDataJson());
+        });
         OnPlayer("/player/updatenickname", UpdateNickname);
         OnPlayer("/player/changenickname", ChangeNickname);
         OnPlayer("/player/getminigamestate", ctx =>
@@ -87,10 +91,7 @@ internal sealed partial class Api
             JObject o = Ok();
             o["AdventurePoint"] = p.AdventurePoint;
             o["AdventurePointMax"] = p.AdventurePointMax;
-            o["AdventurePointNext"] = AdventurePointNext(p);
-            o["AdventurePointCooltime"] = AdventurePointCoolSeconds;
-            o["AdventurePointRegen"] = Time(p.AdventurePointRegenFrom);
-            return o;
+            return AddAdventurePointTimes(p, o);
         });
     }
 
