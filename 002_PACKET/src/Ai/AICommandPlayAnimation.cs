@@ -4,17 +4,20 @@ namespace Ai
 {
     /// <summary>
     /// A command that plays one animation of its node and succeeds when that animation ends; the
-    /// node's transitions run meanwhile, and a hit taken stops the animation's claim.
+    /// node's transitions run meanwhile, and a hit taken stops the animation's claim (once the hit is over, the AI goes on
+    /// from its hit branch).
     /// </summary>
     public abstract class AICommandPlayAnimation : AICommand
     {
         ActionKind _aniKind;
         bool _playing;
+        bool _hitTook;
 
         public override AiState StartCommand()
         {
             base.StartCommand();
             _playing = false;
+            _hitTook = false;
             return aiData.currentAiState;
         }
 
@@ -48,6 +51,9 @@ namespace Ai
                 return aiData.currentAiState;
 
             UpdateCommandTransition(((BaseActionAiData)aiData).trList, deltaTime);
+            // The hit that took the animation's claim is over: the root's hit branch (or the root) goes on.
+            if (_hitTook && aiData.currentAiState == AiState.Running && GameResource.AniKind2AniType(_actor.actorController.actionKind) != ActionType.HIT)
+                aiData.currentAiState = AiState.BeHit;
             return aiData.currentAiState;
         }
 
@@ -68,6 +74,7 @@ namespace Ai
             if (_playing)
             {
                 _playing = false;
+                _hitTook = true;
                 _actor.actorAi.ResetCommandAnimation();
             }
         }
