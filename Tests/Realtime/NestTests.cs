@@ -98,9 +98,21 @@ namespace Tests.Realtime
         }
 
         [Fact]
-        public void PlaysAreChargedForDiaAndAGoneOrFullRoomIsRefused()
+        public void AnEmptyBoardMessageIsRefusedPlaysAreChargedForDiaAndAGoneOrFullRoomIsRefused()
         {
             OpenNestQuest();
+
+            // The nest board: an empty message is refused with a toast; a message written shows on the quest's board.
+            _session.Tap(Nest + "QuestInfoBox/BtnBoard");
+            Assert.True(_session.FramesUntil(() => _session.ServerLog.ToString().Contains("/nestboard/list {\"QuestID\":\"8401\""), 3000), "the board");
+            Assert.Equal("Goblin Nest", Text("Screen2D/PopupList/WindowNestBoard/Window/NestName"));
+            _session.Tap("Screen2D/PopupList/WindowNestBoard/Window/BtnWrite");
+            Assert.True(Player.Program.Find("Overlay/Toast") != null, "an empty message is refused");
+            Assert.DoesNotContain("/nestboard/write", _session.ServerLog.ToString());
+            Player.Program.Run("type Screen2D/PopupList/WindowNestBoard/Window/InputBox need a healer", System.IO.TextWriter.Null);
+            _session.Tap("Screen2D/PopupList/WindowNestBoard/Window/BtnWrite");
+            Assert.True(_session.FramesUntil(() => StartSession.Tree().Contains("need a healer"), 3000), "the message shows\n" + StartSession.Tree());
+            _session.Frames(120);
 
             // Charging the plays: without the dia the game offers the diamond shop and sends nothing; with them the
             // server takes 10 (GeneralSetting nest_charge_count) and fills the plays.
