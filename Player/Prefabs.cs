@@ -27,7 +27,8 @@ namespace Player
     //   the PVP arena's zone info (ZoneInfo/Info_PVP): the ally team's three spawn areas (1000001-1000003) and the
     //     enemy team's (2000001-2000003) facing them, NONE triggers
     //   ScreenTutorial (UI/TutorialUI/ScreenTutorial, made by GameManager.LoadTutorialUI): its root scripts UITutorial
-    //     (indicators, touch box, skip button) and UITutorialDialog (the speech line); its parts start hidden until a
+    //     (indicators, touch box, skip button), UITutorialDialog (the speech line) and BlockingUIObject (its full-screen
+    //     block); its parts start hidden until a
     //     tutorial step shows them
     //   WindowFriend: its check box group (Window/CategoryBox) holds the four tabs' check boxes (BtnFriendList,
     //     BtnFriendRequest, BtnFriendSearch, BtnBlackList: the order ChangeCategory reads), the first checked as it is
@@ -212,6 +213,9 @@ namespace Player
         {
             prefab.AddComponent<UITutorial>();
             prefab.AddComponent<UITutorialDialog>();
+            // The tutorial's blocking (BlockingUIObject, which the menus ask while a step runs): its full-screen
+            // collider object, named here (the prefab's name for it is not known).
+            prefab.AddComponent<BlockingUIObject>().m_AllObject = prefab.transform.Find("blocking_all").gameObject;
             foreach (string part in new[] { "box_indicator", "dim_box", "dim_screen", "touch_box", "skip_panel/skip" })
             {
                 prefab.transform.Find(part).gameObject.SetActive(false);

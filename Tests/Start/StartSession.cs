@@ -86,7 +86,7 @@ namespace Tests.Start
 
         // The README's whole session: the mini-game, the intro's tap, then the village with its HUD, its arrival calls
         // answered and the day's notice closed. Every job's test begins here.
-        public void ToVillage()
+        public void ToVillage(bool passTutorial = true)
         {
             PlayThroughMiniGame();
             Frames(300);
@@ -98,6 +98,12 @@ namespace Tests.Start
                 "the arrival calls are answered and the loading indicator goes off\n" + ServerLog);
             Assert.True(FramesUntil(() => Player.Program.Find("Overlay/WebView/BtnClose") != null, 300), "the notice shows");
             Tap("Overlay/WebView/BtnClose");
+            // A new account's first village step (Tutorial_8001): its touch box is touched, as a new player does.
+            if (passTutorial && FramesUntil(() => Player.Program.Find("ScreenTutorial/touch_box") != null, 300))
+            {
+                Tap("ScreenTutorial/touch_box");
+                Frames(30);
+            }
         }
 
         // VillageModeController.Start has run through: characters, NPCs, input and the neighbor load are done.
@@ -180,7 +186,7 @@ namespace Tests.Start
 
         // From the village, through the HUD's menu and the character menu's create button, creates a character of the
         // class button (e.g. "Button_Archer") with the second hair and eye colour choices, and comes back to the village.
-        public void CreateCharacter(string classButton, string name)
+        public void CreateCharacter(string classButton, string name, bool passScenario = true)
         {
             bool first = GameManager.instance.playerData.characterDataList.Count == 0;
             Command("tap Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
@@ -197,6 +203,13 @@ namespace Tests.Start
             Assert.True(FramesUntil(() => GameManager.instance.playerData.characterDataList.Exists(c => c.name == name)
                 && VillageBegun() && HudBegun(), 9000), "back in the village with " + name + "\n" + ServerLog);
             Frames(60);
+            // The first leader meets the village step's scenario scene: each line is shown whole, then passed.
+            const string next = "Screen2D/VillageHud/UIScenarioRoot/Camera_Scenario/UI_Scenario/Window_BT/Button_Next";
+            for (int i = 0; passScenario && i < 20 && FramesUntil(() => ScenarioUIMgr.Instance.IsActiveScenario(), first && i == 0 ? 300 : 1); i++)
+            {
+                Tap(next);
+                Frames(30);
+            }
             // The character menu shows the leader's portrait as it opens; with no character yet the game's own code
             // throws there (the shipped game always had one by then), and the window works on.
             if (first) EngineLoop.Exceptions.RemoveAll(e => e.StackTrace != null && e.StackTrace.Contains("WindowCharacterMenu.RefreshMainCharacterInfo"));

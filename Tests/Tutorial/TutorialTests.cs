@@ -34,12 +34,12 @@ namespace Tests.Tutorial
         [Fact]
         public void ANewAccountMeetsTheVillageStepAndItsScenarioOnceAndTheStepIsSaved()
         {
-            _session.ToVillage();
+            _session.ToVillage(false);
             Assert.True(_session.FramesUntil(() => Player.Program.Find("ScreenTutorial/touch_box") != null, 300), StartSession.Tree());
             Assert.Contains(Saves(), l => l.Contains("Tutorial_8001"));
             _session.Tap("ScreenTutorial/touch_box");
             _session.Frames(30);
-            _session.CreateCharacter("Button_Archer", "Sela");
+            _session.CreateCharacter("Button_Archer", "Sela", false);
             Assert.True(_session.FramesUntil(() => Text(Scenario + "Label_SmallText") == "So you are the new adventurer, Sela.", 600),
                 StartSession.Tree());
             Assert.Equal("Elder Rowan", Text(Scenario + "Label_Name"));
