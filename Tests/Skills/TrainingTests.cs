@@ -34,8 +34,7 @@ namespace Tests.Skills
             _session.Command("tap Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonCharCter");
             Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowCharacterMenu") != null, 300));
             _session.Command("tap Screen2D/WindowList/WindowCharacterMenu/MenuButtonList/Scroll View/Grid/ButtionTraining");
-            _session.Frames(1500);
-            Assert.True(Player.Program.Find(Window + "InfoBox/BtnTraining") != null, StartSession.Tree());
+            Assert.True(_session.FramesUntil(() => Player.Program.Find(Window + "InfoBox/BtnTraining") != null, 4000), StartSession.Tree());
             _session.Command("tap " + Window + "CharacterBox/Scroll View/Grid/CharacterCard(Clone)");
             _session.Command("tap " + Window + "InfoBox/BtnTraining");
             Assert.True(_session.FramesUntil(() => Player.Program.Find(List + "SkillTrainingItem_0") != null, 300), StartSession.Tree());
