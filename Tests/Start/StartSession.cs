@@ -16,7 +16,7 @@ namespace Tests.Start
         private readonly TextWriter _console = Console.Out;
 
         public readonly StringWriter Log = new StringWriter();
-        public readonly StringWriter ServerLog = new StringWriter();
+        public readonly StringWriter ServerLog = new LockedLog();
         private readonly string _data;
 
         /// <summary>The server stand-in's HTTP port (another player's client calls it too).</summary>
@@ -40,7 +40,9 @@ namespace Tests.Start
             string data = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
             _data = data;
             CopyTree(Path.Combine(AppContext.BaseDirectory, "Resources"), data);
-            Console.SetOut(TextWriter.Synchronized(ServerLog));
+            TextWriter console = TextWriter.Synchronized(ServerLog);
+            ((LockedLog)ServerLog).Gate = console;
+            Console.SetOut(console);
             _server.Verbose = true; // each request it serves, on the console
             _server.Start(0, data, relayPort);
             File.WriteAllText(Path.Combine(data, "Settings", "BuildSettings.txt"),
@@ -213,6 +215,17 @@ namespace Tests.Start
             // The character menu shows the leader's portrait as it opens; with no character yet the game's own code
             // throws there (the shipped game always had one by then), and the window works on.
             if (first) EngineLoop.Exceptions.RemoveAll(e => e.StackTrace != null && e.StackTrace.Contains("WindowCharacterMenu.RefreshMainCharacterInfo"));
+        }
+
+        // The server's log, written by its threads through a synchronized writer and read here under the same lock.
+        private sealed class LockedLog : StringWriter
+        {
+            public object Gate = new object();
+
+            public override string ToString()
+            {
+                lock (Gate) return base.ToString();
+            }
         }
 
         public static string Tree()
