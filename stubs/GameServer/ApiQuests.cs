@@ -245,7 +245,7 @@ internal sealed partial class Api
     /// <summary>
     /// A hard stage's start (null for any other quest, whose start goes on as a story stage's): refused while a main
     /// quest of the tables is not cleared (hard mode opens once every main chapter is cleared, as the world map opens
-    /// it), or without an effect chosen, or with an effect that is not the stage's.
+    /// it: QuestTable.IsChapterClear skips a chapter's nest quest, CHAPTERNEST), or without an effect chosen, or with an effect that is not the stage's.
     /// </summary>
     private JObject HardQuestStart(Ctx ctx)
     {
@@ -256,7 +256,7 @@ internal sealed partial class Api
         }
         foreach (DataTables.Row q in _tables.Quests.Values)
         {
-            if (q.Str("Category") == "MAIN" && !ctx.Player.ClearedQuests.ContainsKey(q.Long("QuestID")))
+            if (q.Str("Category") == "MAIN" && q.Str("Type") != "CHAPTERNEST" && !ctx.Player.ClearedQuests.ContainsKey(q.Long("QuestID")))
             {
                 return Error("Hard mode locked");
             }
