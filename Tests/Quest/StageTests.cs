@@ -24,15 +24,12 @@ namespace Tests.Quest
             VillageHud.ResetForLogout();
         }
 
-        // A character of the account, as the character menu's create button makes it (see StartChainTests).
+        // A character of the account, as the character menu's create button makes it; the first leader's scenario scene
+        // is passed (a scenario running counts as a tutorial widget, and the team window then keeps no team).
         private void ToVillageWithCharacter()
         {
             _s.ToVillage();
-            GameManager.instance.ChangeMode(GameManager.GameMode.CREATE_CHARACTER);
-            Assert.True(_s.FramesUntil(() => Player.Program.Find("CharacterCreate/CharacterNameInput") != null, 600), "creation shows");
-            Player.Program.Run("type CharacterCreate/CharacterNameInput Brann", TextWriter.Null);
-            _s.Tap("CharacterCreate/Anchor_Bottom/Button_Create");
-            Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && Player.Program.Find(QuestButton) != null, 9000), "back in the village");
+            _s.CreateCharacter("Button_Worrior", "Brann");
         }
 
         private string Label(string path)
