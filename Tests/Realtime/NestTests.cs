@@ -20,6 +20,8 @@ namespace Tests.Realtime
         public void Dispose()
         {
             if (_peer != null) _peer.Close();
+            // A test ends in a nest room: the game's simulation mode (a static) would skip the next session's chat connection.
+            GameTestProperty.bSimulationMode = false;
             _session.Dispose();
             VillageHud.ResetForLogout();
         }
