@@ -101,7 +101,7 @@ namespace Tests.Start
             Assert.True(FramesUntil(() => Player.Program.Find("Overlay/WebView/BtnClose") != null, 300), "the notice shows");
             Tap("Overlay/WebView/BtnClose");
             // A new account's first village step (Tutorial_8001): its touch box is touched, as a new player does.
-            if (passTutorial && FramesUntil(() => Player.Program.Find("ScreenTutorial/touch_box") != null, 300))
+            if (passTutorial && FramesUntil(() => Player.Program.Find("ScreenTutorial/touch_box") != null, 1500))
             {
                 Tap("ScreenTutorial/touch_box");
                 Frames(30);
@@ -207,7 +207,8 @@ namespace Tests.Start
             Frames(60);
             // The first leader meets the village step's scenario scene: each line is shown whole, then passed.
             const string next = "Screen2D/VillageHud/UIScenarioRoot/Camera_Scenario/UI_Scenario/Window_BT/Button_Next";
-            for (int i = 0; passScenario && i < 20 && FramesUntil(() => ScenarioUIMgr.Instance.IsActiveScenario(), first && i == 0 ? 300 : 1); i++)
+            bool step = EventManager.Instance.IsExistActiveEventScript("Tutorial_8001");
+            for (int i = 0; passScenario && step && i < 20 && FramesUntil(() => ScenarioUIMgr.Instance.IsActiveScenario(), i == 0 ? 3000 : 1); i++)
             {
                 Tap(next);
                 Frames(30);
