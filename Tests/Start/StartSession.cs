@@ -207,8 +207,7 @@ namespace Tests.Start
             Frames(60);
             // The first leader meets the village step's scenario scene: each line is shown whole, then passed.
             const string next = "Screen2D/VillageHud/UIScenarioRoot/Camera_Scenario/UI_Scenario/Window_BT/Button_Next";
-            bool step = EventManager.Instance.IsExistActiveEventScript("Tutorial_8001");
-            for (int i = 0; passScenario && step && i < 20 && FramesUntil(() => ScenarioUIMgr.Instance.IsActiveScenario(), i == 0 ? 3000 : 1); i++)
+            for (int i = 0; passScenario && first && i < 20 && FramesUntil(() => ScenarioUIMgr.Instance.IsActiveScenario(), i == 0 ? 3000 : 1); i++)
             {
                 Tap(next);
                 Frames(30);
