@@ -140,23 +140,16 @@ internal sealed partial class Api
         {
             return Error("Compose max");
         }
-        PlayerState.Item material = p.Items.Find(it => it.ItemId == id);
-        if (material == null || material.Count < row.Int("MaterialItemCount") * times)
+        JObject error;
+        JArray items = TakeMaterials(p, new[] { (id, row.Int("MaterialItemCount") * times) }, row.Int("GoldCost") * times, out error);
+        if (items == null)
         {
-            return Error("Not enough material");
+            return error;
         }
-        int cost = row.Int("GoldCost") * times;
-        if (p.Gold < cost)
-        {
-            return Error("Not enough gold");
-        }
-        p.Gold -= cost;
-        material.Count -= row.Int("MaterialItemCount") * times;
-        PlayerState.Item result = p.AddItem(row.Int("ResultItemID"), row.Int("ResultItemCount") * times);
+        items.Add(PlayerState.ItemJson(p.AddItem(row.Int("ResultItemID"), row.Int("ResultItemCount") * times)));
         JObject o = Ok();
-        o["UpdateItemList"] = new JArray(PlayerState.ItemJson(material), PlayerState.ItemJson(result));
+        o["UpdateItemList"] = items;
         o["Gold"] = p.Gold;
-        p.Items.RemoveAll(it => it.Count <= 0);
         return o;
     }
 

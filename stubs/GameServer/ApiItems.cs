@@ -311,6 +311,45 @@ internal sealed partial class Api
     private static readonly Random s_random = new Random();
 
     /// <summary>
+    /// Takes an upgrade's cost: the material stacks (item id, count; a pair with no id or count asks for nothing) and
+    /// the gold. Null with the error ("Not enough material", else "Not enough gold") where the player lacks any;
+    /// else the stacks lowered, in the pairs' order, for the reply's UpdateItemList (emptied stacks are dropped).
+    /// </summary>
+    private static JArray TakeMaterials(PlayerState p, IEnumerable<(int Id, int Count)> needs, int gold, out JObject error)
+    {
+        List<(PlayerState.Item Stack, int Count)> takes = new List<(PlayerState.Item, int)>();
+        foreach ((int id, int count) in needs)
+        {
+            if (id == 0 || count <= 0)
+            {
+                continue;
+            }
+            PlayerState.Item stack = p.Items.Find(it => it.ItemId == id);
+            if (stack == null || stack.Count < count)
+            {
+                error = Error("Not enough material");
+                return null;
+            }
+            takes.Add((stack, count));
+        }
+        if (p.Gold < gold)
+        {
+            error = Error("Not enough gold");
+            return null;
+        }
+        p.Gold -= gold;
+        JArray items = new JArray();
+        foreach ((PlayerState.Item stack, int count) in takes)
+        {
+            stack.Count -= count;
+            items.Add(PlayerState.ItemJson(stack));
+        }
+        p.Items.RemoveAll(it => it.Count <= 0);
+        error = null;
+        return items;
+    }
+
+    /// <summary>
     /// Raises a piece's grade by one: EquipGradeUpTable's row for its EquipBase rank and grade
     /// takes its gold and material items; the grade rises with the row's Ratio in percent (100:
     /// always), else only the cost is taken. No row: the piece is at its highest grade.
@@ -329,26 +368,20 @@ internal sealed partial class Api
         {
             return Error("Grade max");
         }
-        PlayerState.Item material = p.Items.Find(i => i.ItemId == row.Int("MaterialItemId"));
-        if (material == null || material.Count < row.Int("MaterialItemCount"))
+        JObject error;
+        JArray items = TakeMaterials(p, new[] { (row.Int("MaterialItemId"), row.Int("MaterialItemCount")) }, row.Int("NeedGold"), out error);
+        if (items == null)
         {
-            return Error("Not enough material");
+            return error;
         }
-        if (p.Gold < row.Int("NeedGold"))
-        {
-            return Error("Not enough gold");
-        }
-        p.Gold -= row.Int("NeedGold");
-        material.Count -= row.Int("MaterialItemCount");
         if (s_random.Next(100) < row.Int("Ratio"))
         {
             ++e.Grade;
         }
         JObject o = Ok();
         o["EquipmentData"] = new JArray(PlayerState.EquipmentJson(e));
-        o["UpdateItemList"] = new JArray(PlayerState.ItemJson(material));
+        o["UpdateItemList"] = items;
         o["Gold"] = p.Gold;
-        p.Items.RemoveAll(i => i.Count <= 0);
         return o;
     }
 
@@ -414,39 +447,17 @@ internal sealed partial class Api
         {
             return Error("Cannot rarity up");
         }
-        int[] ids = { RarityMaterial("Dranium", target, null), RarityMaterial("Mether", target, baseRow.Str("ElementalType")) };
-        int[] needs = { int.Parse(counts[column]), int.Parse(counts[column + 1]) };
-        List<PlayerState.Item> stacks = new List<PlayerState.Item>();
-        for (int i = 0; i < ids.Length; ++i)
+        (int, int)[] needs =
         {
-            if (ids[i] == 0 || needs[i] <= 0)
-            {
-                continue;
-            }
-            PlayerState.Item stack = p.Items.Find(it => it.ItemId == ids[i]);
-            if (stack == null || stack.Count < needs[i])
-            {
-                return Error("Not enough material");
-            }
-            stacks.Add(stack);
-        }
-        int gold = int.Parse(cost[1]);
-        if (p.Gold < gold)
+            (RarityMaterial("Dranium", target, null), int.Parse(counts[column])),
+            (RarityMaterial("Mether", target, baseRow.Str("ElementalType")), int.Parse(counts[column + 1])),
+        };
+        JObject error;
+        JArray items = TakeMaterials(p, needs, int.Parse(cost[1]), out error);
+        if (items == null)
         {
-            return Error("Not enough gold");
+            return error;
         }
-        p.Gold -= gold;
-        JArray items = new JArray();
-        for (int i = 0, s = 0; i < ids.Length; ++i)
-        {
-            if (ids[i] == 0 || needs[i] <= 0)
-            {
-                continue;
-            }
-            stacks[s].Count -= needs[i];
-            items.Add(PlayerState.ItemJson(stacks[s++]));
-        }
-        p.Items.RemoveAll(it => it.Count <= 0);
         e.Rarity = target;
         e.Level = 1;
         e.Exp = 0;
@@ -489,33 +500,17 @@ internal sealed partial class Api
         {
             return Error("Cannot promote");
         }
-        List<KeyValuePair<PlayerState.Item, int>> takes = new List<KeyValuePair<PlayerState.Item, int>>();
+        List<(int, int)> needs = new List<(int, int)>();
         for (int i = 1; i <= 4; ++i)
         {
-            int id = row.Int("MaterialID_" + i), count = row.Int("MaterialCount_" + i);
-            if (id == 0 || count <= 0)
-            {
-                continue;
-            }
-            PlayerState.Item stack = p.Items.Find(it => it.ItemId == id);
-            if (stack == null || stack.Count < count)
-            {
-                return Error("Not enough material");
-            }
-            takes.Add(new KeyValuePair<PlayerState.Item, int>(stack, count));
+            needs.Add((row.Int("MaterialID_" + i), row.Int("MaterialCount_" + i)));
         }
-        if (p.Gold < row.Int("PromotionGoldCost"))
+        JObject error;
+        JArray items = TakeMaterials(p, needs, row.Int("PromotionGoldCost"), out error);
+        if (items == null)
         {
-            return Error("Not enough gold");
+            return error;
         }
-        p.Gold -= row.Int("PromotionGoldCost");
-        JArray items = new JArray();
-        foreach (KeyValuePair<PlayerState.Item, int> take in takes)
-        {
-            take.Key.Count -= take.Value;
-            items.Add(PlayerState.ItemJson(take.Key));
-        }
-        p.Items.RemoveAll(it => it.Count <= 0);
         p.Equipments.Remove(e);
         PlayerState.Equipment promoted = p.AddEquipment(baseRow.Int("PromotionTargetID"));
         JObject gone = PlayerState.EquipmentJson(e);
@@ -645,34 +640,13 @@ internal sealed partial class Api
             return Error("Invalid jewel");
         }
         string[] columns = { "Ingredient", "IngredientA", "IngredientB", "IngredientC", "IngredientD", "IngredientE" };
-        List<KeyValuePair<PlayerState.Item, int>> takes = new List<KeyValuePair<PlayerState.Item, int>>();
-        foreach (string column in columns)
+        JObject error;
+        JArray items = TakeMaterials(p, Array.ConvertAll(columns, c => (row.Int(c), row.Int(c + "_Count"))), row.Int("GoldCost"), out error);
+        if (items == null)
         {
-            int id = row.Int(column), count = row.Int(column + "_Count");
-            if (id == 0 || count <= 0)
-            {
-                continue;
-            }
-            PlayerState.Item stack = p.Items.Find(it => it.ItemId == id);
-            if (stack == null || stack.Count < count)
-            {
-                return Error("Not enough material");
-            }
-            takes.Add(new KeyValuePair<PlayerState.Item, int>(stack, count));
-        }
-        if (p.Gold < row.Int("GoldCost"))
-        {
-            return Error("Not enough gold");
-        }
-        p.Gold -= row.Int("GoldCost");
-        JArray items = new JArray();
-        foreach (KeyValuePair<PlayerState.Item, int> take in takes)
-        {
-            take.Key.Count -= take.Value;
-            items.Add(PlayerState.ItemJson(take.Key));
+            return error;
         }
         items.Insert(0, PlayerState.ItemJson(p.AddItem(row.Int("ItemId"), 1)));
-        p.Items.RemoveAll(it => it.Count <= 0);
         JObject o = Ok();
         o["UpdateItemList"] = items;
         o["Gold"] = p.Gold;
