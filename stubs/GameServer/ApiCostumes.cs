@@ -105,12 +105,7 @@ internal sealed partial class Api
         {
             preAvatar.CharacterGuid = "0";
         }
-        JObject o = AvatarSetReply(c, setIndex);
-        o["AvatarID"] = avatar == null ? "0" : avatar.Guid;
-        o["PreAvatarID"] = pre;
-        o["UnavatarCharacterGUID"] = other == null ? "0" : other.Guid;
-        o["UnavatarAvatarSet"] = other == null ? new JArray() : PlayerState.ArrayOfArrays(other.AvatarSets);
-        return o;
+        return AvatarSetReply(c, setIndex, avatar == null ? "0" : avatar.Guid, pre, other);
     }
 
     // Takes an avatar off every set of the character.
@@ -125,12 +120,7 @@ internal sealed partial class Api
         }
         TakeOffAvatar(c, avatar.Guid);
         avatar.CharacterGuid = "0";
-        JObject o = AvatarSetReply(c, c.AvatarSetIndex);
-        o["AvatarID"] = avatar.Guid;
-        o["PreAvatarID"] = avatar.Guid;
-        o["UnavatarCharacterGUID"] = "0";
-        o["UnavatarAvatarSet"] = new JArray();
-        return o;
+        return AvatarSetReply(c, c.AvatarSetIndex, avatar.Guid, avatar.Guid, null);
     }
 
     // A set's show flags (0 hides the slot's avatar, 1 shows it), as a comma list.
@@ -142,12 +132,7 @@ internal sealed partial class Api
         {
             return Error("Invalid show flags");
         }
-        JObject o = AvatarSetReply(c, setIndex);
-        o["AvatarID"] = "0";
-        o["PreAvatarID"] = "0";
-        o["UnavatarCharacterGUID"] = "0";
-        o["UnavatarAvatarSet"] = new JArray();
-        return o;
+        return AvatarSetReply(c, setIndex, "0", "0", null);
     }
 
     // The same for the equipment slots of an equipment set (JsonEquipShowFlagChanged).
@@ -244,13 +229,19 @@ internal sealed partial class Api
         return float.TryParse(row.Str(column), NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : 0f;
     }
 
-    private static JObject AvatarSetReply(PlayerState.Character c, int setIndex)
+    // An avatar set's change (JsonAvatarSet): the avatar put on (or "0"), the one it replaced, and the other
+    // character that an avatar was taken from (null: none).
+    private static JObject AvatarSetReply(PlayerState.Character c, int setIndex, string avatarId, string preAvatarId, PlayerState.Character other)
     {
         JObject o = Ok();
         o["GUID"] = c.Guid;
         o["AvatarSetIndex"] = setIndex;
         o["AvatarData"] = PlayerState.ArrayOfArrays(c.AvatarSets);
         o["ShowFlags"] = PlayerState.ArrayOfArrays(c.AvatarShowFlags);
+        o["AvatarID"] = avatarId;
+        o["PreAvatarID"] = preAvatarId;
+        o["UnavatarCharacterGUID"] = other == null ? "0" : other.Guid;
+        o["UnavatarAvatarSet"] = other == null ? new JArray() : PlayerState.ArrayOfArrays(other.AvatarSets);
         return o;
     }
 

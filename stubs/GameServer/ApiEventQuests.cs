@@ -255,19 +255,7 @@ internal sealed partial class Api
                 return Error("Invalid character");
             }
         }
-        p.ActiveQuestKey = Guid.NewGuid().ToString("N");
-        p.ActiveQuestId = questId;
-        p.ActiveChapterId = DarkLairChapterId;
-        JObject o = Ok();
-        o["QuestKey"] = p.ActiveQuestKey;
-        o["ItemData"] = new JArray();
-        o["RewardData"] = RewardJson(0);
-        o["BoostRewardData"] = RewardJson(0);
-        o["FirstClearRewardData"] = RewardJson(0);
-        o["TreasureData"] = new JArray();
-        o["BossPartsData"] = new JArray();
-        o["EventMonsterData"] = new JArray();
-        return o;
+        return QuestStarted(p, questId, DarkLairChapterId, 0);
     }
 
     private List<string[]> DarkLairFloors(int darkLairId)

@@ -113,12 +113,16 @@ internal sealed partial class Api
             return Error("no nest plays left");
         }
         p.AdventurePoint -= ap;
+        bool cleared = p.ClearedQuests.ContainsKey(questId);
+        return QuestStarted(p, questId, ctx.FormInt("ChapterID"), quest == null ? 0 : quest.Int(cleared ? "RepeatRewardID" : "RewardID"));
+    }
+
+    /// <summary>A quest's start (main, promotion, event): its new key and ids kept, the reply with the clear's reward.</summary>
+    private JObject QuestStarted(PlayerState p, long questId, int chapterId, int rewardId)
+    {
         p.ActiveQuestKey = Guid.NewGuid().ToString("N");
         p.ActiveQuestId = questId;
-        p.ActiveChapterId = ctx.FormInt("ChapterID");
-
-        bool cleared = p.ClearedQuests.ContainsKey(questId);
-        int rewardId = quest == null ? 0 : quest.Int(cleared ? "RepeatRewardID" : "RewardID");
+        p.ActiveChapterId = chapterId;
         JObject o = Ok();
         o["QuestKey"] = p.ActiveQuestKey;
         o["ItemData"] = new JArray();
@@ -294,7 +298,12 @@ internal sealed partial class Api
         p.FreeCash += cash;
         p.AdventurePoint += ap;
 
-        // Totals after receiving, as the account now holds them.
+        return GivenReply(p, items, new JArray());
+    }
+
+    /// <summary>What a mail or an event task gave: the totals after it, as the account now holds them, and the new stacks and pieces.</summary>
+    private static JObject GivenReply(PlayerState p, JArray items, JArray equipments)
+    {
         JObject o = Ok();
         o["Gold"] = p.Gold;
         o["Cash"] = p.Cash;
@@ -303,7 +312,7 @@ internal sealed partial class Api
         o["Crystal"] = p.Crystal;
         o["HonorMedal"] = p.HonorMedal;
         o["ItemData"] = items;
-        o["EquipmentData"] = new JArray();
+        o["EquipmentData"] = equipments;
         o["AvatarData"] = new JArray();
         return o;
     }

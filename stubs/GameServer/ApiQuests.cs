@@ -145,19 +145,7 @@ internal sealed partial class Api
         }
         p.AdventurePoint -= ap;
         _promoteCharacters[p] = c.Guid;
-        p.ActiveQuestKey = Guid.NewGuid().ToString("N");
-        p.ActiveQuestId = ctx.FormLong("QuestID");
-        p.ActiveChapterId = ctx.FormInt("ChapterID");
-        JObject o = Ok();
-        o["QuestKey"] = p.ActiveQuestKey;
-        o["ItemData"] = new JArray();
-        o["RewardData"] = RewardJson(0);
-        o["BoostRewardData"] = RewardJson(0);
-        o["FirstClearRewardData"] = RewardJson(0);
-        o["TreasureData"] = new JArray();
-        o["BossPartsData"] = new JArray();
-        o["EventMonsterData"] = new JArray();
-        return o;
+        return QuestStarted(p, ctx.FormLong("QuestID"), ctx.FormInt("ChapterID"), 0);
     }
 
     /// <summary>

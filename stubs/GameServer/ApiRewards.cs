@@ -560,16 +560,7 @@ internal sealed partial class Api
         JArray equipments = new JArray();
         GiveReward(p, (string)task[3], (int)task[4], (int)task[5], items, equipments);
         p.EventTasksRewarded.Add((int)task[0]);
-        JObject o = Ok();
-        o["Gold"] = p.Gold;
-        o["Cash"] = p.Cash;
-        o["Free_cash"] = p.FreeCash;
-        o["AdventurePoint"] = p.AdventurePoint;
-        o["Crystal"] = p.Crystal;
-        o["HonorMedal"] = p.HonorMedal;
-        o["ItemData"] = items;
-        o["EquipmentData"] = equipments;
-        o["AvatarData"] = new JArray();
+        JObject o = GivenReply(p, items, equipments);
         o["EventData"] = EventsJson(p);
         return o;
     }
