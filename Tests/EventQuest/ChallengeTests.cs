@@ -1,5 +1,5 @@
 using System;
-using System.Linq;
+using Tests.Quest;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -13,8 +13,7 @@ namespace Tests.EventQuest
     {
         private const string Carousel = "Screen2D/VillageHud/VillageHud/RightButton/MainbuttonList/Scroll View/Grid/";
         private const string Challenge = "Screen2D/WindowList/WindowChallenge/";
-        private const string Team = "Screen2D/WindowList/WindowTeam/Window/";
-        private const string Result = "Screen2D/WindowList/WindowResult_Mission/";
+        private const string Result = QuestSteps.Result;
         private readonly StartSession _s = new StartSession();
 
         public void Dispose()
@@ -28,64 +27,30 @@ namespace Tests.EventQuest
             return Player.Program.Find(path);
         }
 
-        private string Label(string path)
-        {
-            GameObject go = Find(path);
-            Assert.True(go != null, "no " + path + "\n" + StartSession.Tree());
-            return go.GetComponent<UILabel>().text;
-        }
-
-        private int Count(string uri)
-        {
-            return _s.ServerLog.ToString().Split('\n').Count(l => l.StartsWith("GameServer: " + uri + " "));
-        }
-
         // A warrior, and stage 1-1 cleared from the world map (it opens the carousel's challenge items).
         private void ToVillageWithStageOneCleared()
         {
             _s.ToVillage();
             _s.CreateCharacter("Button_Worrior", "Brann");
-            _s.Tap(Carousel + "Button_Quest/ButtonOn");
-            string chapter = "Screen2D/WindowList/WindowWorldMapR/MapIllust/WorldMapBox/WorldMap01/1/WorldMapChapter(Clone)";
-            Assert.True(_s.FramesUntil(() => Find(chapter) != null, 300), "the world map");
-            _s.Tap(chapter);
-            Assert.True(_s.FramesUntil(() => Find("Screen2D/WindowList/WindowStage/QuestBox/Chapter1(Clone)/Stage/1") != null, 300), "the stages");
-            _s.Tap("Screen2D/WindowList/WindowStage/QuestBox/Chapter1(Clone)/Stage/1");
-            _s.Tap("Screen2D/WindowList/WindowStage/PopUpStageInfo/ButtonStart/GameStart");
-            PlayFromTeam(1);
+            QuestSteps.OpenMap(_s);
+            QuestSteps.OpenStage(_s, 1);
+            QuestSteps.Play(_s, true);
+            Assert.Equal(1, QuestSteps.Count(_s, "/quest/clear"));
             ExitResult();
         }
 
-        // From the team window: the warrior (chosen once, kept after), the battle in auto mode, the result's buttons.
+        // From the team window: the warrior kept from the first stage, the battle in auto mode, the result.
         private void PlayFromTeam(int clears)
         {
-            Assert.True(_s.FramesUntil(() => Find(Team + "BtnBattle") != null, 300), "the team window\n" + StartSession.Tree());
-            if (clears == 1)
-            {
-                _s.Tap(Team + "SelectBox/CharacterList/Scroll View/Grid/CharIconWARRIOR");
-            }
-            _s.Tap(Team + "BtnBattle");
-            Assert.True(_s.FramesUntil(() => Find("Screen2D/Screen_Auto") != null && Find("Screen2D/Screen_Mission") != null, 3000), "the mission begins\n" + _s.ServerLog);
-            _s.Frames(100);
-            if (Find("Screen2D/Screen_Auto/Auto_Off") != null)
-            {
-                _s.Tap("Screen2D/Screen_Auto");
-            }
-            Assert.True(_s.FramesUntil(() => Find(Result + "Step1/GoldBox/GetGold") != null, 20000), "the result window\n" + StartSession.Tree());
-            Assert.Equal(clears, Count("/quest/clear"));
+            QuestSteps.Battle(_s, false);
+            QuestSteps.WaitResult(_s);
+            Assert.Equal(clears, QuestSteps.Count(_s, "/quest/clear"));
         }
 
-        // Touches on the result window step it through its pages to its buttons; its exit leads back to the village.
+        // The result window's exit leads back to the village.
         private void ExitResult()
         {
-            for (int i = 0; i < 10 && Find(Result + "ResultButton/Container/ExitButton") == null; i++)
-            {
-                _s.Tap(Result + "Background");
-                _s.Frames(100);
-            }
-            _s.Tap(Result + "ResultButton/Container/ExitButton");
-            Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && Find(Carousel + "Button_Week/ButtonOn") != null, 9000), "back in the village");
-            _s.Frames(60);
+            QuestSteps.ExitResult(_s, Carousel + "Button_Week/ButtonOn");
         }
 
         [Fact]
@@ -97,21 +62,21 @@ namespace Tests.EventQuest
             Assert.True(_s.FramesUntil(() => Find(weekly + "#7") != null, 300), "seven weekly chapters\n" + StartSession.Tree());
             // Today's chapter is open (its timer shows), tomorrow's is shut with its price.
             Assert.NotNull(Find(weekly + "/TimerBox"));
-            Assert.Equal("50", Label(weekly + "#2/PriceBox/Price"));
+            Assert.Equal("50", QuestSteps.Label(weekly + "#2/PriceBox/Price"));
 
             // Tomorrow's asks to open it for 50 diamonds: without them the game's toast, nothing sent.
             _s.Tap(weekly + "#2/ButtonImg");
             _s.Frames(30);
             _s.Tap("Screen2D/PopupList/PopupYesNo/button1");
             Assert.NotNull(Find("Overlay/Toast"));
-            Assert.Equal(0, Count("/event/weeklyquest/open"));
+            Assert.Equal(0, QuestSteps.Count(_s, "/event/weeklyquest/open"));
             _s.GiveDia(100);
             _s.Tap(weekly + "#2/ButtonImg");
             _s.Frames(30);
             _s.Tap("Screen2D/PopupList/PopupYesNo/button1");
             Assert.True(_s.FramesUntil(() => Find(weekly + "#2/TimerBox") != null, 300), "tomorrow's chapter opened\n" + _s.ServerLog);
             Assert.Equal(50, GameManager.instance.playerData.cash);
-            Assert.EndsWith(" left", Label(weekly + "#2/TimerBox/Timer"));
+            Assert.EndsWith(" left", QuestSteps.Label(weekly + "#2/TimerBox/Timer"));
 
             // Today's chapter: its stage, the team, the battle, the result.
             _s.Tap(weekly + "/ButtonImg");
@@ -119,26 +84,26 @@ namespace Tests.EventQuest
             Assert.True(_s.FramesUntil(() => Find(list) != null, 300), "the weekly stages\n" + StartSession.Tree());
             _s.Tap(list);
             PlayFromTeam(2);
-            Assert.True(_s.FramesUntil(() => Label(Result + "Step1/GoldBox/GetGold") == "200", 900), "the gold counts up to 200");
+            Assert.True(_s.FramesUntil(() => QuestSteps.Label(Result + "Step1/GoldBox/GetGold") == "200", 900), "the gold counts up to 200");
             ExitResult();
 
             // The event chapters from /event/eventquest/list, each with its clears left today; one is played.
             string ev = Challenge + "EventBox/Window/Scroll View/Grid/ButtonEventMission(Clone)";
             _s.Tap(Carousel + "Button_Event/ButtonOn");
             Assert.True(_s.FramesUntil(() => Find(ev + "#2") != null, 300), "two event chapters\n" + StartSession.Tree());
-            Assert.Equal("Goblin feast", Label(ev + "/Title"));
-            Assert.Equal("Clears left 2/2", Label(ev + "/JoinCountBox/Count"));
+            Assert.Equal("Goblin feast", QuestSteps.Label(ev + "/Title"));
+            Assert.Equal("Clears left 2/2", QuestSteps.Label(ev + "/JoinCountBox/Count"));
             _s.Tap(ev + "/ButtonImg");
             string evList = "Screen2D/WindowList/WindowEventQuest/QuestBox/QuestListBox/Scroll View/Grid/01";
             Assert.True(_s.FramesUntil(() => Find(evList) != null, 300), "the event's stages\n" + StartSession.Tree());
             _s.Tap(evList);
             PlayFromTeam(3);
-            Assert.True(_s.FramesUntil(() => Label(Result + "Step1/GoldBox/GetGold") == "300", 900), "the gold counts up to 300");
+            Assert.True(_s.FramesUntil(() => QuestSteps.Label(Result + "Step1/GoldBox/GetGold") == "300", 900), "the gold counts up to 300");
             ExitResult();
             _s.Tap(Carousel + "Button_Event/ButtonOn");
             Assert.True(_s.FramesUntil(() => Find(ev + "#2") != null, 300), "the event chapters again");
-            Assert.Equal("Clears left 1/2", Label(ev + "/JoinCountBox/Count"));
-            Assert.Equal("Clears left 2/2", Label(ev + "#2/JoinCountBox/Count"));
+            Assert.Equal("Clears left 1/2", QuestSteps.Label(ev + "/JoinCountBox/Count"));
+            Assert.Equal("Clears left 2/2", QuestSteps.Label(ev + "#2/JoinCountBox/Count"));
             Assert.Empty(EngineLoop.Exceptions);
         }
 
@@ -159,26 +124,18 @@ namespace Tests.EventQuest
             }
             string tower = "Screen2D/WindowList/WindowDarkLairMission/InfoBox/";
             Assert.True(_s.FramesUntil(() => Find(tower + "MissionNameBox/Floor") != null, 300), "the tower\n" + _s.ServerLog);
-            Assert.Equal(floor + "F", Label(tower + "MissionNameBox/Floor"));
+            Assert.Equal(floor + "F", QuestSteps.Label(tower + "MissionNameBox/Floor"));
             _s.Tap(tower + "ButtonStart");
-            Assert.True(_s.FramesUntil(() => Find(Team + "BtnBattle") != null, 300), "the team window\n" + StartSession.Tree());
             if (floor == 1)
             {
                 // The lair's team starts empty: the game's toast asks for a character and nothing is sent.
-                _s.Tap(Team + "BtnBattle");
-                Assert.Equal("Must Select Character", Label("Overlay/Toast"));
-                _s.Tap(Team + "SelectBox/CharacterList/Scroll View/Grid/CharIconWARRIOR");
+                Assert.True(_s.FramesUntil(() => Find(QuestSteps.TeamWindow + "BtnBattle") != null, 300), "the team window\n" + StartSession.Tree());
+                _s.Tap(QuestSteps.TeamWindow + "BtnBattle");
+                Assert.Equal("Must Select Character", QuestSteps.Label("Overlay/Toast"));
             }
-            _s.Tap(Team + "BtnBattle");
-            Assert.True(_s.FramesUntil(() => Find("Screen2D/Screen_Auto") != null && Find("Screen2D/Screen_Mission") != null, 3000), "the floor's battle\n" + _s.ServerLog);
-            _s.Frames(100);
-            if (Find("Screen2D/Screen_Auto/Auto_Off") != null)
-            {
-                _s.Tap("Screen2D/Screen_Auto");
-            }
-            Assert.True(_s.FramesUntil(() => Count("/event/darklairquest/savefloor") == floor, 20000), "the floor is saved\n" + StartSession.Tree());
-            Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && Find(Carousel + "Button_DarkLare/ButtonOn") != null, 9000), "back in the village");
-            _s.Frames(60);
+            QuestSteps.Battle(_s, floor == 1);
+            Assert.True(_s.FramesUntil(() => QuestSteps.Count(_s, "/event/darklairquest/savefloor") == floor, 20000), "the floor is saved\n" + StartSession.Tree());
+            QuestSteps.BackInVillage(_s, Carousel + "Button_DarkLare/ButtonOn");
         }
 
         [Fact]
@@ -203,11 +160,11 @@ namespace Tests.EventQuest
             _s.Frames(30);
             _s.Tap("Screen2D/PopupList/PopupYesNo/button1");
             Assert.True(_s.FramesUntil(() => Find(LairItem + "PriceBox/closed") != null, 300), "the reset\n" + _s.ServerLog);
-            Assert.Equal("0 / 1", Label(Lair + "TicketBox/Count"));
-            Assert.Equal("A new ticket at 0:00", Label(Lair + "TicketBox/Timer"));
+            Assert.Equal("0 / 1", QuestSteps.Label(Lair + "TicketBox/Count"));
+            Assert.Equal("A new ticket at 0:00", QuestSteps.Label(Lair + "TicketBox/Timer"));
             _s.Tap(LairItem + "PriceBox");
-            Assert.Equal("Not Enough Dark Lair Ticket", Label("Overlay/Toast"));
-            Assert.Equal(1, Count("/event/darklairquest/open"));
+            Assert.Equal("Not Enough Dark Lair Ticket", QuestSteps.Label("Overlay/Toast"));
+            Assert.Equal(1, QuestSteps.Count(_s, "/event/darklairquest/open"));
             Assert.Empty(EngineLoop.Exceptions);
         }
 

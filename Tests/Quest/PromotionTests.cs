@@ -1,8 +1,6 @@
 using System;
-using System.IO;
 using System.Linq;
 using Tests.Start;
-using UnityEngine;
 using Xunit;
 
 namespace Tests.Quest
@@ -30,13 +28,6 @@ namespace Tests.Quest
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Menu + "ButtionPromote") != null, 300), "the character menu\n" + StartSession.Tree());
         }
 
-        private string Label(string path)
-        {
-            GameObject go = Player.Program.Find(path);
-            Assert.True(go != null, "no " + path + "\n" + StartSession.Tree());
-            return go.GetComponent<UILabel>().text;
-        }
-
         [Fact]
         public void TheWarriorsPromotionQuestIsRefusedBelowItsLevelThenPlayedAndPromotesIt()
         {
@@ -45,15 +36,15 @@ namespace Tests.Quest
             OpenCharacterMenu();
             _s.Tap(Menu + "ButtionPromote");
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Dialog + "ChapterBox/chapterGrid/00") != null, 300), "the promotion chapters");
-            Assert.Equal("First promotion", Label(Dialog + "ChapterBox/chapterGrid/00/LabelChapter"));
+            Assert.Equal("First promotion", QuestSteps.Label(Dialog + "ChapterBox/chapterGrid/00/LabelChapter"));
             _s.Tap(Dialog + "ChapterBox/chapterGrid/00");
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Dialog + "QuestBox/grid/01") != null, 300), "the chapter's quests");
-            Assert.Equal("Warrior", Label(Dialog + "QuestBox/grid/02/View1/LabelClassName"));
-            Assert.Equal("Archer", Label(Dialog + "QuestBox/grid/01/View1/LabelClassName"));
+            Assert.Equal("Warrior", QuestSteps.Label(Dialog + "QuestBox/grid/02/View1/LabelClassName"));
+            Assert.Equal("Archer", QuestSteps.Label(Dialog + "QuestBox/grid/01/View1/LabelClassName"));
 
             // Level 1, the quest asks for level 5: the game's toast, nothing sent.
             _s.Tap(Dialog + "QuestBox/grid/02");
-            Assert.Equal("Promotion Not Enough Level", Label("Overlay/Toast"));
+            Assert.Equal("Promotion Not Enough Level", QuestSteps.Label("Overlay/Toast"));
             Assert.DoesNotContain("/quest/start", _s.ServerLog.ToString());
 
             _s.Tap("Screen2D/VillageHud/VillageHud/TopUi/BtnCheat");
@@ -61,17 +52,12 @@ namespace Tests.Quest
             _s.Tap("Screen2D/PopupList/PopupCheat4QA/Window/PlayerDataCheat/Character/BtnGet");
             Assert.True(_s.FramesUntil(() => GameManager.instance.playerData.characterDataList[0].level == 5, 600), "level 5");
             _s.Tap(Dialog + "QuestBox/grid/02");
-            Assert.Equal("Warrior's trial", Label(Dialog + "StageInfoBox/stageTitle"));
+            Assert.Equal("Warrior's trial", QuestSteps.Label(Dialog + "StageInfoBox/stageTitle"));
             _s.Tap(Dialog + "StageInfoBox/Window/Right/BtnEnter");
-            Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/Screen_Auto") != null && Player.Program.Find("Screen2D/Screen_Mission") != null, 3000), "the mission begins");
-            _s.Frames(100);
-            if (Player.Program.Find("Screen2D/Screen_Auto/Auto_Off") != null)
-            {
-                _s.Tap("Screen2D/Screen_Auto");
-            }
+            QuestSteps.Auto(_s);
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Result + "ResultQuestBox/MissionList/Reward02") != null, 20000), "the promotion result\n" + StartSession.Tree());
-            Assert.Equal("Skill points +3", Label(Result + "ResultQuestBox/MissionList/Reward01/Label"));
-            Assert.Equal("Diamonds +20", Label(Result + "ResultQuestBox/MissionList/Reward02/Label"));
+            Assert.Equal("Skill points +3", QuestSteps.Label(Result + "ResultQuestBox/MissionList/Reward01/Label"));
+            Assert.Equal("Diamonds +20", QuestSteps.Label(Result + "ResultQuestBox/MissionList/Reward02/Label"));
             Assert.Contains("\"PromotionLevel\":2", _s.ServerLog.ToString().Split('\n').Single(l => l.StartsWith("GameServer: /quest/clear ")));
 
             _s.Tap(Result + "BtnExit");
@@ -81,7 +67,7 @@ namespace Tests.Quest
             OpenCharacterMenu();
             _s.Tap(Menu + "ButtonCharacter");
             Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowCharacterSelect/Window/Scroll View/Grid/001/InfoBox/ClassName") != null, 300), "the character card");
-            Assert.Equal("Berserker", Label("Screen2D/WindowList/WindowCharacterSelect/Window/Scroll View/Grid/001/InfoBox/ClassName"));
+            Assert.Equal("Berserker", QuestSteps.Label("Screen2D/WindowList/WindowCharacterSelect/Window/Scroll View/Grid/001/InfoBox/ClassName"));
         }
 
         // The server's rule behind the quest list: a promotion quest is refused below its entry level and, once the
@@ -89,29 +75,17 @@ namespace Tests.Quest
         [Fact]
         public void TheServerRefusesAPromotionQuestBelowItsLevelAndAfterThePromotion()
         {
-            var server = new GameServer();
-            server.Start(0, Path.Combine(AppContext.BaseDirectory, "Resources"));
-            try
+            QuestSteps.WithServer(server =>
             {
-                using (var http = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { CookieContainer = new System.Net.CookieContainer() }))
-                {
-                    Func<string, string, string> post = (path, form) => http.PostAsync("http://127.0.0.1:" + server.Port + path,
-                        new System.Net.Http.StringContent(form, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
-                    post("/login", "UserID=promote-test");
-                    post("/player/create", "");
-                    string guid = (string)Newtonsoft.Json.Linq.JObject.Parse(post("/character/create", "CharacterName=Brann&Class=1"))["GUID"];
-                    string start = "ChapterID=81&QuestID=8101&CharacterData=" + guid;
-                    Assert.Contains("Not enough level", post("/quest/start", start));
-                    post("/test/levelup/character", "CharacterGUID=" + guid + "&Amount=4");
-                    string key = (string)Newtonsoft.Json.Linq.JObject.Parse(post("/quest/start", start))["QuestKey"];
-                    Assert.Contains("\"PromotionLevel\":2", post("/quest/clear", "ChapterID=81&QuestID=8101&QuestScore=0,0,0&QuestKey=" + key));
-                    Assert.Contains("Already promoted", post("/quest/start", start));
-                }
-            }
-            finally
-            {
-                server.Stop();
-            }
+                Func<string, string, string> post = QuestSteps.Client(server, "promote-test");
+                string guid = (string)Newtonsoft.Json.Linq.JObject.Parse(post("/character/create", "CharacterName=Brann&Class=1"))["GUID"];
+                string start = "ChapterID=81&QuestID=8101&CharacterData=" + guid;
+                Assert.Contains("Not enough level", post("/quest/start", start));
+                post("/test/levelup/character", "CharacterGUID=" + guid + "&Amount=4");
+                string key = QuestSteps.StartQuest(post, start);
+                Assert.Contains("\"PromotionLevel\":2", post("/quest/clear", "ChapterID=81&QuestID=8101&QuestScore=0,0,0&QuestKey=" + key));
+                Assert.Contains("Already promoted", post("/quest/start", start));
+            });
         }
     }
 }
