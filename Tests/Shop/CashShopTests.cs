@@ -1,6 +1,4 @@
-using System;
 using System.IO;
-using System.Text.RegularExpressions;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -9,24 +7,16 @@ namespace Tests.Shop
 {
     // Job 25: the shop menu from the HUD menu's shop button; crystal and event shops sell for the player's currencies,
     // the diamond packs go through PaymentKitManager to the billing stand-in, which takes no payment.
-    public class CashShopTests : IDisposable
+    public class CashShopTests : VillageTest
     {
         private const string Menu = "Screen2D/WindowList/WindowShopMenu/Window/ShopItemBox/Scroll View/Grid/";
         private const string Cash = "Screen2D/WindowList/WindowCashShop/";
         private const string Money = "Screen2D/VillageHud/VillageHud/TopUi/MoneyBox/";
-        private readonly StartSession _s = new StartSession();
-
-        public void Dispose()
-        {
-            _s.Dispose();
-            VillageHud.ResetForLogout();
-        }
 
         private void OpenMenu()
         {
             _s.ToVillage();
-            _s.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
-            _s.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonShop");
+            ShopSteps.OpenMenuButton(_s, "ButtonShop");
             _s.Frames(30);
         }
 
@@ -45,16 +35,6 @@ namespace Tests.Shop
             _s.Frames(30);
         }
 
-        private static string Text(string path)
-        {
-            return Player.Program.Find(path).GetComponent<UILabel>().text;
-        }
-
-        private int Calls(string uri)
-        {
-            return Regex.Matches(_s.ServerLog.ToString(), "GameServer: " + uri + " ").Count;
-        }
-
         private void BuyCrystal(string id)
         {
             _s.Tap(Cash + "Shop_Crystal/Scroll View/Grid/CrystalShop" + id);
@@ -67,7 +47,7 @@ namespace Tests.Shop
         {
             OpenMenu();
             Open("BtnCrystal", "Shop_Crystal/Scroll View/Grid/CrystalShop5002");
-            Assert.Equal("Potion x3", Text(Cash + "Shop_Crystal/Scroll View/Grid/CrystalShop5002/LabelName"));
+            Assert.Equal("Potion x3", ShopSteps.Text(Cash + "Shop_Crystal/Scroll View/Grid/CrystalShop5002/LabelName"));
             BuyCrystal("5001");
             Assert.Equal(200, GameManager.instance.playerData.crystal);
             Assert.Contains("\"ShopId\":\"5001\",\"Amount\":\"5\",\"ItemInfo\":\"11001\"} -> {\"success\":true", _s.ServerLog.ToString());
@@ -75,15 +55,15 @@ namespace Tests.Shop
             Open("BtnEvent", "Shop_Event/Scroll View/Grid/5002");
             foreach (string id in new[] { "5001", "5002" })
             {
-                int bought = Calls("/shop/eventshop");
+                int bought = ShopSteps.Calls(_s, "/shop/eventshop");
                 _s.Tap(Cash + "Shop_Event/Scroll View/Grid/" + id);
                 _s.Tap(Cash + "PopupBuyInfo/Window/BtnYes");
-                Assert.True(_s.FramesUntil(() => Calls("/shop/eventshop") > bought, 300), "bought " + id);
+                Assert.True(_s.FramesUntil(() => ShopSteps.Calls(_s, "/shop/eventshop") > bought, 300), "bought " + id);
                 _s.Frames(30);
             }
-            Assert.Equal("1/3", Text(Cash + "Shop_Event/Scroll View/Grid/5001/buyCountLabel"));
-            Assert.Equal("Inventory ticket", Text(Cash + "Shop_Event/Scroll View/Grid/5001/LabelName"));
-            Assert.Equal("9,500", Text(Money + "GoldBox/LabelGoldCount"));
+            Assert.Equal("1/3", ShopSteps.Text(Cash + "Shop_Event/Scroll View/Grid/5001/buyCountLabel"));
+            Assert.Equal("Inventory ticket", ShopSteps.Text(Cash + "Shop_Event/Scroll View/Grid/5001/LabelName"));
+            Assert.Equal("9,500", ShopSteps.Text(Money + "GoldBox/LabelGoldCount"));
             Assert.Equal(150, GameManager.instance.playerData.crystal);
             Assert.Equal(2, GameManager.instance.playerData.GetEtcItemData(11021).itemCount);
             Assert.Equal(1, GameManager.instance.playerData.GetEtcItemData(11023).itemCount);
@@ -95,11 +75,11 @@ namespace Tests.Shop
             Player.Program.Run("type Screen2D/PopupList/PopupPayment/Window/InputBox 1990/4", TextWriter.Null);
             _s.Tap("Screen2D/PopupList/PopupPayment/Window/BtnOk");
             Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/PopupList/PopupWindow0") != null, 300), StartSession.Tree());
-            Assert.Equal("The payment failed; nothing was charged.", Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
-            Assert.Equal(1, Calls("/gacct/setage"));
+            Assert.Equal("The payment failed; nothing was charged.", ShopSteps.Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
+            Assert.Equal(1, ShopSteps.Calls(_s, "/gacct/setage"));
             Assert.Contains("\"currency\":\"Jpy\",\"price\":\"120\"} -> {\"events\":[],\"rs\":0", _s.ServerLog.ToString());
-            Assert.Equal(0, Calls("/payment/diashop"));
-            Assert.Equal("0", Text(Money + "CashBox/LabelCashCount"));
+            Assert.Equal(0, ShopSteps.Calls(_s, "/payment/diashop"));
+            Assert.Equal("0", ShopSteps.Text(Money + "CashBox/LabelCashCount"));
             Assert.Empty(EngineLoop.Exceptions);
         }
 
@@ -116,14 +96,14 @@ namespace Tests.Shop
             _s.Tap(Cash + "Shop_Crystal/Scroll View/Grid/CrystalShop5002");
             Answer("PopupYesNo/button1");
             Assert.True(_s.FramesUntil(() => Player.Program.Find("Overlay/Toast") != null, 300), "the refusal shows");
-            Assert.Equal("Not enough crystal", Text("Overlay/Toast"));
+            Assert.Equal("Not enough crystal", ShopSteps.Text("Overlay/Toast"));
 
             // The event shop checks the crystals itself: a toast, nothing sent.
             Open("BtnEvent", "Shop_Event/Scroll View/Grid/5002");
             _s.Tap(Cash + "Shop_Event/Scroll View/Grid/5002");
             _s.Tap(Cash + "PopupBuyInfo/Window/BtnYes");
-            Assert.Equal("Not Enough Crystal", Text("Overlay/Toast"));
-            Assert.Equal(0, Calls("/shop/eventshop"));
+            Assert.Equal("Not Enough Crystal", ShopSteps.Text("Overlay/Toast"));
+            Assert.Equal(0, ShopSteps.Calls(_s, "/shop/eventshop"));
         }
     }
 }

@@ -1,5 +1,3 @@
-using System;
-using System.Text.RegularExpressions;
 using Tests.Rewards;
 using Tests.Start;
 using UnityEngine;
@@ -9,28 +7,11 @@ namespace Tests.Shop
 {
     // Job 26: the colosseum shop from the colosseum's shop button, paid with honor medals (the village elder's request
     // job gives them); its goods are mailed. The level package's reward is refused (the package is never bought).
-    public class ColosseumShopTests : IDisposable
+    public class ColosseumShopTests : VillageTest
     {
         private const string Hud = "Screen2D/VillageHud/VillageHud/";
         private const string Shop = "Screen2D/WindowList/WindowColosseumShop/";
         private const string Grid = Shop + "Window/Scroll View/Grid/";
-        private readonly StartSession _s = new StartSession();
-
-        public void Dispose()
-        {
-            _s.Dispose();
-            VillageHud.ResetForLogout();
-        }
-
-        private static string Text(string path)
-        {
-            return Player.Program.Find(path).GetComponent<UILabel>().text;
-        }
-
-        private int Bought()
-        {
-            return Regex.Matches(_s.ServerLog.ToString(), "GameServer: /shop/colosseumshop ").Count;
-        }
 
         // The elder's job cleared (300 honor medals), then the HUD's colosseum item and the colosseum's shop button.
         private void OpenShop()
@@ -52,40 +33,33 @@ namespace Tests.Shop
 
         private void Buy(string item)
         {
-            int bought = Bought();
-            _s.Tap(Grid + item);
-            _s.Tap(Shop + "PopupBuyInfo(Clone)/Window/BtnYes");
-            Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/PopupList/PopupWindow0/Window/BtnOk") != null, 300), item);
-            Assert.Equal(bought + 1, Bought());
-            _s.Frames(5);
-            _s.Tap("Screen2D/PopupList/PopupWindow0/Window/BtnOk");
-            _s.Frames(30);
+            ShopSteps.Buy(_s, Shop, Grid + item, "/shop/colosseumshop");
         }
 
         [Fact]
         public void TwoColosseumShopItemsAreBoughtWithHonorMedalsAndMailed()
         {
             OpenShop();
-            Assert.Equal("Potion", Text(Grid + "ColosseumShopItem(Clone)/LabelName"));
-            Assert.Equal("Iron ore", Text(Grid + "ColosseumShopItem(Clone)#2/LabelName"));
-            Assert.Equal("300", Text(Shop + "Window/ItemCountBox/Count"));
+            Assert.Equal("Potion", ShopSteps.Text(Grid + "ColosseumShopItem(Clone)/LabelName"));
+            Assert.Equal("Iron ore", ShopSteps.Text(Grid + "ColosseumShopItem(Clone)#2/LabelName"));
+            Assert.Equal("300", ShopSteps.Text(Shop + "Window/ItemCountBox/Count"));
 
             Buy("ColosseumShopItem(Clone)");
             Buy("ColosseumShopItem(Clone)#2");
-            Assert.Equal("50", Text(Shop + "Window/ItemCountBox/Count"));
-            Assert.Equal("1/1", Text(Grid + "ColosseumShopItem(Clone)#2/buyCountLabel"));
+            Assert.Equal("50", ShopSteps.Text(Shop + "Window/ItemCountBox/Count"));
+            Assert.Equal("1/1", ShopSteps.Text(Grid + "ColosseumShopItem(Clone)#2/buyCountLabel"));
             Assert.Equal(50, GameManager.instance.playerData.honorMedal);
             Assert.Contains("/shop/colosseumshop {\"ShopId\":\"8702\"} -> {\"success\":true,\"err\":\"\",\"HonorMedal\":50,", _s.ServerLog.ToString());
             Assert.Empty(EngineLoop.Exceptions);
 
             // Sold out (limit 1) and too dear (500 medals): the game refuses both with its popup, and sends nothing.
             _s.Tap(Grid + "ColosseumShopItem(Clone)#2");
-            Assert.Equal("Guild Shop Not Enough Count", Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
+            Assert.Equal("Guild Shop Not Enough Count", ShopSteps.Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
             _s.Tap("Screen2D/PopupList/PopupWindow0/Window/BtnOk");
             _s.Frames(30);
             _s.Tap(Grid + "ColosseumShopItem(Clone)#3");
-            Assert.Equal("Colosseum Shop Not Enough Hornor", Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
-            Assert.Equal(2, Bought());
+            Assert.Equal("Colosseum Shop Not Enough Hornor", ShopSteps.Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
+            Assert.Equal(2, ShopSteps.Calls(_s, "/shop/colosseumshop"));
         }
 
         // The level package: the package shop's level tab offers it for real money; the store takes no payment, so it is
@@ -95,21 +69,20 @@ namespace Tests.Shop
         {
             const string Package = "Screen2D/WindowList/WindowCashShop/Shop_Package/Window/";
             _s.ToVillage();
-            _s.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
-            _s.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonShop");
+            ShopSteps.OpenMenuButton(_s, "ButtonShop");
             _s.Frames(30);
             _s.Tap("Screen2D/WindowList/WindowShopMenu/Window/ShopItemBox/Scroll View/Grid/BtnPackage");
             Assert.True(_s.FramesUntil(() => _s.ServerLog.ToString().Contains("/shop/packageshopinfo"), 300));
             _s.Frames(30);
             _s.Tap(Package + "CategoryBox/Category05");
             Assert.NotNull(Player.Program.Find(Package + "PackageList/Scroll View/Grid/8711"));
-            Assert.Equal("1,200", Text(Package + "RightBox/ButtonBuy/Label"));
+            Assert.Equal("1,200", ShopSteps.Text(Package + "RightBox/ButtonBuy/Label"));
             _s.Tap(Package + "RightBox/ButtonBuy");
             _s.Frames(5);
             Player.Program.Run("type Screen2D/PopupList/PopupPayment/Window/InputBox 1990/4", System.IO.TextWriter.Null);
             _s.Tap("Screen2D/PopupList/PopupPayment/Window/BtnOk");
             Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/PopupList/PopupWindow0") != null, 300), StartSession.Tree());
-            Assert.Equal("The payment failed; nothing was charged.", Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
+            Assert.Equal("The payment failed; nothing was charged.", ShopSteps.Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
             Assert.DoesNotContain("/payment/packageshop", _s.ServerLog.ToString());
             Assert.Null(GameManager.instance.playerData.packageReward.LevelReward);
 

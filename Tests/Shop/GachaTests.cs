@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using System.Text.RegularExpressions;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -8,32 +6,19 @@ using Xunit;
 namespace Tests.Shop
 {
     // Job 24: the gacha shop from the HUD menu's gacha button; the server draws from the box's table.
-    public class GachaTests : IDisposable
+    public class GachaTests : VillageTest
     {
         private const string Shop = "Screen2D/WindowList/WindowGachaShop/";
         private const string Grid = Shop + "Window/RightBox/Scroll View/Grid/";
         private const string Result = Shop + "gachaResult/";
-        private readonly StartSession _s = new StartSession();
-
-        public void Dispose()
-        {
-            _s.Dispose();
-            VillageHud.ResetForLogout();
-        }
 
         private void OpenShop()
         {
             _s.ToVillage();
             _s.GiveDia(3000);
-            _s.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
-            _s.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonGacha");
+            ShopSteps.OpenMenuButton(_s, "ButtonGacha");
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Grid + "1/Button10EA") != null, 300), "the boxes show\n" + StartSession.Tree());
             _s.Frames(60);
-        }
-
-        private static string Text(string path)
-        {
-            return Player.Program.Find(path).GetComponent<UILabel>().text;
         }
 
         private void Draw(string button)
@@ -51,7 +36,7 @@ namespace Tests.Shop
 
         private int Sent()
         {
-            return Regex.Matches(_s.ServerLog.ToString(), "/gacha/cash").Count;
+            return ShopSteps.Calls(_s, "/gacha/cash");
         }
 
         private static int Icons()
@@ -65,8 +50,8 @@ namespace Tests.Shop
         public void OneSingleAndOneTenDrawTakeTheirPriceAndShowEachCard()
         {
             OpenShop();
-            Assert.Equal("x 300", Text(Grid + "0/Button1EA/Count"));
-            Assert.Equal("x 1,800", Text(Grid + "1/Button10EA/Count"));
+            Assert.Equal("x 300", ShopSteps.Text(Grid + "0/Button1EA/Count"));
+            Assert.Equal("x 1,800", ShopSteps.Text(Grid + "1/Button10EA/Count"));
             int equipment = GameManager.instance.playerData.inventoryEquipItemList.Count;
 
             Draw("0/Button1EA");
@@ -79,7 +64,7 @@ namespace Tests.Shop
             Assert.Contains("/gacha/cash {\"GachaID\":\"5001\",\"Count\":\"1\"}", log);
             Assert.Contains("/gacha/cash {\"GachaID\":\"5002\",\"Count\":\"10\"}", log);
             Assert.Equal(equipment + 11, GameManager.instance.playerData.inventoryEquipItemList.Count);
-            Assert.Equal("900", Text("Screen2D/VillageHud/VillageHud/TopUi/MoneyBox/CashBox/LabelCashCount"));
+            Assert.Equal("900", ShopSteps.Text("Screen2D/VillageHud/VillageHud/TopUi/MoneyBox/CashBox/LabelCashCount"));
             Assert.Empty(EngineLoop.Exceptions);
         }
 
@@ -91,10 +76,10 @@ namespace Tests.Shop
             _s.Tap(Result + "backButton");
             _s.Tap(Grid + "0/Button10EA");   // 2,700 with 1,200 left
             _s.Frames(10);
-            Assert.True("Gacha Buy Dia" == Text("Screen2D/PopupList/PopupYesNo/messageLabel"), StartSession.Tree());
+            Assert.True("Gacha Buy Dia" == ShopSteps.Text("Screen2D/PopupList/PopupYesNo/messageLabel"), StartSession.Tree());
             _s.Tap("Screen2D/PopupList/PopupYesNo/button2");
             Assert.Equal(1, Sent());
-            Assert.Equal("1,200", Text("Screen2D/VillageHud/VillageHud/TopUi/MoneyBox/CashBox/LabelCashCount"));
+            Assert.Equal("1,200", ShopSteps.Text("Screen2D/VillageHud/VillageHud/TopUi/MoneyBox/CashBox/LabelCashCount"));
         }
     }
 }

@@ -1,5 +1,3 @@
-using System;
-using System.Text.RegularExpressions;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -7,27 +5,10 @@ using Xunit;
 namespace Tests.Shop
 {
     // Job 26: the period shop from the HUD's period shop button, paid with its item (period medals).
-    public class PeriodShopTests : IDisposable
+    public class PeriodShopTests : VillageTest
     {
         private const string Shop = "Screen2D/WindowList/WindowPeriodShop/";
         private const string Grid = Shop + "Window/Scroll View/Grid/";
-        private readonly StartSession _s = new StartSession();
-
-        public void Dispose()
-        {
-            _s.Dispose();
-            VillageHud.ResetForLogout();
-        }
-
-        private static string Text(string path)
-        {
-            return Player.Program.Find(path).GetComponent<UILabel>().text;
-        }
-
-        private int Bought()
-        {
-            return Regex.Matches(_s.ServerLog.ToString(), "GameServer: /shop/periodshop ").Count;
-        }
 
         private void OpenShop()
         {
@@ -39,29 +20,22 @@ namespace Tests.Shop
 
         private void Buy(string item)
         {
-            int bought = Bought();
-            _s.Tap(Grid + item);
-            _s.Tap(Shop + "PopupBuyInfo(Clone)/Window/BtnYes");
-            Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/PopupList/PopupWindow0/Window/BtnOk") != null, 300), item);
-            Assert.Equal(bought + 1, Bought());
-            _s.Frames(5);
-            _s.Tap("Screen2D/PopupList/PopupWindow0/Window/BtnOk");
-            _s.Frames(30);
+            ShopSteps.Buy(_s, Shop, Grid + item, "/shop/periodshop");
         }
 
         [Fact]
         public void TwoPeriodShopItemsAreBoughtWithTheShopsItem()
         {
             OpenShop();
-            Assert.Equal("Potion", Text(Grid + "PeriodShopItem(Clone)/LabelName"));
-            Assert.Equal("Warrior MainWeapon", Text(Grid + "PeriodShopItem(Clone)#2/LabelName"));
-            Assert.Equal("10", Text(Shop + "Window/ItemCountBox/Count"));
+            Assert.Equal("Potion", ShopSteps.Text(Grid + "PeriodShopItem(Clone)/LabelName"));
+            Assert.Equal("Warrior MainWeapon", ShopSteps.Text(Grid + "PeriodShopItem(Clone)#2/LabelName"));
+            Assert.Equal("10", ShopSteps.Text(Shop + "Window/ItemCountBox/Count"));
             int equipment = GameManager.instance.playerData.inventoryEquipItemList.Count;
 
             Buy("PeriodShopItem(Clone)");
             Buy("PeriodShopItem(Clone)#2");
-            Assert.Equal("2", Text(Shop + "Window/ItemCountBox/Count"));
-            Assert.Equal("1/1", Text(Grid + "PeriodShopItem(Clone)#2/buyCountLabel"));
+            Assert.Equal("2", ShopSteps.Text(Shop + "Window/ItemCountBox/Count"));
+            Assert.Equal("1/1", ShopSteps.Text(Grid + "PeriodShopItem(Clone)#2/buyCountLabel"));
             Assert.Equal(2, GameManager.instance.playerData.GetEtcItemData(12001).itemCount);
             Assert.Equal(equipment + 1, GameManager.instance.playerData.inventoryEquipItemList.Count);
             Assert.Empty(EngineLoop.Exceptions);
@@ -73,13 +47,13 @@ namespace Tests.Shop
             OpenShop();
             Buy("PeriodShopItem(Clone)#2");
             _s.Tap(Grid + "PeriodShopItem(Clone)#2");   // its limit is 1
-            Assert.Equal("Guild Shop Not Enough Count", Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
+            Assert.Equal("Guild Shop Not Enough Count", ShopSteps.Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
             _s.Tap("Screen2D/PopupList/PopupWindow0/Window/BtnOk");
             _s.Frames(30);
             Buy("PeriodShopItem(Clone)");
             _s.Tap(Grid + "PeriodShopItem(Clone)");     // 3 medals, 2 left
-            Assert.Equal("Period Shop Not Enough Item", Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
-            Assert.Equal(2, Bought());
+            Assert.Equal("Period Shop Not Enough Item", ShopSteps.Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
+            Assert.Equal(2, ShopSteps.Calls(_s, "/shop/periodshop"));
         }
     }
 }

@@ -1,0 +1,41 @@
+using System.Text.RegularExpressions;
+using Tests.Start;
+using Xunit;
+
+namespace Tests.Shop
+{
+    // The steps the shop jobs share after the README's start.
+    internal static class ShopSteps
+    {
+        public static string Text(string path)
+        {
+            return Player.Program.Find(path).GetComponent<UILabel>().text;
+        }
+
+        // How many times the server has answered the call.
+        public static int Calls(StartSession s, string uri)
+        {
+            return Regex.Matches(s.ServerLog.ToString(), "GameServer: " + uri + " ").Count;
+        }
+
+        // The HUD's folded menu, then its button.
+        public static void OpenMenuButton(StartSession s, string button)
+        {
+            s.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            s.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/" + button);
+        }
+
+        // A shop window's item bought from its buy popup (the call answered once more), and the done popup closed.
+        public static void Buy(StartSession s, string shop, string item, string uri)
+        {
+            int bought = Calls(s, uri);
+            s.Tap(item);
+            s.Tap(shop + "PopupBuyInfo(Clone)/Window/BtnYes");
+            Assert.True(s.FramesUntil(() => Player.Program.Find("Screen2D/PopupList/PopupWindow0/Window/BtnOk") != null, 300), item);
+            Assert.Equal(bought + 1, Calls(s, uri));
+            s.Frames(5);
+            s.Tap("Screen2D/PopupList/PopupWindow0/Window/BtnOk");
+            s.Frames(30);
+        }
+    }
+}
