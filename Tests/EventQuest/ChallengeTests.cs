@@ -9,18 +9,11 @@ namespace Tests.EventQuest
     // Weekly and event quests and the Dark Lair from the HUD mode carousel (open once stage 1-1 is cleared): the lists
     // come from the server, a chapter or the lair is opened from its button, and its stages are played through the team
     // and auto battle (server stand-in and typed commands).
-    public class ChallengeTests : IDisposable
+    public class ChallengeTests : VillageTest
     {
         private const string Carousel = "Screen2D/VillageHud/VillageHud/RightButton/MainbuttonList/Scroll View/Grid/";
         private const string Challenge = "Screen2D/WindowList/WindowChallenge/";
         private const string Result = QuestSteps.Result;
-        private readonly StartSession _s = new StartSession();
-
-        public void Dispose()
-        {
-            _s.Dispose();
-            VillageHud.ResetForLogout();
-        }
 
         private static GameObject Find(string path)
         {
@@ -30,8 +23,7 @@ namespace Tests.EventQuest
         // A warrior, and stage 1-1 cleared from the world map (it opens the carousel's challenge items).
         private void ToVillageWithStageOneCleared()
         {
-            _s.ToVillage();
-            _s.CreateCharacter("Button_Worrior", "Brann");
+            ToVillageWithWarrior();
             QuestSteps.OpenMap(_s);
             QuestSteps.OpenStage(_s, 1);
             QuestSteps.Play(_s, true);

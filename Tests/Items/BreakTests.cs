@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Tests.Start;
 using UnityEngine;
@@ -7,44 +6,31 @@ using Xunit;
 namespace Tests.Items
 {
     // Job 20 (dismantle): two pieces broken from the item menu's break window into what EquipBreakRewardTable gives.
-    public class BreakTests : IDisposable
+    public class BreakTests : VillageTest
     {
         private const string Break = "Screen2D/WindowList/WindowEquipBreak/";
-        private readonly StartSession _session = new StartSession();
-
-        public void Dispose()
-        {
-            _session.Dispose();
-            VillageHud.ResetForLogout();
-        }
 
         [Fact]
         public void TwoPiecesAreBrokenIntoTheirTableItems()
         {
-            _session.ToVillage();
-            ItemsSteps.CreateCharacter(_session, "Brann");
+            ToVillageWithWarrior();
             PlayerData player = GameManager.instance.playerData;
-            ItemsSteps.TakeOff(_session, 2);
+            ItemsSteps.TakeOff(_s, 2);
             int gold = player.gold;
-            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
-            _session.Frames(10);
-            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonItem");
-            _session.Frames(10);
-            _session.Tap("Screen2D/WindowList/WindowItemMenu/ButtonList/ButtonItemBreak");
-            _session.Frames(10);
+            ItemsSteps.OpenItemMenuButton(_s, "ButtonItemBreak");
 
             // Nothing chosen: the break button is off and nothing is sent.
-            _session.Tap(Break + "BottomBox/ButtonEquipBreak");
-            Assert.DoesNotContain("/new/equipment/break", _session.ServerLog.ToString());
+            _s.Tap(Break + "BottomBox/ButtonEquipBreak");
+            Assert.DoesNotContain("/new/equipment/break", _s.ServerLog.ToString());
 
             EquipData[] free = player.inventoryEquipItemList.Where(e => !e.characterGUID.IsValid()).ToArray();
             for (int n = 1; n <= 2; n++)
             {
                 UICamera.Tap(ItemsSteps.IconOf(Break + "InventoryBox/Scroll View", free[n - 1]));
-                _session.Tap(Break + "BottomBox/ButtonEquipBreak");
-                _session.Frames(5);
-                _session.Tap("Screen2D/PopupList/PopupYesNo/button1");
-                Assert.True(ItemsSteps.Answered(_session, "/new/equipment/break", n));
+                _s.Tap(Break + "BottomBox/ButtonEquipBreak");
+                _s.Frames(5);
+                _s.Tap("Screen2D/PopupList/PopupYesNo/button1");
+                Assert.True(ItemsSteps.Answered(_s, "/new/equipment/break", n));
                 Assert.True(WindowManager.instance.GetWindow<WindowReward>().gameObject.activeSelf, "the reward window shows");
             }
             Assert.Equal(4, player.inventoryEquipItemList.Count);

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Tests.Start;
 using UnityEngine;
@@ -7,38 +6,30 @@ using Xunit;
 namespace Tests.Items
 {
     // Job 36: the QA cheat popup from the village's top bar gives gold, levels and skill points through the server.
-    public class CheatTests : IDisposable
+    public class CheatTests : VillageTest
     {
         private const string Popup = "Screen2D/PopupList/PopupCheat4QA/";
-        private readonly StartSession _session = new StartSession();
-
-        public void Dispose()
-        {
-            _session.Dispose();
-            VillageHud.ResetForLogout();
-        }
 
         [Fact]
         public void CheatPopupGivesGoldLevelsAndSkillPoints()
         {
-            _session.ToVillage();
-            ItemsSteps.CreateCharacter(_session, "Brann");
-            _session.Tap("Screen2D/VillageHud/VillageHud/TopUi/BtnCheat");
-            _session.Frames(5);
+            ToVillageWithWarrior();
+            _s.Tap("Screen2D/VillageHud/VillageHud/TopUi/BtnCheat");
+            _s.Frames(5);
 
             // Nothing typed: the popup's own check sends nothing.
-            _session.Tap(Popup + "Window/MoneyDataCheat/Gold/BtnGet");
-            Assert.DoesNotContain("/test/reward", _session.ServerLog.ToString());
+            _s.Tap(Popup + "Window/MoneyDataCheat/Gold/BtnGet");
+            Assert.DoesNotContain("/test/reward", _s.ServerLog.ToString());
 
             ItemsSteps.Type(Popup + "inputGold", "5000");
-            _session.Tap(Popup + "Window/MoneyDataCheat/Gold/BtnGet");
+            _s.Tap(Popup + "Window/MoneyDataCheat/Gold/BtnGet");
             ItemsSteps.Type(Popup + "inputCharacterLevel", "4");
-            _session.Tap(Popup + "Window/PlayerDataCheat/Character/BtnGet");
+            _s.Tap(Popup + "Window/PlayerDataCheat/Character/BtnGet");
             ItemsSteps.Type(Popup + "inputSp", "3");
-            _session.Tap(Popup + "Window/PlayerDataCheat/SkillPoint/BtnGet");
-            _session.FramesUntil(() => ItemsSteps.Label(Popup + "spLabel") == "3", 600);
+            _s.Tap(Popup + "Window/PlayerDataCheat/SkillPoint/BtnGet");
+            _s.FramesUntil(() => ItemsSteps.Label(Popup + "spLabel") == "3", 600);
 
-            string log = string.Join("\n", _session.ServerLog.ToString().Split('\n').Where(l => l.Contains("/test/")))
+            string log = string.Join("\n", _s.ServerLog.ToString().Split('\n').Where(l => l.Contains("/test/")))
                 + string.Join("\n", EngineLoop.Exceptions);
             Assert.True("15,000" == ItemsSteps.Label(Popup + "goldLabel"), log);
             Assert.True("5" == ItemsSteps.Label(Popup + "charLevLabel"), log);

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Tests.Start;
 using UnityEngine;
@@ -8,73 +7,60 @@ namespace Tests.Items
 {
     // Job 18: pieces taken off and put on in the character's equipment window, one locked (its sale refused), two sold
     // from the character menu's equipment sale for their table price, the equipment bag expanded for its price.
-    public class InventoryTests : IDisposable
+    public class InventoryTests : VillageTest
     {
         private const string Equip = "Screen2D/WindowList/WindowCharacterEquip_New/EquipInventoryBox/";
         private const string Popup = Equip + "PopEquipInfoR/Window/";
-        private readonly StartSession _session = new StartSession();
-
-        public void Dispose()
-        {
-            _session.Dispose();
-            VillageHud.ResetForLogout();
-        }
 
         [Fact]
         public void PiecesAreTakenOffPutOnLockedAndSold()
         {
-            _session.ToVillage();
-            ItemsSteps.CreateCharacter(_session, "Brann");
+            ToVillageWithWarrior();
             PlayerData player = GameManager.instance.playerData;
 
             // Four pieces taken off, one put back on.
-            ItemsSteps.TakeOff(_session, 4);
+            ItemsSteps.TakeOff(_s, 4);
             Assert.Equal(4, player.inventoryEquipItemList.Count(e => !e.characterGUID.IsValid()));
-            _session.Tap(Equip + "Scroll View/EquipIcon_2");
-            _session.Tap(Popup + "BottomBtnBox/BtnEquip");
-            Assert.True(ItemsSteps.Answered(_session, "/new/character/equip", 5));
+            _s.Tap(Equip + "Scroll View/EquipIcon_2");
+            _s.Tap(Popup + "BottomBtnBox/BtnEquip");
+            Assert.True(ItemsSteps.Answered(_s, "/new/character/equip", 5));
             Assert.Equal(3, player.inventoryEquipItemList.Count(e => !e.characterGUID.IsValid()));
 
             // A free piece locked: its sale is refused with the game's toast, nothing sent.
-            _session.Tap(Equip + "Scroll View/EquipIcon_3");
-            _session.Tap(Popup + "ItemLock");
-            Assert.True(ItemsSteps.Answered(_session, "/new/equipment/lock", 1));
+            _s.Tap(Equip + "Scroll View/EquipIcon_3");
+            _s.Tap(Popup + "ItemLock");
+            Assert.True(ItemsSteps.Answered(_s, "/new/equipment/lock", 1));
             EquipData locked = player.inventoryEquipItemList.Single(e => e.IsLock);
-            _session.Tap(Popup + "BottomBtnBox/BtnSell");
+            _s.Tap(Popup + "BottomBtnBox/BtnSell");
             Assert.NotNull(Player.Program.Find("Overlay/Toast"));
 
             // The other two free pieces sold from the equipment sale: gold up by their SellingPrice.
             int gold = player.gold;
             EquipData[] free = player.inventoryEquipItemList.Where(e => !e.characterGUID.IsValid() && !e.IsLock).ToArray();
             int price = free.Sum(e => e.equipBaseTable.sellingPrice);
-            ItemsSteps.OpenCharacterMenu(_session);
-            _session.Tap("Screen2D/WindowList/WindowCharacterMenu/MenuButtonList/Scroll View/Grid/ButtonEquipInventory");
+            ItemsSteps.OpenCharacterMenu(_s);
+            _s.Tap("Screen2D/WindowList/WindowCharacterMenu/MenuButtonList/Scroll View/Grid/ButtonEquipInventory");
             string sell = "Screen2D/WindowList/WindowEquipInventory/";
             foreach (EquipData e in free)
             {
                 UICamera.Tap(ItemsSteps.IconOf(sell + "InventoryBox/Scroll View", e));
-                _session.Frames(1);
+                _s.Frames(1);
             }
             Assert.Equal(price.ToString("N0"), ItemsSteps.Label(sell + "Button/SellPriceBox/SellGoldPrice/LabelSellGoldPrice"));
-            _session.Tap(sell + "Button/SellPriceBox");
-            Assert.True(ItemsSteps.Answered(_session, "/new/equipment/multisell", 1));
+            _s.Tap(sell + "Button/SellPriceBox");
+            Assert.True(ItemsSteps.Answered(_s, "/new/equipment/multisell", 1));
             Assert.Equal(gold + price, player.gold);
             Assert.Equal(4, player.inventoryEquipItemList.Count);
             Assert.Contains(locked, player.inventoryEquipItemList);
 
             // The equipment bag expanded (from the upgrade windows' buy button) for the inventory shop's gold.
             gold = player.gold;
-            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
-            _session.Frames(10);
-            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonItem");
-            _session.Frames(10);
-            _session.Tap("Screen2D/WindowList/WindowItemMenu/ButtonList/ButtonGradeUp");
-            _session.Frames(10);
+            ItemsSteps.OpenItemMenuButton(_s, "ButtonGradeUp");
             Assert.Equal("4/100", ItemsSteps.Label("Screen2D/WindowList/WindowGradeUp/BottomBox/InvenCountBox/Count"));
-            _session.Tap("Screen2D/WindowList/WindowGradeUp/BottomBox/ButtonBuyInven");
-            _session.Frames(5);
-            _session.Tap("Screen2D/PopupList/PopupBuyInventory/Window/BtnOk");
-            Assert.True(ItemsSteps.Answered(_session, "/shop/inventoryshop", 1));
+            _s.Tap("Screen2D/WindowList/WindowGradeUp/BottomBox/ButtonBuyInven");
+            _s.Frames(5);
+            _s.Tap("Screen2D/PopupList/PopupBuyInventory/Window/BtnOk");
+            Assert.True(ItemsSteps.Answered(_s, "/shop/inventoryshop", 1));
             Assert.Equal("4/110", ItemsSteps.Label("Screen2D/WindowList/WindowGradeUp/BottomBox/InvenCountBox/Count"));
             Assert.Equal(gold - 1000, player.gold);
             Assert.Empty(EngineLoop.Exceptions);

@@ -50,12 +50,19 @@ namespace Tests.Items
             s.Frames(10);
         }
 
+        // The item menu's button, then the piece picked from its window's list.
+        public static void Pick(StartSession s, string button, string window, EquipData piece)
+        {
+            OpenItemMenuButton(s, button);
+            UICamera.Tap(IconOf(window + "InventoryBox/Scroll View", piece));
+            s.Frames(5);
+        }
+
         // The break window: a free piece broken for its EquipBreakRewardTable items.
         public static void Break(StartSession s, EquipData e, int n)
         {
             const string window = "Screen2D/WindowList/WindowEquipBreak/";
-            OpenItemMenuButton(s, "ButtonItemBreak");
-            UICamera.Tap(IconOf(window + "InventoryBox/Scroll View", e));
+            Pick(s, "ButtonItemBreak", window, e);
             s.Tap(window + "BottomBox/ButtonEquipBreak");
             s.Frames(5);
             s.Tap("Screen2D/PopupList/PopupYesNo/button1");
@@ -66,9 +73,7 @@ namespace Tests.Items
         public static void LevelUp(StartSession s, EquipData piece, params EquipData[] materials)
         {
             const string window = "Screen2D/WindowList/WindowLevelUp/";
-            OpenItemMenuButton(s, "ButtonLevelUp");
-            UICamera.Tap(IconOf(window + "InventoryBox/Scroll View", piece));
-            s.Frames(5);
+            Pick(s, "ButtonLevelUp", window, piece);
             foreach (EquipData m in materials)
             {
                 UICamera.Tap(IconOf(window + "InventoryBox/Scroll View", m));

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Tests.Start;
 using UnityEngine;
@@ -8,53 +7,43 @@ namespace Tests.Items
 {
     // Job 19: a jewel set into a piece's socket (EquipRankInfo's socket count) for its SocketGoldCost, then removed for
     // one iron ore (the jewel comes back); with no jewel chosen nothing is sent.
-    public class SocketTests : IDisposable
+    public class SocketTests : VillageTest
     {
         private const string Socket = "Screen2D/WindowList/WindowSocketUpR/";
         private const string Slot = Socket + "BaseBox/MaterialBox/MeterialSlotBox/Slot1";
-        private readonly StartSession _session = new StartSession();
-
-        public void Dispose()
-        {
-            _session.Dispose();
-            VillageHud.ResetForLogout();
-        }
 
         [Fact]
         public void AJewelIsSetAndRemoved()
         {
-            _session.ToVillage();
-            ItemsSteps.CreateCharacter(_session, "Brann");
-            ItemsSteps.TakeOff(_session, 2);
+            ToVillageWithWarrior();
+            ItemsSteps.TakeOff(_s, 2);
             PlayerData player = GameManager.instance.playerData;
             EquipData[] free = player.inventoryEquipItemList.Where(e => !e.characterGUID.IsValid()).ToArray();
-            ItemsSteps.Break(_session, free[1], 1); // two rubies and two iron ore
+            ItemsSteps.Break(_s, free[1], 1); // two rubies and two iron ore
             int gold = player.gold;
 
-            ItemsSteps.OpenItemMenuButton(_session, "ButtonSocket");
-            UICamera.Tap(ItemsSteps.IconOf(Socket + "InventoryBox/Scroll View", free[0]));
-            _session.Frames(5);
-            _session.Tap(Socket + "BottomBox/ButtonSocketUp");
-            _session.Frames(5);
-            Assert.DoesNotContain("/new/equipment/stone/set", _session.ServerLog.ToString());
+            ItemsSteps.Pick(_s, "ButtonSocket", Socket, free[0]);
+            _s.Tap(Socket + "BottomBox/ButtonSocketUp");
+            _s.Frames(5);
+            Assert.DoesNotContain("/new/equipment/stone/set", _s.ServerLog.ToString());
 
-            _session.Tap(Slot);
-            _session.Frames(5);
+            _s.Tap(Slot);
+            _s.Frames(5);
             UICamera.Tap(JewelIcon(8511));
-            _session.Tap(Socket + "MaterialInventoryBox/ButtonOk");
-            _session.Frames(5);
+            _s.Tap(Socket + "MaterialInventoryBox/ButtonOk");
+            _s.Frames(5);
             Assert.Equal("200", ItemsSteps.Label(Socket + "BaseBox/GoldCostBox/LabelNeedGold"));
-            _session.Tap(Socket + "BottomBox/ButtonSocketUp");
-            Assert.True(ItemsSteps.Answered(_session, "/new/equipment/stone/set", 1));
+            _s.Tap(Socket + "BottomBox/ButtonSocketUp");
+            Assert.True(ItemsSteps.Answered(_s, "/new/equipment/stone/set", 1));
             Assert.Equal(8511, player.GetEquipData(free[0].guid).gemOptions[0].OptionId);
             Assert.Equal(1, player.GetEtcItemData(8511).itemCount);
             Assert.Equal(gold - 200, player.gold);
             Assert.True(Player.Program.Find(Slot + "/MeterCore1").activeInHierarchy);
 
-            _session.Tap(Slot + "/ButtonRemove1");
-            _session.Frames(5);
-            _session.Tap("Screen2D/PopupList/PopupYesNo/button1");
-            Assert.True(ItemsSteps.Answered(_session, "/new/equipment/stone/remove", 1));
+            _s.Tap(Slot + "/ButtonRemove1");
+            _s.Frames(5);
+            _s.Tap("Screen2D/PopupList/PopupYesNo/button1");
+            Assert.True(ItemsSteps.Answered(_s, "/new/equipment/stone/remove", 1));
             Assert.Equal(0, player.GetEquipData(free[0].guid).gemOptions[0].OptionId);
             Assert.Equal(2, player.GetEtcItemData(8511).itemCount);
             Assert.Equal(1, player.GetEtcItemData(11001).itemCount);

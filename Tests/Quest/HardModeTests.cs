@@ -10,17 +10,10 @@ namespace Tests.Quest
     // Hard mode from the world map's hard button: locked until chapter 1 is cleared, then hard chapter 1's stage 1
     // (QuestTable 8111) shows the three effects that /quest/hardmode/effectlist gave it at load (StatusEffectList
     // SE_HardAttack, SE_HardDefense, SE_HardSpeed), two are chosen, and they are on the stage's monsters in its battle.
-    public class HardModeTests : IDisposable
+    public class HardModeTests : VillageTest
     {
         private const string Stage = QuestSteps.Stage;
         private const string Hard = Stage + "PopUpStageInfo/StarIconBox/HardInfo/";
-        private readonly StartSession _s = new StartSession();
-
-        public void Dispose()
-        {
-            _s.Dispose();
-            VillageHud.ResetForLogout();
-        }
 
         // From the open stage popup: the team, the battle in auto mode, the result, back to the village.
         private void Play(bool first, Action inBattle = null)
@@ -32,8 +25,7 @@ namespace Tests.Quest
         [Fact]
         public void AHardStageShowsItsEffectsAndTheChosenOnesApplyInItsBattle()
         {
-            _s.ToVillage();
-            _s.CreateCharacter("Button_Worrior", "Brann");
+            ToVillageWithWarrior();
             QuestSteps.OpenMap(_s);
             // Chapter 1 is not cleared: the game's toast, the map stays normal.
             _s.Tap(QuestSteps.Map + "MenuBox/Bottom/ButtonHard");

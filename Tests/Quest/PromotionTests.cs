@@ -8,18 +8,11 @@ namespace Tests.Quest
     // Class-promotion quests from the character menu's promote button: the chapter (PromotionChapterTable 81) and its
     // quests (PromotionQuestTable 8101 warrior, 8102 archer, entry level 5), the level refusal, the stage info, the
     // mission in auto mode, the promotion result, and the promoted class on the character card.
-    public class PromotionTests : IDisposable
+    public class PromotionTests : VillageTest
     {
         private const string Menu = "Screen2D/WindowList/WindowCharacterMenu/MenuButtonList/Scroll View/Grid/";
         private const string Dialog = "Screen2D/WindowList/WindowPromoteQuest/";
         private const string Result = "Screen2D/WindowList/WindowResult_PromoteR/";
-        private readonly StartSession _s = new StartSession();
-
-        public void Dispose()
-        {
-            _s.Dispose();
-            VillageHud.ResetForLogout();
-        }
 
         private void OpenCharacterMenu()
         {
@@ -31,8 +24,7 @@ namespace Tests.Quest
         [Fact]
         public void TheWarriorsPromotionQuestIsRefusedBelowItsLevelThenPlayedAndPromotesIt()
         {
-            _s.ToVillage();
-            _s.CreateCharacter("Button_Worrior", "Brann");
+            ToVillageWithWarrior();
             OpenCharacterMenu();
             _s.Tap(Menu + "ButtionPromote");
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Dialog + "ChapterBox/chapterGrid/00") != null, 300), "the promotion chapters");

@@ -6,17 +6,10 @@ namespace Tests.Quest
 {
     // The story stage's remaining paths: a fallen hero revived for diamonds (Popup_MergedRecover, /quest/revivecharacter),
     // the stage given up (/quest/quit), the energy cool time (/player/ap).
-    public class StageExtrasTests : IDisposable
+    public class StageExtrasTests : VillageTest
     {
         private const string Recover = "Screen2D/PopupList/WindowRecover/PopStage/AllRecover/";
         private const string YesNo = "Screen2D/PopupList/PopupYesNo/button1";
-        private readonly StartSession _s = new StartSession();
-
-        public void Dispose()
-        {
-            _s.Dispose();
-            VillageHud.ResetForLogout();
-        }
 
         // Stage 1-1 with the warrior, auto play left off: the goblins come at the hero standing still.
         private PlayerActor StartStageOne()
@@ -34,8 +27,7 @@ namespace Tests.Quest
         [Fact]
         public void AFallenHeroIsRevivedForDiamondsAndTheStageIsGivenUp()
         {
-            _s.ToVillage();
-            _s.CreateCharacter("Button_Worrior", "Brann");
+            ToVillageWithWarrior();
             _s.GiveDia(10);
             PlayerActor hero = StartStageOne();
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Recover + "BtnOk") != null, 20000), "the hero falls\n" + StartSession.Tree());

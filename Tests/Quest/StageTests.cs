@@ -6,25 +6,10 @@ namespace Tests.Quest
 {
     // Story stages from the village HUD's quest button: the world map, chapter 1's stages, the team, the mission in
     // auto mode, the clear and its result window, and back to the village (server stand-in and typed commands).
-    public class StageTests : IDisposable
+    public class StageTests : VillageTest
     {
         private const string Stage = QuestSteps.Stage;
         private const string Result = QuestSteps.Result;
-        private readonly StartSession _s = new StartSession();
-
-        public void Dispose()
-        {
-            _s.Dispose();
-            VillageHud.ResetForLogout();
-        }
-
-        // A character of the account, as the character menu's create button makes it; the first leader's scenario scene
-        // is passed (a scenario running counts as a tutorial widget, and the team window then keeps no team).
-        private void ToVillageWithCharacter()
-        {
-            _s.ToVillage();
-            _s.CreateCharacter("Button_Worrior", "Brann");
-        }
 
         // From the stage's popup: the team (the character chosen the first time, kept after), the battle in auto mode
         // until the clear.
@@ -52,7 +37,7 @@ namespace Tests.Quest
         [Fact]
         public void TwoStagesArePlayedInARowAndTheThirdIsRefusedWithoutEnoughEnergy()
         {
-            ToVillageWithCharacter();
+            ToVillageWithWarrior();
             int gold = GameManager.instance.playerData.gold;
             QuestSteps.OpenMap(_s);
             QuestSteps.OpenStage(_s, 1);
@@ -95,7 +80,7 @@ namespace Tests.Quest
         public void AChaptersStarRewardIsTakenOnceItsStarsAreReached()
         {
             const string Boxes = Stage + "StarCountBox/ItemBox/StarRewardBox(Clone)/";
-            ToVillageWithCharacter();
+            ToVillageWithWarrior();
             QuestSteps.OpenMap(_s);
             _s.Tap(QuestSteps.Chapter);
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Boxes + "Off") != null, 300), "the star rewards show");
