@@ -64,6 +64,10 @@ namespace Player
     //   WindowCompose: its check box group (ComposeListBox/CategoryBox) holds the three tabs' check boxes (Jewel, Mether,
     //     Dranium: EtcItemUseType 4, 5, 6, the order the window adds the checked index to 4 for)
     //   EtcIcon (an etc item's icon): its script's blind is its Blind child, which a list cell reads before a tap
+    //   the upgrade windows (WindowLevelUp, WindowGradeUp, WindowRarityUp, WindowPromotionUp): the smith scene's texture
+    //     (Directing/Texture, the window's directingTextureUi, holding the skip button BtnSkip) carries the result script
+    //     (LevelUpResult...: the full-screen texture takes its taps) with its transition effect; the script hides its
+    //     object after the card, and the next upgrade's Play...Directing shows the texture, and so the script, again
     public static class Prefabs
     {
         // Prefab (the path's last part) -> the children that its code reads by name and that the prefab held.
@@ -114,6 +118,10 @@ namespace Player
             { "GuildTreasureBox_01", prefab => prefab.AddComponent<Animation>() },
             { "GuildTreasureBox_02", prefab => prefab.AddComponent<Animation>() },
             { "WindowGuildShop", GuildShopBuyPopup },
+            { "WindowLevelUp", prefab => SmithTexture<LevelUpResult>(prefab, "levelUpResult") },
+            { "WindowGradeUp", prefab => SmithTexture<GradeUpResult>(prefab, "gradeUpResult") },
+            { "WindowRarityUp", prefab => SmithTexture<RarityUpResult>(prefab, "rarityUpResult") },
+            { "WindowPromotionUp", prefab => SmithTexture<PromotionUpResult>(prefab, "promotionUpResult") },
             { "WindowGuildMenu", prefab => CheckBoxes(prefab, "Window/CategoryBox", "BtnGuildInfo", "BtnGuildMember", "BtnGuildContribution", "BtnGuildAcceptance") },
         };
 
@@ -172,6 +180,34 @@ namespace Player
                 box.parent = group;
                 box.StartingState = group.checkBoxGroupList.Count == 0;
                 group.checkBoxGroupList.Add(box);
+            }
+        }
+
+        // An upgrade window's smith texture (Directing/Texture) as its directingTextureUi, carrying the window's result
+        // script (the field named) and the script's transition effect; the blank objects first wired to both are dropped.
+        private static void SmithTexture<T>(GameObject prefab, string resultField) where T : MonoBehaviour
+        {
+            GameObject texture = prefab.transform.Find("Directing/Texture").gameObject;
+            T result = texture.AddComponent<T>();
+            GameObject effect = texture.transform.Find("TransitionEffect").gameObject;
+            typeof(T).GetField("transitionEffect").SetValue(result, effect);
+            foreach (MonoBehaviour window in prefab.GetComponents<MonoBehaviour>())
+            {
+                System.Reflection.FieldInfo ui = window.GetType().GetField("directingTextureUi");
+                System.Reflection.FieldInfo script = window.GetType().GetField(resultField);
+                if (ui == null || script == null)
+                {
+                    continue;
+                }
+                foreach (Component old in new[] { (Component)ui.GetValue(window), (Component)script.GetValue(window) })
+                {
+                    if (old != null && old.transform.parent == prefab.transform)
+                    {
+                        UnityEngine.Object.DestroyImmediate(old.gameObject);
+                    }
+                }
+                ui.SetValue(window, texture.GetComponent<UITexture>());
+                script.SetValue(window, result);
             }
         }
 
