@@ -51,6 +51,8 @@ namespace Player
         {
             // the village HUD's top bar: the QA button
             new[] { "VillageDialog", "BtnCheat", "OnShowCheatPopup" },
+            // the village HUD's top bar: the energy box buys keys (energy) in the key shop
+            new[] { "VillageDialog", "MoneyBox/EnergyBox", "BuyKeyItem" },
             // the QA cheat popup: each row's get/level-up button
             new[] { "PopupCheat4QA", "Window/MoneyDataCheat/Gold/BtnGet", "OnClickGetGold" },
             new[] { "PopupCheat4QA", "Window/MoneyDataCheat/Dia/BtnGet", "OnClickGetDia" },

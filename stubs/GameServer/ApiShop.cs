@@ -8,7 +8,8 @@
 // the stand-in's ColosseumShopTable (the period shop's columns), paid with honor medals (PlayerState.HonorMedal, which
 // the request jobs' rewards of kind Etc 12, the game's honor coin, give); its goods are mailed (the game's buy reply
 // carries only the medals left and the permanent items, and it refreshes the mail list after a purchase). The package
-// shop: the stand-in's PackageShopTable, sold for real money (never granted); so no level package is held.
+// shop: the stand-in's PackageShopTable, sold for real money (never granted); so no level package is held. The key shop:
+// energy (keys) recharged for GeneralSetting's key_shop_price in diamonds or for one key recharge ticket.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -36,6 +37,7 @@ internal sealed partial class Api
         OnPlayer("/shop/colosseumshop", BuyColosseumShop);
         OnPlayer("/shop/packageshopinfo", PackageShopInfo);
         OnPlayer("/shop/levelpackagesend", LevelPackageSend);
+        OnPlayer("/shop/keyshop", BuyKeyShop);
     }
 
     private static DateTime TableTime(string s)
@@ -561,6 +563,58 @@ internal sealed partial class Api
         JObject o = Error("Package not purchased");
         o["_cash"] = ctx.Player.Cash;
         o["_free_cash"] = ctx.Player.FreeCash;
+        return o;
+    }
+
+    // ---- key shop (items, issue 17) ------------------------------------------------------------
+
+    /// <summary>The game's key recharge ticket (StaticFunction.KeyRechargeTicket).</summary>
+    private const int KeyRechargeTicket = 11002;
+
+    /// <summary>
+    /// A key (energy) recharge (PktBuykeyShop): type "dia" costs GeneralSetting key_shop_price diamonds, type "item" one
+    /// key recharge ticket. No table says how much energy one recharge gives: the plainest rule, it fills the energy to
+    /// its cap. Full energy or too little of the price is refused in the reply's own terms (JsonBuykeyShop's _status and
+    /// _msg, which the game shows as the "Max Ap" toast).
+    /// </summary>
+    private JObject BuyKeyShop(Ctx ctx)
+    {
+        PlayerState p = ctx.Player;
+        RegenAdventurePoint(p);
+        bool ticket = ctx.Form("type") == "item";
+        int price = ticket ? 1 : int.Parse(_tables.Settings["key_shop_price"], CultureInfo.InvariantCulture);
+        JObject o = Ok();
+        o["_pricetype"] = ticket ? "item" : "dia";
+        o["_buyprice"] = price;
+        JArray items = new JArray();
+        PlayerState.Item stack = p.Items.Find(it => it.ItemId == KeyRechargeTicket);
+        if (p.AdventurePoint >= p.AdventurePointMax)
+        {
+            o["_status"] = 1;
+            o["_msg"] = "Max Ap";
+        }
+        else if (ticket ? stack == null || stack.Count < price : !TakeCash(p, price))
+        {
+            o["_status"] = 2;
+            o["_msg"] = ticket ? "Not enough item" : "Not enough cash";
+        }
+        else
+        {
+            if (ticket)
+            {
+                stack.Count -= price;
+                items.Add(PlayerState.ItemJson(stack));
+                p.Items.RemoveAll(it => it.Count <= 0);
+            }
+            p.AdventurePoint = p.AdventurePointMax;
+            p.AdventurePointRegenFrom = DateTime.UtcNow;
+            o["_status"] = 0;
+            o["_msg"] = string.Empty;
+        }
+        o["_cash"] = p.Cash;
+        o["_free_cash"] = p.FreeCash;
+        o["_advpoint"] = p.AdventurePoint;
+        o["ItemDataList"] = items;
         return o;
     }
 }
