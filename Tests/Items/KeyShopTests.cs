@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Newtonsoft.Json.Linq;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -87,6 +88,19 @@ namespace Tests.Items
             Assert.NotNull(Player.Program.Find("Overlay/Toast"));
             Assert.Equal(1, Sent());
             Assert.Empty(EngineLoop.Exceptions);
+        }
+    
+        // The server's own refusal, in the reply's terms (the game shows any non-zero _status as the "Max Ap" toast): at
+        // full energy nothing is bought and nothing taken, with diamonds or with a ticket.
+        [Fact]
+        public void TheServerRefusesARechargeAtFullEnergy()
+        {
+            var dana = new OtherPlayer(_s.ServerPort, "dana", "Dana");
+            JObject dia = dana.Call("/shop/keyshop", "type", "dia");
+            Assert.Equal(1, (int)dia["_status"]);
+            Assert.Equal(0, (int)dia["_free_cash"]);
+            Assert.Equal(1, (int)dana.Call("/shop/keyshop", "type", "item")["_status"]);
+            Assert.Equal((int)dana.Call("/player/ap")["AdventurePointMax"], (int)dia["_advpoint"]);
         }
     }
 }
