@@ -8,24 +8,16 @@ namespace Tests.Costumes
 {
     // Job 22: costumes and customising, from the README's start; a created warrior owns its class's costumes
     // (AvatarTable 4901 hat, 4902 coat).
-    public class CostumeTests : IDisposable
+    public class CostumeTests : VillageTest
     {
         private const string Window = "Screen2D/WindowList/WindowCharacterEquip_New/";
         private const string Box = Window + "EquipInventoryBox/";
         private const string Popup = Box + "PopEquipInfoR/Window/BottomBtnBox/";
-        private readonly StartSession _session = new StartSession();
-
-        public void Dispose()
-        {
-            _session.Dispose();
-            VillageHud.ResetForLogout();
-        }
 
         [Fact]
         public void TwoCostumesArePutOnOneTakenOffAndASlotHiddenAndShown()
         {
-            _session.ToVillage();
-            _session.CreateCharacter("Button_Worrior", "Brann");
+            ToVillageWithWarrior();
             OpenCostumeTab();
             CharacterData brann = GameManager.instance.playerData.GetSelectedCharacterData();
 
@@ -37,14 +29,14 @@ namespace Tests.Costumes
             // The hat taken off again.
             TapCostume(4901, "BtnEquipClear", "/new/character/avatar", 3);
             Assert.Equal(new[] { 4902 }, Worn(brann));
-            Assert.Contains("\"AvatarID\":\"0\",\"AvatarPartIndex\":\"0\"", _session.ServerLog.ToString());
+            Assert.Contains("\"AvatarID\":\"0\",\"AvatarPartIndex\":\"0\"", _s.ServerLog.ToString());
 
             // The coat's slot hidden, then shown again: its switch's check follows the server's flags.
-            _session.Command("tap " + Window + "AvatarShow/Dress");
+            _s.Command("tap " + Window + "AvatarShow/Dress");
             Assert.True(Answered("/new/character/avatarshowflags", 4));
             Assert.Equal(0, brann.GetSelectAvatarShowFlagSet().flagList[1]);
             Assert.False(Player.Program.Find(Window + "AvatarShow/Dress/Check") != null);
-            _session.Command("tap " + Window + "AvatarShow/Dress");
+            _s.Command("tap " + Window + "AvatarShow/Dress");
             Assert.True(Answered("/new/character/avatarshowflags", 5));
             Assert.Equal(1, brann.GetSelectAvatarShowFlagSet().flagList[1]);
             Assert.NotNull(Player.Program.Find(Window + "AvatarShow/Dress/Check"));
@@ -54,21 +46,20 @@ namespace Tests.Costumes
         public void TheHairColourIsChangedInThePowderRoomAndALockedOneRefused()
         {
             const string Room = "Screen2D/WindowList/WindowPowderRoom/";
-            _session.ToVillage();
-            _session.CreateCharacter("Button_Worrior", "Brann");
-            _session.Command("tap Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
-            _session.Command("tap Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonCharCter");
-            _session.Frames(10);
-            _session.Command("tap Screen2D/WindowList/WindowCharacterMenu/MenuButtonList/Scroll View/Grid/ButtonCustomize");
-            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/SalonHud/MenuBox/ButtonPowderRoom") != null, 3000), "the salon\n" + StartSession.Tree());
-            _session.Frames(30);
-            _session.Command("tap Screen2D/SalonHud/MenuBox/ButtonPowderRoom");
-            _session.Frames(10);
+            ToVillageWithWarrior();
+            _s.Command("tap Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            _s.Command("tap Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonCharCter");
+            _s.Frames(10);
+            _s.Command("tap Screen2D/WindowList/WindowCharacterMenu/MenuButtonList/Scroll View/Grid/ButtonCustomize");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/SalonHud/MenuBox/ButtonPowderRoom") != null, 3000), "the salon\n" + StartSession.Tree());
+            _s.Frames(30);
+            _s.Command("tap Screen2D/SalonHud/MenuBox/ButtonPowderRoom");
+            _s.Frames(10);
             CharacterData brann = GameManager.instance.playerData.GetSelectedCharacterData();
 
             // Created with the second hair colour (index 1): the first is taken back.
             Assert.NotNull(Player.Program.Find(Room + "HairColor/Choice1/Select"));
-            _session.Command("tap " + Room + "HairColor/Choice0");
+            _s.Command("tap " + Room + "HairColor/Choice0");
             Assert.True(Answered("/new/character/decorate", 1));
             Assert.NotNull(Player.Program.Find(Room + "HairColor/Choice0/Select"));
             Assert.Null(Player.Program.Find(Room + "HairColor/Choice1/Select"));
@@ -76,10 +67,10 @@ namespace Tests.Costumes
 
             // The priced third colour is locked: a toast, nothing sent.
             Assert.NotNull(Player.Program.Find(Room + "HairColor/Choice2/Lock"));
-            _session.Command("tap " + Room + "HairColor/Choice2");
-            _session.Frames(5);
+            _s.Command("tap " + Room + "HairColor/Choice2");
+            _s.Frames(5);
             Assert.NotNull(Player.Program.Find("Overlay/Toast"));
-            Assert.Single(_session.ServerLog.ToString().Split('\n'), l => l.StartsWith("GameServer: /new/character/decorate "));
+            Assert.Single(_s.ServerLog.ToString().Split('\n'), l => l.StartsWith("GameServer: /new/character/decorate "));
             Assert.NotNull(Player.Program.Find(Room + "HairColor/Choice0/Select"));
         }
 
@@ -87,8 +78,7 @@ namespace Tests.Costumes
         [Fact]
         public void TheServerRefusesALockedLookAndACostumeOnAnotherSlot()
         {
-            _session.ToVillage();
-            _session.CreateCharacter("Button_Worrior", "Brann");
+            ToVillageWithWarrior();
             PlayerData player = GameManager.instance.playerData;
             CharacterData brann = player.characterDataList.Single();
             string hair = brann.hairColor1.ToString();
@@ -97,11 +87,11 @@ namespace Tests.Costumes
             // (an error reply drops the requests queued behind it: the second is sent once the first is handled)
             bool handled = false;
             ApiClient.instance.SendPacket(new PktDecorateCharacter(brann, 0, 4901, 0, 0, 0), (r, c) => handled = true, false);
-            Assert.True(_session.FramesUntil(() => handled, 600));
+            Assert.True(_s.FramesUntil(() => handled, 600));
             MetaNetworkManager.SendAvatarSet(null, brann.guid, 0, hat.guid, (int)CharacterAvatarParts.Dress - 1);
             Assert.True(Answered("/new/character/avatar", 1));
-            Assert.Contains("\"err\":\"Customize Locked\"", _session.ServerLog.ToString());
-            Assert.Contains("\"err\":\"Invalid avatar\"", _session.ServerLog.ToString());
+            Assert.Contains("\"err\":\"Customize Locked\"", _s.ServerLog.ToString());
+            Assert.Contains("\"err\":\"Invalid avatar\"", _s.ServerLog.ToString());
             Assert.Equal(hair, brann.hairColor1.ToString());
             Assert.DoesNotContain(brann.GetSelectAvatarItemSet().partsList, g => g.IsValid());
         }
@@ -109,14 +99,14 @@ namespace Tests.Costumes
         // The HUD menu's character button, the equipment button, the first card, then the window's costume tab.
         private void OpenCostumeTab()
         {
-            _session.Command("tap Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
-            _session.Command("tap Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonCharCter");
-            _session.Frames(10);
-            _session.Command("tap Screen2D/WindowList/WindowCharacterMenu/MenuButtonList/Scroll View/Grid/ButtonCharacter");
-            _session.Command("tap Screen2D/WindowList/WindowCharacterSelect/Window/Scroll View/Grid/001");
-            _session.Frames(10);
-            _session.Command("tap " + Window + "TabBox/BtnAvatar");
-            _session.Frames(5);
+            _s.Command("tap Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            _s.Command("tap Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonCharCter");
+            _s.Frames(10);
+            _s.Command("tap Screen2D/WindowList/WindowCharacterMenu/MenuButtonList/Scroll View/Grid/ButtonCharacter");
+            _s.Command("tap Screen2D/WindowList/WindowCharacterSelect/Window/Scroll View/Grid/001");
+            _s.Frames(10);
+            _s.Command("tap " + Window + "TabBox/BtnAvatar");
+            _s.Frames(5);
         }
 
         // Taps the list's icon of that costume (the list's cells are AvatarIcon_N), then the popup's button, until the server answered the call n times.
@@ -129,9 +119,9 @@ namespace Tests.Costumes
                     && item.avatarIcon.GetAvatarData().avatartId == avatarId)
                 {
                     UICamera.Tap(t.gameObject);
-                    _session.Frames(2);
-                    _session.Tap(Popup + button);
-                    Assert.True(Answered(uri, n), uri + " answered " + n + " times\n" + _session.ServerLog);
+                    _s.Frames(2);
+                    _s.Tap(Popup + button);
+                    Assert.True(Answered(uri, n), uri + " answered " + n + " times\n" + _s.ServerLog);
                     return;
                 }
             }
@@ -141,9 +131,9 @@ namespace Tests.Costumes
         private bool Answered(string uri, int n)
         {
             string needle = "GameServer: " + uri + " ";
-            bool done = _session.FramesUntil(() => _session.ServerLog.ToString().Split('\n').Count(l => l.StartsWith(needle)) >= n, 600);
-            _session.FramesUntil(() => !Overlay.instance.IsActiveLoadingIndicator(), 600);
-            _session.Frames(5);
+            bool done = _s.FramesUntil(() => _s.ServerLog.ToString().Split('\n').Count(l => l.StartsWith(needle)) >= n, 600);
+            _s.FramesUntil(() => !Overlay.instance.IsActiveLoadingIndicator(), 600);
+            _s.Frames(5);
             return done;
         }
 

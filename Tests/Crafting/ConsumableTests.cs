@@ -11,36 +11,28 @@ namespace Tests.Crafting
     // Job 21 (consumables and tickets), from the item inventory: books of experience (EtcItemTable 8621, 500 exp each for
     // the warrior; a new account holds 3) used on the warrior, the count held bounding the use; a choice box (8631)
     // opened into the reward chosen; a weapon ticket (8641) exchanged for a gacha ticket (8642).
-    public class ConsumableTests : IDisposable
+    public class ConsumableTests : VillageTest
     {
         private const string Book = "Screen2D/PopupList/PopupUseExpBook/Window/";
         private const string Choice = "Screen2D/PopupList/PopSelectItem/";
         private const string Inventory = "Screen2D/WindowList/WindowEtcInventory_New/";
-        private readonly StartSession _session = new StartSession();
-
-        public void Dispose()
-        {
-            _session.Dispose();
-            VillageHud.ResetForLogout();
-        }
 
         [Fact]
         public void BooksAreUsedABoxOpenedAndATicketExchanged()
         {
-            _session.ToVillage();
-            ItemsSteps.CreateCharacter(_session, "Brann");
-            ItemsSteps.OpenCharacterMenu(_session);
-            _session.Tap("Screen2D/WindowList/WindowCharacterMenu/MenuButtonList/Scroll View/Grid/ButtonEtcInventory");
-            _session.Frames(10);
+            ToVillageWithWarrior();
+            ItemsSteps.OpenCharacterMenu(_s);
+            _s.Tap("Screen2D/WindowList/WindowCharacterMenu/MenuButtonList/Scroll View/Grid/ButtonEtcInventory");
+            _s.Frames(10);
             UICamera.Tap(IconOf(8621));
-            _session.Frames(10);
+            _s.Frames(10);
             Assert.Equal("Book of experience", ItemsSteps.Label(Book + "LabelMessage"));
             Assert.Equal("3", ItemsSteps.Label(Book + "SliderBox/maxCount"));
-            _session.Tap(Book + "SliderBox/plusObj");
-            _session.Frames(60);
+            _s.Tap(Book + "SliderBox/plusObj");
+            _s.Frames(60);
             Assert.Equal("2", ItemsSteps.Label(Book + "SliderBox/makeCount"));
-            _session.Tap(Book + "BtnOk");
-            Assert.True(ItemsSteps.Answered(_session, "/new/item/useticket", 1));
+            _s.Tap(Book + "BtnOk");
+            Assert.True(ItemsSteps.Answered(_s, "/new/item/useticket", 1));
 
             CharacterData warrior = GameManager.instance.playerData.GetCharacterDataByClassType(CharacterClassType.WARRIOR);
             Assert.Equal(5, warrior.level);
@@ -48,29 +40,29 @@ namespace Tests.Crafting
             Assert.Equal(1, GameManager.instance.playerData.GetEtcItemData(8621).itemCount);
             // The popup shows again for the one book left: its slider holds at the count held.
             Assert.Equal("1", ItemsSteps.Label(Book + "SliderBox/maxCount"));
-            _session.Tap(Book + "SliderBox/plusObj");
-            _session.Frames(10);
+            _s.Tap(Book + "SliderBox/plusObj");
+            _s.Frames(10);
             Assert.Equal("1", ItemsSteps.Label(Book + "SliderBox/makeCount"));
 
             // A choice box (8631): its rewards listed, the second chosen and sent to the mailbox.
-            _session.Tap(Book + "BtnClose");
-            _session.Frames(10);
+            _s.Tap(Book + "BtnClose");
+            _s.Frames(10);
             UICamera.Tap(IconOf(8631));
-            _session.Frames(10);
-            _session.Tap(Choice + "Window/Scroll View/Grid/EtcIcon8601");
-            _session.Tap(Choice + "Window/BtnBuy");
-            Assert.True(ItemsSteps.Answered(_session, "/new/item/useticket", 2));
+            _s.Frames(10);
+            _s.Tap(Choice + "Window/Scroll View/Grid/EtcIcon8601");
+            _s.Tap(Choice + "Window/BtnBuy");
+            Assert.True(ItemsSteps.Answered(_s, "/new/item/useticket", 2));
             Assert.Equal(1, GameManager.instance.playerData.GetEtcItemData(8631).itemCount);
-            Assert.True(ItemsSteps.Answered(_session, "/mail/list", 2));
-            Assert.Contains("\"Items\":[{\"ItemID\":8601,\"ItemCount\":2}]", _session.ServerLog.ToString().Split('\n').Last(l => l.StartsWith("GameServer: /mail/list")));
+            Assert.True(ItemsSteps.Answered(_s, "/mail/list", 2));
+            Assert.Contains("\"Items\":[{\"ItemID\":8601,\"ItemCount\":2}]", _s.ServerLog.ToString().Split('\n').Last(l => l.StartsWith("GameServer: /mail/list")));
 
             // A weapon ticket (8641) exchanged for the gacha ticket (GeneralSetting default_gacha_ticket_id 8642).
             UICamera.Tap(IconOf(8641));
-            _session.Frames(10);
-            _session.Tap(Inventory + "PopEtcItemInfo/Window/BottomBtnBox/BtnChangeTicket");
-            _session.Frames(10);
-            _session.Tap(Inventory + "PopChangeTicket/Window/BottomBtnBox/BtnChange");
-            Assert.True(ItemsSteps.Answered(_session, "/gacha/exchangeticket", 1));
+            _s.Frames(10);
+            _s.Tap(Inventory + "PopEtcItemInfo/Window/BottomBtnBox/BtnChangeTicket");
+            _s.Frames(10);
+            _s.Tap(Inventory + "PopChangeTicket/Window/BottomBtnBox/BtnChange");
+            Assert.True(ItemsSteps.Answered(_s, "/gacha/exchangeticket", 1));
             Assert.Equal(1, GameManager.instance.playerData.GetEtcItemData(8641).itemCount);
             Assert.Equal(1, GameManager.instance.playerData.GetEtcItemData(8642).itemCount);
             Assert.Empty(EngineLoop.Exceptions);
@@ -94,7 +86,7 @@ namespace Tests.Crafting
         [Fact]
         public void UsingMoreBooksThanHeldIsRefused()
         {
-            var bob = new OtherPlayer(_session.ServerPort, "bob", "Bob");
+            var bob = new OtherPlayer(_s.ServerPort, "bob", "Bob");
             bob.AddCharacter(101, "Bobby", 1, 1);
             JObject refused = bob.Call("/new/item/useticket", "ItemID", "8621", "Count", "4", "UniqueID", "0");
             Assert.False((bool)refused["success"]);

@@ -8,12 +8,6 @@ namespace Tests.Items
     // The steps the items jobs share after the README's start.
     internal static class ItemsSteps
     {
-        // A new account has no character: a warrior made through the HUD's menu and the creation scene.
-        public static void CreateCharacter(StartSession s, string name)
-        {
-            s.CreateCharacter("Button_Worrior", name);
-        }
-
         // The HUD's folded menu, then its character button.
         public static void OpenCharacterMenu(StartSession s)
         {

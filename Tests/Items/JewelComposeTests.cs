@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Tests.Quest;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -10,43 +11,35 @@ namespace Tests.Items
     // WindowCompose, whose first tab is the jewels (ComposeTable's Jewel rows: two rubies and 300 gold make a great ruby,
     // as JewelMixTable says). Two pieces broken give four rubies; they make two great rubies; with no ruby left the
     // game's toast, nothing sent.
-    public class JewelComposeTests : IDisposable
+    public class JewelComposeTests : VillageTest
     {
         private const string Compose = "Screen2D/WindowList/WindowCompose/";
         private const string Row = Compose + "ComposeListBox/Scroll View/Grid/ComposItemList(Clone)/";
-        private readonly StartSession _session = new StartSession();
-
-        public void Dispose()
-        {
-            _session.Dispose();
-            VillageHud.ResetForLogout();
-        }
 
         [Fact]
         public void RubiesAreMixedIntoGreatRubies()
         {
-            _session.ToVillage();
-            ItemsSteps.CreateCharacter(_session, "Brann");
-            ItemsSteps.TakeOff(_session, 2);
+            ToVillageWithWarrior();
+            ItemsSteps.TakeOff(_s, 2);
             PlayerData player = GameManager.instance.playerData;
             EquipData[] free = player.inventoryEquipItemList.Where(e => !e.characterGUID.IsValid()).ToArray();
-            ItemsSteps.Break(_session, free[0], 1);
-            ItemsSteps.Break(_session, free[1], 2);
+            ItemsSteps.Break(_s, free[0], 1);
+            ItemsSteps.Break(_s, free[1], 2);
             Assert.Equal(4, player.GetEtcItemData(8511).itemCount);
             int gold = player.gold;
 
-            ItemsSteps.OpenItemMenuButton(_session, "ButtonSocketMix");
-            _session.Tap(Compose + "ComposeListBox/CategoryBox/Jewel");
+            ItemsSteps.OpenItemMenuButton(_s, "ButtonSocketMix");
+            _s.Tap(Compose + "ComposeListBox/CategoryBox/Jewel");
             Assert.Equal("4", ItemsSteps.Label(Row + "Box1/EtcIcon/itemCountLabel"));
-            _session.Tap(Row + "Box1/EtcIcon");
+            _s.Tap(Row + "Box1/EtcIcon");
             Assert.Equal("Great ruby", ItemsSteps.Label(Compose + "ComposeReward/RewardItem/TitleBox/ItemName"));
             for (int n = 1; n <= 2; n++)
             {
                 // The ruby stays chosen after a compose (its mark hidden), as the window keeps it.
-                _session.Tap(Compose + "BottomBox/ButtonCompose");
-                _session.Frames(5);
-                _session.Tap("Screen2D/PopupList/PopupYesNo/button1");
-                Assert.True(ItemsSteps.Answered(_session, "/new/item/compose", n));
+                _s.Tap(Compose + "BottomBox/ButtonCompose");
+                _s.Frames(5);
+                _s.Tap("Screen2D/PopupList/PopupYesNo/button1");
+                Assert.True(ItemsSteps.Answered(_s, "/new/item/compose", n));
             }
             Assert.Null(player.GetEtcItemData(8511));
             Assert.Equal(2, player.GetEtcItemData(8512).itemCount);
@@ -54,9 +47,9 @@ namespace Tests.Items
             Assert.Equal(gold - 600, player.gold);
 
             // No ruby left: the game's toast, nothing sent.
-            _session.Tap(Compose + "BottomBox/ButtonCompose");
+            _s.Tap(Compose + "BottomBox/ButtonCompose");
             Assert.NotNull(Player.Program.Find("Overlay/Toast"));
-            Assert.Equal(2, _session.ServerLog.ToString().Split('\n').Count(l => l.StartsWith("GameServer: /new/item/compose ")));
+            Assert.Equal(2, QuestSteps.Count(_s, "/new/item/compose"));
             Assert.Empty(EngineLoop.Exceptions);
         }
     }

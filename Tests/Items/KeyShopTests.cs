@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using Tests.Quest;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -10,56 +11,27 @@ namespace Tests.Items
     // Job 21's key shop (/shop/keyshop): after a stage has spent energy, the village HUD's energy box offers a recharge for
     // GeneralSetting's key_shop_price (10 diamonds); without them the game offers the diamond shop and sends nothing; with
     // them the energy is filled to its cap and the diamonds taken; at full energy the game's toast, nothing sent.
-    public class KeyShopTests : IDisposable
+    public class KeyShopTests : VillageTest
     {
-        private const string QuestButton = "Screen2D/VillageHud/VillageHud/RightButton/MainbuttonList/Scroll View/Grid/Button_Quest/ButtonOn";
-        private const string Chapter = "Screen2D/WindowList/WindowWorldMapR/MapIllust/WorldMapBox/WorldMap01/1/WorldMapChapter(Clone)";
-        private const string Stage = "Screen2D/WindowList/WindowStage/";
-        private const string Team = "Screen2D/WindowList/WindowTeam/Window/";
-        private const string Result = "Screen2D/WindowList/WindowResult_Mission/";
         private const string EnergyBox = "Screen2D/VillageHud/VillageHud/TopUi/MoneyBox/EnergyBox";
         private const string YesNo = "Screen2D/PopupList/PopupYesNo/";
-        private readonly StartSession _s = new StartSession();
-
-        public void Dispose()
-        {
-            _s.Dispose();
-            VillageHud.ResetForLogout();
-        }
 
         private int Sent()
         {
-            return _s.ServerLog.ToString().Split('\n').Count(l => l.StartsWith("GameServer: /shop/keyshop "));
+            return QuestSteps.Count(_s, "/shop/keyshop");
         }
 
         [Fact]
         public void EnergyIsRechargedForDiamondsInTheKeyShop()
         {
-            _s.ToVillage();
-            ItemsSteps.CreateCharacter(_s, "Brann");
+            ToVillageWithWarrior();
             PlayerData player = GameManager.instance.playerData;
 
             // Stage 1-1 spends 5 of the 55 energy.
-            _s.Tap(QuestButton);
-            Assert.True(_s.FramesUntil(() => Player.Program.Find(Chapter) != null, 300), "the world map");
-            _s.Tap(Chapter);
-            Assert.True(_s.FramesUntil(() => Player.Program.Find(Stage + "QuestBox/Chapter1(Clone)/Stage/1") != null, 300), "the stage window");
-            _s.Tap(Stage + "QuestBox/Chapter1(Clone)/Stage/1");
-            _s.Tap(Stage + "PopUpStageInfo/ButtonStart/GameStart");
-            Assert.True(_s.FramesUntil(() => Player.Program.Find(Team + "BtnBattle") != null, 300), "the team window");
-            _s.Tap(Team + "SelectBox/CharacterList/Scroll View/Grid/CharIconWARRIOR");
-            _s.Tap(Team + "BtnBattle");
-            Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/Screen_Auto") != null && Player.Program.Find("Screen2D/Screen_Mission") != null, 3000), "the mission begins");
-            _s.Frames(100);
-            _s.Tap("Screen2D/Screen_Auto");
-            Assert.True(_s.FramesUntil(() => Player.Program.Find(Result + "Background") != null, 20000), "the result window");
-            for (int i = 0; i < 10 && Player.Program.Find(Result + "ResultButton/Container/ExitButton") == null; i++)
-            {
-                _s.Tap(Result + "Background");
-                _s.Frames(100);
-            }
-            _s.Tap(Result + "ResultButton/Container/ExitButton");
-            Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && Player.Program.Find(QuestButton) != null, 9000), "back in the village");
+            QuestSteps.OpenMap(_s);
+            QuestSteps.OpenStage(_s, 1);
+            QuestSteps.Play(_s, true);
+            QuestSteps.ExitResult(_s);
             _s.Frames(300);
             Assert.Equal(50, player.adventurePoint);
 

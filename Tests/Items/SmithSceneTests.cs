@@ -8,36 +8,28 @@ namespace Tests.Items
 {
     // Job 19's smith scene: each upgrade's scene ends with its skip button and shows the piece, the second one too (the
     // result script hides its object, the smith texture, after its card; the next upgrade shows the texture again).
-    public class SmithSceneTests : IDisposable
+    public class SmithSceneTests : VillageTest
     {
         private const string LevelUp = "Screen2D/WindowList/WindowLevelUp/";
-        private readonly StartSession _session = new StartSession();
-
-        public void Dispose()
-        {
-            _session.Dispose();
-            VillageHud.ResetForLogout();
-        }
 
         [Fact]
         public void TwoLevelUpsInARowEachEndTheirSmithScene()
         {
-            _session.ToVillage();
-            ItemsSteps.CreateCharacter(_session, "Brann");
-            ItemsSteps.TakeOff(_session, 3);
+            ToVillageWithWarrior();
+            ItemsSteps.TakeOff(_s, 3);
             PlayerData player = GameManager.instance.playerData;
             EquipData[] free = player.inventoryEquipItemList.Where(e => !e.characterGUID.IsValid()).ToArray();
             int exp = 0;
             for (int i = 1; i <= 2; i++)
             {
-                ItemsSteps.LevelUp(_session, player.GetEquipData(free[0].guid), free[i]);
+                ItemsSteps.LevelUp(_s, player.GetEquipData(free[0].guid), free[i]);
                 Assert.True(UIHelper.instance.isPlayingDirecting, "the smith scene runs");
-                _session.Tap(LevelUp + "Directing/Texture/BtnSkip");
-                Assert.True(_session.FramesUntil(() => !UIHelper.instance.isPlayingDirecting && Player.Program.Find("Screen2D/WindowList/WindowEquipInfo") != null, 300),
+                _s.Tap(LevelUp + "Directing/Texture/BtnSkip");
+                Assert.True(_s.FramesUntil(() => !UIHelper.instance.isPlayingDirecting && Player.Program.Find("Screen2D/WindowList/WindowEquipInfo") != null, 300),
                     "upgrade " + i + "'s smith scene ends\n" + StartSession.Tree());
-                _session.Frames(100);
-                _session.Tap("Screen2D/WindowList/WindowEquipInfo/BackGround");
-                _session.Frames(10);
+                _s.Frames(100);
+                _s.Tap("Screen2D/WindowList/WindowEquipInfo/BackGround");
+                _s.Frames(10);
                 EquipData piece = player.GetEquipData(free[0].guid);
                 Assert.True(piece.level * 1000 + piece.exp > exp, "upgrade " + i + " raised the piece");
                 exp = piece.level * 1000 + piece.exp;

@@ -8,18 +8,11 @@ using Xunit;
 namespace Tests.Social
 {
     // Job 33 (its first part): the guild lobby lists the guilds, and one is created from it, its name checked.
-    public class GuildTests : IDisposable
+    public class GuildTests : VillageTest
     {
         private const string Make = "Screen2D/WindowList/WindowGuildLobby/Window/CategoryItem/ScrollGuildMake/";
         private const string NameBox = Make + "Scroll View/List/GuildNameBox/GuildName/InputBox";
         private const string Confirm = "Screen2D/WindowList/WindowGuildLobby/PopGuildMakeInfo/Window/";
-        private readonly StartSession _session = new StartSession();
-
-        public void Dispose()
-        {
-            _session.Dispose();
-            VillageHud.ResetForLogout();
-        }
 
         private void CreateAs(string name)
         {
@@ -27,45 +20,45 @@ namespace Tests.Social
             {
                 Player.Program.Run("type " + NameBox + " " + name, TextWriter.Null);
             }
-            _session.Tap(Make + "BtnMake");
-            _session.Frames(5);
+            _s.Tap(Make + "BtnMake");
+            _s.Frames(5);
         }
 
         [Fact]
         public void AGuildIsCreatedUnderAFreeNameForItsGold()
         {
-            _session.ToVillage();
-            var other = new OtherPlayer(_session.Server.Port, "other", "Borin");
+            _s.ToVillage();
+            var other = new OtherPlayer(_s.Server.Port, "other", "Borin");
             other.Call("/guild/create", "GuildName", "Dawnguard");
 
-            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
-            _session.Frames(30);
-            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonGuild");
-            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowGuildLobby/Window/CategoryBox/BtnGuildMake") != null, 600),
+            _s.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            _s.Frames(30);
+            _s.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonGuild");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowGuildLobby/Window/CategoryBox/BtnGuildMake") != null, 600),
                 StartSession.Tree());
             // The lobby's first search lists the other player's guild.
             const string Listed = "Screen2D/WindowList/WindowGuildLobby/Window/CategoryItem/ScrollGuildSearch/SearchList/Scroll View/Grid/GuildListItem(Clone)/";
-            Assert.True(_session.FramesUntil(() => Player.Program.Find(Listed + "GuildName") != null, 300), StartSession.Tree());
+            Assert.True(_s.FramesUntil(() => Player.Program.Find(Listed + "GuildName") != null, 300), StartSession.Tree());
             Assert.Equal("Dawnguard", Player.Program.Find(Listed + "GuildName").GetComponent<UILabel>().text);
             Assert.Equal("1/30", Player.Program.Find(Listed + "GuildMemberCount").GetComponent<UILabel>().text);
-            _session.Tap("Screen2D/WindowList/WindowGuildLobby/Window/CategoryBox/BtnGuildMake");
-            _session.Frames(5);
+            _s.Tap("Screen2D/WindowList/WindowGuildLobby/Window/CategoryBox/BtnGuildMake");
+            _s.Frames(5);
 
             // No name: the lobby's own popup, nothing sent. A name another guild has: the server refuses, nothing is taken.
             CreateAs(null);
-            Assert.Contains("Enter a guild name [", _session.Log.ToString());
-            _session.Tap("Screen2D/PopupList/PopupWindow0/Window/BtnOk");
+            Assert.Contains("Enter a guild name [", _s.Log.ToString());
+            _s.Tap("Screen2D/PopupList/PopupWindow0/Window/BtnOk");
             CreateAs("Dawnguard");
-            _session.Tap(Confirm + "BtnOk");
-            Assert.True(_session.FramesUntil(() => _session.ServerLog.ToString().Contains("duplicated guild name"), 300));
-            _session.Frames(10);
+            _s.Tap(Confirm + "BtnOk");
+            Assert.True(_s.FramesUntil(() => _s.ServerLog.ToString().Contains("duplicated guild name"), 300));
+            _s.Frames(10);
             Assert.False(GameManager.instance.guild.isInGuild);
             Assert.Equal(10000, GameManager.instance.playerData.gold);
 
             CreateAs("Ironhold");
             Assert.Equal("Guild: Ironhold", Player.Program.Find(Confirm + "InfoBox/Info/GuildName").GetComponent<UILabel>().text);
-            _session.Tap(Confirm + "BtnOk");
-            Assert.True(_session.FramesUntil(() => GameManager.instance.guild.isInGuild, 300));
+            _s.Tap(Confirm + "BtnOk");
+            Assert.True(_s.FramesUntil(() => GameManager.instance.guild.isInGuild, 300));
             Assert.Equal("Ironhold", GameManager.instance.guild.guildInfo.guildName);
             Assert.Equal(0, GameManager.instance.playerData.gold);
             Assert.Equal("0", Player.Program.Find("Screen2D/VillageHud/VillageHud/TopUi/MoneyBox/GoldBox/LabelGoldCount").GetComponent<UILabel>().text);
@@ -75,32 +68,32 @@ namespace Tests.Social
         // The game starts again on the same save (the server keeps the account) and comes back to the village.
         private void SecondStart()
         {
-            _session.Restart();
-            Assert.True(_session.FramesUntil(() => Player.Program.Find("UI Root/Intro/Fade/Background") != null, 1200), StartSession.Tree());
-            _session.Tap("UI Root/Intro/Fade/Background");
-            Assert.True(_session.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun(), 9000), StartSession.Tree());
-            _session.Frames(60);
+            _s.Restart();
+            Assert.True(_s.FramesUntil(() => Player.Program.Find("UI Root/Intro/Fade/Background") != null, 1200), StartSession.Tree());
+            _s.Tap("UI Root/Intro/Fade/Background");
+            Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun(), 9000), StartSession.Tree());
+            _s.Frames(60);
         }
 
         [Fact]
         public void AJoinRequestWaitsForTheMasterWhoAcceptsIt()
         {
             const string Row = "Screen2D/WindowList/WindowGuildLobby/Window/CategoryItem/ScrollGuildSearch/SearchList/Scroll View/Grid/GuildListItem(Clone)/";
-            _session.ToVillage();
-            var master = new OtherPlayer(_session.Server.Port, "other", "Borin");
+            _s.ToVillage();
+            var master = new OtherPlayer(_s.Server.Port, "other", "Borin");
             string guild = (string)master.Call("/guild/create", "GuildName", "Dawnguard", "GuildTagActivity", "1", "GuildTagPolicy", "1",
                 "GuildAutoAccept", "false")["Guild"]["GUID"];
 
             // The lobby lists the guild, which asks for approval: the row's request button, then the question's yes.
-            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
-            _session.Frames(30);
-            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonGuild");
-            Assert.True(_session.FramesUntil(() => Player.Program.Find(Row + "ButtonBox/ButtonRequest") != null, 600), StartSession.Tree());
-            _session.Tap(Row + "ButtonBox/ButtonRequest");
-            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/PopupList/PopupYesNo/button1") != null, 300));
-            _session.Frames(10);
-            _session.Tap("Screen2D/PopupList/PopupYesNo/button1");
-            Assert.True(_session.FramesUntil(() => Player.Program.Find(Row + "ButtonBox/ButtonCancel") != null, 300), StartSession.Tree());
+            _s.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            _s.Frames(30);
+            _s.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonGuild");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find(Row + "ButtonBox/ButtonRequest") != null, 600), StartSession.Tree());
+            _s.Tap(Row + "ButtonBox/ButtonRequest");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/PopupList/PopupYesNo/button1") != null, 300));
+            _s.Frames(10);
+            _s.Tap("Screen2D/PopupList/PopupYesNo/button1");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find(Row + "ButtonBox/ButtonCancel") != null, 300), StartSession.Tree());
             Assert.Null(Player.Program.Find(Row + "ButtonBox/ButtonRequest"));
             Assert.False(GameManager.instance.guild.isInGuild);
 
@@ -112,10 +105,10 @@ namespace Tests.Social
             Assert.Equal(2, master.Call("/guild/member/list", "GuildID", guild)["GuildMemberData"].Count());
             SecondStart();
             Assert.True(GameManager.instance.guild.isInGuild);
-            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
-            _session.Frames(30);
-            _session.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonGuild");
-            Assert.True(_session.FramesUntil(() => GameManager.instance.guild.isInGuild, 300));
+            _s.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
+            _s.Frames(30);
+            _s.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonGuild");
+            Assert.True(_s.FramesUntil(() => GameManager.instance.guild.isInGuild, 300));
             Assert.Equal("Dawnguard", GameManager.instance.guild.guildInfo.guildName);
             Assert.Equal(2, GameManager.instance.guild.guildInfo.guildMembers);
             Assert.Empty(EngineLoop.Exceptions);
@@ -124,8 +117,8 @@ namespace Tests.Social
         [Fact]
         public void DonationsTakeTheItemTheBoxGivesItsRowsOnceTheMasterSetsTheNoticeAndOnlyTheMasterChangesOrDismissesTheGuild()
         {
-            var master = new OtherPlayer(_session.Server.Port, "master", "Borin");
-            var member = new OtherPlayer(_session.Server.Port, "member", "Cara");
+            var master = new OtherPlayer(_s.Server.Port, "master", "Borin");
+            var member = new OtherPlayer(_s.Server.Port, "member", "Cara");
             string guild = (string)master.Call("/guild/create", "GuildName", "Dawnguard", "GuildAutoAccept", "true")["Guild"]["GUID"];
             Assert.Equal("accepted", (string)member.Call("/guild/join/request", "GuildID", guild)["Status"]);
 
