@@ -121,6 +121,9 @@ namespace Player
             new[] { "WindowResultMission", "ResultButton/Container/NextButton", "OnClickNextButton" },
             new[] { "WindowResultMission", "ResultButton/Container/RetryButton", "OnClickRetryButton" },
             new[] { "WindowResultMission", "ResultButton/Container/ExitButton", "OnClickExitButton" },
+            // the result's fellow step (a stage played with a fellow): ask the fellow for friendship, or pass
+            new[] { "WindowResultMission", "Step3/BtnProposal", "OnClickProposal" },
+            new[] { "WindowResultMission", "Step3/BtnCancel", "OnProposalEnd" },
             // promotion quests: the character menu's promote button, the stage info's enter button, the promotion
             // result's exit button
             new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtionPromote", "OnClickPromoteCharacter" },
@@ -130,6 +133,8 @@ namespace Player
             new[] { "PopUpStageInfo", "StarIconBox/HardInfo/Info1", "OnHardModeEffectClick" },
             new[] { "PopUpStageInfo", "StarIconBox/HardInfo/Info2", "OnHardModeEffectClick" },
             new[] { "PopUpStageInfo", "StarIconBox/HardInfo/Info3", "OnHardModeEffectClick" },
+            // a chapter's nest window: its stage popup's solo start (the team window, with the friend slot)
+            new[] { "WindowChapterNest", "PopUpNestInfo/ButtonStart/GameStart", "OnGotoWindowTeamSelect" },
             // the achievement window: the category tabs, the claim-all button, the achievement popup's close button
             new[] { "WindowAchievement", "Window/Category/Category01", "OnChangeCheckBox" },
             new[] { "WindowAchievement", "Window/Category/Category02", "OnChangeCheckBox" },
