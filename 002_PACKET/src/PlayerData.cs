@@ -289,6 +289,9 @@ public class PlayerData
 
 		LoadNestTicket(data.NestTicket);
 		LoadDarkLairTicket(data.DarkLairTicket);
+		// The lair left open (its first opened entry, as the open reply is read) comes back with the state the game saved.
+		JsonDarkLairOpen.JsonDarkLairQuest openLair = data.DarkLairQuest != null ? data.DarkLairQuest.Find(x => x.Opened != null) : null;
+		GameManager.instance.questManager.SetProcessDarkLair(openLair != null ? openLair.DarkLairID : 0, openLair != null, data.DarkLairState);
 
 		// The tutorial save text the server keeps; the village's event state starts from it.
 		VillageHud.SaveTutorialSaveText(data.TutorialSteps ?? string.Empty);
