@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Tests.Quest;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -8,20 +9,12 @@ namespace Tests.EventQuest
 {
     // The open Dark Lair across a restart: the account's load (MyData DarkLairQuest, DarkLairState) gives the game back
     // the lair and its saved floor, so the lair's button goes on to its tower at the next floor.
-    public class DarkLairRestartTests : IDisposable
+    public class DarkLairRestartTests : VillageTest
     {
         private const string Carousel = "Screen2D/VillageHud/VillageHud/RightButton/MainbuttonList/Scroll View/Grid/";
-        private const string Team = "Screen2D/WindowList/WindowTeam/Window/";
-        private const string Result = "Screen2D/WindowList/WindowResult_Mission/";
+        private const string Team = QuestSteps.TeamWindow;
         private const string LairItem = "Screen2D/WindowList/WindowDarkLairMain/Window/Scroll View/Grid/DarkLairListItem(Clone)/";
         private const string Tower = "Screen2D/WindowList/WindowDarkLairMission/InfoBox/";
-        private readonly StartSession _s = new StartSession();
-
-        public void Dispose()
-        {
-            _s.Dispose();
-            VillageHud.ResetForLogout();
-        }
 
         private static GameObject Find(string path)
         {
@@ -30,19 +23,14 @@ namespace Tests.EventQuest
 
         private int Count(string uri)
         {
-            return _s.ServerLog.ToString().Split('\n').Count(l => l.StartsWith("GameServer: " + uri + " "));
+            return QuestSteps.Count(_s, uri);
         }
 
-        // From the team window: the battle in auto mode until its end.
-        private void Battle(Func<bool> ended)
+        // The lair's team window (the warrior chosen if asked), the battle in auto mode until its end.
+        private void Battle(bool chooseWarrior, Func<bool> ended)
         {
-            _s.Tap(Team + "BtnBattle");
-            Assert.True(_s.FramesUntil(() => Find("Screen2D/Screen_Auto") != null && Find("Screen2D/Screen_Mission") != null, 3000), "the battle\n" + _s.ServerLog);
-            _s.Frames(100);
-            if (Find("Screen2D/Screen_Auto/Auto_Off") != null)
-            {
-                _s.Tap("Screen2D/Screen_Auto");
-            }
+            QuestSteps.Team(_s, chooseWarrior);
+            QuestSteps.Auto(_s);
             Assert.True(_s.FramesUntil(ended, 20000), "the battle ends\n" + StartSession.Tree());
         }
 
@@ -62,33 +50,15 @@ namespace Tests.EventQuest
         public void TheOpenLairAndItsFloorComeBackAfterARestart()
         {
             // A warrior and stage 1-1 (it opens the carousel's challenge items); the lair opened, floor 1 cleared.
-            _s.ToVillage();
-            _s.CreateCharacter("Button_Worrior", "Brann");
-            _s.Tap(Carousel + "Button_Quest/ButtonOn");
-            string chapter = "Screen2D/WindowList/WindowWorldMapR/MapIllust/WorldMapBox/WorldMap01/1/WorldMapChapter(Clone)";
-            Assert.True(_s.FramesUntil(() => Find(chapter) != null, 300), "the world map");
-            _s.Tap(chapter);
-            Assert.True(_s.FramesUntil(() => Find("Screen2D/WindowList/WindowStage/QuestBox/Chapter1(Clone)/Stage/1") != null, 300), "the stages");
-            _s.Tap("Screen2D/WindowList/WindowStage/QuestBox/Chapter1(Clone)/Stage/1");
-            _s.Tap("Screen2D/WindowList/WindowStage/PopUpStageInfo/ButtonStart/GameStart");
-            Assert.True(_s.FramesUntil(() => Find(Team + "BtnBattle") != null, 300), "the team window");
-            _s.Tap(Team + "SelectBox/CharacterList/Scroll View/Grid/CharIconWARRIOR");
-            Battle(() => Find(Result + "Background") != null);
-            for (int i = 0; i < 10 && Find(Result + "ResultButton/Container/ExitButton") == null; i++)
-            {
-                _s.Tap(Result + "Background");
-                _s.Frames(100);
-            }
-            _s.Tap(Result + "ResultButton/Container/ExitButton");
-            Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun() && Find(Carousel + "Button_DarkLare/ButtonOn") != null, 9000), "back in the village");
-            _s.Frames(60);
+            ToVillageWithWarrior();
+            QuestSteps.OpenMap(_s);
+            QuestSteps.OpenStage(_s, 1);
+            QuestSteps.Play(_s, true);
+            QuestSteps.ExitResult(_s, Carousel + "Button_DarkLare/ButtonOn");
             Assert.Equal("1F", OpenTower());
             _s.Tap(Tower + "ButtonStart");
-            Assert.True(_s.FramesUntil(() => Find(Team + "BtnBattle") != null, 300), "the lair's team");
-            _s.Tap(Team + "SelectBox/CharacterList/Scroll View/Grid/CharIconWARRIOR");
-            Battle(() => Count("/player/savedarklairstate") == 1 && Count("/event/darklairquest/savefloor") == 1);
-            Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun() && Find(Carousel + "Button_DarkLare/ButtonOn") != null, 9000), "back in the village");
-            _s.Frames(60);
+            Battle(true, () => Count("/player/savedarklairstate") == 1 && Count("/event/darklairquest/savefloor") == 1);
+            QuestSteps.BackInVillage(_s, Carousel + "Button_DarkLare/ButtonOn");
 
             // The player quits and starts again (the README's second start): the lair's button goes on to floor 2, whose
             // clear the server takes as the next floor.
@@ -101,11 +71,7 @@ namespace Tests.EventQuest
             Assert.Equal(1, Count("/event/darklairquest/open"));
             _s.Tap(Tower + "ButtonStart");
             Assert.True(_s.FramesUntil(() => Find(Team + "BtnBattle") != null, 300), "the lair's team");
-            if (Find(Team + "SelectBox/CharacterList/Scroll View/Grid/CharIconWARRIOR/Select") == null)
-            {
-                _s.Tap(Team + "SelectBox/CharacterList/Scroll View/Grid/CharIconWARRIOR");
-            }
-            Battle(() => Count("/event/darklairquest/savefloor") == 2);
+            Battle(Find(Team + "SelectBox/CharacterList/Scroll View/Grid/CharIconWARRIOR/Select") == null, () => Count("/event/darklairquest/savefloor") == 2);
             Assert.Contains("/event/darklairquest/savefloor {\"DarkLairID\":\"1\",\"Floor\":\"1\"} -> {\"success\":true", _s.ServerLog.ToString());
         }
     }

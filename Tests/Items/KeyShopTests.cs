@@ -40,8 +40,7 @@ namespace Tests.Items
             _s.Frames(5);
             Assert.Equal("Key Recharge", ItemsSteps.Label(YesNo + "messageLabel"));
             _s.Tap(YesNo + "button1");
-            _s.Frames(5);
-            Assert.Equal("Gacha Buy Dia", ItemsSteps.Label(YesNo + "messageLabel"));
+            Assert.True(_s.FramesUntil(() => ItemsSteps.Label(YesNo + "messageLabel") == "Gacha Buy Dia", 300), "the diamond shop is offered");
             _s.Tap(YesNo + "button2");
             Assert.Equal(0, Sent());
 
