@@ -645,9 +645,10 @@ public static class BattleUtility
             defender.AddHp(-totalDamage);
 
         // Stun gauge
+        float stun = 0f;
         if (defender.GetMaxStunValue() > 0)
         {
-            float stun = attacker.GetIntStat(IntStatType.StunAttack, false, attacker, defender) * hit.stunDamage
+            stun = attacker.GetIntStat(IntStatType.StunAttack, false, attacker, defender) * hit.stunDamage
                          * (1f + attacker.GetFloatStat(FloatStatType.StunAttack_Rate, attacker, defender));
             if (stun > 0f)
                 defender.SetStun(defender.GetStunValue() - stun);
@@ -658,8 +659,9 @@ public static class BattleUtility
             SetHitEffectType(HitEffectType.LastKill, ref effectType);
 
         defender.PlayHit(totalDamage, effectType, attacker, hit.hitSP);
+        ActionKind reaction = ActionKind.LAST;
         if (defender.dead == false)
-            PlayHitReaction(defender, hit.hitAction, hit.hitDistance, attacker);
+            reaction = PlayHitReaction(defender, hit.hitAction, hit.hitDistance, attacker);
         else if (defender is PlayerActor)
             KillPlayer((PlayerActor)defender, attacker);
         else
@@ -680,6 +682,14 @@ public static class BattleUtility
             CameraController.game3d.CreateHitEffectObject(defender.actorController, attackerController.transform, effectType, defender.GetEffectScale());
 
         DamageNumber(attackerController, defender.actorController, defender.transform.position, critical, speciesBonus, totalDamage - elementalDamage, elementalType, elementalDamage);
+
+        // A nest raid: a hit this client worked out (its hero's, or the host's monsters') goes to the room, with the
+        // target's HP (a hit-count monster's count) after it; the others apply it (SimulationManager.OnAttack).
+        if (GameTestProperty.bSimulationMode && attacker.controllerType != CharacterControllerType.SIMULATE)
+        {
+            SimulationManager.instance.SendAttackInfo(attacker.GetGUID(), defender.GetGUID(), totalDamage, critical, speciesBonus, elementalDamage, (int)elementalType,
+                stun, Vector3.zero, defender.maxHitCount > 0 ? defender.nowHitCount : defender.GetHp(), 0, (int)reaction, (int)effectType);
+        }
 
         // Status effects
         if (string.IsNullOrEmpty(hit.statusEffectList) == false && Random.value <= hit.statusEffectApplyRatio)
@@ -739,19 +749,19 @@ public static class BattleUtility
 
     /// <summary>
     /// Plays the hit reaction the hit asks for, unless the current action ignores hits; hard hits
-    /// also push the target back.
+    /// also push the target back. Returns the reaction played (LAST for none).
     /// </summary>
-    private static void PlayHitReaction(Actor defender, HitId hitId, float hitDistance, Actor attacker)
+    private static ActionKind PlayHitReaction(Actor defender, HitId hitId, float hitDistance, Actor attacker)
     {
         ActorController controller = defender.actorController;
         if (controller == null || hitId == HitId.NOT_HIT_ACTION)
-            return;
+            return ActionKind.LAST;
         if (ET_Freeze.IsEnable(defender) || defender.GetStaticType() == StaticType.STATIC)
-            return;
+            return ActionKind.LAST;
 
         ActorAction current = controller.GetAction();
         if (current != null && (defender.IsPvpPlayer() ? current.actorBasic.pvpHitActionIgnore : current.actorBasic.hitActionIgnore) != 0)
-            return;
+            return ActionKind.LAST;
 
         ActionKind reaction;
         switch (hitId)
@@ -769,11 +779,12 @@ public static class BattleUtility
         }
 
         if (controller.GetAction(reaction) == null)
-            return;
+            return ActionKind.LAST;
 
         controller.SetAnimation(reaction, 0, 0.05f);
         if (attacker != null && hitDistance > 0f && hitId != HitId.HIT_NORMAL)
             controller.Knockback(attacker, hitDistance);
+        return reaction;
     }
 
     /// <summary>

@@ -34,6 +34,8 @@ public class ChatManager : MonoBehaviour
     public const int MODE_CHANNEL = 30001;
     // ChatPacket.mode of a message said in the guild channel (the number between the channel's and the party's).
     public const int MODE_GUILD = 30002;
+    // ChatPacket.mode of a party line in a nest room (SimulationManager.SendPartyMsg).
+    public const int MODE_PARTY = 30003;
 
     private RelayClient _chatClient = new RelayClient();
     private string _serverAddress = string.Empty;
@@ -240,6 +242,15 @@ public class ChatManager : MonoBehaviour
                 GuildRoomHud.instance.ShowEmoticon((PlayerKeyType)packet.sendPlayer, packet.imoticon);
             else
                 GuildRoomHud.instance.ShowTextBalloon((PlayerKeyType)packet.sendPlayer, packet.message);
+        }
+        // In the nest waiting room a party line shows in the sender's slot's chat box.
+        if (packet.mode == MODE_PARTY && GameManager.instance.currentGameMode == GameManager.GameMode.NEST_WAITTING_ROOM
+            && NestWaittingRoomHud.instance != null)
+        {
+            if (string.IsNullOrEmpty(packet.message))
+                NestWaittingRoomHud.instance.ShowEmoticon((PlayerKeyType)packet.sendPlayer, packet.imoticon);
+            else
+                NestWaittingRoomHud.instance.ShowTextBalloon((PlayerKeyType)packet.sendPlayer, packet.message);
         }
     }
 

@@ -1119,6 +1119,14 @@ public class PlayerData
 			SpawnCharacter(teamId, members[i], memberControllerType, members[i].aiId, spawnTransform, i + 1, false);
 		}
 
+		// A nest raid: the room's other players stand in beside the spawn point, in the map's prefabs (the waiting
+		// room's village stand-ins are taken away first, the party kept), and their moves are sent from here on.
+		if (GameTestProperty.bSimulationMode && spawnTransform != null)
+		{
+			SimulationManager.instance.RemoveAllSimulationArmy(true);
+			SimulationManager.instance.CreateSimulationActor(spawnTransform.position, spawnTransform.rotation);
+		}
+
 		return leaderActor;
 	}
 

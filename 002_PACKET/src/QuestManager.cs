@@ -1105,6 +1105,14 @@ public class QuestManager : MonoBehaviour
 
         UpdateMissionObjectives_MonsterDead(deadMonster);
 
+        // In co-op the host tells the party of each death (and whether it cleared the mission): the others' copies of
+        // the monster die only so (SimulationManager.OnDead).
+        if (GameTestProperty.bSimulationMode && SimulationManager.instance.bHost)
+        {
+            SimulationManager.instance.SendDeadInfo(false, deadMonster.relayGUID, attacker != null ? attacker.GetGUID() : CharacterKeyType.DefaultValue,
+                deadMonster.spawnedMissionId, _isMissionClear);
+        }
+
         if (_isMissionClear || currentZoneData == null)
             return;
 

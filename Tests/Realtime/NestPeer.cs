@@ -4,7 +4,8 @@ using FlatBuffers;
 namespace Tests.Realtime
 {
     // The second player of a nest room on the relay, as its game client speaks there: it joins a room by its number
-    // (its data the server holds), says a line to the party, readies and reports its loading done; it keeps what the relay sends it.
+    // (its data the server holds), says a line to the party, readies, reports its loading done and hits (the damage as
+    // its client worked it out); it keeps what the relay sends it.
     internal sealed class NestPeer
     {
         private readonly wise.net.Client _client = new wise.net.Client();
@@ -45,6 +46,13 @@ namespace Tests.Realtime
             FlatBufferBuilder b = new FlatBufferBuilder(1);
             b.Finish(PACKET.RES_LOADCOMPLETE.CreateRES_LOADCOMPLETE(b, b.CreateString(_guid)).Value);
             _client.Send((uint)PACKET_C2S.LOADCOMPLETE, b.SizedByteArray(), _channel);
+        }
+
+        public void Attack(string attacker, string target, int damage)
+        {
+            FlatBufferBuilder b = new FlatBufferBuilder(1);
+            b.Finish(PACKET.RES_ATTACK.CreateRES_ATTACK(b, b.CreateString(attacker), b.CreateString(target), damage).Value);
+            _client.Send((uint)PACKET_C2S.ATTACK, b.SizedByteArray(), _channel);
         }
 
         /// <summary>Reads what has arrived; whether a packet of that id is among all received.</summary>
