@@ -21,6 +21,7 @@ internal sealed partial class RelayServer
     private const uint C2S_PLAY_FIRST = 10012;  // SPAWN
     private const uint C2S_PLAY_LAST = 10050;   // SHOW_BOSSHPBAR
     private const uint C2S_NESTCHAT = 10035;
+    private const uint C2S_REWARD = 10034;
     private const uint C2S_NEST_INVITE_JOIN = 11004;
     private const uint C2S_NEST_ROOM_LIST = 11005;
     private const uint C2S_NEST_ROOM_INFO = 11007;
@@ -373,7 +374,8 @@ internal sealed partial class RelayServer
 
         if (id >= C2S_PLAY_FIRST && id <= C2S_PLAY_LAST)
         {
-            SendRoom(room, id + PlayIdShift, payload, me);
+            // A member's reward goes back to it too: its own result shows its reward from it (SimulationManager.OnRewardInfo).
+            SendRoom(room, id + PlayIdShift, payload, id == C2S_REWARD ? null : me);
         }
     }
 
