@@ -1,13 +1,14 @@
 /// <summary>
-/// Kinds of actor.
+/// Kinds of actor. PLAYER is the heroes' kind under another name: heroes are made as ARMY
+/// (PlayerActor.InitActor) and the mission's input, death and party counts read them as PLAYER.
 /// </summary>
 public enum ActorType
 {
 	UNKNOWN = 0,
-	PLAYER,
+	ARMY,
+	PLAYER = ARMY,
 	PLAYER_CONTROLLER,
 	CHARACTER,
-	ARMY,
 	MONSTER,
 	GHOST,
 	AREA,
