@@ -10,26 +10,15 @@ namespace Tests.Quest
     // hero's input (TouchGameInput), which the mission binds to its heroes as ActorType.PLAYER (the heroes' kind,
     // ARMY by another name). Exit gives the stage up (/quest/quit); continue closes the window and the fight goes on
     // to the clear.
-    public class PauseTests : IDisposable
+    public class PauseTests : VillageTest
     {
-        private const string QuestButton = "Screen2D/VillageHud/VillageHud/RightButton/MainbuttonList/Scroll View/Grid/Button_Quest/ButtonOn";
-        private const string Chapter = "Screen2D/WindowList/WindowWorldMapR/MapIllust/WorldMapBox/WorldMap01/1/WorldMapChapter(Clone)";
-        private const string Stage = "Screen2D/WindowList/WindowStage/";
-        private const string Team = "Screen2D/WindowList/WindowTeam/Window/";
         private const string Pause = "Screen2D/WindowPause/Window/ButtonBox/";
         private const string Recover = "Screen2D/PopupList/WindowRecover/PopStage/AllRecover/";
         private const string YesNo = "Screen2D/PopupList/PopupYesNo/button1";
-        private readonly StartSession _s = new StartSession();
-
-        public void Dispose()
-        {
-            _s.Dispose();
-            VillageHud.ResetForLogout();
-        }
 
         private int Count(string uri)
         {
-            return _s.ServerLog.ToString().Split('\n').Count(l => l.StartsWith("GameServer: " + uri + " "));
+            return QuestSteps.Count(_s, uri);
         }
 
         // Stage 1-1 with the warrior, auto play left off: the goblins fell the hero standing still, the revival popup
@@ -37,18 +26,12 @@ namespace Tests.Quest
         // code has it), and the HUD's option button opens the pause window.
         private void StartStageOneAndPause()
         {
-            _s.ToVillage();
-            _s.CreateCharacter("Button_Worrior", "Brann");
+            ToVillageWithWarrior();
             _s.GiveDia(10);
-            _s.Tap(QuestButton);
-            Assert.True(_s.FramesUntil(() => Player.Program.Find(Chapter) != null, 300), "the world map");
-            _s.Tap(Chapter);
-            Assert.True(_s.FramesUntil(() => Player.Program.Find(Stage + "QuestBox/Chapter1(Clone)/Stage/1") != null, 300), "the stage window");
-            _s.Tap(Stage + "QuestBox/Chapter1(Clone)/Stage/1");
-            _s.Tap(Stage + "PopUpStageInfo/ButtonStart/GameStart");
-            Assert.True(_s.FramesUntil(() => Player.Program.Find(Team + "BtnBattle") != null, 300), "the team window");
-            _s.Tap(Team + "SelectBox/CharacterList/Scroll View/Grid/CharIconWARRIOR");
-            _s.Tap(Team + "BtnBattle");
+            QuestSteps.OpenMap(_s);
+            QuestSteps.OpenStage(_s, 1);
+            _s.Tap(QuestSteps.Stage + "PopUpStageInfo/ButtonStart/GameStart");
+            QuestSteps.Team(_s, true);
             Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/Screen_Mission") != null, 3000), "the mission begins");
             PlayerActor hero = GameManager.instance.currentGameModeController.teamManager.GetPlayerControllerActor();
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Recover + "BtnOk") != null, 20000), "the hero falls");
@@ -70,7 +53,7 @@ namespace Tests.Quest
             Assert.True(_s.FramesUntil(() => Player.Program.Find(YesNo) != null, 60), "the give-up question");
             _s.Frames(10);
             _s.Tap(YesNo);
-            Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && Player.Program.Find(QuestButton) != null, 9000), "back in the village");
+            Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && Player.Program.Find(QuestSteps.QuestButton) != null, 9000), "back in the village");
             Assert.Equal(1, Count("/quest/quit"));
             Assert.Equal(0, Count("/quest/clear"));
         }
