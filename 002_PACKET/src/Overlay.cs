@@ -158,25 +158,17 @@ public class Overlay : MonoBehaviour
     /// <summary>Darkens the screen to black over the duration.</summary>
     public IEnumerator FadeOut(float duration = 0.5f)
     {
-        int version = ++_fadeVersion;
-        _fadeObj.SetActive(true);
-        float start = _fadeSprite.alpha;
-        float elapsed = 0f;
-        while (elapsed < duration && version == _fadeVersion)
-        {
-            elapsed += Time.unscaledDeltaTime;
-            _fadeSprite.alpha = Mathf.Lerp(start, 1f, duration > 0f ? elapsed / duration : 1f);
-            yield return null;
-        }
-
-        if (version == _fadeVersion)
-        {
-            _fadeSprite.alpha = 1f;
-        }
+        return Fade(1f, duration, false);
     }
 
     /// <summary>Brings the screen back from black; the fade layer is hidden at the end unless told to stay.</summary>
     public IEnumerator FadeIn(float duration = 0.5f, bool hideOnEnd = true)
+    {
+        return Fade(0f, duration, hideOnEnd);
+    }
+
+    /// <summary>Takes the fade layer's alpha to the target over the duration; a later fade stops this one.</summary>
+    private IEnumerator Fade(float target, float duration, bool hideOnEnd)
     {
         int version = ++_fadeVersion;
         _fadeObj.SetActive(true);
@@ -185,13 +177,13 @@ public class Overlay : MonoBehaviour
         while (elapsed < duration && version == _fadeVersion)
         {
             elapsed += Time.unscaledDeltaTime;
-            _fadeSprite.alpha = Mathf.Lerp(start, 0f, duration > 0f ? elapsed / duration : 1f);
+            _fadeSprite.alpha = Mathf.Lerp(start, target, duration > 0f ? elapsed / duration : 1f);
             yield return null;
         }
 
         if (version == _fadeVersion)
         {
-            _fadeSprite.alpha = 0f;
+            _fadeSprite.alpha = target;
             if (hideOnEnd)
             {
                 _fadeObj.SetActive(false);

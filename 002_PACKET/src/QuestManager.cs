@@ -819,43 +819,41 @@ public class QuestManager : MonoBehaviour
     // The party enters a floor with the HP and SP it left the last one with.
     private void ApplyDarkLairPartyState()
     {
-        BaseModeController mode = GameManager.instance.currentGameModeController;
-        if (mode == null || mode.teamManager == null)
-            return;
-
-        for (int i = 0; i < selectedCharacterGuidList.Count; ++i)
+        ForEachDarkLairMember((data, actor) =>
         {
-            DarkLairInfo.DarkLairCharacterData data = processDarkLairInfo.GetCharacterData(selectedCharacterGuidList[i]);
-            PlayerActor actor = mode.teamManager.GetPlayerActor((int)TeamID.ALLY, selectedCharacterGuidList[i]);
-            if (data == null || actor == null)
-                continue;
-
             if (data.m_HP != DarkLairInfo.FULL_VALUE)
                 actor.SetHp(data.m_HP);
             if (data.m_SP != DarkLairInfo.FULL_VALUE)
                 actor.SetSp(data.m_SP);
-        }
+        });
     }
 
     // The party's HP and SP at the end of a floor carry over to the next one.
     private void SaveDarkLairPartyState()
     {
+        if (ForEachDarkLairMember((data, actor) =>
+        {
+            data.m_HP = actor.dead ? 0 : actor.GetHp();
+            data.m_SP = actor.GetSp();
+        }))
+            processDarkLairInfo.SaveDarkLairState();
+    }
+
+    // Calls the action with each selected character's dark lair data and its actor; false with no team to look in.
+    private bool ForEachDarkLairMember(System.Action<DarkLairInfo.DarkLairCharacterData, PlayerActor> action)
+    {
         BaseModeController mode = GameManager.instance.currentGameModeController;
         if (mode == null || mode.teamManager == null)
-            return;
+            return false;
 
         for (int i = 0; i < selectedCharacterGuidList.Count; ++i)
         {
             DarkLairInfo.DarkLairCharacterData data = processDarkLairInfo.GetCharacterData(selectedCharacterGuidList[i]);
             PlayerActor actor = mode.teamManager.GetPlayerActor((int)TeamID.ALLY, selectedCharacterGuidList[i]);
-            if (data == null || actor == null)
-                continue;
-
-            data.m_HP = actor.dead ? 0 : actor.GetHp();
-            data.m_SP = actor.GetSp();
+            if (data != null && actor != null)
+                action(data, actor);
         }
-
-        processDarkLairInfo.SaveDarkLairState();
+        return true;
     }
     #endregion
 

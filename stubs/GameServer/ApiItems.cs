@@ -101,22 +101,20 @@ internal sealed partial class Api
 
     private JObject CheatLevelupCharacter(Ctx ctx)
     {
-        PlayerState.Character c = ctx.Player.FindCharacter(ctx.Form("CharacterGUID"));
-        int amount = ctx.FormInt("Amount");
-        if (c == null)
+        return CheatCharacter(ctx, (c, amount) =>
         {
-            return Error("Invalid character");
-        }
-        if (amount <= 0)
-        {
-            return Error("Invalid amount");
-        }
-        c.Level = RaiseLevel(c.Level, amount);
-        c.Exp = ExpAtLevel(c.Level, 1);
-        return CheatCharacterJson(c);
+            c.Level = RaiseLevel(c.Level, amount);
+            c.Exp = ExpAtLevel(c.Level, 1);
+        });
     }
 
     private JObject CheatSkillPoint(Ctx ctx)
+    {
+        return CheatCharacter(ctx, (c, amount) => c.SkillPoint += amount);
+    }
+
+    /// <summary>Gives the request's character (CharacterGUID) the request's Amount; replies with the character.</summary>
+    private JObject CheatCharacter(Ctx ctx, Action<PlayerState.Character, int> give)
     {
         PlayerState.Character c = ctx.Player.FindCharacter(ctx.Form("CharacterGUID"));
         int amount = ctx.FormInt("Amount");
@@ -128,7 +126,7 @@ internal sealed partial class Api
         {
             return Error("Invalid amount");
         }
-        c.SkillPoint += amount;
+        give(c, amount);
         return CheatCharacterJson(c);
     }
 
