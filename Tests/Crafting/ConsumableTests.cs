@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Tests.Items;
+using Tests.Quest;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -26,11 +27,11 @@ namespace Tests.Crafting
             _s.Frames(10);
             UICamera.Tap(IconOf(8621));
             _s.Frames(10);
-            Assert.Equal("Book of experience", ItemsSteps.Label(Book + "LabelMessage"));
-            Assert.Equal("3", ItemsSteps.Label(Book + "SliderBox/maxCount"));
+            Assert.Equal("Book of experience", QuestSteps.Label(Book + "LabelMessage"));
+            Assert.Equal("3", QuestSteps.Label(Book + "SliderBox/maxCount"));
             _s.Tap(Book + "SliderBox/plusObj");
             _s.Frames(60);
-            Assert.Equal("2", ItemsSteps.Label(Book + "SliderBox/makeCount"));
+            Assert.Equal("2", QuestSteps.Label(Book + "SliderBox/makeCount"));
             _s.Tap(Book + "BtnOk");
             Assert.True(ItemsSteps.Answered(_s, "/new/item/useticket", 1));
 
@@ -39,10 +40,10 @@ namespace Tests.Crafting
             Assert.Equal(1000, warrior.realExp);
             Assert.Equal(1, GameManager.instance.playerData.GetEtcItemData(8621).itemCount);
             // The popup shows again for the one book left: its slider holds at the count held.
-            Assert.Equal("1", ItemsSteps.Label(Book + "SliderBox/maxCount"));
+            Assert.Equal("1", QuestSteps.Label(Book + "SliderBox/maxCount"));
             _s.Tap(Book + "SliderBox/plusObj");
             _s.Frames(10);
-            Assert.Equal("1", ItemsSteps.Label(Book + "SliderBox/makeCount"));
+            Assert.Equal("1", QuestSteps.Label(Book + "SliderBox/makeCount"));
 
             // A choice box (8631): its rewards listed, the second chosen and sent to the mailbox.
             _s.Tap(Book + "BtnClose");

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Tests.Items;
+using Tests.Quest;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -52,7 +53,7 @@ namespace Tests.Crafting
             _s.ToVillage();
             PlayerData player = GameManager.instance.playerData;
             OpenRecipes();
-            Assert.Equal("Warrior Helmet", ItemsSteps.Label(Recipes + "ItemMakeBox(Clone)/view1NameLabel"));
+            Assert.Equal("Warrior Helmet", QuestSteps.Label(Recipes + "ItemMakeBox(Clone)/view1NameLabel"));
             Make("ItemMakeBox(Clone)", 1);
             Make("ItemMakeBox(Clone)#2", 2);
             Assert.Equal(new[] { 101001, 101002 }, player.inventoryEquipItemList.Select(e => e.equipmentId).OrderBy(i => i));
@@ -62,14 +63,14 @@ namespace Tests.Crafting
             OpenItemMenu("ButtonSocketMix");
             _s.Tap(Compose + "ComposeListBox/CategoryBox/Mether");
             _s.Tap(Compose + "ComposeListBox/Scroll View/Grid/ComposItemList(Clone)/Box1/EtcIcon");
-            Assert.Equal("Mether II", ItemsSteps.Label(Compose + "ComposeReward/RewardItem/TitleBox/ItemName"));
+            Assert.Equal("Mether II", QuestSteps.Label(Compose + "ComposeReward/RewardItem/TitleBox/ItemName"));
             _s.Tap(Compose + "BottomBox/ButtonCompose");
             _s.Frames(5);
             _s.Tap("Screen2D/PopupList/PopupYesNo/button1");
             Assert.True(ItemsSteps.Answered(_s, "/new/item/compose", 1));
             Assert.Equal(3, player.GetEtcItemData(8611).itemCount);
             Assert.Equal(1, player.GetEtcItemData(8612).itemCount);
-            Assert.Equal("1", ItemsSteps.Label(Compose + "ComposeListBox/Scroll View/Grid/ComposItemList(Clone)/Box2/EtcIcon/itemCountLabel"));
+            Assert.Equal("1", QuestSteps.Label(Compose + "ComposeListBox/Scroll View/Grid/ComposItemList(Clone)/Box2/EtcIcon/itemCountLabel"));
             Assert.Equal(10000 - 800 - 100, player.gold);
             Assert.Empty(EngineLoop.Exceptions);
         }
@@ -84,7 +85,7 @@ namespace Tests.Crafting
             // The ingots are spent: the game's own check shows its toast and sends nothing.
             _s.Tap(MakeList + "InfoBox/makeBtn");
             _s.Frames(5);
-            Assert.Equal("Not Enough Material", ItemsSteps.Label("Overlay/Toast"));
+            Assert.Equal("Not Enough Material", QuestSteps.Label("Overlay/Toast"));
             Assert.False(ItemsSteps.Answered(_s, "/new/equipment/make", 3));
             Assert.Empty(EngineLoop.Exceptions);
         }

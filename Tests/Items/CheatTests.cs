@@ -1,4 +1,5 @@
 using System.Linq;
+using Tests.Quest;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -27,13 +28,13 @@ namespace Tests.Items
             _s.Tap(Popup + "Window/PlayerDataCheat/Character/BtnGet");
             ItemsSteps.Type(Popup + "inputSp", "3");
             _s.Tap(Popup + "Window/PlayerDataCheat/SkillPoint/BtnGet");
-            _s.FramesUntil(() => ItemsSteps.Label(Popup + "spLabel") == "3", 600);
+            _s.FramesUntil(() => QuestSteps.Label(Popup + "spLabel") == "3", 600);
 
             string log = string.Join("\n", _s.ServerLog.ToString().Split('\n').Where(l => l.Contains("/test/")))
                 + string.Join("\n", EngineLoop.Exceptions);
-            Assert.True("15,000" == ItemsSteps.Label(Popup + "goldLabel"), log);
-            Assert.True("5" == ItemsSteps.Label(Popup + "charLevLabel"), log);
-            Assert.True("3" == ItemsSteps.Label(Popup + "spLabel"), log);
+            Assert.True("15,000" == QuestSteps.Label(Popup + "goldLabel"), log);
+            Assert.True("5" == QuestSteps.Label(Popup + "charLevLabel"), log);
+            Assert.True("3" == QuestSteps.Label(Popup + "spLabel"), log);
             CharacterData c = GameManager.instance.playerData.characterDataList.Single();
             Assert.Equal(5, c.level);
             Assert.Equal(15000, GameManager.instance.playerData.gold);

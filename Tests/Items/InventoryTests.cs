@@ -1,4 +1,5 @@
 using System.Linq;
+using Tests.Quest;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -46,7 +47,7 @@ namespace Tests.Items
                 UICamera.Tap(ItemsSteps.IconOf(sell + "InventoryBox/Scroll View", e));
                 _s.Frames(1);
             }
-            Assert.Equal(price.ToString("N0"), ItemsSteps.Label(sell + "Button/SellPriceBox/SellGoldPrice/LabelSellGoldPrice"));
+            Assert.Equal(price.ToString("N0"), QuestSteps.Label(sell + "Button/SellPriceBox/SellGoldPrice/LabelSellGoldPrice"));
             _s.Tap(sell + "Button/SellPriceBox");
             Assert.True(ItemsSteps.Answered(_s, "/new/equipment/multisell", 1));
             Assert.Equal(gold + price, player.gold);
@@ -56,12 +57,12 @@ namespace Tests.Items
             // The equipment bag expanded (from the upgrade windows' buy button) for the inventory shop's gold.
             gold = player.gold;
             ItemsSteps.OpenItemMenuButton(_s, "ButtonGradeUp");
-            Assert.Equal("4/100", ItemsSteps.Label("Screen2D/WindowList/WindowGradeUp/BottomBox/InvenCountBox/Count"));
+            Assert.Equal("4/100", QuestSteps.Label("Screen2D/WindowList/WindowGradeUp/BottomBox/InvenCountBox/Count"));
             _s.Tap("Screen2D/WindowList/WindowGradeUp/BottomBox/ButtonBuyInven");
             _s.Frames(5);
             _s.Tap("Screen2D/PopupList/PopupBuyInventory/Window/BtnOk");
             Assert.True(ItemsSteps.Answered(_s, "/shop/inventoryshop", 1));
-            Assert.Equal("4/110", ItemsSteps.Label("Screen2D/WindowList/WindowGradeUp/BottomBox/InvenCountBox/Count"));
+            Assert.Equal("4/110", QuestSteps.Label("Screen2D/WindowList/WindowGradeUp/BottomBox/InvenCountBox/Count"));
             Assert.Equal(gold - 1000, player.gold);
             Assert.Empty(EngineLoop.Exceptions);
         }

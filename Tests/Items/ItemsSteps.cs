@@ -106,12 +106,5 @@ namespace Tests.Items
         {
             Player.Program.Run("type " + path + " " + text, TextWriter.Null);
         }
-
-        public static string Label(string path)
-        {
-            UnityEngine.GameObject go = Player.Program.Find(path);
-            Assert.True(go != null, "no object at " + path + "\n" + StartSession.Tree());
-            return go.GetComponent<UILabel>().text;
-        }
     }
 }

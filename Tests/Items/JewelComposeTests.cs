@@ -30,9 +30,9 @@ namespace Tests.Items
 
             ItemsSteps.OpenItemMenuButton(_s, "ButtonSocketMix");
             _s.Tap(Compose + "ComposeListBox/CategoryBox/Jewel");
-            Assert.Equal("4", ItemsSteps.Label(Row + "Box1/EtcIcon/itemCountLabel"));
+            Assert.Equal("4", QuestSteps.Label(Row + "Box1/EtcIcon/itemCountLabel"));
             _s.Tap(Row + "Box1/EtcIcon");
-            Assert.Equal("Great ruby", ItemsSteps.Label(Compose + "ComposeReward/RewardItem/TitleBox/ItemName"));
+            Assert.Equal("Great ruby", QuestSteps.Label(Compose + "ComposeReward/RewardItem/TitleBox/ItemName"));
             for (int n = 1; n <= 2; n++)
             {
                 // The ruby stays chosen after a compose (its mark hidden), as the window keeps it.
@@ -43,7 +43,7 @@ namespace Tests.Items
             }
             Assert.Null(player.GetEtcItemData(8511));
             Assert.Equal(2, player.GetEtcItemData(8512).itemCount);
-            Assert.Equal("2", ItemsSteps.Label(Row + "Box2/EtcIcon/itemCountLabel"));
+            Assert.Equal("2", QuestSteps.Label(Row + "Box2/EtcIcon/itemCountLabel"));
             Assert.Equal(gold - 600, player.gold);
 
             // No ruby left: the game's toast, nothing sent.

@@ -38,9 +38,9 @@ namespace Tests.Items
             // No diamonds: the game offers the diamond shop instead, nothing sent.
             _s.Tap(EnergyBox);
             _s.Frames(5);
-            Assert.Equal("Key Recharge", ItemsSteps.Label(YesNo + "messageLabel"));
+            Assert.Equal("Key Recharge", QuestSteps.Label(YesNo + "messageLabel"));
             _s.Tap(YesNo + "button1");
-            Assert.True(_s.FramesUntil(() => ItemsSteps.Label(YesNo + "messageLabel") == "Gacha Buy Dia", 300), "the diamond shop is offered");
+            Assert.True(_s.FramesUntil(() => QuestSteps.Label(YesNo + "messageLabel") == "Gacha Buy Dia", 300), "the diamond shop is offered");
             _s.Tap(YesNo + "button2");
             Assert.Equal(0, Sent());
 
@@ -52,7 +52,7 @@ namespace Tests.Items
             Assert.Equal(55, player.adventurePoint);
             Assert.Equal(15, player.cash);
             Assert.NotNull(Player.Program.Find("Screen2D/PopupList/PopupWindow0"));
-            Assert.True(_s.FramesUntil(() => ItemsSteps.Label(EnergyBox + "/LabelEnergyCount") == "55/55", 60), "the HUD shows the energy");
+            Assert.True(_s.FramesUntil(() => QuestSteps.Label(EnergyBox + "/LabelEnergyCount") == "55/55", 60), "the HUD shows the energy");
 
             // Full energy: the game's toast, nothing sent.
             _s.Tap(EnergyBox);

@@ -1,4 +1,5 @@
 using System.Linq;
+using Tests.Quest;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -31,7 +32,7 @@ namespace Tests.Items
             _s.Frames(2);
             UICamera.Tap(ItemsSteps.IconOf(LevelUp + "InventoryBox/Scroll View", free[2]));
             _s.Frames(2);
-            Assert.Equal("200", ItemsSteps.Label(LevelUp + "BaseBox/GoldCostBox/LabelNeedGold"));
+            Assert.Equal("200", QuestSteps.Label(LevelUp + "BaseBox/GoldCostBox/LabelNeedGold"));
             _s.Tap(LevelUp + "BottomBox/ButtonLevelUp");
             Assert.True(ItemsSteps.Answered(_s, "/new/equipment/levelup", 1));
             EquipData levelled = player.GetEquipData(free[0].guid);

@@ -1,4 +1,5 @@
 using System.Linq;
+using Tests.Quest;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -22,12 +23,12 @@ namespace Tests.Items
             // Below its rarity's highest level (EquipRarityInfo) a piece is refused as the base with the game's toast.
             ItemsSteps.Pick(_s, "ButtonRarityUp", RarityUp, free[0]);
             Assert.NotNull(Player.Program.Find("Overlay/Toast"));
-            Assert.Equal("0", ItemsSteps.Label(RarityUp + "BaseBox/GoldCostBox/LabelNeedGold"));
+            Assert.Equal("0", QuestSteps.Label(RarityUp + "BaseBox/GoldCostBox/LabelNeedGold"));
             ItemsSteps.LevelUp(_s, free[0], free[1], free[2]);
 
             // Without the materials: the game's toast, nothing sent.
             ItemsSteps.Pick(_s, "ButtonRarityUp", RarityUp, player.GetEquipData(free[0].guid));
-            Assert.Equal("300", ItemsSteps.Label(RarityUp + "BaseBox/GoldCostBox/LabelNeedGold"));
+            Assert.Equal("300", QuestSteps.Label(RarityUp + "BaseBox/GoldCostBox/LabelNeedGold"));
             _s.Tap(RarityUp + "BottomBox/ButtonRarityUp");
             Assert.NotNull(Player.Program.Find("Overlay/Toast"));
             Assert.DoesNotContain("/new/equipment/rarityup", _s.ServerLog.ToString());
@@ -36,7 +37,7 @@ namespace Tests.Items
             ItemsSteps.Break(_s, free[3], 1);
             int gold = player.gold;
             ItemsSteps.Pick(_s, "ButtonRarityUp", RarityUp, player.GetEquipData(free[0].guid));
-            Assert.Equal("( [4690ff]1[-] / 1 )", ItemsSteps.Label(RarityUp + "BaseBox/MaterialBox/MeterialSlotBox/Slot1/CountBox/Count"));
+            Assert.Equal("( [4690ff]1[-] / 1 )", QuestSteps.Label(RarityUp + "BaseBox/MaterialBox/MeterialSlotBox/Slot1/CountBox/Count"));
             _s.Tap(RarityUp + "BottomBox/ButtonRarityUp");
             Assert.True(ItemsSteps.Answered(_s, "/new/equipment/rarityup", 1));
             Assert.Equal(1, player.GetEquipData(free[0].guid).rarity);

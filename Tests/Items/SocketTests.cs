@@ -1,4 +1,5 @@
 using System.Linq;
+using Tests.Quest;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -32,7 +33,7 @@ namespace Tests.Items
             UICamera.Tap(JewelIcon(8511));
             _s.Tap(Socket + "MaterialInventoryBox/ButtonOk");
             _s.Frames(5);
-            Assert.Equal("200", ItemsSteps.Label(Socket + "BaseBox/GoldCostBox/LabelNeedGold"));
+            Assert.Equal("200", QuestSteps.Label(Socket + "BaseBox/GoldCostBox/LabelNeedGold"));
             _s.Tap(Socket + "BottomBox/ButtonSocketUp");
             Assert.True(ItemsSteps.Answered(_s, "/new/equipment/stone/set", 1));
             Assert.Equal(8511, player.GetEquipData(free[0].guid).gemOptions[0].OptionId);

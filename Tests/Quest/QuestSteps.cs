@@ -21,7 +21,7 @@ namespace Tests.Quest
         public static string Label(string path)
         {
             GameObject go = Player.Program.Find(path);
-            Assert.True(go != null, "no " + path + "\n" + StartSession.Tree());
+            Assert.True(go != null, go == null ? "no " + path + "\n" + StartSession.Tree() : null);
             return go.GetComponent<UILabel>().text;
         }
 

@@ -1,5 +1,5 @@
-using System;
 using System.Linq;
+using Tests.Quest;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -8,94 +8,87 @@ namespace Tests.Realtime
 {
     // Job 15: nest raids. This player is the game from the README's start (it creates the room); the second is Bob, an
     // account on the same server whose client joins the room on the relay (NestPeer).
-    public class NestTests : IDisposable
+    public class NestTests : VillageTest
     {
         private const string Menu = "Screen2D/VillageHud/VillageHud/RightButton/MainbuttonList/Scroll View/Grid/";
         private const string Nest = "Screen2D/WindowList/WindowNestQuest/";
         private const string Rooms = "Screen2D/PopupList/WindowMergedWaitingRoom/Window/ScrollBox/ScrollNormalNest/";
         private const string Hud = "Screen2D/NestWaittingRoomHud/";
         private const string Result = "Screen2D/WindowList/WindowResult_Nest/";
-        private readonly StartSession _session = new StartSession();
         private NestPeer _peer;
-        public void Dispose()
+
+        public override void Dispose()
         {
             if (_peer != null) _peer.Close();
             // A test ends in a nest room: the game's simulation mode (a static) would skip the next session's chat connection.
             GameTestProperty.bSimulationMode = false;
-            _session.Dispose();
-            VillageHud.ResetForLogout();
-        }
-
-        private static string Text(string path)
-        {
-            return Player.Program.Find(path).GetComponent<UILabel>().text;
+            base.Dispose();
         }
 
         // A character, the HUD's nest item (open once stage 1-1 is cleared: marked so here, as the quest tests clear it),
         // the nest of NestInfoTable and its normal quest (8401) shown with the plays left.
         private void OpenNestQuest()
         {
-            _session.ToVillage();
-            _session.CreateCharacter("Button_Worrior", "Brann");
+            ToVillageWithWarrior();
             TableManager.instance.GetTable<QuestTable>().GetQuestInfo(1001).questProcess = QuestProcess.CLEARED;
             VillageHud.instance.GetComponentInChildren<MainMenuScrollView>().UpdateButtonState();
-            _session.Tap(Menu + "Button_Nest/ButtonOn");
-            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowChallenge/NestBox/Window/Scroll View/Grid/ButtonNestMission(Clone)") != null, 300), "the nests\n" + StartSession.Tree());
-            _session.Tap("Screen2D/WindowList/WindowChallenge/NestBox/Window/Scroll View/Grid/ButtonNestMission(Clone)/ButtonImg");
-            _session.Frames(30);
-            _session.Tap(Nest + "QuestBox/QuestListBox/Scroll View/Grid/2");
-            _session.Frames(30);
-            Assert.Equal("Goblin Chief", Text(Nest + "QuestInfoBox/MonNameBox/MonName"));
-            Assert.Equal("Plays left 5/5", Text(Nest + "QuestInfoBox/ChallengeCount"));
-            _session.Tap(Nest + "QuestInfoBox/ButtonMakeRoom");
-            _session.Frames(30);
+            _s.Tap(Menu + "Button_Nest/ButtonOn");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/WindowList/WindowChallenge/NestBox/Window/Scroll View/Grid/ButtonNestMission(Clone)") != null, 300), "the nests\n" + StartSession.Tree());
+            _s.Tap("Screen2D/WindowList/WindowChallenge/NestBox/Window/Scroll View/Grid/ButtonNestMission(Clone)/ButtonImg");
+            _s.Frames(30);
+            _s.Tap(Nest + "QuestBox/QuestListBox/Scroll View/Grid/2");
+            _s.Frames(30);
+            Assert.Equal("Goblin Chief", QuestSteps.Label(Nest + "QuestInfoBox/MonNameBox/MonName"));
+            Assert.Equal("Plays left 5/5", QuestSteps.Label(Nest + "QuestInfoBox/ChallengeCount"));
+            _s.Tap(Nest + "QuestInfoBox/ButtonMakeRoom");
+            _s.Frames(30);
         }
 
         [Fact]
         public void TwoPlayersRaidANestFromTheRoomTheFirstCreatedAndBothSeeTheResult()
         {
             OpenNestQuest();
-            var bob = new OtherPlayer(_session.ServerPort, "bob", "Bob");
+            var bob = new OtherPlayer(_s.ServerPort, "bob", "Bob");
             bob.AddCharacter(101, "Bors", 900, 700);
 
             // The quest's room list: a public room, the waiting room with this player as host.
-            _session.Tap(Rooms + "BtnCreate");
-            _session.Tap(Rooms + "WaitRoomPublicSetting/BtnPublic");
-            Assert.True(_session.FramesUntil(() => Player.Program.Find(Hud + "NestWaitRoomUI/BtnStart/BackGround") != null, 1200), "the waiting room\n" + StartSession.Tree());
+            _s.Tap(Rooms + "BtnCreate");
+            _s.Tap(Rooms + "WaitRoomPublicSetting/BtnPublic");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find(Hud + "NestWaitRoomUI/BtnStart/BackGround") != null, 1200), "the waiting room\n" + StartSession.Tree());
             Assert.Equal(GameManager.GameMode.NEST_WAITTING_ROOM, GameManager.instance.currentGameMode);
 
             // Bob joins by the room's number and shows in the second slot; he readies, and the host starts.
             string bobGuid = (string)bob.Call("/player/load")["GUID"];
-            _peer = new NestPeer(_session.Server.RelayPort, bobGuid);
+            _peer = new NestPeer(_s.Server.RelayPort, bobGuid);
             _peer.Join((int)SimulationManager.instance.joinedChannel);
-            Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.JOIN_NEST_AFTER) && Player.Program.Find(Hud + "UserSlotBox/UserSlot2/UserNameBox/UserName") != null
-                && Text(Hud + "UserSlotBox/UserSlot2/UserNameBox/UserName") == "Bob", 600), "Bob joins\n" + StartSession.Tree());
+            Assert.True(_s.FramesUntil(() => _peer.Got(PACKET_S2C.JOIN_NEST_AFTER) && Player.Program.Find(Hud + "UserSlotBox/UserSlot2/UserNameBox/UserName") != null
+                && QuestSteps.Label(Hud + "UserSlotBox/UserSlot2/UserNameBox/UserName") == "Bob", 600), "Bob joins\n" + StartSession.Tree());
             // Party chat in the room (job 34), as the chat window's party mode sends it (SimulationManager.SendPartyMsg):
             // the host's line reaches Bob, Bob's reaches the host's chat messages (the chat window is not open in the
             // waiting room).
             SimulationManager.instance.SendPartyMsg(GameManager.instance.playerData.guid, "Host", "ready?", string.Empty);
-            Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.SEND), 300), "the host's line reaches Bob");
+            Assert.True(_s.FramesUntil(() => _peer.Got(PACKET_S2C.SEND), 300), "the host's line reaches Bob");
             _peer.Say("{\"mode\":30003,\"name\":\"Bob\",\"message\":\"go\",\"sendPlayer\":\"" + bobGuid + "\",\"recvPlayer\":\"0\",\"imoticon\":\"\"}");
-            Assert.True(_session.FramesUntil(() => ChatManager.instance.messages.Exists(m => m.mode == 30003 && m.name == "Bob" && m.message == "go"), 300), "Bob's line arrives");
+            Assert.True(_s.FramesUntil(() => ChatManager.instance.messages.Exists(m => m.mode == 30003 && m.name == "Bob" && m.message == "go"), 300), "Bob's line arrives");
             _peer.Ready();
-            Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.READY), 300), "Bob is ready");
-            _session.Frames(30);
-            _session.Tap(Hud + "NestWaitRoomUI/BtnStart/BackGround");
-            Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.START), 300), "the raid starts\n" + StartSession.Tree());
+            Assert.True(_s.FramesUntil(() => _peer.Got(PACKET_S2C.READY), 300), "Bob is ready");
+            _s.Frames(30);
+            _s.Tap(Hud + "NestWaitRoomUI/BtnStart/BackGround");
+            Assert.True(_s.FramesUntil(() => _peer.Got(PACKET_S2C.START), 300), "the raid starts\n" + StartSession.Tree());
             _peer.LoadComplete();
 
             // In the nest map: the host's moves and attacks (its animations, with their places) and the boss's spawn reach
             // Bob.
-            Assert.True(_session.FramesUntil(() => Player.Program.Find("Screen2D/Screen_Auto") != null
+            Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/Screen_Auto") != null
                 && GameManager.instance.currentGameModeController.teamManager.GetPlayerControllerActor() != null, 3000), "the nest map\n" + StartSession.Tree());
-            Assert.Contains("/quest/start {\"ChapterID\":\"8401\",\"QuestID\":\"8401\"", _session.ServerLog.ToString());
-            _session.Tap("Screen2D/Screen_Auto");
-            Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.SPAWN) && _peer.Got(PACKET_S2C.ANIM), 3000), "the boss and the host's moves reach Bob");
+            Assert.Contains("/quest/start {\"ChapterID\":\"8401\",\"QuestID\":\"8401\"", _s.ServerLog.ToString());
+            _s.Tap("Screen2D/Screen_Auto");
+            Assert.True(_s.FramesUntil(() => _peer.Got(PACKET_S2C.SPAWN) && _peer.Got(PACKET_S2C.ANIM), 3000), "the boss and the host's moves reach Bob");
             // The boss dies; the clear is reported, the result shows both players and Bob receives the host's reward.
-            Assert.True(_session.FramesUntil(() => Player.Program.Find(Result + "ResultBox/NormalInfo/Character2/CharacterNameBox/CharacterName") != null, 9000), "the result\n" + StartSession.Tree());
-            Assert.Contains("/quest/clear {\"ChapterID\":\"8401\",\"QuestID\":\"8401\"", _session.ServerLog.ToString());
-            Assert.Equal("Bob", Text(Result + "ResultBox/NormalInfo/Character2/CharacterNameBox/CharacterName"));
-            Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.REWARD), 300), "Bob receives the reward");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find(Result + "ResultBox/NormalInfo/Character2/CharacterNameBox/CharacterName") != null, 9000), "the result\n" + StartSession.Tree());
+            Assert.Contains("/quest/clear {\"ChapterID\":\"8401\",\"QuestID\":\"8401\"", _s.ServerLog.ToString());
+            Assert.Equal("Bob", QuestSteps.Label(Result + "ResultBox/NormalInfo/Character2/CharacterNameBox/CharacterName"));
+            Assert.True(_s.FramesUntil(() => _peer.Got(PACKET_S2C.REWARD), 300), "Bob receives the reward");
             Assert.Empty(EngineLoop.Exceptions);
         }
 
@@ -105,54 +98,54 @@ namespace Tests.Realtime
             OpenNestQuest();
 
             // The nest board: an empty message is refused with a toast; a message written shows on the quest's board.
-            _session.Tap(Nest + "QuestInfoBox/BtnBoard");
-            Assert.True(_session.FramesUntil(() => _session.ServerLog.ToString().Contains("/nestboard/list {\"QuestID\":\"8401\""), 3000), "the board");
-            Assert.Equal("Goblin Nest", Text("Screen2D/PopupList/WindowNestBoard/Window/NestName"));
-            _session.Tap("Screen2D/PopupList/WindowNestBoard/Window/BtnWrite");
+            _s.Tap(Nest + "QuestInfoBox/BtnBoard");
+            Assert.True(_s.FramesUntil(() => _s.ServerLog.ToString().Contains("/nestboard/list {\"QuestID\":\"8401\""), 3000), "the board");
+            Assert.Equal("Goblin Nest", QuestSteps.Label("Screen2D/PopupList/WindowNestBoard/Window/NestName"));
+            _s.Tap("Screen2D/PopupList/WindowNestBoard/Window/BtnWrite");
             Assert.True(Player.Program.Find("Overlay/Toast") != null, "an empty message is refused");
-            Assert.DoesNotContain("/nestboard/write", _session.ServerLog.ToString());
+            Assert.DoesNotContain("/nestboard/write", _s.ServerLog.ToString());
             Player.Program.Run("type Screen2D/PopupList/WindowNestBoard/Window/InputBox need a healer", System.IO.TextWriter.Null);
-            _session.Tap("Screen2D/PopupList/WindowNestBoard/Window/BtnWrite");
-            Assert.True(_session.FramesUntil(() => StartSession.Tree().Contains("need a healer"), 3000), "the message shows\n" + StartSession.Tree());
-            _session.Frames(120);
+            _s.Tap("Screen2D/PopupList/WindowNestBoard/Window/BtnWrite");
+            Assert.True(_s.FramesUntil(() => StartSession.Tree().Contains("need a healer"), 3000), "the message shows\n" + StartSession.Tree());
+            _s.Frames(120);
 
             // Charging the plays: without the dia the game offers the diamond shop and sends nothing; with them the
             // server takes 10 (GeneralSetting nest_charge_count) and fills the plays.
-            _session.Tap("Screen2D/PopupList/WindowMergedWaitingRoom/Window/BtnClose");
-            _session.Tap(Nest + "QuestInfoBox/ChallengeCount/BtnCharge");
+            _s.Tap("Screen2D/PopupList/WindowMergedWaitingRoom/Window/BtnClose");
+            _s.Tap(Nest + "QuestInfoBox/ChallengeCount/BtnCharge");
             Assert.True(StartSession.Tree().Contains("PopupYesNo"), "the diamond shop is offered\n" + StartSession.Tree());
-            Assert.DoesNotContain("/event/nestquest/charge", _session.ServerLog.ToString());
-            _session.Tap("Screen2D/PopupList/PopupYesNo/button2");
-            _session.GiveDia(30);
-            _session.Tap(Nest + "QuestInfoBox/ChallengeCount/BtnCharge");
-            Assert.True(_session.FramesUntil(() => _session.ServerLog.ToString().Contains("/event/nestquest/charge {} -> {\"success\":true"), 300), "charged");
-            Assert.Contains("\"NestTicket\":{\"Count\":5,\"RegenTime\":\"\",\"Charge\":1},\"Cash\":0,\"FreeCash\":20", _session.ServerLog.ToString());
-            Assert.Equal("Plays left 5/5", Text(Nest + "QuestInfoBox/ChallengeCount"));
+            Assert.DoesNotContain("/event/nestquest/charge", _s.ServerLog.ToString());
+            _s.Tap("Screen2D/PopupList/PopupYesNo/button2");
+            _s.GiveDia(30);
+            _s.Tap(Nest + "QuestInfoBox/ChallengeCount/BtnCharge");
+            Assert.True(_s.FramesUntil(() => _s.ServerLog.ToString().Contains("/event/nestquest/charge {} -> {\"success\":true"), 300), "charged");
+            Assert.Contains("\"NestTicket\":{\"Count\":5,\"RegenTime\":\"\",\"Charge\":1},\"Cash\":0,\"FreeCash\":20", _s.ServerLog.ToString());
+            Assert.Equal("Plays left 5/5", QuestSteps.Label(Nest + "QuestInfoBox/ChallengeCount"));
 
             // A room number that no room has: the room list's search asks the relay, which says the room can't be
             // joined, and the game refuses with a toast and stays in the village.
-            _session.Tap(Nest + "QuestInfoBox/ButtonMakeRoom");
-            _session.Frames(30);
-            _session.Tap(Rooms + "BtnRoomSearch");
+            _s.Tap(Nest + "QuestInfoBox/ButtonMakeRoom");
+            _s.Frames(30);
+            _s.Tap(Rooms + "BtnRoomSearch");
             Player.Program.Run("type " + Rooms + "RoomSearch/Input 1999", System.IO.TextWriter.Null);
-            _session.Tap(Rooms + "RoomSearch/BtnJoin");
-            Assert.True(_session.FramesUntil(() => Player.Program.Find("Overlay/Toast") != null, 300), "a toast refuses the room\n" + StartSession.Tree());
+            _s.Tap(Rooms + "RoomSearch/BtnJoin");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find("Overlay/Toast") != null, 300), "a toast refuses the room\n" + StartSession.Tree());
             Assert.Equal("Cannot Join Room", Player.Program.Find("Overlay/Toast").GetComponentInChildren<UILabel>().text);
             Assert.Equal(GameManager.GameMode.VILLAGE, GameManager.instance.currentGameMode);
 
             // A full room: this player's room takes three more, a fifth is refused.
-            _session.Frames(120);
-            _session.Tap(Rooms + "BtnCreate");
-            _session.Tap(Rooms + "WaitRoomPublicSetting/BtnPublic");
-            Assert.True(_session.FramesUntil(() => Player.Program.Find(Hud + "NestWaitRoomUI/BtnStart/BackGround") != null, 1200), "the waiting room");
+            _s.Frames(120);
+            _s.Tap(Rooms + "BtnCreate");
+            _s.Tap(Rooms + "WaitRoomPublicSetting/BtnPublic");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find(Hud + "NestWaitRoomUI/BtnStart/BackGround") != null, 1200), "the waiting room");
             var peers = Enumerable.Range(1, 4).Select(i =>
             {
-                var other = new OtherPlayer(_session.ServerPort, "p" + i, "P" + i);
+                var other = new OtherPlayer(_s.ServerPort, "p" + i, "P" + i);
                 other.AddCharacter(101, "C" + i, 900, 700);
-                return new NestPeer(_session.Server.RelayPort, (string)other.Call("/player/load")["GUID"]);
+                return new NestPeer(_s.Server.RelayPort, (string)other.Call("/player/load")["GUID"]);
             }).ToList();
             foreach (NestPeer p in peers) p.Join((int)SimulationManager.instance.joinedChannel);
-            Assert.True(_session.FramesUntil(() => peers.Count(p => p.Got(PACKET_S2C.JOIN_NEST_AFTER)) == 3 && peers.Count(p => p.Got(PACKET_S2C.ERROR_CODE)) == 1, 600), "three join, the fifth is refused");
+            Assert.True(_s.FramesUntil(() => peers.Count(p => p.Got(PACKET_S2C.JOIN_NEST_AFTER)) == 3 && peers.Count(p => p.Got(PACKET_S2C.ERROR_CODE)) == 1, 600), "three join, the fifth is refused");
             Assert.Equal(8, PACKET.RES_ERROR.GetRootAsRES_ERROR(new FlatBuffers.ByteBuffer(peers.Single(p => p.Got(PACKET_S2C.ERROR_CODE)).Received.Single().BufferData)).CODE);
             peers.ForEach(p => p.Close());
         }

@@ -1,4 +1,5 @@
 using System.IO;
+using Tests.Quest;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -47,7 +48,7 @@ namespace Tests.Shop
         {
             OpenMenu();
             Open("BtnCrystal", "Shop_Crystal/Scroll View/Grid/CrystalShop5002");
-            Assert.Equal("Potion x3", ShopSteps.Text(Cash + "Shop_Crystal/Scroll View/Grid/CrystalShop5002/LabelName"));
+            Assert.Equal("Potion x3", QuestSteps.Label(Cash + "Shop_Crystal/Scroll View/Grid/CrystalShop5002/LabelName"));
             BuyCrystal("5001");
             Assert.Equal(200, GameManager.instance.playerData.crystal);
             Assert.Contains("\"ShopId\":\"5001\",\"Amount\":\"5\",\"ItemInfo\":\"11001\"} -> {\"success\":true", _s.ServerLog.ToString());
@@ -61,9 +62,9 @@ namespace Tests.Shop
                 Assert.True(_s.FramesUntil(() => ShopSteps.Calls(_s, "/shop/eventshop") > bought, 300), "bought " + id);
                 _s.Frames(30);
             }
-            Assert.Equal("1/3", ShopSteps.Text(Cash + "Shop_Event/Scroll View/Grid/5001/buyCountLabel"));
-            Assert.Equal("Inventory ticket", ShopSteps.Text(Cash + "Shop_Event/Scroll View/Grid/5001/LabelName"));
-            Assert.Equal("9,500", ShopSteps.Text(Money + "GoldBox/LabelGoldCount"));
+            Assert.Equal("1/3", QuestSteps.Label(Cash + "Shop_Event/Scroll View/Grid/5001/buyCountLabel"));
+            Assert.Equal("Inventory ticket", QuestSteps.Label(Cash + "Shop_Event/Scroll View/Grid/5001/LabelName"));
+            Assert.Equal("9,500", QuestSteps.Label(Money + "GoldBox/LabelGoldCount"));
             Assert.Equal(150, GameManager.instance.playerData.crystal);
             Assert.Equal(2, GameManager.instance.playerData.GetEtcItemData(11021).itemCount);
             Assert.Equal(1, GameManager.instance.playerData.GetEtcItemData(11023).itemCount);
@@ -75,11 +76,11 @@ namespace Tests.Shop
             Player.Program.Run("type Screen2D/PopupList/PopupPayment/Window/InputBox 1990/4", TextWriter.Null);
             _s.Tap("Screen2D/PopupList/PopupPayment/Window/BtnOk");
             Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/PopupList/PopupWindow0") != null, 300), StartSession.Tree());
-            Assert.Equal("The payment failed; nothing was charged.", ShopSteps.Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
+            Assert.Equal("The payment failed; nothing was charged.", QuestSteps.Label("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
             Assert.Equal(1, ShopSteps.Calls(_s, "/gacct/setage"));
             Assert.Contains("\"currency\":\"Jpy\",\"price\":\"120\"} -> {\"events\":[],\"rs\":0", _s.ServerLog.ToString());
             Assert.Equal(0, ShopSteps.Calls(_s, "/payment/diashop"));
-            Assert.Equal("0", ShopSteps.Text(Money + "CashBox/LabelCashCount"));
+            Assert.Equal("0", QuestSteps.Label(Money + "CashBox/LabelCashCount"));
             Assert.Empty(EngineLoop.Exceptions);
         }
 
@@ -96,13 +97,13 @@ namespace Tests.Shop
             _s.Tap(Cash + "Shop_Crystal/Scroll View/Grid/CrystalShop5002");
             Answer("PopupYesNo/button1");
             Assert.True(_s.FramesUntil(() => Player.Program.Find("Overlay/Toast") != null, 300), "the refusal shows");
-            Assert.Equal("Not enough crystal", ShopSteps.Text("Overlay/Toast"));
+            Assert.Equal("Not enough crystal", QuestSteps.Label("Overlay/Toast"));
 
             // The event shop checks the crystals itself: a toast, nothing sent.
             Open("BtnEvent", "Shop_Event/Scroll View/Grid/5002");
             _s.Tap(Cash + "Shop_Event/Scroll View/Grid/5002");
             _s.Tap(Cash + "PopupBuyInfo/Window/BtnYes");
-            Assert.Equal("Not Enough Crystal", ShopSteps.Text("Overlay/Toast"));
+            Assert.Equal("Not Enough Crystal", QuestSteps.Label("Overlay/Toast"));
             Assert.Equal(0, ShopSteps.Calls(_s, "/shop/eventshop"));
         }
     }

@@ -1,4 +1,5 @@
 using System.Linq;
+using Tests.Quest;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -50,8 +51,8 @@ namespace Tests.Shop
         public void OneSingleAndOneTenDrawTakeTheirPriceAndShowEachCard()
         {
             OpenShop();
-            Assert.Equal("x 300", ShopSteps.Text(Grid + "0/Button1EA/Count"));
-            Assert.Equal("x 1,800", ShopSteps.Text(Grid + "1/Button10EA/Count"));
+            Assert.Equal("x 300", QuestSteps.Label(Grid + "0/Button1EA/Count"));
+            Assert.Equal("x 1,800", QuestSteps.Label(Grid + "1/Button10EA/Count"));
             int equipment = GameManager.instance.playerData.inventoryEquipItemList.Count;
 
             Draw("0/Button1EA");
@@ -64,7 +65,7 @@ namespace Tests.Shop
             Assert.Contains("/gacha/cash {\"GachaID\":\"5001\",\"Count\":\"1\"}", log);
             Assert.Contains("/gacha/cash {\"GachaID\":\"5002\",\"Count\":\"10\"}", log);
             Assert.Equal(equipment + 11, GameManager.instance.playerData.inventoryEquipItemList.Count);
-            Assert.Equal("900", ShopSteps.Text("Screen2D/VillageHud/VillageHud/TopUi/MoneyBox/CashBox/LabelCashCount"));
+            Assert.Equal("900", QuestSteps.Label("Screen2D/VillageHud/VillageHud/TopUi/MoneyBox/CashBox/LabelCashCount"));
             Assert.Empty(EngineLoop.Exceptions);
         }
 
@@ -76,10 +77,10 @@ namespace Tests.Shop
             _s.Tap(Result + "backButton");
             _s.Tap(Grid + "0/Button10EA");   // 2,700 with 1,200 left
             _s.Frames(10);
-            Assert.True("Gacha Buy Dia" == ShopSteps.Text("Screen2D/PopupList/PopupYesNo/messageLabel"), StartSession.Tree());
+            Assert.True("Gacha Buy Dia" == QuestSteps.Label("Screen2D/PopupList/PopupYesNo/messageLabel"), StartSession.Tree());
             _s.Tap("Screen2D/PopupList/PopupYesNo/button2");
             Assert.Equal(1, Sent());
-            Assert.Equal("1,200", ShopSteps.Text("Screen2D/VillageHud/VillageHud/TopUi/MoneyBox/CashBox/LabelCashCount"));
+            Assert.Equal("1,200", QuestSteps.Label("Screen2D/VillageHud/VillageHud/TopUi/MoneyBox/CashBox/LabelCashCount"));
         }
     }
 }

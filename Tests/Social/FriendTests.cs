@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Tests.Quest;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -15,11 +16,6 @@ namespace Tests.Social
         private const string Friends = Window + "ScrollBox/ScrollFriendList/Scroll View/";
         private const string Blocked = Window + "ScrollBox/ScrollBlackList/Scroll View/";
         private const string Search = Window + "ScrollBox/ScrollFriendSearch/";
-
-        private static string Text(string path)
-        {
-            return Player.Program.Find(path).GetComponent<UILabel>().text;
-        }
 
         private void SearchFor(string code)
         {
@@ -44,7 +40,7 @@ namespace Tests.Social
             _s.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonFriend");
             _s.Tap(Window + "CategoryBox/BtnFriendRequest");
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Requests + "FriendListItem_1") != null, 600), StartSession.Tree());
-            Assert.Equal("Cara", Text(Requests + "FriendListItem_1/LabelName"));
+            Assert.Equal("Cara", QuestSteps.Label(Requests + "FriendListItem_1/LabelName"));
 
             // Cara's request is rejected, Borin's accepted: Borin is in both friend lists.
             _s.Tap(Requests + "FriendListItem_1/BtnReject");
@@ -53,7 +49,7 @@ namespace Tests.Social
             _s.Tap(Requests + "FriendListItem_0/BtnConfirm");
             _s.Tap(Window + "CategoryBox/BtnFriendList");
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Friends + "FriendListItem_0") != null, 600));
-            Assert.Equal("Borin", Text(Friends + "FriendListItem_0/LabelName"));
+            Assert.Equal("Borin", QuestSteps.Label(Friends + "FriendListItem_0/LabelName"));
             Assert.Equal(me, (string)borin.Call("/friend/list")["FriendList"][0]["FriendID"]);
 
             // Found by code, a friend is offered no request; a stranger is, once: the second is refused.
@@ -75,7 +71,7 @@ namespace Tests.Social
             _s.Tap("Screen2D/PopupList/PopupYesNo/button1");
             _s.Tap(Window + "CategoryBox/BtnBlackList");
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Blocked + "FriendListItem_0") != null, 600));
-            Assert.Equal("Borin", Text(Blocked + "FriendListItem_0/LabelName"));
+            Assert.Equal("Borin", QuestSteps.Label(Blocked + "FriendListItem_0/LabelName"));
             Assert.Empty(borin.Call("/friend/list")["FriendList"]);
             Assert.Equal("blacklisted player", (string)borin.Call("/friend/request/joinfriend", "FriendID", me)["err"]);
             _s.Tap(Blocked + "FriendListItem_0/BtnRemoveBlackList");

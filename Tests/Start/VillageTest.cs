@@ -12,14 +12,18 @@ namespace Tests.Start
         {
         }
 
-        // before: what is set before the session starts.
-        protected VillageTest(Action before)
+        protected VillageTest(Action before) : this(before, 0)
+        {
+        }
+
+        // before: what is set before the session starts; relayPort: as StartSession's (the chat client dials 1997).
+        protected VillageTest(Action before, int relayPort)
         {
             if (before != null)
             {
                 before();
             }
-            _s = new StartSession();
+            _s = new StartSession(relayPort);
         }
 
         // A new account in the village with its warrior, made through the HUD's menu and the creation scene; the first
@@ -31,7 +35,7 @@ namespace Tests.Start
             _s.CreateCharacter("Button_Worrior", "Brann");
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             _s.Dispose();
             VillageHud.ResetForLogout();

@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using Tests.Start;
@@ -9,16 +8,10 @@ namespace Tests.Tutorial
 {
     // Job 35, tutorial and scenario: a new account's first village step (event script Tutorial_8001) and the scenario
     // scene it opens, with the step kept on the server through /player/savetutorial.
-    public class TutorialTests : IDisposable
+    public class TutorialTests : VillageTest
     {
         private const string Scenario = "Screen2D/VillageHud/UIScenarioRoot/Camera_Scenario/UI_Scenario/Window_BT/";
         private const string Line2 = "The village is yours to explore. Come to me when you are ready.";
-        private readonly StartSession _session = new StartSession();
-        public void Dispose()
-        {
-            _session.Dispose();
-            VillageHud.ResetForLogout();
-        }
 
         private static string Text(string path)
         {
@@ -28,42 +21,42 @@ namespace Tests.Tutorial
 
         private string[] Saves()
         {
-            return _session.ServerLog.ToString().Split('\n').Where(l => l.Contains("/player/savetutorial")).ToArray();
+            return _s.ServerLog.ToString().Split('\n').Where(l => l.Contains("/player/savetutorial")).ToArray();
         }
 
         [Fact]
         public void ANewAccountMeetsTheVillageStepAndItsScenarioOnceAndTheStepIsSaved()
         {
-            _session.ToVillage(false);
-            Assert.True(_session.FramesUntil(() => Player.Program.Find("ScreenTutorial/touch_box") != null, 300), StartSession.Tree());
+            _s.ToVillage(false);
+            Assert.True(_s.FramesUntil(() => Player.Program.Find("ScreenTutorial/touch_box") != null, 300), StartSession.Tree());
             Assert.Contains(Saves(), l => l.Contains("Tutorial_8001"));
-            _session.Tap("ScreenTutorial/touch_box");
-            _session.Frames(30);
-            _session.CreateCharacter("Button_Archer", "Sela", false);
-            Assert.True(_session.FramesUntil(() => Text(Scenario + "Label_SmallText") == "So you are the new adventurer, Sela.", 600),
+            _s.Tap("ScreenTutorial/touch_box");
+            _s.Frames(30);
+            _s.CreateCharacter("Button_Archer", "Sela", false);
+            Assert.True(_s.FramesUntil(() => Text(Scenario + "Label_SmallText") == "So you are the new adventurer, Sela.", 600),
                 StartSession.Tree());
             Assert.Equal("Elder Rowan", Text(Scenario + "Label_Name"));
-            _session.Frames(60);
-            _session.Tap(Scenario + "Button_Next");
+            _s.Frames(60);
+            _s.Tap(Scenario + "Button_Next");
             // A tap while the next line still types shows the whole line and does not pass it.
-            _session.Frames(30);
+            _s.Frames(30);
             Assert.NotEqual(Line2, Text(Scenario + "Label_SmallText"));
-            _session.Tap(Scenario + "Button_Next");
+            _s.Tap(Scenario + "Button_Next");
             Assert.Equal(Line2, Text(Scenario + "Label_SmallText"));
-            _session.Frames(30);
+            _s.Frames(30);
             Assert.True(ScenarioUIMgr.Instance.IsActiveScenario());
-            _session.Tap(Scenario + "Button_Next");
-            Assert.True(_session.FramesUntil(() => !ScenarioUIMgr.Instance.IsActiveScenario(), 300), "the scene ends");
+            _s.Tap(Scenario + "Button_Next");
+            Assert.True(_s.FramesUntil(() => !ScenarioUIMgr.Instance.IsActiveScenario(), 300), "the scene ends");
             // The step is over: the server's record no longer lists it.
-            Assert.True(_session.FramesUntil(() => !Saves().Last().Contains("Tutorial_8001"), 60), string.Join("\n", Saves()));
+            Assert.True(_s.FramesUntil(() => !Saves().Last().Contains("Tutorial_8001"), 60), string.Join("\n", Saves()));
 
             // The second start: the server has a record, so the step is not met again.
-            _session.Restart();
+            _s.Restart();
             int saves = Saves().Length;
-            Assert.True(_session.FramesUntil(() => Player.Program.Find("UI Root/Intro/Fade/Background") != null, 1200), StartSession.Tree());
-            _session.Tap("UI Root/Intro/Fade/Background");
-            Assert.True(_session.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun(), 9000), StartSession.Tree());
-            _session.Frames(120);
+            Assert.True(_s.FramesUntil(() => Player.Program.Find("UI Root/Intro/Fade/Background") != null, 1200), StartSession.Tree());
+            _s.Tap("UI Root/Intro/Fade/Background");
+            Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun(), 9000), StartSession.Tree());
+            _s.Frames(120);
             Assert.Null(Player.Program.Find("ScreenTutorial/touch_box"));
             Assert.False(ScenarioUIMgr.Instance.IsActiveScenario());
             Assert.DoesNotContain(Saves().Skip(saves), l => l.Contains("Tutorial_8001"));
