@@ -1,4 +1,5 @@
 using Tests.Rewards;
+using Tests.Quest;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -40,25 +41,21 @@ namespace Tests.Shop
         public void TwoColosseumShopItemsAreBoughtWithHonorMedalsAndMailed()
         {
             OpenShop();
-            Assert.Equal("Potion", ShopSteps.Text(Grid + "ColosseumShopItem(Clone)/LabelName"));
-            Assert.Equal("Iron ore", ShopSteps.Text(Grid + "ColosseumShopItem(Clone)#2/LabelName"));
-            Assert.Equal("300", ShopSteps.Text(Shop + "Window/ItemCountBox/Count"));
+            Assert.Equal("Potion", QuestSteps.Label(Grid + "ColosseumShopItem(Clone)/LabelName"));
+            Assert.Equal("Iron ore", QuestSteps.Label(Grid + "ColosseumShopItem(Clone)#2/LabelName"));
+            Assert.Equal("300", QuestSteps.Label(Shop + "Window/ItemCountBox/Count"));
 
             Buy("ColosseumShopItem(Clone)");
             Buy("ColosseumShopItem(Clone)#2");
-            Assert.Equal("50", ShopSteps.Text(Shop + "Window/ItemCountBox/Count"));
-            Assert.Equal("1/1", ShopSteps.Text(Grid + "ColosseumShopItem(Clone)#2/buyCountLabel"));
+            Assert.Equal("50", QuestSteps.Label(Shop + "Window/ItemCountBox/Count"));
+            Assert.Equal("1/1", QuestSteps.Label(Grid + "ColosseumShopItem(Clone)#2/buyCountLabel"));
             Assert.Equal(50, GameManager.instance.playerData.honorMedal);
             Assert.Contains("/shop/colosseumshop {\"ShopId\":\"8702\"} -> {\"success\":true,\"err\":\"\",\"HonorMedal\":50,", _s.ServerLog.ToString());
             Assert.Empty(EngineLoop.Exceptions);
 
             // Sold out (limit 1) and too dear (500 medals): the game refuses both with its popup, and sends nothing.
-            _s.Tap(Grid + "ColosseumShopItem(Clone)#2");
-            Assert.Equal("Guild Shop Not Enough Count", ShopSteps.Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
-            _s.Tap("Screen2D/PopupList/PopupWindow0/Window/BtnOk");
-            _s.Frames(30);
-            _s.Tap(Grid + "ColosseumShopItem(Clone)#3");
-            Assert.Equal("Colosseum Shop Not Enough Hornor", ShopSteps.Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
+            ShopSteps.Refused(_s, Grid + "ColosseumShopItem(Clone)#2", "Guild Shop Not Enough Count");
+            ShopSteps.Refused(_s, Grid + "ColosseumShopItem(Clone)#3", "Colosseum Shop Not Enough Hornor");
             Assert.Equal(2, ShopSteps.Calls(_s, "/shop/colosseumshop"));
         }
 
@@ -76,13 +73,13 @@ namespace Tests.Shop
             _s.Frames(30);
             _s.Tap(Package + "CategoryBox/Category05");
             Assert.NotNull(Player.Program.Find(Package + "PackageList/Scroll View/Grid/8711"));
-            Assert.Equal("1,200", ShopSteps.Text(Package + "RightBox/ButtonBuy/Label"));
+            Assert.Equal("1,200", QuestSteps.Label(Package + "RightBox/ButtonBuy/Label"));
             _s.Tap(Package + "RightBox/ButtonBuy");
             _s.Frames(5);
             Player.Program.Run("type Screen2D/PopupList/PopupPayment/Window/InputBox 1990/4", System.IO.TextWriter.Null);
             _s.Tap("Screen2D/PopupList/PopupPayment/Window/BtnOk");
             Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/PopupList/PopupWindow0") != null, 300), StartSession.Tree());
-            Assert.Equal("The payment failed; nothing was charged.", ShopSteps.Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
+            Assert.Equal("The payment failed; nothing was charged.", QuestSteps.Label("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
             Assert.DoesNotContain("/payment/packageshop", _s.ServerLog.ToString());
             Assert.Null(GameManager.instance.playerData.packageReward.LevelReward);
 

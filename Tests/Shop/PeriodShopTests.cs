@@ -1,3 +1,4 @@
+using Tests.Quest;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -27,15 +28,15 @@ namespace Tests.Shop
         public void TwoPeriodShopItemsAreBoughtWithTheShopsItem()
         {
             OpenShop();
-            Assert.Equal("Potion", ShopSteps.Text(Grid + "PeriodShopItem(Clone)/LabelName"));
-            Assert.Equal("Warrior MainWeapon", ShopSteps.Text(Grid + "PeriodShopItem(Clone)#2/LabelName"));
-            Assert.Equal("10", ShopSteps.Text(Shop + "Window/ItemCountBox/Count"));
+            Assert.Equal("Potion", QuestSteps.Label(Grid + "PeriodShopItem(Clone)/LabelName"));
+            Assert.Equal("Warrior MainWeapon", QuestSteps.Label(Grid + "PeriodShopItem(Clone)#2/LabelName"));
+            Assert.Equal("10", QuestSteps.Label(Shop + "Window/ItemCountBox/Count"));
             int equipment = GameManager.instance.playerData.inventoryEquipItemList.Count;
 
             Buy("PeriodShopItem(Clone)");
             Buy("PeriodShopItem(Clone)#2");
-            Assert.Equal("2", ShopSteps.Text(Shop + "Window/ItemCountBox/Count"));
-            Assert.Equal("1/1", ShopSteps.Text(Grid + "PeriodShopItem(Clone)#2/buyCountLabel"));
+            Assert.Equal("2", QuestSteps.Label(Shop + "Window/ItemCountBox/Count"));
+            Assert.Equal("1/1", QuestSteps.Label(Grid + "PeriodShopItem(Clone)#2/buyCountLabel"));
             Assert.Equal(2, GameManager.instance.playerData.GetEtcItemData(12001).itemCount);
             Assert.Equal(equipment + 1, GameManager.instance.playerData.inventoryEquipItemList.Count);
             Assert.Empty(EngineLoop.Exceptions);
@@ -46,13 +47,9 @@ namespace Tests.Shop
         {
             OpenShop();
             Buy("PeriodShopItem(Clone)#2");
-            _s.Tap(Grid + "PeriodShopItem(Clone)#2");   // its limit is 1
-            Assert.Equal("Guild Shop Not Enough Count", ShopSteps.Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
-            _s.Tap("Screen2D/PopupList/PopupWindow0/Window/BtnOk");
-            _s.Frames(30);
+            ShopSteps.Refused(_s, Grid + "PeriodShopItem(Clone)#2", "Guild Shop Not Enough Count");   // its limit is 1
             Buy("PeriodShopItem(Clone)");
-            _s.Tap(Grid + "PeriodShopItem(Clone)");     // 3 medals, 2 left
-            Assert.Equal("Period Shop Not Enough Item", ShopSteps.Text("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
+            ShopSteps.Refused(_s, Grid + "PeriodShopItem(Clone)", "Period Shop Not Enough Item");     // 3 medals, 2 left
             Assert.Equal(2, ShopSteps.Calls(_s, "/shop/periodshop"));
         }
     }

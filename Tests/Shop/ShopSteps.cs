@@ -1,4 +1,5 @@
 using System.Text.RegularExpressions;
+using Tests.Quest;
 using Tests.Start;
 using Xunit;
 
@@ -7,11 +8,6 @@ namespace Tests.Shop
     // The steps the shop jobs share after the README's start.
     internal static class ShopSteps
     {
-        public static string Text(string path)
-        {
-            return Player.Program.Find(path).GetComponent<UILabel>().text;
-        }
-
         // How many times the server has answered the call.
         public static int Calls(StartSession s, string uri)
         {
@@ -23,6 +19,15 @@ namespace Tests.Shop
         {
             s.Tap("Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
             s.Tap("Screen2D/WindowList/MainMenuButtonGroup/Menu/" + button);
+        }
+
+        // A shop item tapped that the game refuses before it sends anything: its popup's message, then the popup closed.
+        public static void Refused(StartSession s, string item, string message)
+        {
+            s.Tap(item);
+            Assert.Equal(message, QuestSteps.Label("Screen2D/PopupList/PopupWindow0/Window/LabelMessage"));
+            s.Tap("Screen2D/PopupList/PopupWindow0/Window/BtnOk");
+            s.Frames(30);
         }
 
         // A shop window's item bought from its buy popup (the call answered once more), and the done popup closed.
