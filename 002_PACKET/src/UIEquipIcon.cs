@@ -38,18 +38,6 @@ public class UIEquipIcon : UIItemIconToolTip
         if (boosterIconObj == null) boosterIconObj = FindObject("Booster");
     }
 
-    private T FindChild<T>(string path) where T : Component
-    {
-        Transform tf = transform.Find(path);
-        return tf != null ? tf.GetComponent<T>() : null;
-    }
-
-    private GameObject FindObject(string path)
-    {
-        Transform tf = transform.Find(path);
-        return tf != null ? tf.gameObject : null;
-    }
-
     public EquipData GetEquipData()
     {
         return _equipData;

@@ -40,18 +40,6 @@ public class UIEtcItemIcon : UIItemIconToolTip
         if (boosterIconObj == null) boosterIconObj = FindObject("Booster");
     }
 
-    private T FindChild<T>(string path) where T : Component
-    {
-        Transform tf = transform.Find(path);
-        return tf != null ? tf.GetComponent<T>() : null;
-    }
-
-    private GameObject FindObject(string path)
-    {
-        Transform tf = transform.Find(path);
-        return tf != null ? tf.gameObject : null;
-    }
-
     public ItemData GetItemData()
     {
         return _itemData;

@@ -11,6 +11,19 @@ public abstract class UIItemIconToolTip : MonoBehaviour
     /// <summary>The item the tooltip describes (ItemData, EquipData, AvatarData, ...).</summary>
     public abstract object GetIconItemData();
 
+    /// <summary>The icon's child at the path (its prefab's part), or null.</summary>
+    protected T FindChild<T>(string path) where T : Component
+    {
+        Transform tf = transform.Find(path);
+        return tf != null ? tf.GetComponent<T>() : null;
+    }
+
+    protected GameObject FindObject(string path)
+    {
+        Transform tf = transform.Find(path);
+        return tf != null ? tf.gameObject : null;
+    }
+
     protected UI_ButtonOnOffDelayByHold GetButtonControl()
     {
         UI_ButtonOnOffDelayByHold control = gameObject.GetComponent<UI_ButtonOnOffDelayByHold>();

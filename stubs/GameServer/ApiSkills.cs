@@ -272,73 +272,54 @@ internal sealed partial class Api
         return o;
     }
 
-    /// <summary>Finds the training row of the request (ClassID, UniqueID) of a class the player has.</summary>
-    private string TrainingRequest(Ctx ctx, out List<string[]> rows, out string[] row)
-    {
-        int cls = ctx.FormInt("ClassID");
-        int uniqueId = ctx.FormInt("UniqueID");
-        rows = TrainingRows(cls);
-        row = rows.Find(r => int.Parse(r[0]) == uniqueId);
-        if (!ctx.Player.Characters.Exists(c => c.Class == cls) || row == null)
-        {
-            return "Invalid training";
-        }
-        return null;
-    }
-
     /// <summary>The training screen reports a training performed: it is marked completed.</summary>
     private JObject UpdateSkillTraining(Ctx ctx)
     {
-        List<string[]> rows;
-        string[] row;
-        string err = TrainingRequest(ctx, out rows, out row);
-        if (err != null)
-        {
-            return Error(err);
-        }
-        PlayerState p = ctx.Player;
-        int uniqueId = int.Parse(row[0]);
-        bool[] state;
-        if (!p.Trainings.TryGetValue(uniqueId, out state))
-        {
-            state = new bool[2];
-            p.Trainings[uniqueId] = state;
-        }
-        if (state[0])
-        {
-            return Error("already completed training");
-        }
-        state[0] = true;
-        JObject o = Ok();
-        o["TrainingInfo"] = TrainingInfoJson(p, ctx.FormInt("ClassID"), rows);
-        return o;
+        return MarkTraining(ctx, 0, "already completed training", null);
     }
 
     /// <summary>A completed training's reward, its RewardDiaCount, is given once as paid diamonds (the screen adds
     /// it to the paid cash).</summary>
     private JObject ClearSkillTraining(Ctx ctx)
     {
-        List<string[]> rows;
-        string[] row;
-        string err = TrainingRequest(ctx, out rows, out row);
-        if (err != null)
+        return MarkTraining(ctx, 1, "already rewarded", (p, row) => p.Cash += int.Parse(row[5]));
+    }
+
+    /// <summary>Marks a step (0: completed, 1: rewarded; a reward needs the training completed) of the request's
+    /// training (ClassID, UniqueID) of a class the player has, gives what the step gives, and replies with the class's
+    /// trainings.</summary>
+    private JObject MarkTraining(Ctx ctx, int step, string already, Action<PlayerState, string[]> give)
+    {
+        int cls = ctx.FormInt("ClassID");
+        int uniqueId = ctx.FormInt("UniqueID");
+        List<string[]> rows = TrainingRows(cls);
+        string[] row = rows.Find(r => int.Parse(r[0]) == uniqueId);
+        if (!ctx.Player.Characters.Exists(c => c.Class == cls) || row == null)
         {
-            return Error(err);
+            return Error("Invalid training");
         }
         PlayerState p = ctx.Player;
         bool[] state;
-        if (!p.Trainings.TryGetValue(int.Parse(row[0]), out state) || !state[0])
+        if (!p.Trainings.TryGetValue(uniqueId, out state))
+        {
+            state = new bool[2];
+        }
+        if (step > 0 && !state[0])
         {
             return Error("not completed training");
         }
-        if (state[1])
+        if (state[step])
         {
-            return Error("already rewarded");
+            return Error(already);
         }
-        state[1] = true;
-        p.Cash += int.Parse(row[5]);
+        state[step] = true;
+        p.Trainings[uniqueId] = state;
+        if (give != null)
+        {
+            give(p, row);
+        }
         JObject o = Ok();
-        o["TrainingInfo"] = TrainingInfoJson(p, ctx.FormInt("ClassID"), rows);
+        o["TrainingInfo"] = TrainingInfoJson(p, cls, rows);
         return o;
     }
 }
