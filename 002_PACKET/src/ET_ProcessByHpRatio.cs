@@ -6,20 +6,6 @@ public class ET_ProcessByHpRatio : EffectTypeBase
 {
     public static void CheckHpRatio(Actor actor, int value, int maxValue)
     {
-        if (maxValue <= 0)
-            return;
-
-        float ratio = (float)value / maxValue;
-        var list = FindAll<ET_ProcessByHpRatio>(actor);
-        for (int i = 0; i < list.Count; ++i)
-        {
-            if (ratio > list[i].GetFloatParam(0, 0.5f))
-                continue;
-
-            string next = list[i].GetStringParam(1);
-            list[i].owner.RemoveStatusEffect(list[i].statusEffectId);
-            if (next.Length > 0)
-                actor.ApplyStatusEffect(next, actor);
-        }
+        ProcessByRatio<ET_ProcessByHpRatio>(actor, value, maxValue);
     }
 }

@@ -95,6 +95,29 @@ public abstract class EffectTypeBase
         return target.statusEffect.FindEffectTypes<T>();
     }
 
+    /// <summary>
+    /// Once a value of the actor falls to parameter 0 of its maximum (a rate), each of its effects of type T ends
+    /// and applies the status effect in its parameter 1.
+    /// </summary>
+    protected static void ProcessByRatio<T>(Actor actor, int value, int maxValue) where T : EffectTypeBase
+    {
+        if (maxValue <= 0)
+            return;
+
+        float ratio = (float)value / maxValue;
+        var list = FindAll<T>(actor);
+        for (int i = 0; i < list.Count; ++i)
+        {
+            if (ratio > list[i].GetFloatParam(0, 0.5f))
+                continue;
+
+            string next = list[i].GetStringParam(1);
+            list[i].owner.RemoveStatusEffect(list[i].statusEffectId);
+            if (next.Length > 0)
+                actor.ApplyStatusEffect(next, actor);
+        }
+    }
+
     public static EffectTypeBase Create(string effectType)
     {
         if (string.IsNullOrEmpty(effectType))
