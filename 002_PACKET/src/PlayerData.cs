@@ -1173,14 +1173,7 @@ public class PlayerData
 
 	public EquipData GetEquipData(EquipmentKeyType equipGuid)
 	{
-		for (int i = 0; i < inventoryEquipItemList.Count; ++i)
-		{
-			if (inventoryEquipItemList[i].guid == equipGuid)
-			{
-				return inventoryEquipItemList[i];
-			}
-		}
-		return null;
+		return inventoryEquipItemList.Find(x => x.guid == equipGuid);
 	}
 
 	/// <summary>
@@ -1245,14 +1238,7 @@ public class PlayerData
 
 	public AvatarData GetAvatarData(AvatarKeyType avatarGuid)
 	{
-		for (int i = 0; i < inventoryAvatarItemList.Count; ++i)
-		{
-			if (inventoryAvatarItemList[i].guid == avatarGuid)
-			{
-				return inventoryAvatarItemList[i];
-			}
-		}
-		return null;
+		return inventoryAvatarItemList.Find(x => x.guid == avatarGuid);
 	}
 
 	/// <summary>
@@ -1456,26 +1442,12 @@ public class PlayerData
 
 	public ItemData GetEtcItemData(int itemId)
 	{
-		for (int i = 0; i < itemDataList.Count; ++i)
-		{
-			if (itemDataList[i].itemId == itemId)
-			{
-				return itemDataList[i];
-			}
-		}
-		return null;
+		return itemDataList.Find(x => x.itemId == itemId);
 	}
 
 	public ItemData GetEtcItemData(ItemKeyType itemGuid)
 	{
-		for (int i = 0; i < itemDataList.Count; ++i)
-		{
-			if (itemDataList[i].guid == itemGuid)
-			{
-				return itemDataList[i];
-			}
-		}
-		return null;
+		return itemDataList.Find(x => x.guid == itemGuid);
 	}
 
 	/// <summary>
