@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Tests.Start;
@@ -8,19 +7,12 @@ namespace Tests.Crafting
 {
     // The customise window's buy button (WindowCustomizeR.OnClickBuyOk) sends /new/character/customize/buy: the server
     // opens a locked look (CharacterCustomizingTable 4901, the warrior's third hair colour, 300 diamonds) for its price.
-    public class CustomizeBuyTests : IDisposable
+    public class CustomizeBuyTests : VillageTest
     {
-        private readonly StartSession _session = new StartSession();
-
-        public void Dispose()
-        {
-            _session.Dispose();
-        }
-
         [Fact]
         public void ALockedLookIsBoughtForItsDiamondsOnly()
         {
-            var bob = new OtherPlayer(_session.ServerPort, "bob", "Bob");
+            var bob = new OtherPlayer(_s.ServerPort, "bob", "Bob");
             string warrior = bob.AddCharacter(101, "Bobby", 1, 1);
             JObject refused = bob.Call("/new/character/customize/buy", "GUID", warrior, "CustomizeID", "4901");
             Assert.Equal("Not enough dia", (string)refused["err"]);

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Tests.Start;
@@ -8,19 +7,12 @@ namespace Tests.Items
 {
     // The jewel mix's rule (job 19), as the game's client sends it (/new/item/stone/composite; no window of the game opens
     // WindowJewelMix): JewelMixTable's great ruby takes two rubies and 300 gold; without them it is refused.
-    public class JewelMixTests : IDisposable
+    public class JewelMixTests : VillageTest
     {
-        private readonly StartSession _session = new StartSession();
-
-        public void Dispose()
-        {
-            _session.Dispose();
-        }
-
         [Fact]
         public void TwoRubiesMixIntoAGreatRuby()
         {
-            var dana = new OtherPlayer(_session.ServerPort, "dana", "Dana");
+            var dana = new OtherPlayer(_s.ServerPort, "dana", "Dana");
             dana.AddCharacter(101, "Dora", 100, 100);
             Assert.False((bool)dana.Call("/new/item/stone/composite", "JewelType", "8512")["success"]);
 
