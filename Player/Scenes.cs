@@ -137,6 +137,12 @@ namespace Player
             new[] { "PopUpStageInfo", "StarIconBox/HardInfo/Info3", "OnHardModeEffectClick" },
             // a chapter's nest window: its stage popup's solo start (the team window, with the friend slot)
             new[] { "WindowChapterNest", "PopUpNestInfo/ButtonStart/GameStart", "OnGotoWindowTeamSelect" },
+            // its party start (the merged waiting room on the chapter nest's rooms; the code does not name the button:
+            // ButtonMakeRoom, as the nest window's room button), and that room list's create button and room search
+            new[] { "WindowChapterNest", "PopUpNestInfo/ButtonMakeRoom", "OnGotoChapterNestList" },
+            new[] { "WindowChapterWaitingRoom", "BtnCreate", "OnClickCreateRoom" },
+            new[] { "WindowChapterWaitingRoom", "BtnRoomSearch", "OnClickRoomSearch" },
+            new[] { "WindowChapterWaitingRoom", "RoomSearch/BtnJoin", "OnClickRoomSearchJoin" },
             // the achievement window: the category tabs, the claim-all button, the achievement popup's close button
             new[] { "WindowAchievement", "Window/Category/Category01", "OnChangeCheckBox" },
             new[] { "WindowAchievement", "Window/Category/Category02", "OnChangeCheckBox" },
