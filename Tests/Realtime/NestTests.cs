@@ -96,6 +96,8 @@ namespace Tests.Realtime
             Assert.Contains("/quest/clear {\"ChapterID\":\"8401\",\"QuestID\":\"8401\"", _session.ServerLog.ToString());
             Assert.Equal("Bob", Text(Result + "ResultBox/NormalInfo/Character2/CharacterNameBox/CharacterName"));
             Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.REWARD), 300), "Bob receives the reward");
+            // The host's own reward (the nest's item, RewardTable 8401) shows in its slot.
+            Assert.True(_session.FramesUntil(() => Player.Program.Find(Result + "ResultBox/NormalInfo/Character1/Step1/ItemRewardBox/Scroll View/ItemGrid/EtcIcon12001") != null, 600), "the host's reward\n" + StartSession.Tree());
             Assert.Empty(EngineLoop.Exceptions);
         }
 
