@@ -9,7 +9,8 @@ namespace Tests.Quest
 {
     // Hard mode from the world map's hard button: locked until chapter 1 is cleared, then hard chapter 1's stage 1
     // (QuestTable 8111) shows the three effects that /quest/hardmode/effectlist gave it at load (StatusEffectList
-    // SE_HardAttack, SE_HardDefense, SE_HardSpeed), two are chosen, and they are on the stage's monsters in its battle.
+    // SE_HardAttack, SE_HardDefense, SE_HardSpeed), two are chosen, and they are on the stage's monsters in its battle:
+    // a goblin's hit on the hero takes more HP in hard 1-1 than in 1-1 (both play mission 1001's attacking goblins).
     public class HardModeTests : VillageTest
     {
         private const string Stage = QuestSteps.Stage;
@@ -22,6 +23,15 @@ namespace Tests.Quest
             QuestSteps.ExitResult(_s);
         }
 
+        // The hero's HP lost to the battle's first goblin hit (the goblins attack before auto play is on).
+        private int FirstHit()
+        {
+            PlayerActor hero = GameManager.instance.currentGameModeController.teamManager.GetPlayerControllerActor();
+            int hp = hero.GetHp();
+            Assert.True(_s.FramesUntil(() => hero.GetHp() < hp, 3000), "a goblin's hit");
+            return hp - hero.GetHp();
+        }
+
         [Fact]
         public void AHardStageShowsItsEffectsAndTheChosenOnesApplyInItsBattle()
         {
@@ -31,9 +41,10 @@ namespace Tests.Quest
             _s.Tap(QuestSteps.Map + "MenuBox/Bottom/ButtonHard");
             Assert.Equal("Hard Mode Lock", QuestSteps.Label("Overlay/Toast"));
 
-            // Chapter 1's three stages (1-3 costs 50 energy: the QA popup's energy first).
+            // Chapter 1's three stages (1-3 costs 50 energy: the QA popup's energy first); a goblin's hit on the hero in 1-1.
             QuestSteps.OpenStage(_s, 1);
-            Play(true);
+            int normalHit = 0;
+            Play(true, () => normalHit = FirstHit());
             QuestSteps.OpenMap(_s);
             QuestSteps.OpenStage(_s, 2);
             Play(false);
@@ -72,6 +83,8 @@ namespace Tests.Quest
                     Assert.True(m.GetIntStat(IntStatType.Attack_Physical) > m.GetIntStat(IntStatType.Attack_Physical, true), "attack up");
                     Assert.True(m.GetIntStat(IntStatType.Defense_Physical) > m.GetIntStat(IntStatType.Defense_Physical, true), "defense up");
                 }
+                int hardHit = FirstHit();
+                Assert.True(hardHit > normalHit, "a goblin's hit on the hero: normal " + normalHit + ", hard " + hardHit);
             });
             string start = _s.ServerLog.ToString().Split('\n').Single(l => l.StartsWith("GameServer: /quest/start ") && l.Contains("8111"));
             Assert.Contains("\"HardEffectData\":\"SE_HardAttack,SE_HardDefense\"", start);
