@@ -10,7 +10,7 @@ namespace Tests.Quest
     // Hard mode from the world map's hard button: locked until chapter 1 is cleared, then hard chapter 1's stage 1
     // (QuestTable 8111) shows the three effects that /quest/hardmode/effectlist gave it at load (StatusEffectList
     // SE_HardAttack, SE_HardDefense, SE_HardSpeed), two are chosen, and they are on the stage's monsters in its battle:
-    // a goblin's hit on the hero takes more HP in hard 1-1 than in 1-1 (both play mission 1001's attacking goblins).
+    // five goblin hits on the hero take more HP in hard 1-1 than in 1-1 (both play mission 1001's attacking goblins).
     public class HardModeTests : VillageTest
     {
         private const string Stage = QuestSteps.Stage;
@@ -23,13 +23,21 @@ namespace Tests.Quest
             QuestSteps.ExitResult(_s);
         }
 
-        // The hero's HP lost to the battle's first goblin hit (the goblins attack before auto play is on).
-        private int FirstHit()
+        // The hero's HP lost to the battle's first five goblin hits (3 or 4 each in 1-1, 4 or 5 in hard 1-1), auto play off.
+        private int FirstHits()
         {
+            if (Player.Program.Find("Screen2D/Screen_Auto/Auto_On") != null)
+            {
+                _s.Tap("Screen2D/Screen_Auto");
+            }
             PlayerActor hero = GameManager.instance.currentGameModeController.teamManager.GetPlayerControllerActor();
-            int hp = hero.GetHp();
-            Assert.True(_s.FramesUntil(() => hero.GetHp() < hp, 3000), "a goblin's hit");
-            return hp - hero.GetHp();
+            int start = hero.GetHp();
+            for (int i = 0; i < 5; i++)
+            {
+                int hp = hero.GetHp();
+                Assert.True(_s.FramesUntil(() => hero.GetHp() < hp, 3000), "a goblin's hit");
+            }
+            return start - hero.GetHp();
         }
 
         [Fact]
@@ -41,10 +49,10 @@ namespace Tests.Quest
             _s.Tap(QuestSteps.Map + "MenuBox/Bottom/ButtonHard");
             Assert.Equal("Hard Mode Lock", QuestSteps.Label("Overlay/Toast"));
 
-            // Chapter 1's three stages (1-3 costs 50 energy: the QA popup's energy first); a goblin's hit on the hero in 1-1.
+            // Chapter 1's three stages (1-3 costs 50 energy: the QA popup's energy first); goblin hits on the hero in 1-1.
             QuestSteps.OpenStage(_s, 1);
             int normalHit = 0;
-            Play(true, () => normalHit = FirstHit());
+            Play(true, () => normalHit = FirstHits());
             QuestSteps.OpenMap(_s);
             QuestSteps.OpenStage(_s, 2);
             Play(false);
@@ -83,8 +91,8 @@ namespace Tests.Quest
                     Assert.True(m.GetIntStat(IntStatType.Attack_Physical) > m.GetIntStat(IntStatType.Attack_Physical, true), "attack up");
                     Assert.True(m.GetIntStat(IntStatType.Defense_Physical) > m.GetIntStat(IntStatType.Defense_Physical, true), "defense up");
                 }
-                int hardHit = FirstHit();
-                Assert.True(hardHit > normalHit, "a goblin's hit on the hero: normal " + normalHit + ", hard " + hardHit);
+                int hardHit = FirstHits();
+                Assert.True(hardHit > normalHit, "five goblin hits on the hero: normal " + normalHit + ", hard " + hardHit);
             });
             string start = _s.ServerLog.ToString().Split('\n').Single(l => l.StartsWith("GameServer: /quest/start ") && l.Contains("8111"));
             Assert.Contains("\"HardEffectData\":\"SE_HardAttack,SE_HardDefense\"", start);
