@@ -16,6 +16,14 @@ namespace Tests.Items
         private const string EnergyBox = "Screen2D/VillageHud/VillageHud/TopUi/MoneyBox/EnergyBox";
         private const string YesNo = "Screen2D/PopupList/PopupYesNo/";
 
+        // The energy box's recharge question, taken once its popup's open delay (0.2 s, PopupManager) has passed.
+        private void AskRecharge()
+        {
+            _s.Tap(EnergyBox);
+            Assert.True(_s.FramesUntil(() => QuestSteps.Label(YesNo + "messageLabel") == "Key Recharge", 300), "the recharge is asked");
+            _s.Frames(30);
+        }
+
         private int Sent()
         {
             return QuestSteps.Count(_s, "/shop/keyshop");
@@ -36,17 +44,14 @@ namespace Tests.Items
             Assert.Equal(50, player.adventurePoint);
 
             // No diamonds: the game offers the diamond shop instead, nothing sent.
-            _s.Tap(EnergyBox);
-            _s.Frames(5);
-            Assert.Equal("Key Recharge", QuestSteps.Label(YesNo + "messageLabel"));
+            AskRecharge();
             _s.Tap(YesNo + "button1");
             Assert.True(_s.FramesUntil(() => QuestSteps.Label(YesNo + "messageLabel") == "Gacha Buy Dia", 300), "the diamond shop is offered");
             _s.Tap(YesNo + "button2");
             Assert.Equal(0, Sent());
 
             _s.GiveDia(25);
-            _s.Tap(EnergyBox);
-            _s.Frames(5);
+            AskRecharge();
             _s.Tap(YesNo + "button1");
             Assert.True(ItemsSteps.Answered(_s, "/shop/keyshop", 1));
             Assert.Equal(55, player.adventurePoint);
