@@ -15,7 +15,7 @@ namespace Tests.Items
         {
             ToVillageWithWarrior();
             PlayerData player = GameManager.instance.playerData;
-            ItemsSteps.TakeOff(_s, 2);
+            EquipData[] free = ItemsSteps.TakeOff(_s, 2);
             int gold = player.gold;
             ItemsSteps.OpenItemMenuButton(_s, "ButtonItemBreak");
 
@@ -23,7 +23,6 @@ namespace Tests.Items
             _s.Tap(Break + "BottomBox/ButtonEquipBreak");
             Assert.DoesNotContain("/new/equipment/break", _s.ServerLog.ToString());
 
-            EquipData[] free = player.inventoryEquipItemList.Where(e => !e.characterGUID.IsValid()).ToArray();
             for (int n = 1; n <= 2; n++)
             {
                 UICamera.Tap(ItemsSteps.IconOf(Break + "InventoryBox/Scroll View", free[n - 1]));

@@ -17,8 +17,9 @@ namespace Tests.Items
             s.Frames(10);
         }
 
-        // The character's equipment window (menu, equipment, its card), then n pieces taken off (the worn ones list first).
-        public static void TakeOff(StartSession s, int n)
+        // The character's equipment window (menu, equipment, its card), then n pieces taken off (the worn ones list first);
+        // the pieces worn by nobody.
+        public static EquipData[] TakeOff(StartSession s, int n)
         {
             const string equip = "Screen2D/WindowList/WindowCharacterEquip_New/EquipInventoryBox/";
             OpenCharacterMenu(s);
@@ -31,6 +32,7 @@ namespace Tests.Items
                 s.Tap(equip + "PopEquipInfoR/Window/BottomBtnBox/BtnEquipClear");
                 Assert.True(Answered(s, "/new/character/equip", i));
             }
+            return GameManager.instance.playerData.inventoryEquipItemList.Where(e => !e.characterGUID.IsValid()).ToArray();
         }
 
         // The HUD's folded menu, its item button, then the item menu's button.

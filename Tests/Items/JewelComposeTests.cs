@@ -20,9 +20,8 @@ namespace Tests.Items
         public void RubiesAreMixedIntoGreatRubies()
         {
             ToVillageWithWarrior();
-            ItemsSteps.TakeOff(_s, 2);
+            EquipData[] free = ItemsSteps.TakeOff(_s, 2);
             PlayerData player = GameManager.instance.playerData;
-            EquipData[] free = player.inventoryEquipItemList.Where(e => !e.characterGUID.IsValid()).ToArray();
             ItemsSteps.Break(_s, free[0], 1);
             ItemsSteps.Break(_s, free[1], 2);
             Assert.Equal(4, player.GetEtcItemData(8511).itemCount);

@@ -17,9 +17,8 @@ namespace Tests.Items
         public void APieceIsLevelledUpAndGradedUp()
         {
             ToVillageWithWarrior();
-            ItemsSteps.TakeOff(_s, 4);
+            EquipData[] free = ItemsSteps.TakeOff(_s, 4);
             PlayerData player = GameManager.instance.playerData;
-            EquipData[] free = player.inventoryEquipItemList.Where(e => !e.characterGUID.IsValid()).ToArray();
             int gold = player.gold;
             ItemsSteps.Pick(_s, "ButtonLevelUp", LevelUp, free[0]);
 

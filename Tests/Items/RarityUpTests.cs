@@ -16,9 +16,8 @@ namespace Tests.Items
         public void APieceRarityIsRaised()
         {
             ToVillageWithWarrior();
-            ItemsSteps.TakeOff(_s, 4);
+            EquipData[] free = ItemsSteps.TakeOff(_s, 4);
             PlayerData player = GameManager.instance.playerData;
-            EquipData[] free = player.inventoryEquipItemList.Where(e => !e.characterGUID.IsValid()).ToArray();
 
             // Below its rarity's highest level (EquipRarityInfo) a piece is refused as the base with the game's toast.
             ItemsSteps.Pick(_s, "ButtonRarityUp", RarityUp, free[0]);

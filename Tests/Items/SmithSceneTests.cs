@@ -16,9 +16,8 @@ namespace Tests.Items
         public void TwoLevelUpsInARowEachEndTheirSmithScene()
         {
             ToVillageWithWarrior();
-            ItemsSteps.TakeOff(_s, 3);
+            EquipData[] free = ItemsSteps.TakeOff(_s, 3);
             PlayerData player = GameManager.instance.playerData;
-            EquipData[] free = player.inventoryEquipItemList.Where(e => !e.characterGUID.IsValid()).ToArray();
             int exp = 0;
             for (int i = 1; i <= 2; i++)
             {

@@ -17,9 +17,8 @@ namespace Tests.Items
         public void AJewelIsSetAndRemoved()
         {
             ToVillageWithWarrior();
-            ItemsSteps.TakeOff(_s, 2);
+            EquipData[] free = ItemsSteps.TakeOff(_s, 2);
             PlayerData player = GameManager.instance.playerData;
-            EquipData[] free = player.inventoryEquipItemList.Where(e => !e.characterGUID.IsValid()).ToArray();
             ItemsSteps.Break(_s, free[1], 1); // two rubies and two iron ore
             int gold = player.gold;
 
