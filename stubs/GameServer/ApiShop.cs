@@ -586,26 +586,22 @@ internal sealed partial class Api
         JObject o = Ok();
         o["_pricetype"] = ticket ? "item" : "dia";
         o["_buyprice"] = price;
-        JArray items = new JArray();
-        PlayerState.Item stack = p.Items.Find(it => it.ItemId == KeyRechargeTicket);
-        if (p.AdventurePoint >= p.AdventurePointMax)
+        // The ticket is taken as an upgrade's materials are (TakeMaterials: the stack lowered into the reply's list).
+        bool full = p.AdventurePoint >= p.AdventurePointMax;
+        JArray taken = !full && ticket ? TakeMaterials(p, new[] { (KeyRechargeTicket, price) }, 0, out _) : null;
+        bool paid = !full && (ticket ? taken != null : TakeCash(p, price));
+        if (full)
         {
             o["_status"] = 1;
             o["_msg"] = "Max Ap";
         }
-        else if (ticket ? stack == null || stack.Count < price : !TakeCash(p, price))
+        else if (!paid)
         {
             o["_status"] = 2;
             o["_msg"] = ticket ? "Not enough item" : "Not enough cash";
         }
         else
         {
-            if (ticket)
-            {
-                stack.Count -= price;
-                items.Add(PlayerState.ItemJson(stack));
-                p.Items.RemoveAll(it => it.Count <= 0);
-            }
             p.AdventurePoint = p.AdventurePointMax;
             p.AdventurePointRegenFrom = DateTime.UtcNow;
             o["_status"] = 0;
@@ -614,7 +610,7 @@ internal sealed partial class Api
         o["_cash"] = p.Cash;
         o["_free_cash"] = p.FreeCash;
         o["_advpoint"] = p.AdventurePoint;
-        o["ItemDataList"] = items;
+        o["ItemDataList"] = taken ?? new JArray();
         return o;
     }
 }
