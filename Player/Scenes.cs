@@ -291,6 +291,12 @@ namespace Player
                     UIButtonMessage message = go.AddComponent<UIButtonMessage>();
                     message.target = button.Length > 3 ? script.transform.Find(button[3]).gameObject : script.gameObject;
                     message.functionName = button[2];
+                    // On an UIButton the wiring is its On Click list, which it runs only while the game leaves it
+                    // switched on (isEnabled): a tap on a button switched off sends nothing, as on a device.
+                    UIButton[] switchable = go.GetComponents<UIButton>();
+                    if (switchable.Length == 0) continue;
+                    message.enabled = false;
+                    EventDelegate.Add(switchable[0].onClick, new EventDelegate(() => message.target.SendMessage(message.functionName, go, SendMessageOptions.DontRequireReceiver)));
                 }
                 foreach (string[] control in Controls)
                 {

@@ -238,7 +238,7 @@ namespace Tests.Rewards
 
         // The rows show under the category tab chosen (Adventure first); the login achievement's one step is cleared from
         // its popup, a step not yet met takes no tap, and the claim-all button clears the others met: the one the day's
-        // claim met (in any category) and the Item tab's login one.
+        // claim met (in any category) and the Item tab's login one; with none left the game switches it off, and a tap sends nothing.
         [Fact]
         public void AnAchievementThatTheDaysClaimsMetIsClearedForItsReward()
         {
@@ -286,6 +286,9 @@ namespace Tests.Rewards
             Assert.Contains("/achievement/clear {\"Achievements\":\"6001,6004\"} -> {\"success\":true", _s.ServerLog.ToString());
             Assert.Equal(gold + 1000, GameManager.instance.playerData.gold);
             Assert.True(GameManager.instance.playerData.GetPlayerAchievementDataById(6001).rewarded);
+            _s.Tap(Achievement + "BtnAllReward");
+            _s.Frames(10);
+            Assert.Equal(2, RewardsSteps.Calls(_s, "/achievement/clear"));
             Assert.Empty(EngineLoop.Exceptions);
         }
 
