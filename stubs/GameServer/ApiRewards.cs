@@ -13,6 +13,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 
 internal sealed partial class Api
@@ -401,28 +402,34 @@ internal sealed partial class Api
     // ---- events and event buffs --------------------------------------------------------------
 
     /// <summary>
-    /// The server's event schedule (JsonEventData reaches the game whole; the first commit's tables hold no events):
-    /// id, start, end, description; then its tasks: id, counter (as the missions' types), count, reward kind, id,
-    /// count, description. A task counts the calls from the event's start.
+    /// The server's event schedule (JsonEventData reaches the game whole; the first commit's tables hold no events), from
+    /// the stand-in's own tables: EventScheduleTable (id, start, end, description) and EventTaskTable (id, event id,
+    /// counter as the missions' types, count, reward kind, id, count, description), as id, start, end, description,
+    /// then its tasks. A task counts the calls from the event's start.
     /// </summary>
-    private static readonly object[][] Events =
+    private object[][] Events
     {
-        new object[] { 6001, "2026-12-01 00:00:00", "2027-01-31 23:59:59", "Event_6001_Desc",
-            new object[] { 6011, "None", 1, "Etc", 1, 300, "Event_6011" },
-            new object[] { 6012, "DailyMission_Clear", 1, "EtcItem", 12001, 1, "Event_6012" } },
-        new object[] { 6002, "2026-11-01 00:00:00", "2026-11-30 23:59:59", "Event_6002_Desc",
-            new object[] { 6021, "None", 1, "Etc", 1, 300, "Event_6021" } },
-    };
+        get
+        {
+            return _tables.Cells("EventScheduleTable").ConvertAll(e => new object[] { int.Parse(e[0]), e[1], e[2], e[3] }
+                .Concat(_tables.Cells("EventTaskTable").FindAll(t => t[1] == e[0]).Select(t => (object)new object[]
+                    { int.Parse(t[0]), t[2], int.Parse(t[3]), t[4], int.Parse(t[5]), int.Parse(t[6]), t[7] })).ToArray()).ToArray();
+        }
+    }
 
     /// <summary>
-    /// The event buffs of the schedule: EventBuffTable id, start, end, rate (the game adds it to 1: 0.5 is half as
-    /// much again), open every day all day. The game reads the buff by its EventBuffTable name.
+    /// The event buffs of the schedule (the stand-in's own EventBuffScheduleTable): EventBuffTable id, start, end, rate
+    /// (the game adds it to 1: 0.5 is half as much again), open every day all day. The game reads the buff by its
+    /// EventBuffTable name.
     /// </summary>
-    private static readonly object[][] Buffs =
+    private object[][] Buffs
     {
-        new object[] { 6001, "2026-12-01 00:00:00", "2027-01-31 23:59:59", 0.5 },
-        new object[] { 6002, "2026-12-01 00:00:00", "2027-01-31 23:59:59", 0.2 },
-    };
+        get
+        {
+            return _tables.Cells("EventBuffScheduleTable").ConvertAll(b => new object[]
+                { int.Parse(b[0]), b[1], b[2], double.Parse(b[3], CultureInfo.InvariantCulture) }).ToArray();
+        }
+    }
 
     private static bool Running(object[] e)
     {
@@ -507,7 +514,7 @@ internal sealed partial class Api
         return (int)(amount * (1 + rate));
     }
 
-    private static JArray EventBuffsJson()
+    private JArray EventBuffsJson()
     {
         JArray list = new JArray();
         foreach (object[] b in Buffs)
