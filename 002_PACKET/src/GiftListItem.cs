@@ -40,7 +40,10 @@ public class GiftListItem : ListItem
         if (mail.HonorMedal > 0) sb.AppendFormat("Medal {0:N0} ", mail.HonorMedal);
         for (int i = 0; i < mail.Items.Count; ++i)
         {
-            sb.AppendFormat("Item{0} x{1} ", mail.Items[i].ItemID, mail.Items[i].ItemCount);
+            // Named as the reward windows name an item (WindowRewardListItem): "Potion x 2".
+            EtcItemTable etcItem = TableManager.instance.GetTable<ItemTableList>().GetEtcItem(mail.Items[i].ItemID);
+            string name = etcItem != null ? TableManager.instance.GetTable<String2Table>().GetItemStringData(etcItem.nameStringID)[0] : "Item" + mail.Items[i].ItemID;
+            sb.AppendFormat("{0} x {1} ", name, mail.Items[i].ItemCount.ToString("N0"));
         }
         if (mail.Equipments.Count > 0) sb.AppendFormat("Equip x{0} ", mail.Equipments.Count);
         if (mail.Avatars.Count > 0) sb.AppendFormat("Costume x{0} ", mail.Avatars.Count);

@@ -50,7 +50,7 @@ namespace Tests.Rewards
             _s.Frames(10);
             GameObject list = Player.Program.Find(Gift + "listViewGameObject");
             List<string> rows = list.GetComponentsInChildren<GiftListItem>().Select(r => RewardsSteps.Text(Gift + "listViewGameObject/" + r.name + "/LabelContent")).ToList();
-            Assert.Equal(new[] { "Gold 1,000", "Gold 1,000", "Item12001 x2" }, rows.OrderBy(r => r));
+            Assert.Equal(new[] { "Gold 1,000", "Gold 1,000", "Potion x 2" }, rows.OrderBy(r => r));
             Assert.Equal("3 gifts", RewardsSteps.Text(Gift + "Window/CountBox/Label"));
 
             string gold1000 = list.GetComponentsInChildren<GiftListItem>().First(r => RewardsSteps.Text(Gift + "listViewGameObject/" + r.name + "/LabelContent") == "Gold 1,000").name;
