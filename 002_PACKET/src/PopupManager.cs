@@ -652,11 +652,14 @@ public class PopupManager : MonoBehaviour
             Localize("GameUI_Popup_YesNo_BuyInventory"), Localize("GameUI_Common_Yes"), Localize("GameUI_Common_No"), onOk, onCancel);
         if (obj != null && data != null)
         {
-            // What is bought: how many slots, for which bag, paid with a ticket or with crystals.
+            // What is bought: the bag's next inventory shop step (its slots), for which bag, paid with a ticket or with
+            // the step's currency and price.
+            InventoryShopInfo next = TableManager.instance.GetTable<ItemTableList>().GetInventoryNextShopInfo(data.type, data.buycnt);
             SetLabel(obj, "Window/LabelType", data.type.ToString());
-            SetLabel(obj, "Window/LabelSlot", "+" + data.addslot);
+            SetLabel(obj, "Window/LabelSlot", "+" + (next != null ? next.ExpandCount : 0));
             SetLabel(obj, "Window/LabelBuyCount", data.buycnt.ToString());
-            SetLabel(obj, "Window/LabelPay", Localize(data.ticketType ? "GameUI_Common_Ticket" : "GameUI_Common_Crystal"));
+            SetLabel(obj, "Window/LabelPay", data.ticketType ? Localize("GameUI_Common_Ticket")
+                : next != null ? Localize(UIHelper.instance.GetEtcRewardName(next.CostID)) + " " + next.CostAmount.ToString("N0") : string.Empty);
         }
     }
 

@@ -54,12 +54,15 @@ namespace Tests.Items
             Assert.Equal(4, player.inventoryEquipItemList.Count);
             Assert.Contains(locked, player.inventoryEquipItemList);
 
-            // The equipment bag expanded (from the upgrade windows' buy button) for the inventory shop's gold.
+            // The equipment bag expanded (from the upgrade windows' buy button) for the inventory shop's gold, the popup showing
+            // the step's slots and price.
             gold = player.gold;
             ItemsSteps.OpenItemMenuButton(_s, "ButtonGradeUp");
             Assert.Equal("4/100", QuestSteps.Label("Screen2D/WindowList/WindowGradeUp/BottomBox/InvenCountBox/Count"));
             _s.Tap("Screen2D/WindowList/WindowGradeUp/BottomBox/ButtonBuyInven");
             _s.Frames(5);
+            Assert.Equal("+10", QuestSteps.Label("Screen2D/PopupList/PopupBuyInventory/Window/LabelSlot"));
+            Assert.EndsWith(" 1,000", QuestSteps.Label("Screen2D/PopupList/PopupBuyInventory/Window/LabelPay"));
             _s.Tap("Screen2D/PopupList/PopupBuyInventory/Window/BtnOk");
             Assert.True(ItemsSteps.Answered(_s, "/shop/inventoryshop", 1));
             Assert.Equal("4/110", QuestSteps.Label("Screen2D/WindowList/WindowGradeUp/BottomBox/InvenCountBox/Count"));
