@@ -161,13 +161,13 @@ public class TableManager
     }
 
     /// <summary>
-    /// Text of a UI string id, formatted with args when given; the id itself when there is no string
-    /// table or no such string.
+    /// Text of a UI string id, formatted with args when given; the id itself when there is no such
+    /// string. The string table is read on first use when the tables are not loaded yet (the title's
+    /// download popups come before them), as MiniGame adds it.
     /// </summary>
     public string GetStringData(string id, params object[] args)
     {
-        String2Table stringTable = GetTable<String2Table>();
-        string text = stringTable == null ? id : stringTable.GetStringData(id);
+        string text = AddTable<String2Table>().GetStringData(id);
         return args.Length == 0 || text == null ? text : string.Format(text, args);
     }
 

@@ -20,7 +20,7 @@ namespace Tests.Items
         private void AskRecharge()
         {
             _s.Tap(EnergyBox);
-            Assert.True(_s.FramesUntil(() => QuestSteps.Label(YesNo + "messageLabel") == "Key Recharge", 300), "the recharge is asked");
+            Assert.True(_s.FramesUntil(() => QuestSteps.Label(YesNo + "messageLabel") == "Recharge the keys for 10 diamonds?", 300), "the recharge is asked");
             _s.Frames(30);
         }
 

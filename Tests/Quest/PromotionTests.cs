@@ -36,7 +36,7 @@ namespace Tests.Quest
 
             // Level 1, the quest asks for level 5: the game's toast, nothing sent.
             _s.Tap(Dialog + "QuestBox/grid/02");
-            Assert.Equal("Promotion Not Enough Level", QuestSteps.Label("Overlay/Toast"));
+            Assert.Equal("Promotion needs level 5", QuestSteps.Label("Overlay/Toast"));
             Assert.DoesNotContain("/quest/start", _s.ServerLog.ToString());
 
             _s.Tap("Screen2D/VillageHud/VillageHud/TopUi/BtnCheat");

@@ -86,7 +86,7 @@ namespace Tests.Skills
             _s.Command("tap " + Grid + "1010300/AttributeSkill");
             _s.Frames(10);
             _s.Command("tap " + Popup + "BtnOk");
-            Assert.Equal("GameUI_Popup_Toast_NotEnoughCharLevel", QuestSteps.Label("Overlay/Toast"));
+            Assert.Equal("Character level too low", QuestSteps.Label("Overlay/Toast"));
             Assert.Equal(0, Answers("/skill/buy"));
         }
     }
