@@ -114,6 +114,10 @@ namespace Player
             new[] { "WindowWaitingRoom", "BtnRoomSearch", "OnClickRoomSearch" },
             new[] { "WindowWaitingRoom", "RoomSearch/BtnJoin", "OnClickRoomSearchJoin" },
             new[] { "NestWaittingRoomHud", "NestWaitRoomUI/BtnStart/BackGround", "OnClickStart" },
+            // the nest result's exit (to the village), its button group's back to the waiting room and party leave
+            new[] { "WindowResultNest", "ResultButton/Container/ExitButton", "End" },
+            new[] { "WindowResultNest", "ButtonGroup/Btn_GoWaitRoom", "OnClickGoWaitRoom" },
+            new[] { "WindowResultNest", "ButtonGroup/Btn_LeaveParty", "OnClickLeaveParty" },
             // the quest HUD: the auto-play toggle; a mission's result window: a touch on its background steps it on,
             // then next stage, retry, exit
             new[] { "MissionClearQuestHud", "Screen_Auto", "OnClickAutoButton" },

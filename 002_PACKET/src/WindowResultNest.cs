@@ -297,7 +297,8 @@ public class WindowResultNest : BaseWindow
             endMember++;
         }
 
-        // The exit button appears only when every party member has finished or dropped out.
+        // The exit button and the button group (the plays left, back to the waiting room) appear only when every
+        // party member has finished or dropped out.
         if (_memberCount != endMember)
         {
             return;
@@ -306,6 +307,7 @@ public class WindowResultNest : BaseWindow
         _CheckEnd = true;
 
         _resultButton.SetActive(true);        
+        StartCoroutine(CoShowButtonGroup());
     }
 
     public void End()

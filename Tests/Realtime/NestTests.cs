@@ -92,6 +92,10 @@ namespace Tests.Realtime
             // The host's own reward (the nest's item, RewardTable 8401) shows in its slot.
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Result + "ResultBox/NormalInfo/Character1/Step1/ItemRewardBox/Scroll View/ItemGrid/EtcIcon12001") != null, 600), "the host's reward\n" + StartSession.Tree());
             Assert.Empty(EngineLoop.Exceptions);
+            // Every slot ended: the exit goes back to the village with one play fewer.
+            Assert.True(_s.FramesUntil(() => Player.Program.Find(Result + "ResultButton/Container/ExitButton") != null, 600), "the exit\n" + StartSession.Tree());
+            _s.Tap(Result + "ResultButton/Container/ExitButton");
+            Assert.True(_s.FramesUntil(() => GameManager.instance.currentGameMode == GameManager.GameMode.VILLAGE && GameManager.instance.playerData.nestTicketCount == 4, 3000), "the village");
         }
 
         [Fact]
