@@ -10,9 +10,9 @@ using UnityEngine.SceneManagement;
 /// <summary>
 /// Asset bundle downloader and loader. The bundle manifest (AssetBundle/manifest, one bundle a
 /// line: name, size, asset paths, dependencies, scenes; tab separated, lists comma separated)
-/// says which bundle holds which resource paths. Bundles are read from the data folder
-/// (AssetBundle/&lt;name&gt;) into the engine's bundle cache, then kept loaded by name; assets are
-/// read by resource path.
+/// says which bundle holds which resource paths. Bundles are downloaded from the patch server
+/// (rootUrl + name) into the engine's bundle cache, then kept loaded by name; assets are read by
+/// resource path.
 /// </summary>
 public class ABDownloader : MonoBehaviour
 {
@@ -20,7 +20,6 @@ public class ABDownloader : MonoBehaviour
     public delegate void LoadBundleCompleteListener(LoadedAssetBundle bundle);
 
     private const string MANIFEST_PATH = "AssetBundle/manifest";
-    private const string BUNDLE_FOLDER = "AssetBundle";
 
     /// <summary>
     /// One bundle of the manifest.
@@ -145,11 +144,6 @@ public class ABDownloader : MonoBehaviour
             {
                 long.TryParse(cols[1].Trim(), out size);
             }
-            string file = BundleFilePath(info.name);
-            if (size <= 0 && File.Exists(file))
-            {
-                size = new FileInfo(file).Length;
-            }
             info.size = size;
             info.assets = SplitList(cols, 2);
             info.dependencies = SplitList(cols, 3);
@@ -198,14 +192,9 @@ public class ABDownloader : MonoBehaviour
         }
     }
 
-    private static string BundleFilePath(string bundleName)
+    private string BundleUrl(string bundleName)
     {
-        return Path.Combine(Application.dataPath, BUNDLE_FOLDER, bundleName);
-    }
-
-    private static string BundleUrl(string bundleName)
-    {
-        return new Uri(Path.GetFullPath(BundleFilePath(bundleName))).AbsoluteUri;
+        return rootUrl + bundleName;
     }
 
     private BundleInfo GetInfo(string bundleName)

@@ -29,7 +29,7 @@ namespace Tests.Start
         public void NewAccountSignsInArrivesInTheVillageNamesItselfAndCreatesACharacter()
         {
             _session.ToVillage();
-            foreach (string uri in new[] { "/gauth/register", "/login", "/player/create", "/version", "/player/completeminigame" })
+            foreach (string uri in new[] { "/gauth/register", "/login", "/player/create", "/version", "/patch/Windows/ui_prologue.unity3d -> 200", "/player/completeminigame" })
             {
                 Assert.Contains(uri, _session.ServerLog.ToString());
             }

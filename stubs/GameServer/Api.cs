@@ -113,11 +113,17 @@ internal sealed partial class Api
         HttpReply reply = new HttpReply();
         if (req.Path.StartsWith("/patch/", StringComparison.Ordinal))
         {
-            // No patch files are served (asset bundles stay local); a movie is a blank placeholder.
+            // A movie is a blank placeholder; so is an asset bundle of the manifest, of its listed size.
             bool movie = req.Path.EndsWith(".mp4", StringComparison.OrdinalIgnoreCase);
-            reply.Status = movie ? 200 : 404;
-            reply.ContentType = movie ? "video/mp4" : "text/plain";
-            reply.Body = string.Empty;
+            long size;
+            bool bundle = _tables.BundleSizes.TryGetValue(req.Path.Substring(req.Path.LastIndexOf('/') + 1), out size);
+            reply.Status = movie || bundle ? 200 : 404;
+            reply.ContentType = movie ? "video/mp4" : bundle ? "application/octet-stream" : "text/plain";
+            reply.Body = bundle ? new string('\0', (int)size) : string.Empty;
+            if (_server.Verbose)
+            {
+                Console.WriteLine("GameServer: " + req.Path + " -> " + reply.Status + ", " + reply.Body.Length + " bytes");
+            }
             return reply;
         }
         JObject body;

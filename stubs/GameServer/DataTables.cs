@@ -87,8 +87,21 @@ internal sealed class DataTables
     private readonly Dictionary<string, string[]> _manifest = new Dictionary<string, string[]>();
     private readonly string _folder;
 
+    /// <summary>The bundle manifest's sizes (AssetBundle/manifest.txt: name, size), by bundle name.</summary>
+    public readonly Dictionary<string, long> BundleSizes = new Dictionary<string, long>();
+
     public DataTables(string dataFolder)
     {
+        string bundles = string.IsNullOrEmpty(dataFolder) ? null : Path.Combine(dataFolder, "AssetBundle", "manifest.txt");
+        foreach (string line in bundles != null && File.Exists(bundles) ? File.ReadAllLines(bundles) : new string[0])
+        {
+            string[] cols = line.Split('\t');
+            long size;
+            if (!line.StartsWith("#", StringComparison.Ordinal) && cols.Length > 1 && long.TryParse(cols[1], out size))
+            {
+                BundleSizes[cols[0]] = size;
+            }
+        }
         _folder = string.IsNullOrEmpty(dataFolder) ? null : Path.Combine(dataFolder, "Xmls", "Tables");
         if (_folder == null || !Directory.Exists(_folder))
         {
