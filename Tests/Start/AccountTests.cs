@@ -199,6 +199,13 @@ namespace Tests.Start
             _session.Tap("UI Root/Intro/Fade/Background");
             Assert.True(_session.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun(), 9000), StartSession.Tree());
             Assert.Equal(device, GameManager.instance.playerData.userId);
+
+            // The account moved: the first device's next sign-in is refused and is no longer that account.
+            int mark = _session.ServerLog.ToString().Length;
+            _session.Restart();
+            Assert.True(_session.FramesUntil(() => _session.ServerLog.ToString().Substring(mark).Contains("Reject authentication"), 600), _session.ServerLog.ToString());
+            _session.Frames(300);
+            Assert.DoesNotContain("/login", _session.ServerLog.ToString().Substring(mark));
         }
     }
 }

@@ -191,9 +191,11 @@ internal sealed partial class Api
 
     private JObject GAuthAccessToken(Ctx ctx)
     {
-        // A device account made on this machine is accepted as it is; an empty one is refused.
+        // A device account made on this machine is accepted as it is; an empty one is refused, and so
+        // is a moved account's old device (EmailMigrate).
         string device = ctx.Form("device_id");
-        if (string.IsNullOrEmpty(device))
+        string key;
+        if (string.IsNullOrEmpty(device) || (_movedAccountKeys.TryGetValue(device, out key) && key != ctx.Form("secret_key")))
         {
             return Error("Reject authentication");
         }
@@ -204,6 +206,9 @@ internal sealed partial class Api
     }
 
     // ---- account migration by e-mail --------------------------------------------------------
+
+    // A migrated device account's id, with the secret key of the device it moved to.
+    private readonly Dictionary<string, string> _movedAccountKeys = new Dictionary<string, string>();
 
     private static JObject EmailError(string code, string message)
     {
@@ -256,7 +261,9 @@ internal sealed partial class Api
 
     /// <summary>
     /// The device takes over the account registered under that e-mail and password: the reply
-    /// names the account's device id, which the game then signs in with.
+    /// names the account's device id, which the game then signs in with. The account moves: from
+    /// then on only this device's secret key signs in with that id, so the old device's next
+    /// sign-in is refused (/gauth/access_token "Reject authentication") and is no longer that account.
     /// </summary>
     private JObject EmailMigrate(Ctx ctx)
     {
@@ -268,6 +275,7 @@ internal sealed partial class Api
             err["expires_in"] = 0;
             return err;
         }
+        _movedAccountKeys[owner[0]] = ctx.Form("secret_key");
         JObject o = Ok();
         o["old_device_id"] = owner[0];
         o["trial_counter"] = 0;
