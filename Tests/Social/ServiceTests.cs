@@ -62,6 +62,8 @@ namespace Tests.Social
             Assert.DoesNotContain("/gauth/register", _s.ServerLog.ToString());
             Assert.DoesNotContain("/login", _s.ServerLog.ToString());
             Assert.NotNull(Player.Program.Find("Screen2D/PopupList/PopEndMsg"));
+            // Its OK quits the app (Application.Quit), which ends the start program as `quit` does.
+            Assert.False(Player.Program.Run("tap Screen2D/PopupList/PopEndMsg/Window/ButtonOk", TextWriter.Null));
         }
     }
 }
