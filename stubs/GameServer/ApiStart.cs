@@ -39,7 +39,20 @@ internal sealed partial class Api
         });
         OnPlayer("/player/completeminigame", ctx =>
         {
-            ctx.Player.MiniGameComplete = true;
+            // The waves killed (CompleteStep) and whether one was (SuccessMiniGame); a success gives once the
+            // rewards of MiniGameSetting's first CompleteStep rows, each of its Category (Gold, Cash, AdventurePoint).
+            PlayerState p = ctx.Player;
+            p.MiniGameComplete = true;
+            int.TryParse(ctx.Form("CompleteStep"), out p.MiniGameStep);
+            if (ctx.Form("SuccessMiniGame") == "True" && !p.MiniGameRewarded)
+            {
+                p.MiniGameRewarded = true;
+                List<DataTables.Row> steps = _tables.Rows("MiniGameSetting", "MiniGameSettingData");
+                foreach (DataTables.Row r in steps.GetRange(0, Math.Min(p.MiniGameStep, steps.Count)))
+                {
+                    GiveReward(p, "Etc", Array.IndexOf(new[] { null, "Gold", "Cash", "AdventurePoint" }, r.Str("Category")), r.Int("Value"), null, null);
+                }
+            }
             return Ok();
         });
         OnPlayer("/character/create", CreateCharacter);

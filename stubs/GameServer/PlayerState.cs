@@ -146,6 +146,7 @@ internal sealed class PlayerState
     public string TutorialSteps = string.Empty;
     public bool MiniGameComplete;
     public bool MiniGameRewarded = false;
+    public int MiniGameStep; // the waves killed in the prologue mini-game (/player/completeminigame)
     public DateTime LastNicknameChange = DateTime.MinValue;
     public string ActiveQuestKey;
     public long ActiveQuestId;
