@@ -321,11 +321,13 @@ namespace Player
             {
                 // The scenario overlay prefab the HUD instantiates as it wakes: its root script is ScenarioUIMgr (the
                 // HUDs ask ScenarioUIMgr.Instance right after instantiating it, and its Start takes the prefab as
-                // the scenario root).
+                // the scenario root). Its scene window starts hidden, as a scene's end leaves it (ScenarioUIMgr.StartScenario
+                // shows it).
                 GameObject overlay = jRes.LoadData<GameObject>(ScenarioOverlay);
                 if (overlay != null && overlay.GetComponents<ScenarioUIMgr>().Length == 0)
                 {
                     overlay.AddComponent<ScenarioUIMgr>();
+                    overlay.transform.Find("Camera_Scenario/UI_Scenario").gameObject.SetActive(false);
                 }
             }
             foreach (string path in paths)

@@ -31,11 +31,24 @@ namespace Tests.Tutorial
             Assert.True(_s.FramesUntil(() => Player.Program.Find("ScreenTutorial/touch_box") != null, 300), StartSession.Tree());
             Assert.Contains(Saves(), l => l.Contains("Tutorial_8001"));
             _s.Tap("ScreenTutorial/touch_box");
-            _s.Frames(30);
+            // The tap ends the step's first script; the record names the next one (the scene's) in its place.
+            Assert.True(_s.FramesUntil(() => Saves().Last().Contains("Tutorial_8002"), 30), string.Join("\n", Saves()));
+            Assert.DoesNotContain("Tutorial_8001", Saves().Last());
+
+            // The second start: the touch box is not met again; the first leader meets the scene.
+            _s.Restart();
+            Assert.True(_s.FramesUntil(() => Player.Program.Find("UI Root/Intro/Fade/Background") != null, 1200), StartSession.Tree());
+            _s.Tap("UI Root/Intro/Fade/Background");
+            Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun(), 9000), StartSession.Tree());
+            _s.Frames(120);
+            Assert.Null(Player.Program.Find("ScreenTutorial/touch_box"));
+            Assert.Null(Player.Program.Find(Scenario + "Button_Next"));
             _s.CreateCharacter("Button_Archer", "Sela", false);
             Assert.True(_s.FramesUntil(() => Text(Scenario + "Label_SmallText") == "So you are the new adventurer, Sela.", 600),
                 StartSession.Tree());
             Assert.Equal("Elder Rowan", Text(Scenario + "Label_Name"));
+            // The step is over as its scene begins: the server's record no longer lists it.
+            Assert.True(_s.FramesUntil(() => !Saves().Last().Contains("Tutorial_80"), 60), string.Join("\n", Saves()));
             _s.Frames(60);
             _s.Tap(Scenario + "Button_Next");
             // A tap while the next line still types shows the whole line and does not pass it.
@@ -47,19 +60,7 @@ namespace Tests.Tutorial
             Assert.True(ScenarioUIMgr.Instance.IsActiveScenario());
             _s.Tap(Scenario + "Button_Next");
             Assert.True(_s.FramesUntil(() => !ScenarioUIMgr.Instance.IsActiveScenario(), 300), "the scene ends");
-            // The step is over: the server's record no longer lists it.
-            Assert.True(_s.FramesUntil(() => !Saves().Last().Contains("Tutorial_8001"), 60), string.Join("\n", Saves()));
-
-            // The second start: the server has a record, so the step is not met again.
-            _s.Restart();
-            int saves = Saves().Length;
-            Assert.True(_s.FramesUntil(() => Player.Program.Find("UI Root/Intro/Fade/Background") != null, 1200), StartSession.Tree());
-            _s.Tap("UI Root/Intro/Fade/Background");
-            Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun(), 9000), StartSession.Tree());
-            _s.Frames(120);
-            Assert.Null(Player.Program.Find("ScreenTutorial/touch_box"));
-            Assert.False(ScenarioUIMgr.Instance.IsActiveScenario());
-            Assert.DoesNotContain(Saves().Skip(saves), l => l.Contains("Tutorial_8001"));
+            Assert.True(_s.FramesUntil(() => Player.Program.Find(Scenario + "Button_Next") == null, 60), "its window closes");
         }
     }
 }

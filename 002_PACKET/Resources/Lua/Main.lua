@@ -45,7 +45,8 @@ TUTORIAL_DIALOG_DELAY = 0.5
 
 -- As the village HUD shows: the HUD is named for the tutorial steps (UI_OPEN with HUD_VILLAGE each time it opens), and
 -- an account the server has no tutorial record for (a new one) meets the village's first step (event script
--- Tutorial_8001: the touch box; once the account has a leader, the village's first scenario scene).
+-- Tutorial_8001: the touch box; its tap pushes Tutorial_8002: once the account has a leader, the village's first
+-- scenario scene; each step is kept on the server by name, as the game keeps its event scripts).
 function OnInitializeUI(name)
 	if name == "HUD_VILLAGE" then
 		LuaScriptInterface.RegisterNewSceneUIObject("HUD_VILLAGE", HUD_VILLAGE, "")
