@@ -17,9 +17,12 @@ namespace Tests.Social
             const string Form = Options + "Inquiry/";
             _s.ToVillage();
 
-            // No full-screen ad is running (the ad table has none), and the village went on without one.
+            // The ad table's ads run for years: the village's login chain shows one; its "not today" box closes it, and
+            // none is offered again that day.
+            Assert.True(GameManager.instance.villageController.FirstLogin_TryToShowAdvertisement());
+            _s.Tap("Screen2D/WindowList/WindowAdvertisement/Window/ChackBox");
+            Assert.Null(Player.Program.Find("Screen2D/WindowList/WindowAdvertisement"));
             Assert.False(WindowFullScreenAd.CanShowAdvertisement());
-            Assert.Null(Player.Program.Find("Screen2D/WindowList/WindowFullScreenAd"));
 
             // Low graphics and no music, kept in PlayerPrefs and shown when the options open again.
             _s.Tap("Screen2D/VillageHud/VillageHud/LeftButton/ButtonOption");
