@@ -215,7 +215,10 @@ namespace Tests.Social
             _s.Command("back");
             _s.Tap("Screen2D/GuildRoomHud/ButtonBack");
 
-            // Dismissal: the guild's name must be typed; a wrong one is refused with a toast.
+            // Dismissal: the guild's name must be typed; a wrong one is refused with a toast. Cara, in the guild's channel,
+            // is told (the relay's GUILD_DESTROY).
+            _peer = new GuildPeer(1997, guild, (string)cara.Call("/player/load")["GUID"], "Cara");
+            Assert.True(_s.FramesUntil(() => _peer.GuildChannel != 0, 300));
             _s.Tap("Screen2D/GuildRoomHud/Menu");
             _s.Frames(30);
             _s.Tap(Menu + "CategoryItem/ScrollGuildInfo/BtnGuildClose");
@@ -233,8 +236,10 @@ namespace Tests.Social
             Assert.True(_s.FramesUntil(() => StartSession.VillageBegun(), 3000), StartSession.Tree());
             Assert.False(GameManager.instance.guild.isInGuild);
             Assert.False((bool)cara.Call("/guild/getmyguild")["IsInGuild"]);
-            // The room's HUD outlives its scene here (the engine stand-in keeps a DontDestroyOnLoad child's whole root), so
-            // for one frame it times the treasure box the room has just destroyed.
+            Assert.Single(_peer.Got(PACKET_S2C.GUILD_DESTROY));
+            // The room's HUD went with its scene. In the frame before, it timed the treasure box that the room's
+            // OnDestroy had destroyed (the engine stand-in destroys what an OnDestroy destroys a frame later).
+            Assert.Null(Player.Program.Find("Screen2D/GuildRoomHud"));
             EngineLoop.Exceptions.RemoveAll(e => e.StackTrace != null && e.StackTrace.Contains("GuildTreasureBox.SetTimmerPosition"));
             Assert.Empty(EngineLoop.Exceptions);
         }

@@ -868,6 +868,7 @@ internal sealed partial class Api
             return Error("not guild master");
         }
         _guilds.Remove(g);
+        _server.Relay.GuildDestroyed(g.Guid, ctx.Player.Guid);
         JObject o = Ok();
         o["GuildID"] = g.Guid;
         return o;

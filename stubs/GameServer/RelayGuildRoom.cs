@@ -11,6 +11,7 @@ internal sealed partial class RelayServer
     private const uint S2C_GUILD_ROOM_JOIN = 22004;
     private const uint S2C_GUILD_ROOM_JOINED = 22006;
     private const uint S2C_GUILD_ROOM_LEAVE = 22007;
+    private const uint S2C_GUILD_DESTROY = 22011;
 
     // Connections in a guild room, by the guild channel whose room it is.
     private readonly Dictionary<Conn, uint> _guildRooms = new Dictionary<Conn, uint>();
@@ -40,6 +41,21 @@ internal sealed partial class RelayServer
             return true;
         }
         return false;
+    }
+
+    // The guild dismissed by its master (/guild/master/destroy): the others in its channel get GUILD_DESTROY
+    // (RES_GUILD_DESTROY, no fields).
+    public void GuildDestroyed(string uuid, string masterId)
+    {
+        lock (_sync)
+        {
+            uint channel;
+            if (!_guildChannels.TryGetValue(uuid, out channel)) return;
+            foreach (Conn c in _conns)
+            {
+                if (c.guildChannel == channel && c.id != masterId) Send(c, S2C_GUILD_DESTROY, channel, new FbTable().Finish());
+            }
+        }
     }
 
     private void LeaveGuildRoomLocked(Conn conn)

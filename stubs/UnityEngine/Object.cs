@@ -146,9 +146,10 @@ namespace UnityEngine
                     go = c.gameObject;
                 }
             }
-            if (!IsNull(go))
+            // As the engine: only a root object (or a component on one) is kept; a child goes with its scene.
+            if (!IsNull(go) && go.transform.parent == null)
             {
-                go.transform.root.gameObject.m_SceneHandle = SceneManagement.SceneManager.DontDestroyOnLoadHandle;
+                go.m_SceneHandle = SceneManagement.SceneManager.DontDestroyOnLoadHandle;
             }
         }
 
