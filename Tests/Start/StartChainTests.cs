@@ -28,11 +28,13 @@ namespace Tests.Start
         [Fact]
         public void NewAccountSignsInArrivesInTheVillageNamesItselfAndCreatesACharacter()
         {
-            _session.ToVillage();
-            foreach (string uri in new[] { "/gauth/register", "/login", "/player/create", "/version", "/player/completeminigame" })
+            // The mini-game's four waves die: the server keeps the four steps and gives their rewards (MiniGameSetting).
+            _session.ToVillage(true, 1400);
+            foreach (string uri in new[] { "/gauth/register", "/login", "/player/create", "/version", "/player/completeminigame {\"CompleteStep\":\"4\",\"SuccessMiniGame\":\"True\"}" })
             {
                 Assert.Contains(uri, _session.ServerLog.ToString());
             }
+            Assert.Equal("100", Player.Program.Find("Screen2D/VillageHud/VillageHud/TopUi/MoneyBox/CashBox/LabelCashCount").GetComponent<UILabel>().text);
             Assert.NotNull(CameraController.camera3d);
             Assert.Empty(GameManager.instance.playerData.characterDataList);
             Assert.Null(Player.Program.Find("UILoadingSelector"));

@@ -63,8 +63,9 @@ namespace Tests.Start
             Console.SetOut(_console);
         }
 
-        // From the title through sign-in, the terms, the download popups and the prologue mini-game (README session).
-        public void PlayThroughMiniGame()
+        // From the title through sign-in, the terms, the download popups and the prologue mini-game (README session;
+        // 1400 touches kill its waves, 20 kill none).
+        public void PlayThroughMiniGame(int touches = 20)
         {
             Frames(300);
             Assert.True(Player.Program.Find("Overlay/WebView/BtnAccept") != null, "the terms web view opens after sign-in");
@@ -75,22 +76,31 @@ namespace Tests.Start
             Tap("Screen2D/PopupList/PopupYesNo/button1");
             Frames(200);
             Assert.True(Player.Program.Find("MiniGame/2DRoot") != null, "the prologue mini-game runs");
-            Player.Program.Run("touch 20", TextWriter.Null);
-            Frames(3400);
-            // Its timer has run out; the result shows once its sounds have played (audio keeps real time).
-            for (int i = 0; i < 10 && Player.Program.Find("MiniGame/2DRoot/Result_Fail") == null; i++)
+            // The start program's `touch`, at the tests' frame pace: a press, then a release the next frame.
+            Vector2 middle = new Vector2(Screen.width / 2f, Screen.height / 2f);
+            for (int i = 0; i < touches; i++)
+            {
+                EngineLoop.SetTouches(new Touch { position = middle, phase = TouchPhase.Began });
+                Frames(1);
+                EngineLoop.SetTouches(new Touch { position = middle, phase = TouchPhase.Ended });
+                Frames(1);
+            }
+            string result = "MiniGame/2DRoot/" + (touches > 20 ? "Result_Clear" : "Result_Fail");
+            Frames(touches > 20 ? 0 : 3400);
+            // Its timer has run out (or its waves died); the result shows once its sounds have played (audio keeps real time).
+            for (int i = 0; i < 10 && Player.Program.Find(result) == null; i++)
             {
                 Player.Program.RunFrames(30);
             }
-            Tap("MiniGame/2DRoot/Result_Fail/Window/BtnOk");
+            Tap(result + "/Window/BtnOk");
             Frames(100);
         }
 
         // The README's whole session: the mini-game, the intro's tap, then the village with its HUD, its arrival calls
         // answered and the day's notice closed. Every job's test begins here.
-        public void ToVillage(bool passTutorial = true)
+        public void ToVillage(bool passTutorial = true, int touches = 20)
         {
-            PlayThroughMiniGame();
+            PlayThroughMiniGame(touches);
             Frames(300);
             Tap("UI Root/Intro/Fade/Background");
             Assert.True(FramesUntil(() => VillageBegun() && HudBegun(), 9000), "the village begins\n" + Tree());
