@@ -7,7 +7,8 @@ using Xunit;
 namespace Tests.Items
 {
     // Job 19: a free piece levelled up with two others as materials, for EquipLevelUpTable's gold; then graded up with
-    // EquipGradeUpTable's material items (refused without them; a fourth piece broken gives them).
+    // EquipGradeUpTable's material items (refused without them; a fourth piece broken gives them), by its grade-1 step's
+    // chance of 1000 tenths of a percent (sure).
     public class LevelUpTests : VillageTest
     {
         private const string LevelUp = "Screen2D/WindowList/WindowLevelUp/";
@@ -48,6 +49,7 @@ namespace Tests.Items
             ItemsSteps.Break(_s, free[3], 1);
             gold = player.gold;
             ItemsSteps.Pick(_s, "ButtonGradeUp", GradeUp, player.GetEquipData(levelled.guid));
+            Assert.Equal("100%", QuestSteps.Label(GradeUp + "BaseBox/MaterialBox/Ratio"));
             _s.Tap(GradeUp + "BottomBox/ButtonGradeUp");
             _s.Frames(5);
             _s.Tap("Screen2D/PopupList/PopupYesNo/button1"); // above grade 0 the game warns that it may fail

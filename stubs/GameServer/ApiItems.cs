@@ -349,8 +349,9 @@ internal sealed partial class Api
 
     /// <summary>
     /// Raises a piece's grade by one: EquipGradeUpTable's row for its EquipBase rank and grade
-    /// takes its gold and material items; the grade rises with the row's Ratio in percent (100:
-    /// always), else only the cost is taken. No row: the piece is at its highest grade.
+    /// takes its gold and material items; the grade rises with the row's Ratio in tenths of a percent, raised by a
+    /// running EquipGrowRateUp buff, as the window shows it (1000: always), else only the cost is taken. No row: the
+    /// piece is at its highest grade.
     /// </summary>
     private JObject GradeUpEquipment(Ctx ctx)
     {
@@ -372,7 +373,7 @@ internal sealed partial class Api
         {
             return error;
         }
-        if (s_random.Next(100) < row.Int("Ratio"))
+        if (s_random.Next(1000) < Buffed("EquipGrowRateUp", row.Int("Ratio")))
         {
             ++e.Grade;
         }
