@@ -63,6 +63,8 @@ namespace Player
     //     change button
     //   WindowCompose: its check box group (ComposeListBox/CategoryBox) holds the three tabs' check boxes (Jewel, Mether,
     //     Dranium: EtcItemUseType 4, 5, 6, the order the window adds the checked index to 4 for)
+    //   WindowDressRoom: its check box group (RightBox/Category) holds the equipment and costume tabs' check boxes
+    //     (Category01, Category02: the order ChangeCategory reads; the code does not name them), the first checked by Awake
     //   EtcIcon (an etc item's icon): its script's blind is its Blind child, which a list cell reads before a tap
     //   the upgrade windows (WindowLevelUp, WindowGradeUp, WindowRarityUp, WindowPromotionUp): the smith scene's texture
     //     (Directing/Texture, the window's directingTextureUi, holding the skip button BtnSkip) carries the result script
@@ -112,6 +114,7 @@ namespace Player
             { "WindowPause", prefab => { foreach (string b in new[] { "BtnRestart", "BtnExit", "BtnCancle" }) prefab.transform.Find("Window/ButtonBox/" + b).gameObject.AddComponent<Button2D>(); } },
             { "WindowEquipMakeBossSelect", prefab => CheckBoxes(prefab, "Window/Category", "Chapter", "HardChapter") },
             { "WindowCompose", prefab => CheckBoxes(prefab, "ComposeListBox/CategoryBox", "Jewel", "Mether", "Dranium") },
+            { "WindowDressRoom", prefab => CheckBoxes(prefab, "RightBox/Category", "Category01", "Category02") },
             { "WindowEquipMakeList", MakeListPanels },
             { "WindowEtcInventory_New", prefab => prefab.transform.Find("PopChangeTicket").GetComponent<PopupChangeTicket>().gameObject.SetActive(false) },
             { "WindowCashShop", prefab => CheckBoxes(prefab, "Shop_Package/Window/CategoryBox", "Category01", "Category02", "Category03", "Category04", "Category05") },

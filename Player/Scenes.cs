@@ -71,10 +71,13 @@ namespace Player
             new[] { "WindowCharacterEquip_New", "TabBox/BtnEquip", "OnClickEquipTab" },
             new[] { "WindowCharacterEquip_New", "AvatarShow/Hat", "OnClickAvatarShow" },
             new[] { "WindowCharacterEquip_New", "AvatarShow/Dress", "OnClickAvatarShow" },
-            // the character menu's customise button (to the salon) and the salon HUD's powder room and dress room buttons
+            // the character menu's customise button (to the salon) and the salon HUD's powder room, dress room, home and
+            // back buttons
             new[] { "WindowCharacterMenu", "MenuButtonList/Scroll View/Grid/ButtonCustomize", "OnClickCustomize" },
             new[] { "SalonHud", "MenuBox/ButtonPowderRoom", "OnClickPowderRoom" },
             new[] { "SalonHud", "MenuBox/ButtonDressRoom", "OnClickDressRoom" },
+            new[] { "SalonHud", "Home", "OnClickHome" },
+            new[] { "SalonHud", "ButtonBack", "OnClickBack" },
             // the village HUD's menu group (prefab UI/M4_UI/Hud/MainMenuButtonGroup)
             new[] { "MainMenuButtonGroup", "Menu/ButtonCharCter", "OnCharacterMenu" },
             new[] { "MainMenuButtonGroup", "Menu/ButtonItem", "OnItemMenu" },
@@ -312,6 +315,9 @@ namespace Player
         {
             string[] paths;
             if (GameManager.instance != null && scene.name != "Guild_Room_01") GameManager.instance.actorsParent = null;
+            // The salon's HUD (SalonHud, beside the guild room's HUD in that scene's Screen2D) is grown under the kept
+            // Screen2D here; it goes with the guild room's scene, as it did in its own.
+            if (SalonHud.instance != null && scene.name != "Guild_Room_01") Object.DestroyImmediate(SalonHud.instance.gameObject);
             if (!Objects.TryGetValue(scene.name, out paths))
             {
                 if (!scene.name.Contains("_Zone_")) return;

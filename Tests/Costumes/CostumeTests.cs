@@ -72,6 +72,18 @@ namespace Tests.Costumes
             Assert.NotNull(Player.Program.Find("Overlay/Toast"));
             Assert.Single(_s.ServerLog.ToString().Split('\n'), l => l.StartsWith("GameServer: /new/character/decorate "));
             Assert.NotNull(Player.Program.Find(Room + "HairColor/Choice0/Select"));
+
+            // The dress room lists DressRoomTable's warrior set; the salon is left by its home button, and its HUD goes.
+            _s.Command("back"); // the toast
+            _s.Command("back"); // the powder room
+            _s.Frames(10);
+            _s.Command("tap Screen2D/SalonHud/MenuBox/ButtonDressRoom");
+            _s.Frames(10);
+            Assert.NotNull(Player.Program.Find("Screen2D/WindowList/WindowDressRoom/RightBox/EquipScrollBox/Scroll View/DressRoomListItem_0"));
+            _s.Command("tap Screen2D/SalonHud/Home");
+            Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun(), 3000), "the village\n" + StartSession.Tree());
+            Assert.Null(SalonHud.instance);
+            Assert.Empty(EngineLoop.Exceptions);
         }
 
         // The server's own refusals (the screens never send these): a locked look, a costume on a slot not its own.
