@@ -8,7 +8,7 @@ namespace Player
     // blank references, the inspector data its code does not grow is given here, as the prefab is made.
     //   WindowGachaShop: its check box group holds the four category buttons' check boxes (All, Weapon, Armor,
     //     Pandora: the GachaType order the window casts the checked index to); its odds and warning popups start hidden;
-    //     its result panel (GachaResult) has ten icon slots in each layout root, and its skip, next, again and back
+    //     its result panel (GachaResult) has ten empty icon slots in each layout root, and its skip, next, again and back
     //     buttons call the panel's OnSkip, OnNext, OnAgain and OnBack
     //   WindowShopMenu: its shop buttons call the window's ShowPackageShop, ShowDiaShop, ShowCrystalShop and ShowEventShop
     //   a quest zone's info (ZoneInfo/Info_<scene>): its marked places (GameArea), the party's start (area 0, the first
@@ -276,7 +276,9 @@ namespace Player
             GachaResult result = prefab.GetComponent<WindowGachaShop>().gachaResult;
             foreach (GameObject root in new[] { result.resultTransformRoot, result.resultTransformLandscapeRoot, result.resultTransformPortraitRoot })
             {
-                for (int i = 0; i < 10; i++) root.transform.Find("Slot" + i);
+                // plain objects, as the prefab's: a placeholder slot asked for its effect (GetComponentInChildren) would grow
+                // one with a wired child, which InitCommon would take for the last draw's icon
+                for (int i = 0; i < 10; i++) new GameObject("Slot" + i).transform.SetParent(root.transform, false);
             }
             result.skipButton.onClick.Add(new EventDelegate(result, "OnSkip"));
             result.nextButton.onClick.Add(new EventDelegate(result, "OnNext"));

@@ -59,7 +59,7 @@ namespace Tests.Shop
             Assert.Equal(1, Icons());
             _s.Tap(Result + "backButton");
             Draw("1/Button10EA");
-            Assert.True(Icons() >= 10, StartSession.Tree());
+            Assert.True(Icons() == 10, StartSession.Tree()); // the single draw's icon is gone
 
             string log = _s.ServerLog.ToString();
             Assert.Contains("/gacha/cash {\"GachaID\":\"5001\",\"Count\":\"1\"}", log);

@@ -552,7 +552,8 @@ namespace UnityEngine
                 Transform t = go.transform;
                 if (t.m_Parent != null)
                 {
-                    t.m_Parent.m_Children.Remove(t);
+                    // by reference: marked destroyed, t no longer Equals itself (Object.Equals), and List.Remove kept it
+                    t.m_Parent.m_Children.RemoveAll(c => ReferenceEquals(c, t));
                 }
                 return;
             }
