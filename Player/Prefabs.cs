@@ -8,7 +8,7 @@ namespace Player
     // blank references, the inspector data its code does not grow is given here, as the prefab is made.
     //   WindowGachaShop: its check box group holds the four category buttons' check boxes (All, Weapon, Armor,
     //     Pandora: the GachaType order the window casts the checked index to); its odds and warning popups start hidden;
-    //     its result panel (GachaResult) has ten icon slots in each layout root, and its skip, next, again and back
+    //     its result panel (GachaResult) has ten empty icon slots in each layout root, and its skip, next, again and back
     //     buttons call the panel's OnSkip, OnNext, OnAgain and OnBack
     //   WindowShopMenu: its shop buttons call the window's ShowPackageShop, ShowDiaShop, ShowCrystalShop and ShowEventShop
     //   a quest zone's info (ZoneInfo/Info_<scene>): its marked places (GameArea), the party's start (area 0, the first
@@ -63,6 +63,8 @@ namespace Player
     //     change button
     //   WindowCompose: its check box group (ComposeListBox/CategoryBox) holds the three tabs' check boxes (Jewel, Mether,
     //     Dranium: EtcItemUseType 4, 5, 6, the order the window adds the checked index to 4 for)
+    //   WindowDressRoom: its check box group (RightBox/Category) holds the equipment and costume tabs' check boxes
+    //     (Category01, Category02: the order ChangeCategory reads; the code does not name them), the first checked by Awake
     //   EtcIcon (an etc item's icon): its script's blind is its Blind child, which a list cell reads before a tap
     //   the upgrade windows (WindowLevelUp, WindowGradeUp, WindowRarityUp, WindowPromotionUp): the smith scene's texture
     //     (Directing/Texture, the window's directingTextureUi, holding the skip button BtnSkip) carries the result script
@@ -112,6 +114,7 @@ namespace Player
             { "WindowPause", prefab => { foreach (string b in new[] { "BtnRestart", "BtnExit", "BtnCancle" }) prefab.transform.Find("Window/ButtonBox/" + b).gameObject.AddComponent<Button2D>(); } },
             { "WindowEquipMakeBossSelect", prefab => CheckBoxes(prefab, "Window/Category", "Chapter", "HardChapter") },
             { "WindowCompose", prefab => CheckBoxes(prefab, "ComposeListBox/CategoryBox", "Jewel", "Mether", "Dranium") },
+            { "WindowDressRoom", prefab => CheckBoxes(prefab, "RightBox/Category", "Category01", "Category02") },
             { "WindowEquipMakeList", MakeListPanels },
             { "WindowEtcInventory_New", prefab => prefab.transform.Find("PopChangeTicket").GetComponent<PopupChangeTicket>().gameObject.SetActive(false) },
             { "WindowCashShop", prefab => CheckBoxes(prefab, "Shop_Package/Window/CategoryBox", "Category01", "Category02", "Category03", "Category04", "Category05") },
@@ -273,7 +276,9 @@ namespace Player
             GachaResult result = prefab.GetComponent<WindowGachaShop>().gachaResult;
             foreach (GameObject root in new[] { result.resultTransformRoot, result.resultTransformLandscapeRoot, result.resultTransformPortraitRoot })
             {
-                for (int i = 0; i < 10; i++) root.transform.Find("Slot" + i);
+                // plain objects, as the prefab's: a placeholder slot asked for its effect (GetComponentInChildren) would grow
+                // one with a wired child, which InitCommon would take for the last draw's icon
+                for (int i = 0; i < 10; i++) new GameObject("Slot" + i).transform.SetParent(root.transform, false);
             }
             result.skipButton.onClick.Add(new EventDelegate(result, "OnSkip"));
             result.nextButton.onClick.Add(new EventDelegate(result, "OnNext"));
