@@ -229,7 +229,13 @@ public class PlayerData
 
 		if (data.Buyinventory != null)
 		{
+			// Each bag's record is told its bag, as the purchase reply does (StaticFunction.OnRecvBuyInventory): the
+			// popup and the next shop step are looked up by it.
 			buyInventoryData = data.Buyinventory;
+			buyInventoryData.equipment.type = INVENTORY_TYPE.EQUIP;
+			buyInventoryData.avatar.type = INVENTORY_TYPE.AVATAR;
+			buyInventoryData.item.type = INVENTORY_TYPE.ETC;
+			buyInventoryData.friend.type = INVENTORY_TYPE.FRIEND;
 		}
 		if (data.Achievement != null && data.Achievement.addslot != null)
 		{

@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests.Items
 {
     // Job 18: pieces taken off and put on in the character's equipment window, one locked (its sale refused), two sold
-    // from the character menu's equipment sale for their table price, the equipment bag expanded for its price.
+    // from the character menu's equipment sale for their table price, the item and equipment bags expanded for their price.
     public class InventoryTests : VillageTest
     {
         private const string Equip = "Screen2D/WindowList/WindowCharacterEquip_New/EquipInventoryBox/";
@@ -54,19 +54,31 @@ namespace Tests.Items
             Assert.Equal(4, player.inventoryEquipItemList.Count);
             Assert.Contains(locked, player.inventoryEquipItemList);
 
-            // The equipment bag expanded (from the upgrade windows' buy button) for the inventory shop's gold, the popup showing
-            // the step's slots and price.
+            // The bags expanded for the inventory shop's gold, each by its own record as loaded: first the item bag (the
+            // dismantle window's buy button), then the equipment bag (the upgrade windows'); the popup shows the bag, the
+            // step's slots and price.
             gold = player.gold;
+            int etcMax = player.GetMaxEtcInventoryCnt();
+            string buy = "Screen2D/PopupList/PopupBuyInventory/Window/";
+            ItemsSteps.OpenItemMenuButton(_s, "ButtonItemBreak");
+            _s.Tap("Screen2D/WindowList/WindowEquipBreak/BottomBox/ButtonBuyInven");
+            _s.Frames(5);
+            Assert.Equal("ETC", QuestSteps.Label(buy + "LabelType"));
+            _s.Tap(buy + "BtnOk");
+            Assert.True(ItemsSteps.Answered(_s, "/shop/inventoryshop", 1));
+            Assert.Equal(etcMax + 10, player.GetMaxEtcInventoryCnt());
+            _s.Command("back");
+            _s.Command("back");
             ItemsSteps.OpenItemMenuButton(_s, "ButtonGradeUp");
             Assert.Equal("4/100", QuestSteps.Label("Screen2D/WindowList/WindowGradeUp/BottomBox/InvenCountBox/Count"));
             _s.Tap("Screen2D/WindowList/WindowGradeUp/BottomBox/ButtonBuyInven");
             _s.Frames(5);
-            Assert.Equal("+10", QuestSteps.Label("Screen2D/PopupList/PopupBuyInventory/Window/LabelSlot"));
-            Assert.EndsWith(" 1,000", QuestSteps.Label("Screen2D/PopupList/PopupBuyInventory/Window/LabelPay"));
-            _s.Tap("Screen2D/PopupList/PopupBuyInventory/Window/BtnOk");
-            Assert.True(ItemsSteps.Answered(_s, "/shop/inventoryshop", 1));
+            Assert.Equal("+10", QuestSteps.Label(buy + "LabelSlot"));
+            Assert.Equal("Gold 1,000", QuestSteps.Label(buy + "LabelPay"));
+            _s.Tap(buy + "BtnOk");
+            Assert.True(ItemsSteps.Answered(_s, "/shop/inventoryshop", 2));
             Assert.Equal("4/110", QuestSteps.Label("Screen2D/WindowList/WindowGradeUp/BottomBox/InvenCountBox/Count"));
-            Assert.Equal(gold - 1000, player.gold);
+            Assert.Equal(gold - 2000, player.gold);
             Assert.Empty(EngineLoop.Exceptions);
         }
     }
