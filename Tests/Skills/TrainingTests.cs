@@ -7,7 +7,8 @@ using Xunit;
 namespace Tests.Skills
 {
     // Skill training (issue 18, job 23): the character menu's training button, the training area's WindowTraining, a
-    // training started, completed by its skill (the battle HUD's special button) and its reward taken.
+    // training started, completed by its skill (the battle HUD's special button) and its reward taken; Whirlwind's by a
+    // held attack and the special (issue 27).
     public class TrainingTests : VillageTest
     {
         private const string Window = "Screen2D/WindowList/WindowTraining/Window/RightBox/";
@@ -47,6 +48,19 @@ namespace Tests.Skills
             _s.Command("tap " + List + "SkillTrainingItem_0/TrainingBaseSKill/RewardBox");
             _s.Frames(30);
             Assert.Equal(1, Answers("/skill/training/clear"));
+
+            // The attack button acts while held: a held attack hits the training monster (the DPS box's total grows), and
+            // the special during the first attack is Whirlwind (SKILL_02), which completes the second training.
+            UILabel total = Player.Program.Find("Screen2D/Screen_Training/DpsBox/TotalDmg/Value").GetComponent<UILabel>();
+            string before = total.text;
+            _s.Command("hold Screen2D/Control_Action/Attack 12");
+            Assert.NotEqual(before, total.text);
+            _s.Frames(60);
+            _s.Command("hold Screen2D/Control_Action/Attack 8");
+            _s.Command("tap Screen2D/Control_Action/Special");
+            Assert.True(_s.FramesUntil(() => Answers("/skill/training/update") == 2, 300));
+            _s.Frames(30);
+            Assert.Contains("\"UniqueID\":902,\"IsCompleted\":true", _s.ServerLog.ToString());
             Assert.DoesNotContain(EngineLoop.Exceptions, e => !e.StackTrace.Contains("WindowCharacterMenu"));
         }
     }

@@ -1,5 +1,5 @@
 // Stand-in for NGUI: UICamera, the UI event source. There is no raycasting here: input arrives
-// through Tap (and Drag), which deliver the messages NGUI sends for a touch on an object.
+// through Tap (Press, Drag), which deliver the messages NGUI sends for a touch on an object.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -26,6 +26,16 @@ public class UICamera : MonoBehaviour
             if (old != null) Notify(old, "OnSelect", false);
             if (value != null) Notify(value, "OnSelect", true);
         }
+    }
+
+    // NGUI's UI cameras are orthographic (as its UI roots make them), here a unit a pixel (the widgets' unit): a widget's
+    // screen point is its own place, not the screen's middle for all.
+    void Awake()
+    {
+        Camera cam = GetComponent<Camera>();
+        if (cam == null) return;
+        cam.orthographic = true;
+        cam.orthographicSize = Screen.height * 0.5f;
     }
 
     void OnEnable()
@@ -75,6 +85,28 @@ public class UICamera : MonoBehaviour
         selectedObject = go;
         Notify(go, "OnPress", false);
         Notify(go, "OnClick", null);
+    }
+
+    // A press held on the object (true: press, select), then its release over it (false: release, click), as a finger
+    // held on a button does; a release without a press on that object sends nothing.
+    static GameObject mPressed;
+
+    public static void Press(GameObject go, bool pressed)
+    {
+        if (pressed)
+        {
+            if (Refused("press", go) || !Hittable(go)) return;
+            Begin();
+            mPressed = go;
+            Notify(go, "OnPress", true);
+            selectedObject = go;
+        }
+        else if (go != null && mPressed == go)
+        {
+            mPressed = null;
+            Notify(go, "OnPress", false);
+            Notify(go, "OnClick", null);
+        }
     }
 
     // A drag on the object by delta (screen units): press, OnDragStart, OnDrag, release, OnDragEnd.
