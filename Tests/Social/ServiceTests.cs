@@ -62,8 +62,11 @@ namespace Tests.Social
             Assert.DoesNotContain("/gauth/register", _s.ServerLog.ToString());
             Assert.DoesNotContain("/login", _s.ServerLog.ToString());
             Assert.NotNull(Player.Program.Find("Screen2D/PopupList/PopEndMsg"));
-            // Its OK quits the app (Application.Quit), which ends the start program as `quit` does.
-            Assert.False(Player.Program.Run("tap Screen2D/PopupList/PopEndMsg/Window/ButtonOk", TextWriter.Null));
+            // Its OK quits the app (Application.Quit), which ends the start program as `quit` does; this test process
+            // goes on, so the game's quitting mark (GameManager.OnApplicationQuit) is taken back for the next test.
+            bool goesOn = Player.Program.Run("tap Screen2D/PopupList/PopEndMsg/Window/ButtonOk", TextWriter.Null);
+            GameManager.isShuttingDown = false;
+            Assert.False(goesOn);
         }
     }
 }
