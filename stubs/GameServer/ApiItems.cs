@@ -654,21 +654,19 @@ internal sealed partial class Api
 
     // ---- inventory expansion ---------------------------------------------------------------
 
-    // The inventory shop: no data table holds it (the server's own list), so the plainest one: each bag
-    // (INVENTORY_TYPE EQUIP, AVATAR, ETC) in three steps of 10 slots for 1000, 2000 and 3000 gold (CostID 1, GOLD),
+    // The inventory shop: the stand-in's own InventoryShopInfo table (ShopId, InventoryType, CostID, CostAmount,
+    // ExpandCount, as the game's InventoryShopInfo), each bag (INVENTORY_TYPE EQUIP, AVATAR, ETC) in its steps,
     // shop ids 4TS (T the bag, S the step).
     private static readonly string[] ShopBags = { "EQUIP", "AVATAR", "ETC" };
-    private const int ShopSteps = 3;
-    private const int ShopSlots = 10;
 
-    private static JObject ShopStepJson(int bag, int step)
+    private static JObject ShopStepJson(string[] r)
     {
         JObject o = new JObject();
-        o["ShopId"] = 400 + bag * 10 + step;
-        o["InventoryType"] = ShopBags[bag];
-        o["CostID"] = 1;
-        o["CostAmount"] = 1000 * step;
-        o["ExpandCount"] = ShopSlots;
+        o["ShopId"] = int.Parse(r[0]);
+        o["InventoryType"] = r[1];
+        o["CostID"] = int.Parse(r[2]);
+        o["CostAmount"] = int.Parse(r[3]);
+        o["ExpandCount"] = int.Parse(r[4]);
         return o;
     }
 
@@ -678,9 +676,9 @@ internal sealed partial class Api
         for (int bag = 0; bag < ShopBags.Length; ++bag)
         {
             JArray steps = new JArray();
-            for (int step = 1; step <= ShopSteps; ++step)
+            foreach (string[] r in _tables.Cells("InventoryShopInfo").FindAll(r => r[1] == ShopBags[bag]))
             {
-                steps.Add(ShopStepJson(bag, step));
+                steps.Add(ShopStepJson(r));
             }
             JObject list = new JObject();
             list["List"] = steps;
@@ -702,7 +700,8 @@ internal sealed partial class Api
         int id = ctx.FormInt("ShopId");
         int bag = (id - 400) / 10;
         int step = (id - 400) % 10;
-        if (id < 400 || bag >= ShopBags.Length || step < 1 || step > ShopSteps)
+        string[] row = _tables.Cells("InventoryShopInfo").Find(r => r[0] == id.ToString());
+        if (row == null || bag >= ShopBags.Length || row[1] != ShopBags[bag])
         {
             return Error("Invalid shop");
         }
@@ -724,7 +723,7 @@ internal sealed partial class Api
         }
         else
         {
-            int cost = (int)ShopStepJson(bag, step)["CostAmount"];
+            int cost = int.Parse(row[3]);
             if (p.Gold < cost)
             {
                 return Error("Not enough gold");
@@ -732,7 +731,7 @@ internal sealed partial class Api
             p.Gold -= cost;
         }
         p.BoughtSteps[bag] = step;
-        p.BoughtSlots[bag] += ShopSlots;
+        p.BoughtSlots[bag] += int.Parse(row[4]);
 
         JObject o = Ok();
         o["_shopid"] = id;
