@@ -46,7 +46,9 @@ namespace Player
     //   WindowGuildShop: its buy popup (PopupBuyInfo) buys through the window (onBuy: OnBuyItem), hidden until an item
     //     is chosen
     //   WindowGuildMenu: its check box group (Window/CategoryBox) holds the info, member, contribution and acceptance tabs'
-    //     check boxes (the order of its panels), the first checked as it is enabled
+    //     check boxes (the order of its panels), the first checked as it is enabled; its pop-ups (PopGuildChangeName,
+    //     PopGuildChangePolicy, PopGuildInfo, PopMamberInfo, the donation's PopGuildMakeInfo) start hidden, shown on demand
+    //   WindowColosseum: its pop-ups (PopPvpRule, PopReward, PopBattleInfo, PopSeasonResult) start hidden, shown on demand
     //   WindowOption: the inquiry form (Inquiry, InquiryView) and its review (InquiryCheck, InquiryCheckView) know each
     //     other, the review the options' main panel (Window) it returns to; both and the form's type list start hidden
     //   QuestBox (UI/M4_UI/ScrollViewItem, GameResource.DEFAULT_QUEST_LIST_ITEM): a quest row of the weekly and event
@@ -122,7 +124,11 @@ namespace Player
             { "WindowGradeUp", prefab => SmithTexture<GradeUpResult>(prefab, "gradeUpResult") },
             { "WindowRarityUp", prefab => SmithTexture<RarityUpResult>(prefab, "rarityUpResult") },
             { "WindowPromotionUp", prefab => SmithTexture<PromotionUpResult>(prefab, "promotionUpResult") },
-            { "WindowGuildMenu", prefab => CheckBoxes(prefab, "Window/CategoryBox", "BtnGuildInfo", "BtnGuildMember", "BtnGuildContribution", "BtnGuildAcceptance") },
+            { "WindowGuildMenu", prefab => { CheckBoxes(prefab, "Window/CategoryBox", "BtnGuildInfo", "BtnGuildMember", "BtnGuildContribution", "BtnGuildAcceptance");
+                Hide(prefab, "Window/CategoryItem/ScrollGuildInfo/PopGuildChangeName", "Window/CategoryItem/ScrollGuildInfo/PopGuildChangePolicy",
+                    "Window/CategoryItem/ScrollGuildInfo/PopGuildInfo", "Window/CategoryItem/ScrollGuildMember/PopMamberInfo",
+                    "Window/CategoryItem/ScrollGuildContribution/PopGuildMakeInfo"); } },
+            { "WindowColosseum", prefab => Hide(prefab, "PopPvpRule", "PopReward", "PopBattleInfo", "PopSeasonResult") },
         };
 
         public static void Install()
@@ -166,6 +172,12 @@ namespace Player
             GameArea area = t.gameObject.AddComponent<GameArea>();
             area.ID = id;
             area.TriggerType = trigger;
+        }
+
+        // Pop-ups that the prefab's code shows on demand: hidden until then.
+        private static void Hide(GameObject prefab, params string[] paths)
+        {
+            foreach (string path in paths) prefab.transform.Find(path).gameObject.SetActive(false);
         }
 
         // A check box group on the object at the path, holding a check box on each named child; the first is the one

@@ -30,15 +30,17 @@ namespace Tests.Realtime
             _s.ToVillage();
             CreateCharacter("Brann");
             var bob = new OtherPlayer(_s.ServerPort, "bob", "Bob");
-            bob.AddCharacter(101, "Bors", 900, 700);
+            bob.AddCharacter(201, "Bree", 900, 700);
 
             // The call of the HUD mode carousel's colosseum item (MainMenuScrollView.OnClickBtn): a new player is in the
-            // tier test, five battles to play, the nearest opponent in battle point offered (Bob, 1000 BP, like this one).
+            // tier test, five battles to play, the nearest opponent in battle point offered (Bob, 1000 BP, like this one),
+            // none of the colosseum's pop-ups shown.
             UIHelper.instance.PushColosseumWindow(true);
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Window + "Right/BatchBox/ButtonBattle") != null, 300),
                 "the tier test\n" + StartSession.Tree());
             Assert.Equal(5, Player.Program.Find(Window + "Left/BatchBox/ResultBox/BattleCountBox").transform.childCount);
             Assert.Equal("Bob", ColosseumManager.Instance.selectTargetPlayerData.PlayerData.accountName);
+            Assert.Null(Player.Program.Find(Window + "PopPvpRule"));
 
             // The team: nothing chosen is refused with a toast and nothing is sent.
             _s.Tap(Window + "Right/BatchBox/ButtonBattle");
@@ -57,7 +59,7 @@ namespace Tests.Realtime
             Assert.Contains("/pvp/tiertest/start {\"CharacterData\":\"" + guid + "\"}", _s.ServerLog.ToString());
             Assert.Equal("Brann", ColosseumManager.Instance.selectPlayerData.CharacterData.Single().CharacterName);
 
-            // The HUD's auto toggle: the hero fights by its PVP AI as Bob's does, until one falls; the result is
+            // The HUD's auto toggle: the hero fights by its PVP AI as Bob's archer does, until one falls; the result is
             // reported and shown, and its exit leads back to the village, where the colosseum shows the battle.
             Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/Screen_Auto") != null
                 && GameManager.instance.currentGameModeController.teamManager.GetPlayerControllerActor() != null, 3000), "the arena\n" + StartSession.Tree());
@@ -67,6 +69,7 @@ namespace Tests.Realtime
             Assert.True(win || _s.ServerLog.ToString().Contains("/pvp/tiertest/clear {\"BattleResult\":\"LOSE\"}"), _s.ServerLog.ToString());
             Assert.NotNull(Player.Program.Find(Result + "Position/Screen_PvpResult_" + (win ? "Win" : "Lose") + "(Clone)"));
             Assert.Empty(EngineLoop.Exceptions);
+            Assert.DoesNotContain("AI data not found: AI_PVP", _s.Log.ToString());
             _s.Tap(Result + "ResultButton/Container/ExitButton");
             Assert.True(_s.FramesUntil(() => StartSession.VillageBegun(), 6000), "back in the village");
             UIHelper.instance.PushColosseumWindow(true);
