@@ -42,13 +42,15 @@ namespace Tests.Realtime
             Assert.Equal("Bob", QuestSteps.Label(Window + "ScrollTopRankList/Scroll View/Grid/001/LabelCharcterName"));
             Assert.Equal("Bob", QuestSteps.Label(Window + "ScrollTopRankList/Scroll View/Grid/002/LabelCharcterName"));
 
-            // The warriors: Bob's first (900 x 0.0001 x 700 in floats, truncated: 62 pt), then this player's; this player is second.
+            // The warriors: Bob's first (900 x 0.0001 x 700 in floats, truncated: 62 pt), then this player's (level 1: attack
+            // 391, defence 682, from PlayerStatTable); this player is second.
             _s.Tap(Window + "ScrollTopRankList/Scroll View/Grid/001/BtnTotalRank");
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Window + "ScrollCharRankList/Scroll View/CharRankingBox_1") != null, 300),
                 "the warriors' list\n" + StartSession.Tree());
             Assert.Equal("Bob", QuestSteps.Label(Window + "ScrollCharRankList/Scroll View/CharRankingBox_0/UserName"));
             Assert.Equal("62 pt", QuestSteps.Label(Window + "ScrollCharRankList/Scroll View/CharRankingBox_0/Point"));
             Assert.Equal("2", QuestSteps.Label(Window + "ScrollCharRankList/Scroll View/CharRankingBox_1/RankIcon/Count"));
+            Assert.Equal("26 pt", QuestSteps.Label(Window + "ScrollCharRankList/Scroll View/CharRankingBox_1/Point"));
             Assert.Equal("Rank 2", QuestSteps.Label(Window + "ScrollCharRankList/PlayerInfoBox/PlayerRank/PointBox (1)/Point"));
             Assert.Equal("900 pt", QuestSteps.Label(Window + "ScrollCharRankList/PlayerInfoBox/PlayerInfo/TotalAtkBox/Point"));
 
