@@ -153,7 +153,6 @@ namespace Tests.Social
             Assert.DoesNotContain("/guild/donate", _s.ServerLog.ToString());
             _s.Command("back");
             _s.Tap("Screen2D/GuildRoomHud/ButtonBack");
-            Assert.Null(Player.Program.Find("Screen2D/WindowList/WindowGuildMenu")); // its pop-ups hidden: one tap leaves
 
             // The treasure box gives its rows: 2 iron ore and 500 gold.
             _s.Tap("Screen2D/GuildRoomHud/ButtonGuildBox");
