@@ -237,10 +237,8 @@ namespace Tests.Social
             Assert.False(GameManager.instance.guild.isInGuild);
             Assert.False((bool)cara.Call("/guild/getmyguild")["IsInGuild"]);
             Assert.Single(_peer.Got(PACKET_S2C.GUILD_DESTROY));
-            // The room's HUD went with its scene. In the frame before, it timed the treasure box that the room's
-            // OnDestroy had destroyed (the engine stand-in destroys what an OnDestroy destroys a frame later).
+            // The room's HUD went with its scene (and the treasure box with the room's OnDestroy, in the same pass).
             Assert.Null(Player.Program.Find("Screen2D/GuildRoomHud"));
-            EngineLoop.Exceptions.RemoveAll(e => e.StackTrace != null && e.StackTrace.Contains("GuildTreasureBox.SetTimmerPosition"));
             Assert.Empty(EngineLoop.Exceptions);
         }
     }

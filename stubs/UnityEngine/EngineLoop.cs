@@ -500,11 +500,15 @@ namespace UnityEngine
             {
                 return;
             }
-            PendingDestroy[] due = s_Destroys.FindAll(d => d.Time <= Time.time + 1e-5f).ToArray();
-            s_Destroys.RemoveAll(d => d.Time <= Time.time + 1e-5f);
-            foreach (PendingDestroy d in due)
+            // As in the engine, what an OnDestroy destroys goes in the same pass.
+            PendingDestroy[] due;
+            while ((due = s_Destroys.FindAll(d => d.Time <= Time.time + 1e-5f).ToArray()).Length > 0)
             {
-                DestroyNow(d.Target);
+                s_Destroys.RemoveAll(d => d.Time <= Time.time + 1e-5f);
+                foreach (PendingDestroy d in due)
+                {
+                    DestroyNow(d.Target);
+                }
             }
         }
 
