@@ -61,8 +61,9 @@ namespace UnityEngine
 
         public override bool Equals(object other)
         {
+            // As the engine: a destroyed object still equals itself (and any other "null" object); only a non-Object differs.
             Object o = other as Object;
-            if (o == null && other != null)
+            if (ReferenceEquals(o, null) && other != null)
             {
                 return false;
             }
