@@ -2679,10 +2679,11 @@ public class RelayClient
 		});
 		ConnectThread.Start();
 
-		float connectStartTime = Time.time;
+		// The 15 seconds are real ones (the connect runs on its own thread): game time may run ahead of the clock.
+		float connectStartTime = System.Environment.TickCount / 1000f;
 		while (false == client.IsConnected() && false != connectResult)
 		{
-			if (15.0f < Time.time - connectStartTime)
+			if (15.0f < System.Environment.TickCount / 1000f - connectStartTime)
 			{
 				connectResult = false;
 				break;
