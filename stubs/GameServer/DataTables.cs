@@ -87,6 +87,11 @@ internal sealed class DataTables
     private readonly Dictionary<string, string[]> _manifest = new Dictionary<string, string[]>();
     private readonly string _folder;
 
+    // Each table file's lines, read once: the tables do not change while the server runs, and the event, buff and
+    // shop answers read theirs on every call.
+    private readonly System.Collections.Concurrent.ConcurrentDictionary<string, string[]> _lines =
+        new System.Collections.Concurrent.ConcurrentDictionary<string, string[]>();
+
     /// <summary>The bundle manifest's sizes (AssetBundle/manifest.txt: name, size), by bundle name.</summary>
     public readonly Dictionary<string, long> BundleSizes = new Dictionary<string, long>();
 
@@ -276,7 +281,7 @@ internal sealed class DataTables
         {
             yield break;
         }
-        string[] lines = File.ReadAllLines(path);
+        string[] lines = _lines.GetOrAdd(path, File.ReadAllLines);
         for (int i = 1; i < lines.Length; ++i)
         {
             string line = lines[i].TrimEnd('\r');

@@ -556,7 +556,7 @@ namespace UnityEngine
                 Transform t = go.transform;
                 if (t.m_Parent != null)
                 {
-                    // by reference: marked destroyed, t no longer Equals itself (Object.Equals), and List.Remove kept it
+                    // by reference: marked destroyed, t Equals any other destroyed sibling (Object.Equals, as the engine), so List.Remove could take that one
                     t.m_Parent.m_Children.RemoveAll(c => ReferenceEquals(c, t));
                 }
                 return;
