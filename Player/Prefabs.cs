@@ -26,6 +26,8 @@ namespace Player
     //     plain bone, carrying no script (asked for its ActorController, it has none)
     //   the PVP arena's zone info (ZoneInfo/Info_PVP): the ally team's three spawn areas (1000001-1000003) and the
     //     enemy team's (2000001-2000003) facing them, NONE triggers
+    //   the village's zone info (ZoneInfo/Info_Village_S): the neighbours' three spawn areas (10-12: the village spawns
+    //     its neighbours at areas 10 to 99) ahead of the leader's place, facing it, NONE triggers
     //   ScreenTutorial (UI/TutorialUI/ScreenTutorial, made by GameManager.LoadTutorialUI): its root scripts UITutorial
     //     (indicators, touch box, skip button), UITutorialDialog (the speech line) and BlockingUIObject (its full-screen
     //     block); its parts start hidden until a
@@ -106,6 +108,7 @@ namespace Player
             { "FX_UI_Request_on", prefab => prefab.AddComponent<TweenPosition>() },
             { "Info_Training", TrainingAreas },
             { "Info_PVP", PvpAreas },
+            { "Info_Village_S", prefab => { for (int i = 0; i < 3; i++) AddArea(prefab, "Neighbor" + i, 10 + i, TriggerType.NONE, new Vector3((i - 1) * 3f, 0f, 4f)); } },
             { "ScreenTutorial", TutorialScreen },
             { "WindowFriend", FriendControls },
             { "WindowGuildLobby", prefab => CheckBoxes(prefab, "Window/CategoryBox", "BtnGuildSearch", "BtnGuildApplication", "BtnGuildMake") },

@@ -33,11 +33,20 @@ namespace Tests.Start
         [Fact]
         public void VillageHudShowsTheAccountAndItsMenuButtonsOpenTheirWindows()
         {
+            new OtherPlayer(_session.ServerPort, "ada", "Ada").AddCharacter(201, "Adalind", 500, 400);
             _session.ToVillage();
             Assert.Equal("1", Label(Hud + "AccountInfo/LabelRank"));
             Assert.Equal("10,000", Label(Hud + "MoneyBox/GoldBox/LabelGoldCount"));
             Assert.Equal("55/55", Label(Hud + "MoneyBox/EnergyBox/LabelEnergyCount"));
             Assert.Contains("/ranking/update/classes", _session.ServerLog.ToString());
+            // Another player's character is a neighbour (/new/neighbor/load), standing in the village by its AI.
+            PlayerActor ada = null;
+            Assert.True(_session.FramesUntil(() => (ada = GameManager.instance.currentGameModeController.teamManager.allActorList
+                .OfType<PlayerActor>().FirstOrDefault(a => a.userID == "ada")) != null && ada.actorAi.currentAiCommand != null, 900), "Ada's neighbour");
+            Assert.Equal("AI_Village", ada.actorAi.id);
+            Assert.True(ada.actorAi.IsActive());
+            Assert.DoesNotContain("AI data not found", _session.Log.ToString());
+            Assert.Empty(EngineLoop.Exceptions);
 
             _session.Command("tap Screen2D/WindowList/MainMenuButtonGroup/ButtonMenu");
             _session.Command("tap Screen2D/WindowList/MainMenuButtonGroup/Menu/ButtonItem");

@@ -90,11 +90,17 @@ internal sealed partial class Api
             return o;
         });
 
-        // Village arrival.
+        // Village arrival: the other players with a character, as the village's neighbors (the game keeps as many as
+        // its option allows).
         OnPlayer("/new/neighbor/load", ctx =>
         {
+            JArray a = new JArray();
+            foreach (PlayerState q in _players.Values)
+            {
+                if (q != ctx.Player && q.Created && MainCharacter(q) != null) a.Add(NeighborJson(q));
+            }
             JObject o = Ok();
-            o["NeighborDataList"] = new JArray();
+            o["NeighborDataList"] = a;
             return o;
         });
         OnPlayer("/player/ap", ctx =>
