@@ -1711,6 +1711,10 @@ public class QuestManager : MonoBehaviour
     {
         MetaNetworkManager.Log(client.debugLogString);
         Overlay.instance.DeactivateLoadingIndicatorReq(req);
+        // The reply (a QuestResult, as a clear's) carries the account totals after it, the energy among them.
+        PktQuestClear pkt = req as PktQuestClear;
+        if (pkt != null && !pkt.IsError())
+            GameManager.instance.playerData.UpdateAchievementData(pkt.response);
 
         if (_missionMode == EMissionMode.DarkLair)
             SaveDarkLairPartyState();
@@ -1763,6 +1767,9 @@ public class QuestManager : MonoBehaviour
     {
         MetaNetworkManager.Log(client.debugLogString);
         Overlay.instance.DeactivateLoadingIndicatorReq(req);
+        PktQuestClear pkt = req as PktQuestClear;
+        if (pkt != null && !pkt.IsError())
+            GameManager.instance.playerData.UpdateAchievementData(pkt.response);
         MoveToVillage();
     }
 

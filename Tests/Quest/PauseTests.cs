@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.RegularExpressions;
 using Tests.Start;
 using UnityEngine;
 using Xunit;
@@ -8,13 +9,14 @@ namespace Tests.Quest
 {
     // The mission's pause window (the HUD's option button, WindowPause): its buttons are battle controls of the
     // hero's input (TouchGameInput), which the mission binds to its heroes as ActorType.PLAYER (the heroes' kind,
-    // ARMY by another name). Exit gives the stage up (/quest/quit); continue closes the window and the fight goes on
-    // to the clear.
+    // ARMY by another name). Exit gives the stage up (/quest/quit, whose reply's energy the village HUD shows); continue
+    // closes the window and the fight goes on to the clear.
     public class PauseTests : VillageTest
     {
         private const string Pause = "Screen2D/WindowPause/Window/ButtonBox/";
         private const string Recover = "Screen2D/PopupList/WindowRecover/PopStage/AllRecover/";
         private const string YesNo = "Screen2D/PopupList/PopupYesNo/button1";
+        private const string Energy = "Screen2D/VillageHud/VillageHud/TopUi/MoneyBox/EnergyBox/LabelEnergyCount";
 
         private int Count(string uri)
         {
@@ -56,6 +58,8 @@ namespace Tests.Quest
             Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && Player.Program.Find(QuestSteps.QuestButton) != null, 9000), "back in the village");
             Assert.Equal(1, Count("/quest/quit"));
             Assert.Equal(0, Count("/quest/clear"));
+            string energy = Regex.Match(_s.ServerLog.ToString(), "GameServer: /quest/quit .*\"AdventurePoint\":(\\d+)").Groups[1].Value;
+            Assert.True(_s.FramesUntil(() => QuestSteps.Label(Energy) == energy + "/55", 60), "the HUD shows the reply's energy " + energy + ", not " + QuestSteps.Label(Energy));
         }
 
         [Fact]
