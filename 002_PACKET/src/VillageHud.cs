@@ -478,7 +478,7 @@ public class VillageHud : BattleHud
 	{
 		if( _hideControlMoveSprite == null )
 		{
-			_hideControlMoveSprite = controlMoveUi.GetComponentInChildren<UISprite>();
+			_hideControlMoveSprite = controlMoveUi.GetComponentInChildren<UISprite>(true);
 		}
 
 		TweenAlpha ta = _hideControlMoveSprite.GetComponent<TweenAlpha>();
