@@ -228,7 +228,9 @@ public class Overlay : MonoBehaviour
     #region Loading indicator
 
     /// <summary>
-    /// The indicator stays up while any key or request holds it; the same key is counted once.
+    /// The indicator stays up while any key or request holds it; the same key is counted once. A
+    /// key's release takes every key down: the game raises two keys for a room join and releases
+    /// one (RelayClient, JOIN_NEST_AFTER), and the waiting room's start releases with no key.
     /// </summary>
     public void ActivateLoadingIndicator(bool active, string key = "")
     {
@@ -246,7 +248,7 @@ public class Overlay : MonoBehaviour
         }
         else
         {
-            _indicatorKeys.Remove(key);
+            _indicatorKeys.Clear();
         }
 
         RefreshIndicator();

@@ -3,9 +3,9 @@ using FlatBuffers;
 
 namespace Tests.Realtime
 {
-    // The second player of a nest room on the relay, as its game client speaks there: it joins a room by its number
-    // (its data the server holds), says a line to the party, readies, reports its loading done and hits (the damage as
-    // its client worked it out); it keeps what the relay sends it.
+    // The second player of a nest room on the relay, as its game client speaks there: it makes a room, or joins a room by
+    // its number (its data the server holds), says a line to the party, readies, reports its loading done and hits (the
+    // damage as its client worked it out); it keeps what the relay sends it.
     internal sealed class NestPeer
     {
         private readonly wise.net.Client _client = new wise.net.Client();
@@ -17,6 +17,15 @@ namespace Tests.Realtime
         {
             _guid = guid;
             _client.Connect("127.0.0.1", relayPort);
+        }
+
+        // A room of its own for the quest: its main character as it sends it (class, level 1, no equipment).
+        public void Create(int questId, string character, string name, int classType)
+        {
+            FlatBufferBuilder b = new FlatBufferBuilder(1);
+            var data = PACKET.PLAYER_DATA_NEST.CreatePLAYER_DATA_NEST(b, b.CreateString(_guid), b.CreateString(character), b.CreateString(_guid), b.CreateString(name), classType, 1, 1);
+            b.Finish(PACKET.REQ_CREATE_NEST.CreateREQ_CREATE_NEST(b, data, questId, default(VectorOffset), 0).Value);
+            _client.Send((uint)PACKET_C2S.CREATE_NEST, b.SizedByteArray(), 0);
         }
 
         public void Join(int channel)

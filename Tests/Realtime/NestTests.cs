@@ -6,8 +6,8 @@ using Xunit;
 
 namespace Tests.Realtime
 {
-    // Job 15: nest raids. This player is the game from the README's start (it creates the room); the second is Bob, an
-    // account on the same server whose client joins the room on the relay (NestPeer).
+    // Job 15: nest raids. This player is the game from the README's start (it creates the room, or joins Bob's); the second
+    // is Bob, an account on the same server whose client joins the room, or makes one, on the relay (NestPeer).
     public class NestTests : VillageTest
     {
         private const string Menu = "Screen2D/VillageHud/VillageHud/RightButton/MainbuttonList/Scroll View/Grid/";
@@ -96,6 +96,30 @@ namespace Tests.Realtime
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Result + "ResultButton/Container/ExitButton") != null, 600), "the exit\n" + StartSession.Tree());
             _s.Tap(Result + "ResultButton/Container/ExitButton");
             Assert.True(_s.FramesUntil(() => GameManager.instance.currentGameMode == GameManager.GameMode.VILLAGE && GameManager.instance.playerData.nestTicketCount == 4, 3000), "the village");
+        }
+
+        [Fact]
+        public void AGuestLeavesTheWaitingRoomByTheDevicesBackToTheVillage()
+        {
+            OpenNestQuest();
+            var bob = new OtherPlayer(_s.ServerPort, "bob", "Bob");
+            string bobCharacter = bob.AddCharacter(101, "Bors", 900, 700);
+            _peer = new NestPeer(_s.Server.RelayPort, (string)bob.Call("/player/load")["GUID"]);
+            // Bob makes a room for the nest's quest.
+            _peer.Create(8401, bobCharacter, "Bob", 101);
+            Assert.True(_s.FramesUntil(() => _peer.Got(PACKET_S2C.CREATE_NEST), 300), "Bob's room");
+
+            // This player joins Bob's room by its number and shows in the second slot, Bob in the first.
+            _s.Tap(Rooms + "BtnRoomSearch");
+            Player.Program.Run("type " + Rooms + "RoomSearch/Input 1001", System.IO.TextWriter.Null);
+            _s.Tap(Rooms + "RoomSearch/BtnJoin");
+            Assert.True(_s.FramesUntil(() => Player.Program.Find(Hud + "UserSlotBox/UserSlot2/UserNameBox/UserName") != null
+                && QuestSteps.Label(Hud + "UserSlotBox/UserSlot1/UserNameBox/UserName") == "Bob", 1200), "the waiting room\n" + StartSession.Tree());
+
+            // The device's back leaves the room (the relay tells Bob) and goes back to the village.
+            _s.Command("back");
+            Assert.True(_s.FramesUntil(() => _peer.Got(PACKET_S2C.LEAVE_NEST), 300), "the leave reaches Bob\n" + StartSession.Tree());
+            Assert.True(_s.FramesUntil(() => GameManager.instance.currentGameMode == GameManager.GameMode.VILLAGE && StartSession.VillageBegun() && StartSession.HudBegun(), 3000), "the village\n" + StartSession.Tree());
         }
 
         [Fact]
