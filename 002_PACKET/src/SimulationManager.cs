@@ -1925,7 +1925,8 @@ public class SimulationManager : MonoBehaviour
             }
         }
         
-        NestWaittingRoomHud.instance.CheckHostAFK();
+        if(NestWaittingRoomHud.instance != null)
+            NestWaittingRoomHud.instance.CheckHostAFK();
     }
 
     public void OnRoomBreak()
