@@ -108,7 +108,7 @@ namespace Player
             new[] { "EyesColor", "Choice1", "OnClickChoice" },
             // nest raids: the nest window's room button (the room list of its quest), board button and plays' charge
             // button, the board's write button, the room list's create button and its room search (open, join the number typed), the waiting
-            // room HUD's ready/start button
+            // room HUD's ready/start button and its back button
             new[] { "WindowNestQuest", "QuestInfoBox/ButtonMakeRoom", "OnClickCreateRoom" },
             new[] { "WindowNestQuest", "QuestInfoBox/BtnBoard", "OnNestRoomList" },
             new[] { "WindowNestQuest", "QuestInfoBox/ChallengeCount/BtnCharge", "ChargeTicket" },
@@ -117,6 +117,7 @@ namespace Player
             new[] { "WindowWaitingRoom", "BtnRoomSearch", "OnClickRoomSearch" },
             new[] { "WindowWaitingRoom", "RoomSearch/BtnJoin", "OnClickRoomSearchJoin" },
             new[] { "NestWaittingRoomHud", "NestWaitRoomUI/BtnStart/BackGround", "OnClickStart" },
+            new[] { "NestWaittingRoomHud", "BottomButton/ButtonBack", "OnClickBack" },
             // the nest result's exit (to the village), its button group's back to the waiting room and party leave
             new[] { "WindowResultNest", "ResultButton/Container/ExitButton", "End" },
             new[] { "WindowResultNest", "ButtonGroup/Btn_GoWaitRoom", "OnClickGoWaitRoom" },
