@@ -42,6 +42,7 @@ public class GameServer
         }
         DataTables tables = new DataTables(dataFolder);
         _relay = new RelayServer();
+        _relay.Verbose = Verbose;
         _relay.Start(relayPort);
         RelayPort = _relay.Port;
         _http = new HttpFrontEnd(new Api(this, tables).Handle);

@@ -55,6 +55,9 @@ internal sealed partial class RelayServer : LoopbackListener
         public uint guildChannel;              // 0 = none
     }
 
+    /// <summary>Prints every message received but the ping (its packet id and index) to the console.</summary>
+    public bool Verbose;
+
     private readonly object _sync = new object();
     private readonly List<Conn> _conns = new List<Conn>();
     private readonly Dictionary<string, uint> _guildChannels = new Dictionary<string, uint>();
@@ -191,6 +194,10 @@ internal sealed partial class RelayServer : LoopbackListener
 
     private void Handle(Conn conn, uint id, uint index, byte[] payload)
     {
+        if (Verbose && id != C2S_PING)
+        {
+            Console.WriteLine("GameServer: relay " + id + " [" + index + "]");
+        }
         FbReader req = FbReader.Root(payload);
         // A player joining a nest room by number: its data from the game server, asked outside the relay's lock.
         byte[] joinData = id == C2S_NEST_INVITE_JOIN && req != null && NestPlayerData != null ? NestPlayerData(req.String(0)) : null;
