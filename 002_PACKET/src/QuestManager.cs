@@ -1711,10 +1711,7 @@ public class QuestManager : MonoBehaviour
     {
         MetaNetworkManager.Log(client.debugLogString);
         Overlay.instance.DeactivateLoadingIndicatorReq(req);
-        // The reply (a QuestResult, as a clear's) carries the account totals after it, the energy among them.
-        PktQuestClear pkt = req as PktQuestClear;
-        if (pkt != null && !pkt.IsError())
-            GameManager.instance.playerData.UpdateAchievementData(pkt.response);
+        ApplyQuitReply(req);
 
         if (_missionMode == EMissionMode.DarkLair)
             SaveDarkLairPartyState();
@@ -1723,6 +1720,14 @@ public class QuestManager : MonoBehaviour
             MissionClearQuestHud.instance.ShowRewardMissionFailed(true);
         else
             MoveToVillage();
+    }
+
+    // The quit's reply (a QuestResult, as a clear's) carries the account totals after it, the energy among them.
+    private void ApplyQuitReply(object req)
+    {
+        PktQuestClear pkt = req as PktQuestClear;
+        if (pkt != null && !pkt.IsError())
+            GameManager.instance.playerData.UpdateAchievementData(pkt.response);
     }
 
     private void SendQuit(ApiClient.OnRecvHandler onReceive)
@@ -1767,9 +1772,7 @@ public class QuestManager : MonoBehaviour
     {
         MetaNetworkManager.Log(client.debugLogString);
         Overlay.instance.DeactivateLoadingIndicatorReq(req);
-        PktQuestClear pkt = req as PktQuestClear;
-        if (pkt != null && !pkt.IsError())
-            GameManager.instance.playerData.UpdateAchievementData(pkt.response);
+        ApplyQuitReply(req);
         MoveToVillage();
     }
 
