@@ -19,7 +19,7 @@ namespace Player
     //     UserSlot1..4
     //   the PVP arena (Promotion_01): the battle HUD's auto-play toggle Screen2D/Screen_Auto, sending OnClickAutoButton
     //     to the HUD (its root Screen2D)
-    //   the guild room (Guild_Room_01): the actors' parent Actors (GameManager.actorsParent); the members' places (UserTrigger/Trigger/Seat0-3, GuildRoomArea USER, standing
+    //   the guild room (Guild_Room_01): the members' places (UserTrigger/Trigger/Seat0-3, GuildRoomArea USER, standing
     //     idle, side by side) and the treasure box's (TreasureBox, TREASUREBOX); its HUD Screen2D/GuildRoomHud (carrying
     //     GuildRoomHud), whose inspector list of box textures holds the closed and open box of each guild level (two a
     //     level of GuildExpTable)
@@ -325,7 +325,6 @@ namespace Player
         private static void OnSceneLoaded(Scene scene, LoadSceneMode mode)
         {
             string[] paths;
-            if (GameManager.instance != null && scene.name != "Guild_Room_01") GameManager.instance.actorsParent = null;
             // The salon's HUD (SalonHud, beside the guild room's HUD in that scene's Screen2D) is grown under the kept
             // Screen2D here; it goes with the guild room's scene, as it did in its own.
             if (SalonHud.instance != null && scene.name != "Guild_Room_01") Object.DestroyImmediate(SalonHud.instance.gameObject);
@@ -381,10 +380,6 @@ namespace Player
             }
             if (scene.name == "Guild_Room_01")
             {
-                // The parent the guild room's actors and treasure box go under (GameManager.actorsParent, an inspector
-                // reference of the first scene's GameManager that no other scene here needs: it is set for this scene
-                // only, and cleared as another loads).
-                GameManager.instance.actorsParent = GameObject.Find("Actors").transform;
                 Transform trigger = GameObject.Find("UserTrigger/Trigger").transform;
                 for (int i = 0; i < 4; i++)
                 {

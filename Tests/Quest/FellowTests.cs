@@ -101,7 +101,7 @@ namespace Tests.Quest
             OpenNest();
             _s.Tap(FriendBox("Ada"));
             Assert.Equal("Archer", QuestSteps.Label(FriendSlot + "NameBox/ClassName"));
-            Battle(() => Assert.NotNull(Player.Program.Find("pfArcher")));
+            Battle(() => Assert.NotNull(Player.Program.Find("Actors/pfArcher")));
             string update = _s.ServerLog.ToString().Split('\n').Single(l => l.StartsWith("GameServer: /friend/fellowupdate "));
             Assert.Contains("{\"FellowID\":\"fellow-ada\"} -> {\"success\":true,\"err\":\"\",\"FellowRecord\":[{\"FellowID\":\"fellow-ada\"", update);
 

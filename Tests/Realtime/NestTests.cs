@@ -98,7 +98,7 @@ namespace Tests.Realtime
             Assert.True(_s.FramesUntil(() => GameManager.instance.currentGameMode == GameManager.GameMode.VILLAGE && GameManager.instance.playerData.nestTicketCount == 4, 3000), "the village");
             // The nest window, saved as the room was joined, reopens over the village; the HUD begins under it.
             Assert.True(_s.FramesUntil(() => StartSession.HudBegun() && Player.Program.Find(Nest + "QuestInfoBox/ChallengeCount") != null, 600), "the nest window\n" + StartSession.Tree());
-            Assert.DoesNotContain(EngineLoop.Exceptions, e => e.ToString().Contains("VillageHud"));
+            Assert.Empty(EngineLoop.Exceptions);
         }
 
         [Fact]
