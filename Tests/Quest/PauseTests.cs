@@ -58,6 +58,7 @@ namespace Tests.Quest
             Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && Player.Program.Find(QuestSteps.QuestButton) != null, 9000), "back in the village");
             Assert.Equal(1, Count("/quest/quit"));
             Assert.Equal(0, Count("/quest/clear"));
+            Assert.Empty(EngineLoop.Exceptions);
             string energy = Regex.Match(_s.ServerLog.ToString(), "GameServer: /quest/quit .*\"AdventurePoint\":(\\d+)").Groups[1].Value;
             Assert.True(_s.FramesUntil(() => QuestSteps.Label(Energy) == energy + "/55", 60), "the HUD shows the reply's energy " + energy + ", not " + QuestSteps.Label(Energy));
         }

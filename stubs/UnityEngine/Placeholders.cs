@@ -9,8 +9,8 @@
 // transforms or engine/NGUI components, which get WiredArrayLength blank children. Children made so are wired in turn, to
 // a depth of 3. A blank script whose wiring or wake-up asks these rules for another of its own type gets none, and a
 // prefab loaded by the script it is named after carries no copy of that script. GetComponent<T> on a placeholder grows
-// a blank T unless the asking method tests it for null and adds a T itself (the prefab did not carry that one); the game's
-// GetComponentInParent<T> finding none above a placeholder gets a blank T on it.
+// a blank T unless the asking method tests it for null and adds a T (or another type it so tests) itself (the prefab did
+// not carry that one); the game's GetComponentInParent<T> finding none above a placeholder gets a blank T on it.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -351,7 +351,7 @@ namespace UnityEngine
         }
 
         // The asking method tests a GetComponent<T> result against null right away (== null, != null, or as a bool)
-        // and also calls AddComponent<T>: it adds its own when the object has none.
+        // and also calls AddComponent<T>, or of another type it tests so: it adds its own when the object has none.
         private static bool CallsAddComponent(MethodBase method, Type type)
         {
             MethodBody body = method.GetMethodBody();
@@ -361,8 +361,8 @@ namespace UnityEngine
                 return false;
             }
             Dictionary<short, System.Reflection.Emit.OpCode> codes = OpCodeTable();
-            bool adds = false;
-            bool tests = false;
+            HashSet<Type> added = new HashSet<Type>();
+            HashSet<Type> tested = new HashSet<Type>();
             for (int i = 0; i < il.Length; )
             {
                 System.Reflection.Emit.OpCode op;
@@ -372,27 +372,37 @@ namespace UnityEngine
                 }
                 i += op.Size;
                 MethodInfo called = CalledMethod(method, op, il, i);
-                if (called != null && called.IsGenericMethod && called.DeclaringType.Assembly == typeof(Placeholders).Assembly
-                    && called.GetGenericArguments()[0] == type)
+                if (called != null && called.IsGenericMethod && called.DeclaringType.Assembly == typeof(Placeholders).Assembly)
                 {
                     if (called.Name == "AddComponent")
                     {
-                        adds = true;
+                        added.Add(called.GetGenericArguments()[0]);
                     }
                     else if (called.Name == "GetComponent" && TestsForNull(method, codes, il, i + 4))
                     {
-                        tests = true;
+                        tested.Add(called.GetGenericArguments()[0]);
                     }
                 }
                 i += OperandSize(op, il, i);
             }
-            return adds && tests;
+            // A tested type that another tested one stands in for when missing (the method adds that one itself) is one
+            // of the kinds the prefab may be, not grown either (an effect copy: ActorGravity, ActorBullet, else ActorEffect).
+            return tested.Contains(type) && (added.Contains(type) || added.Overlaps(tested));
         }
 
-        // At the instruction after a GetComponent call: "ldnull; call op_Equality/op_Inequality" or "call op_Implicit".
+        // At the instruction after a GetComponent call: "ldnull; call op_Equality/op_Inequality" or "call op_Implicit",
+        // also after the result is stored in a local and loaded back ("stloc N; ldloc N").
         private static bool TestsForNull(MethodBase method, Dictionary<short, System.Reflection.Emit.OpCode> codes, byte[] il, int at)
         {
             System.Reflection.Emit.OpCode op;
+            if (at + 1 < il.Length && il[at] >= 0x0A && il[at] <= 0x0D && il[at + 1] == il[at] - 4)
+            {
+                at += 2;
+            }
+            else if (at + 3 < il.Length && il[at] == 0x13 && il[at + 2] == 0x11 && il[at + 1] == il[at + 3])
+            {
+                at += 4;
+            }
             if (at < il.Length && il[at] == System.Reflection.Emit.OpCodes.Ldnull.Value)
             {
                 at++;
