@@ -387,7 +387,7 @@ namespace UnityEngine
             }
             // A tested type that another tested one stands in for when missing (the method adds that one itself) is one
             // of the kinds the prefab may be, not grown either (an effect copy: ActorGravity, ActorBullet, else ActorEffect).
-            return tested.Contains(type) && (added.Contains(type) || added.Overlaps(tested));
+            return tested.Contains(type) && added.Overlaps(tested);
         }
 
         // At the instruction after a GetComponent call: "ldnull; call op_Equality/op_Inequality" or "call op_Implicit",
@@ -395,11 +395,13 @@ namespace UnityEngine
         private static bool TestsForNull(MethodBase method, Dictionary<short, System.Reflection.Emit.OpCode> codes, byte[] il, int at)
         {
             System.Reflection.Emit.OpCode op;
-            if (at + 1 < il.Length && il[at] >= 0x0A && il[at] <= 0x0D && il[at + 1] == il[at] - 4)
+            short stloc0 = System.Reflection.Emit.OpCodes.Stloc_0.Value, ldloc0 = System.Reflection.Emit.OpCodes.Ldloc_0.Value;
+            if (at + 1 < il.Length && il[at] >= stloc0 && il[at] <= System.Reflection.Emit.OpCodes.Stloc_3.Value && il[at + 1] - ldloc0 == il[at] - stloc0)
             {
                 at += 2;
             }
-            else if (at + 3 < il.Length && il[at] == 0x13 && il[at + 2] == 0x11 && il[at + 1] == il[at + 3])
+            else if (at + 3 < il.Length && il[at] == System.Reflection.Emit.OpCodes.Stloc_S.Value && il[at + 2] == System.Reflection.Emit.OpCodes.Ldloc_S.Value
+                && il[at + 1] == il[at + 3])
             {
                 at += 4;
             }
