@@ -61,6 +61,14 @@ namespace Tests.Skills
             Assert.True(_s.FramesUntil(() => Answers("/skill/training/update") == 2, 300));
             _s.Frames(30);
             Assert.Contains("\"UniqueID\":902,\"IsCompleted\":true", _s.ServerLog.ToString());
+            // The monster button: the goblin stands (AI_Idle) until it attacks (AI_Monster_Basic: its hits land, the training
+            // heals the hero within frames); a second tap makes it stand again (issue 33).
+            Actor hero = GameManager.instance.currentGameModeController.teamManager.GetPlayerControllerActor();
+            _s.Command("tap Screen2D/Screen_Training/Screen_Option/ButtonMonster");
+            Assert.True(_s.FramesUntil(() => hero.GetHp() < hero.GetMaxHp(), 300));
+            _s.Command("tap Screen2D/Screen_Training/Screen_Option/ButtonMonster");
+            _s.Frames(60);
+            Assert.False(_s.FramesUntil(() => hero.GetHp() < hero.GetMaxHp(), 300));
             Assert.DoesNotContain(EngineLoop.Exceptions, e => !e.StackTrace.Contains("WindowCharacterMenu"));
         }
     }
