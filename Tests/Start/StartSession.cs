@@ -64,8 +64,8 @@ namespace Tests.Start
         }
 
         // From the title through sign-in, the terms, the download popups and the prologue mini-game (README session;
-        // 1400 touches kill its waves, 20 kill none).
-        public void PlayThroughMiniGame(int touches = 20)
+        // 1400 touches kill its waves, 4 kill none).
+        public void PlayThroughMiniGame(int touches = 4)
         {
             Frames(300);
             Assert.True(Player.Program.Find("Overlay/WebView/BtnAccept") != null, "the terms web view opens after sign-in");
@@ -86,7 +86,7 @@ namespace Tests.Start
                 Frames(1);
             }
             string result = "MiniGame/2DRoot/" + (touches > 20 ? "Result_Clear" : "Result_Fail");
-            Frames(touches > 20 ? 0 : 3400);
+            Frames(touches > 20 ? 0 : 3432);
             // Its timer has run out (or its waves died); the result shows once its sounds have played (audio keeps real time).
             for (int i = 0; i < 10 && Player.Program.Find(result) == null; i++)
             {
@@ -98,7 +98,7 @@ namespace Tests.Start
 
         // The README's whole session: the mini-game, the intro's tap, then the village with its HUD, its arrival calls
         // answered and the day's notice closed. Every job's test begins here.
-        public void ToVillage(bool passTutorial = true, int touches = 20)
+        public void ToVillage(bool passTutorial = true, int touches = 4)
         {
             PlayThroughMiniGame(touches);
             Frames(300);
