@@ -32,10 +32,10 @@ namespace Tests.Rewards
             return Regex.Matches(s.ServerLog.ToString(), "GameServer: " + Regex.Escape(uri) + " ").Count;
         }
 
-        // Frames until the server has answered the call count times and the game's loading indicator is off.
+        // Frames until the server has answered the call count times, the game has the replies and its loading indicator is off.
         public static bool Answered(StartSession s, string uri, int count)
         {
-            return s.FramesUntil(() => Calls(s, uri) >= count && !Overlay.instance.IsActiveLoadingIndicator(), 600);
+            return s.FramesUntil(() => Calls(s, uri) >= count && !StartSession.RequestOut() && !Overlay.instance.IsActiveLoadingIndicator(), 600);
         }
 
         // The titles of the request jobs listed in the grid.

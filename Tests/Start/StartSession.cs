@@ -134,25 +134,33 @@ namespace Tests.Start
                 && listeners.GetInvocationList().Any(d => ReferenceEquals(d.Target, VillageHud.instance));
         }
 
-        // Frames as fast as the replies allow: the game waits for HTTP within frames, so each frame gives the network a moment.
+        // Frames as a device with an instant server counts them: a frame in which the game's ApiClient has a request out
+        // (its reply and handler not yet through) is not counted, for at most ReplyFrames such frames a call, since
+        // replies come at the machine's pace and a test frame lasts about a millisecond.
         public void Frames(int n)
         {
-            for (int i = 0; i < n; i++)
-            {
-                EngineLoop.RunFrame();
-                Thread.Sleep(1);
-            }
+            FramesUntil(() => false, n);
         }
 
-        // Frames until the condition holds (at most n); whether it does.
+        // Frames until the condition holds (at most n, counted as Frames counts them); whether it does.
         public bool FramesUntil(Func<bool> done, int n)
         {
-            for (int i = 0; i < n && !done(); i++)
+            for (int i = 0, waited = 0; i < n && !done(); )
             {
                 EngineLoop.RunFrame();
                 Thread.Sleep(1);
+                if (!RequestOut() || ++waited > ReplyFrames) i++;
             }
             return done();
+        }
+
+        private const int ReplyFrames = 30000;
+
+        // The game's ApiClient is sending or handling a request (ApiClient.ProcessRequests runs).
+        public static bool RequestOut()
+        {
+            ApiClient api = (ApiClient)typeof(ApiClient).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            return api != null && (bool)typeof(ApiClient).GetField("_processing", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(api);
         }
 
         public void Tap(string path)
