@@ -105,7 +105,7 @@ namespace Tests.Start
             Tap("UI Root/Intro/Fade/Background");
             Assert.True(FramesUntil(() => VillageBegun() && HudBegun(), 9000), "the village begins\n" + Tree());
             string[] arrival = { "/new/neighbor/load", "/ranking/update/classes", "/mail/list" };
-            Assert.True(FramesUntil(() => !Overlay.instance.IsActiveLoadingIndicator()
+            Assert.True(FramesUntil(() => !Overlay.instance.IsActiveLoadingIndicator() && !RequestOut()
                 && arrival.All(uri => ServerLog.ToString().Contains(uri)), 3000),
                 "the arrival calls are answered and the loading indicator goes off\n" + ServerLog);
             Assert.True(FramesUntil(() => Player.Program.Find("Overlay/WebView/BtnClose") != null, 300), "the notice shows");
