@@ -31,7 +31,7 @@ namespace Tests.Shop
         private void Answer(string popupButton)
         {
             Assert.True(_s.FramesUntil(() => Player.Program.Find("Screen2D/PopupList/" + popupButton) != null, 300), popupButton);
-            _s.Frames(5);
+            _s.Frames(10); // a message popup takes taps 0.2 s (6 frames) after it opens
             _s.Tap("Screen2D/PopupList/" + popupButton);
             _s.Frames(30);
         }

@@ -36,7 +36,9 @@ namespace Tests.Shop
             int bought = Calls(s, uri);
             s.Tap(item);
             s.Tap(shop + "PopupBuyInfo(Clone)/Window/BtnYes");
-            Assert.True(s.FramesUntil(() => Player.Program.Find("Screen2D/PopupList/PopupWindow0/Window/BtnOk") != null, 300), item);
+            // An earlier done or refusal popup may still show (an OK tapped before the popup took taps): the reply too.
+            Assert.True(s.FramesUntil(() => Calls(s, uri) > bought && !StartSession.RequestOut()
+                && Player.Program.Find("Screen2D/PopupList/PopupWindow0/Window/BtnOk") != null, 300), item);
             Assert.Equal(bought + 1, Calls(s, uri));
             s.Frames(5);
             s.Tap("Screen2D/PopupList/PopupWindow0/Window/BtnOk");
