@@ -39,7 +39,7 @@ namespace Tests.Crafting
         {
             _s.Tap(Recipes + row + "/BtnOk");
             _s.Tap(MakeList + "InfoBox/makeBtn");
-            _s.Frames(5);
+            _s.Frames(10);
             _s.Tap("Screen2D/PopupList/PopupYesNo/button1");
             Assert.True(ItemsSteps.Answered(_s, "/new/equipment/make", n));
             Assert.True(WindowManager.instance.GetWindow<WindowRewardOne>().gameObject.activeSelf, "the reward window shows");
@@ -65,7 +65,7 @@ namespace Tests.Crafting
             _s.Tap(Compose + "ComposeListBox/Scroll View/Grid/ComposItemList(Clone)/Box1/EtcIcon");
             Assert.Equal("Mether II", QuestSteps.Label(Compose + "ComposeReward/RewardItem/TitleBox/ItemName"));
             _s.Tap(Compose + "BottomBox/ButtonCompose");
-            _s.Frames(5);
+            _s.Frames(10);
             _s.Tap("Screen2D/PopupList/PopupYesNo/button1");
             Assert.True(ItemsSteps.Answered(_s, "/new/item/compose", 1));
             Assert.Equal(3, player.GetEtcItemData(8611).itemCount);

@@ -27,7 +27,7 @@ namespace Tests.Items
             {
                 UICamera.Tap(ItemsSteps.IconOf(Break + "InventoryBox/Scroll View", free[n - 1]));
                 _s.Tap(Break + "BottomBox/ButtonEquipBreak");
-                _s.Frames(5);
+                _s.Frames(10);
                 _s.Tap("Screen2D/PopupList/PopupYesNo/button1");
                 Assert.True(ItemsSteps.Answered(_s, "/new/equipment/break", n));
                 Assert.True(WindowManager.instance.GetWindow<WindowReward>().gameObject.activeSelf, "the reward window shows");

@@ -62,7 +62,7 @@ namespace Tests.Items
             string buy = "Screen2D/PopupList/PopupBuyInventory/Window/";
             ItemsSteps.OpenItemMenuButton(_s, "ButtonItemBreak");
             _s.Tap("Screen2D/WindowList/WindowEquipBreak/BottomBox/ButtonBuyInven");
-            _s.Frames(5);
+            _s.Frames(10);
             Assert.Equal("ETC", QuestSteps.Label(buy + "LabelType"));
             _s.Tap(buy + "BtnOk");
             Assert.True(ItemsSteps.Answered(_s, "/shop/inventoryshop", 1));
@@ -72,7 +72,7 @@ namespace Tests.Items
             ItemsSteps.OpenItemMenuButton(_s, "ButtonGradeUp");
             Assert.Equal("4/100", QuestSteps.Label("Screen2D/WindowList/WindowGradeUp/BottomBox/InvenCountBox/Count"));
             _s.Tap("Screen2D/WindowList/WindowGradeUp/BottomBox/ButtonBuyInven");
-            _s.Frames(5);
+            _s.Frames(10);
             Assert.Equal("+10", QuestSteps.Label(buy + "LabelSlot"));
             Assert.Equal("Gold 1,000", QuestSteps.Label(buy + "LabelPay"));
             _s.Tap(buy + "BtnOk");

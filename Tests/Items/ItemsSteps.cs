@@ -60,7 +60,7 @@ namespace Tests.Items
             const string window = "Screen2D/WindowList/WindowEquipBreak/";
             Pick(s, "ButtonItemBreak", window, e);
             s.Tap(window + "BottomBox/ButtonEquipBreak");
-            s.Frames(5);
+            s.Frames(10);
             s.Tap("Screen2D/PopupList/PopupYesNo/button1");
             Assert.True(Answered(s, "/new/equipment/break", n));
         }

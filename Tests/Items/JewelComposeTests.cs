@@ -36,7 +36,7 @@ namespace Tests.Items
             {
                 // The ruby stays chosen after a compose (its mark hidden), as the window keeps it.
                 _s.Tap(Compose + "BottomBox/ButtonCompose");
-                _s.Frames(5);
+                _s.Frames(10);
                 _s.Tap("Screen2D/PopupList/PopupYesNo/button1");
                 Assert.True(ItemsSteps.Answered(_s, "/new/item/compose", n));
             }

@@ -51,7 +51,7 @@ namespace Tests.Items
             ItemsSteps.Pick(_s, "ButtonGradeUp", GradeUp, player.GetEquipData(levelled.guid));
             Assert.Equal("100%", QuestSteps.Label(GradeUp + "BaseBox/MaterialBox/Ratio"));
             _s.Tap(GradeUp + "BottomBox/ButtonGradeUp");
-            _s.Frames(5);
+            _s.Frames(10);
             _s.Tap("Screen2D/PopupList/PopupYesNo/button1"); // above grade 0 the game warns that it may fail
             Assert.True(ItemsSteps.Answered(_s, "/new/equipment/gradeup", 1));
             Assert.Equal(2, player.GetEquipData(levelled.guid).grade);

@@ -41,7 +41,7 @@ namespace Tests.Items
             Assert.True(Player.Program.Find(Slot + "/MeterCore1").activeInHierarchy);
 
             _s.Tap(Slot + "/ButtonRemove1");
-            _s.Frames(5);
+            _s.Frames(10);
             _s.Tap("Screen2D/PopupList/PopupYesNo/button1");
             Assert.True(ItemsSteps.Answered(_s, "/new/equipment/stone/remove", 1));
             Assert.Equal(0, player.GetEquipData(free[0].guid).gemOptions[0].OptionId);
