@@ -134,9 +134,9 @@ namespace Tests.Start
                 && listeners.GetInvocationList().Any(d => ReferenceEquals(d.Target, VillageHud.instance));
         }
 
-        // Frames as a device with an instant server counts them: a frame in which the game's ApiClient has a request out
-        // (its reply and handler not yet through) is not counted, for at most ReplyFrames such frames a call, since
-        // replies come at the machine's pace and a test frame lasts about a millisecond.
+        // Frames as fast as the game allows, but a frame in which the game's ApiClient has a request out (its reply and
+        // handler not yet through) lasts its game time in real time, as on a device, and is not counted, for at most
+        // ReplyFrames such frames a call: replies come at the machine's pace.
         public void Frames(int n)
         {
             FramesUntil(() => false, n);
@@ -148,13 +148,14 @@ namespace Tests.Start
             for (int i = 0, waited = 0; i < n && !done(); )
             {
                 EngineLoop.RunFrame();
-                Thread.Sleep(1);
-                if (!RequestOut() || ++waited > ReplyFrames) i++;
+                bool waiting = RequestOut();
+                Thread.Sleep(waiting ? (int)(EngineLoop.FrameStep * 1000f) : 1);
+                if (!waiting || ++waited > ReplyFrames) i++;
             }
             return done();
         }
 
-        private const int ReplyFrames = 30000;
+        private const int ReplyFrames = 900; // 30 s, past ApiClient's 15 s timeout
 
         // The game's ApiClient is sending or handling a request (ApiClient.ProcessRequests runs).
         public static bool RequestOut()
