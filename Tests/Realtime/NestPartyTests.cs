@@ -49,7 +49,7 @@ namespace Tests.Realtime
             _session.Tap("Screen2D/WindowList/WindowNestQuest/QuestBox/QuestListBox/Scroll View/Grid/2");
             _session.Frames(30);
             _session.Tap("Screen2D/WindowList/WindowNestQuest/QuestInfoBox/ButtonMakeRoom");
-            _session.Frames(30);
+            _session.FramesUntil(() => !Overlay.instance.IsActiveLoadingIndicator(), 300); // the relay's room list
             _session.Tap(Rooms + "BtnCreate");
             _session.Tap(Rooms + "WaitRoomPublicSetting/BtnPublic");
             Assert.True(_session.FramesUntil(() => Player.Program.Find(Hud + "NestWaitRoomUI/BtnStart/BackGround") != null, 1200), "the waiting room\n" + StartSession.Tree());
@@ -68,7 +68,7 @@ namespace Tests.Realtime
 
             _peer.Ready();
             Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.READY), 300), "Bob is ready");
-            _session.Frames(30);
+            _session.FramesUntil(() => SimulationManager.instance.GetAllPartyMember().Exists(p => p.user_guid == (PlayerKeyType)bobGuid && p.ready), 300);
             _session.Tap(Hud + "NestWaitRoomUI/BtnStart/BackGround");
             Assert.True(_session.FramesUntil(() => _peer.Got(PACKET_S2C.START), 300), "the raid starts");
             _peer.LoadComplete();

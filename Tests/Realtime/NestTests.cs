@@ -41,7 +41,7 @@ namespace Tests.Realtime
             Assert.Equal("Goblin Chief", QuestSteps.Label(Nest + "QuestInfoBox/MonNameBox/MonName"));
             Assert.Equal("Plays left 5/5", QuestSteps.Label(Nest + "QuestInfoBox/ChallengeCount"));
             _s.Tap(Nest + "QuestInfoBox/ButtonMakeRoom");
-            _s.Frames(30);
+            _s.FramesUntil(() => !Overlay.instance.IsActiveLoadingIndicator(), 300); // the relay's room list
         }
 
         [Fact]
@@ -72,7 +72,7 @@ namespace Tests.Realtime
             Assert.True(_s.FramesUntil(() => ChatManager.instance.messages.Exists(m => m.mode == 30003 && m.name == "Bob" && m.message == "go"), 300), "Bob's line arrives");
             _peer.Ready();
             Assert.True(_s.FramesUntil(() => _peer.Got(PACKET_S2C.READY), 300), "Bob is ready");
-            _s.Frames(30);
+            _s.FramesUntil(() => SimulationManager.instance.GetAllPartyMember().Exists(p => p.user_guid == (PlayerKeyType)bobGuid && p.ready), 300);
             _s.Tap(Hud + "NestWaitRoomUI/BtnStart/BackGround");
             Assert.True(_s.FramesUntil(() => _peer.Got(PACKET_S2C.START), 300), "the raid starts\n" + StartSession.Tree());
             _peer.LoadComplete();
@@ -132,7 +132,7 @@ namespace Tests.Realtime
 
             // The nest board: an empty message is refused with a toast; a message written shows on the quest's board.
             _s.Tap(Nest + "QuestInfoBox/BtnBoard");
-            Assert.True(_s.FramesUntil(() => _s.ServerLog.ToString().Contains("/nestboard/list {\"QuestID\":\"8401\""), 3000), "the board");
+            Assert.True(_s.FramesUntil(() => _s.ServerLog.ToString().Contains("/nestboard/list {\"QuestID\":\"8401\"") && !StartSession.RequestOut(), 3000), "the board");
             Assert.Equal("Goblin Nest", QuestSteps.Label("Screen2D/PopupList/WindowNestBoard/Window/NestName"));
             _s.Tap("Screen2D/PopupList/WindowNestBoard/Window/BtnWrite");
             Assert.True(Player.Program.Find("Overlay/Toast") != null, "an empty message is refused");
@@ -151,14 +151,14 @@ namespace Tests.Realtime
             _s.Tap("Screen2D/PopupList/PopupYesNo/button2");
             _s.GiveDia(30);
             _s.Tap(Nest + "QuestInfoBox/ChallengeCount/BtnCharge");
-            Assert.True(_s.FramesUntil(() => _s.ServerLog.ToString().Contains("/event/nestquest/charge {} -> {\"success\":true"), 300), "charged");
+            Assert.True(_s.FramesUntil(() => _s.ServerLog.ToString().Contains("/event/nestquest/charge {} -> {\"success\":true") && !StartSession.RequestOut(), 300), "charged");
             Assert.Contains("\"NestTicket\":{\"Count\":5,\"RegenTime\":\"\",\"Charge\":1},\"Cash\":0,\"FreeCash\":20", _s.ServerLog.ToString());
             Assert.Equal("Plays left 5/5", QuestSteps.Label(Nest + "QuestInfoBox/ChallengeCount"));
 
             // A room number that no room has: the room list's search asks the relay, which says the room can't be
             // joined, and the game refuses with a toast and stays in the village.
             _s.Tap(Nest + "QuestInfoBox/ButtonMakeRoom");
-            _s.Frames(30);
+            _s.FramesUntil(() => !Overlay.instance.IsActiveLoadingIndicator(), 300); // the relay's room list
             _s.Tap(Rooms + "BtnRoomSearch");
             Player.Program.Run("type " + Rooms + "RoomSearch/Input 1999", System.IO.TextWriter.Null);
             _s.Tap(Rooms + "RoomSearch/BtnJoin");

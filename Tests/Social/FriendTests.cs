@@ -58,7 +58,7 @@ namespace Tests.Social
             Assert.Equal("already friend", (string)borin.Call("/friend/request/joinfriend", "FriendID", me)["err"]);
             SearchFor(cara.UserCode);
             _s.Tap(Search + "Scroll View/Grid/FriendListItem(Clone)/BtnProposal");
-            Assert.True(_s.FramesUntil(() => _s.ServerLog.ToString().Contains("/friend/waitingrequest/outbound {\"CancelFriendID\":\"0\"} -> {\"success\":true,\"err\":\"\",\"OutboundRequestList\":[{"), 600));
+            Assert.True(_s.FramesUntil(() => _s.ServerLog.ToString().Contains("/friend/waitingrequest/outbound {\"CancelFriendID\":\"0\"} -> {\"success\":true,\"err\":\"\",\"OutboundRequestList\":[{") && !StartSession.RequestOut(), 600));
             _s.Tap(Search + "Scroll View/Grid/FriendListItem(Clone)/BtnProposal");
             Assert.True(_s.FramesUntil(() => _s.Log.ToString().Contains("[Toast] The request was already sent"), 600));
             Assert.Equal(me, (string)cara.Call("/friend/waitingrequest/inbound")["InboundRequestList"].Single()["FriendID"]);

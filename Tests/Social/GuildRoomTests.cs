@@ -67,7 +67,7 @@ namespace Tests.Social
 
             // The other member enters: each sees the other (the game shows its archer; the relay told it who was there).
             _peer.EnterRoom();
-            Assert.True(_s.FramesUntil(() => Player.Program.Find("Actors/pfArcherNormal") != null, 600), StartSession.Tree());
+            Assert.True(_s.FramesUntil(() => Player.Program.Find("Actors/pfArcherNormal") != null && _peer.Got(PACKET_S2C.GUILD_ROOM_JOIN).Count > 0, 600), StartSession.Tree());
             Assert.Contains("/search/character/main {\"UserID\":\"master\"}", _s.ServerLog.ToString());
             var join = PACKET.RES_JOIN.GetRootAsRES_JOIN(new FlatBuffers.ByteBuffer(_peer.Got(PACKET_S2C.GUILD_ROOM_JOIN).Single()));
             Assert.Equal(new[] { (string)GameManager.instance.playerData.guid, masterGuid },
@@ -236,6 +236,7 @@ namespace Tests.Social
             Assert.True(_s.FramesUntil(() => StartSession.VillageBegun(), 3000), StartSession.Tree());
             Assert.False(GameManager.instance.guild.isInGuild);
             Assert.False((bool)cara.Call("/guild/getmyguild")["IsInGuild"]);
+            _s.FramesUntil(() => _peer.Got(PACKET_S2C.GUILD_DESTROY).Count > 0, 300);
             Assert.Single(_peer.Got(PACKET_S2C.GUILD_DESTROY));
             // The room's HUD went with its scene (and the treasure box with the room's OnDestroy, in the same pass).
             Assert.Null(Player.Program.Find("Screen2D/GuildRoomHud"));

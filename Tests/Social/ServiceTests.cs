@@ -47,7 +47,7 @@ namespace Tests.Social
             Player.Program.Run("type " + Form + "inquiryTextInput The village gate does not open", TextWriter.Null);
             _s.Tap(Form + "BtnOk");
             _s.Tap(Options + "InquiryCheck/BtnOk");
-            Assert.True(_s.FramesUntil(() => _s.ServerLog.ToString().Contains("\"InquiryCount\":1"), 300), StartSession.Tree());
+            Assert.True(_s.FramesUntil(() => _s.ServerLog.ToString().Contains("\"InquiryCount\":1") && !StartSession.RequestOut(), 300), StartSession.Tree());
             Assert.Contains("\"Category\":\"Error\"", _s.ServerLog.ToString());
             Assert.Equal("empty inquiry", (string)new OtherPlayer(_s.Server.Port, "other", "Borin").Call("/customer/support", "Content", " ")["err"]);
             Assert.Empty(EngineLoop.Exceptions);
