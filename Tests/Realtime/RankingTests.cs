@@ -29,15 +29,9 @@ namespace Tests.Realtime
             GameManager.instance.ChangeMode(GameManager.GameMode.CREATE_CHARACTER);
             Assert.True(_s.FramesUntil(() => Player.Program.Find("CharacterCreate/CharacterNameInput") != null, 600), "creation shows");
             Player.Program.Run("type CharacterCreate/CharacterNameInput Brann", TextWriter.Null);
-            // The creation's reply enters the village and asks /player/load for the warrior's starting gear; the village
-            // spawns the warrior (whose points it reports) from what the account holds by then. While a reply is out the
-            // frames go at a device's pace (some 16 ms each), as the village's loading does on a device.
-            _s.Command("tap CharacterCreate/Anchor_Bottom/Button_Create");
-            Assert.True(_s.FramesUntil(() =>
-            {
-                if (StartSession.RequestOut()) System.Threading.Thread.Sleep(15);
-                return StartSession.VillageBegun() && _s.ServerLog.ToString().Contains("\\\"CharacterGUID\\\"") && !StartSession.RequestOut();
-            }, 9000), "back in the village, the warrior's points reported");
+            _s.Tap("CharacterCreate/Anchor_Bottom/Button_Create");
+            Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && _s.ServerLog.ToString().Contains("\\\"CharacterGUID\\\"")
+                && !StartSession.RequestOut(), 9000), "back in the village, the warrior's points reported");
             var bob = new OtherPlayer(_s.ServerPort, "bob", "Bob");
             bob.AddCharacter(101, "Bors", 900, 700);
             bob.AddCharacter(201, "Bree", 500, 400);
