@@ -157,11 +157,14 @@ namespace Tests.Start
 
         private const int ReplyFrames = 900; // 30 s, past ApiClient's 15 s timeout
 
+        private static readonly FieldInfo ApiInstance = typeof(ApiClient).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic);
+        private static readonly FieldInfo ApiProcessing = typeof(ApiClient).GetField("_processing", BindingFlags.Instance | BindingFlags.NonPublic);
+
         // The game's ApiClient is sending or handling a request (ApiClient.ProcessRequests runs).
         public static bool RequestOut()
         {
-            ApiClient api = (ApiClient)typeof(ApiClient).GetField("_instance", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-            return api != null && (bool)typeof(ApiClient).GetField("_processing", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(api);
+            ApiClient api = (ApiClient)ApiInstance.GetValue(null);
+            return api != null && (bool)ApiProcessing.GetValue(api);
         }
 
         public void Tap(string path)
