@@ -110,9 +110,8 @@ public class AchievementTable : Table
             // 튜토 보상
             var operationTuto = ABDownloader.Instance.LoadDataAssetAsync<TextAsset>(TUTORIAL_REWARD_TABLE_FILE_NAME, false);
             yield return operationTuto;
-            // The check covers the request object, not the loaded asset, so a missing asset still
-            // reaches the parser.
-            if (operationTuto != null)
+            // The loaded asset is checked, so a missing asset leaves the tutorial rewards empty.
+            if (operationTuto.GetAsset<TextAsset>() != null)
             {
                 ParseTutorialRewardTable(operationTuto.GetAsset<TextAsset>());
             }
@@ -131,9 +130,8 @@ public class AchievementTable : Table
             // 튜토 보상
             ResourceRequest asyncTuto = Resources.LoadAsync(TUTORIAL_REWARD_TABLE_FILE_NAME);
             yield return asyncTuto;
-            // As in the bundle path, only the request object is checked here, not the loaded
-            // asset.
-            if (asyncTuto != null)
+            // The loaded asset is checked, so a missing resource leaves the tutorial rewards empty.
+            if (asyncTuto.asset is TextAsset)
             {
                 ParseTutorialRewardTable(asyncTuto.asset as TextAsset);
             }
