@@ -420,7 +420,7 @@ public abstract class Actor
 
         if (controllerType == CharacterControllerType.PLAYER || controllerType == CharacterControllerType.SIMULATE)
         {
-            if (controllerType == CharacterControllerType.PLAYER)
+            if (controllerType == CharacterControllerType.PLAYER && MissionClearQuestHud.instance != null)
             {
                 MissionClearQuestHud.instance.SetLockOff();
             }
