@@ -387,10 +387,10 @@ public class ActorBody
 
 						_characterData.hairPrefab = hairPrefabName;
 					}
-					// Only counted when a prefab arrived. A null prefab leaves the started and
-					// finished counts unequal.
-					_complateLoadCount++;
 				}
+				// Counted whether or not a prefab arrived, so the started and finished counts
+				// stay equal.
+				_complateLoadCount++;
 			});
 			if (!string.IsNullOrEmpty(hairPrefabName))
 			{
@@ -471,8 +471,8 @@ public class ActorBody
 						}
 
 					}
-					_complateLoadCount++;
 				}
+				_complateLoadCount++;
 			});
 
 			if (!string.IsNullOrEmpty(facePrefabName))
@@ -529,6 +529,29 @@ public class ActorBody
 			break;
 		}
 		return false;
+	}
+
+	/// <summary>
+	/// Marks the equipment slots covered by an avatar part, indexed by equipment part value.
+	/// </summary>
+	private static void MarkCoveredEquipSlots(CharacterAvatarParts avatarParts, bool[] ignoreEquipSlot)
+	{
+		switch (avatarParts)
+		{
+		case CharacterAvatarParts.Hat:
+			ignoreEquipSlot[(int)CharacterEquipParts.Helmet] = true;
+			break;
+		case CharacterAvatarParts.Dress:
+			ignoreEquipSlot[(int)CharacterEquipParts.Armor] = true;
+			ignoreEquipSlot[(int)CharacterEquipParts.Pants] = true;
+			ignoreEquipSlot[(int)CharacterEquipParts.Glove] = true;
+			ignoreEquipSlot[(int)CharacterEquipParts.Boots] = true;
+			break;
+		case CharacterAvatarParts.DecoWeapon:
+			ignoreEquipSlot[(int)CharacterEquipParts.MainWeapon] = true;
+			ignoreEquipSlot[(int)CharacterEquipParts.SubWeapon] = true;
+			break;
+		}
 	}
 
 	/// <summary>
@@ -1517,9 +1540,9 @@ public class ActorBody
 			// 나는 뭘 숨기면 안돼요 그러므로 내가 숨김으로 인해서 다른 많은것이 영향을 받는것을 방지하기 위해서
 			if (_currentAvatarShowFlags[(int)_avatarData.equipSlotType - 1] == 0)
 				continue;
-			// Indexed by avatar part value. The equipment loop below reads the same array by
-			// equipment part value.
-			ignoreEquipSlot[i] = true;
+			// Marks the covered equipment slots, indexed by equipment part value as the loop
+			// below reads them.
+			MarkCoveredEquipSlots((CharacterAvatarParts)i, ignoreEquipSlot);
 			if (_avatarData.hideOtherParts == "None")
 				continue;
 			CharacterPrefabParts prefabSlot = CharacterPrefabParts.Max;
@@ -2137,7 +2160,7 @@ public class ActorBody
 			// 나는 뭘 숨기면 안돼요 그러므로 내가 숨김으로 인해서 다른 많은것이 영향을 받는것을 방지하기 위해서
 			if (_currentAvatarShowFlags[(int)_avatarData.equipSlotType - 1] == 0)
 				continue;
-			ignoreEquipSlot[i] = true;
+			MarkCoveredEquipSlots((CharacterAvatarParts)i, ignoreEquipSlot);
 			if (_avatarData.hideOtherParts == "None")
 				continue;
 			CharacterPrefabParts prefabSlot = CharacterPrefabParts.Max;
