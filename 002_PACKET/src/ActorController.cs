@@ -978,7 +978,7 @@ public class ActorController : MonoBehaviour
             else
                 _actionData = null;
 
-            _fxData = FindFxData();
+            _fxIndex = FindFxIndex(_actionKind);
         }
 	}
 
