@@ -31,7 +31,7 @@ public class ActorEffect : MonoBehaviour {
             {
                 // Uses the camera's delta time so lifetime follows the same time scale as the
                 // effect's playback.
-                m_LifeTimes -= CameraController.camera3d.deltaTime;
+                m_LifeTimes -= (CameraController.camera3d != null) ? CameraController.camera3d.deltaTime : Time.deltaTime;
             }
         }
 
@@ -192,8 +192,8 @@ public class ActorEffect : MonoBehaviour {
                 if (animator == null)
                     continue;
 
-                // Unlike the particle branch this has no null check on the camera.
-                animator.speed = CameraController.camera3d.Speed;
+                // Like the particle branch this falls back to normal speed without a camera.
+                animator.speed = (CameraController.camera3d != null) ? CameraController.camera3d.Speed : 1f;
 
                 // Each animator gets a destroy callback once, so its entry is cleared from the
                 // list when its object goes away.
