@@ -714,7 +714,7 @@ namespace Ai
 					datas.Add(data);
 					data = new SimulationManager.InteractionData();
 					data.key = SimulationManager.NEST_INTERACTION_EVENT_HIT_AND_COLLISION_TYPE.ALL_COLLISION.ToString();
-					data.value = (unitCollisionTrigger ? 1 : 0);
+					data.value = (allCollisionTrigger ? 1 : 0);
 					datas.Add(data);
 					data = new SimulationManager.InteractionData();
 					data.key = SimulationManager.NEST_INTERACTION_EVENT_HIT_AND_COLLISION_TYPE.IGNORE_HIT.ToString();
