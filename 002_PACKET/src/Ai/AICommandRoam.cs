@@ -108,6 +108,7 @@ namespace Ai
 								_actor.transform.position = this.destinationPos;
 
 								RestartRoaming();
+								_prevPos = _actor.transform.position;
 							}
 						}
 						else
@@ -115,6 +116,7 @@ namespace Ai
 							var moveDir = (this.destinationPos - _actor.transform.position).normalized;
 							moveDir.y = 0.0f;
 							_actor.actorController.SetMoveDirection(moveDir);
+							_prevPos = _actor.transform.position;
 						}
 					}
 					break;
