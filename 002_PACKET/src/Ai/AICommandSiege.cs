@@ -144,7 +144,8 @@ namespace Ai
 					}
 				}
 
-				_actor.actorController.SetMoveDirection(destinationPos.normalized * moveSpeedRate);
+				var moveDir = _aiData.lookForward ? GameUtility.DirectionXZ(this.destinationPos, _actor.transform.position) : destinationPos;
+				_actor.actorController.SetMoveDirection(moveDir.normalized * moveSpeedRate);
 			}
 
 			UpdateCommandTransition(_aiData.trList, deltaTime);
@@ -245,8 +246,8 @@ namespace Ai
 				MoveDirection();
 			}
 
-			// In forward mode this hands a world position to SetMoveDirection.
-			_actor.actorController.SetMoveDirection(destinationPos);
+			// In forward mode the direction toward the siege position is handed to SetMoveDirection.
+			_actor.actorController.SetMoveDirection(_aiData.lookForward ? GameUtility.DirectionXZ(this.destinationPos, _actor.transform.position) : destinationPos);
 		}
 
 		protected void MoveDirection()
