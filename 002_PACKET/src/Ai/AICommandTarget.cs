@@ -251,9 +251,8 @@ namespace Ai
         {
             Actor actor = GameManager.instance.currentGameModeController.teamManager.GetPlayerControllerActor();
 
-            // actor is dereferenced here before the null check below, so that check never guards
-            // this line.
-            if (actor.dead || actor.actorType == ActorType.GHOST)
+            // With no player-controlled actor, or a dead or ghost one, there is no target.
+            if (actor == null || actor.dead || actor.actorType == ActorType.GHOST)
                 return null;
 
             if (actor != null && null != actor.actorController)
@@ -281,9 +280,9 @@ namespace Ai
                 }
             }
 
-            // Reached when the controller is missing or the status effect is absent, and still
-            // returns the player.
-            return actor;
+            // Reached when the controller is missing or the status effect is absent, and returns
+            // no target.
+            return null;
         }
 
         protected Actor FindEnemyByType(FindCondition findCondition, ref Transform inSubLockOnTransform, float inDist,  TargetType targetType, TriggerType triggerType = TriggerType.NONE)
