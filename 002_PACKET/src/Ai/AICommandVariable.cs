@@ -116,7 +116,8 @@ namespace Ai
                             }
                             break;
                         case TargetType.Player:
-                            ActorController player = GameManager.instance.currentGameModeController.teamManager.GetPlayerControllerActor().actorController;
+                            PlayerActor playerActor = GameManager.instance.currentGameModeController.teamManager.GetPlayerControllerActor();
+                            ActorController player = null != playerActor ? playerActor.actorController : null;
                             if (player == null || player.actor.dead)
                                 aiData.currentAiState = AiState.Failure;
                             else
