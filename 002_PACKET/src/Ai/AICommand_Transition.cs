@@ -26,7 +26,7 @@ namespace Ai
         public override void InitCommand(Actor actor)
         {
             _actor = actor;
-            aiDataType = AiDataType.TrackingAiData;
+            aiDataType = AiDataType.TransitionAiData;
 
             _checkTransition = true;
             _passedBattleTime = 0;
