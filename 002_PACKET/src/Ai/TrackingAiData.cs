@@ -84,8 +84,7 @@ namespace Ai
         }
 
         /// <summary>
-        /// Only moveSpeedRate is copied here; the range and HP checks are not carried over to the
-        /// copy.
+        /// moveSpeedRate and the range and HP check settings are copied here.
         /// </summary>
         public override void Clone(ref BaseAiData data)
         {
@@ -97,6 +96,18 @@ namespace Ai
             // The cast throws if data is not a TrackingAiData.
             TrackingAiData d = (TrackingAiData)(data);
             d.moveSpeedRate = this.moveSpeedRate;
+            d.checkRangeTargetType = this.checkRangeTargetType;
+            d.checkRangeComparison = this.checkRangeComparison;
+            d.checkRange = this.checkRange;
+            d.checkRangeDistance = this.checkRangeDistance;
+            d.checkRangeTime = this.checkRangeTime;
+            d.checkRangeCount = this.checkRangeCount;
+            d.checkHpRateTargetType = this.checkHpRateTargetType;
+            d.checkHpRateComparison = this.checkHpRateComparison;
+            d.checkHpRate = this.checkHpRate;
+            d.checkHpRateDistance = this.checkHpRateDistance;
+            d.checkHpRateTime = this.checkHpRateTime;
+            d.checkHpRateCount = this.checkHpRateCount;
         }
     }
 }
