@@ -69,9 +69,8 @@ public class AvatarObject
 
     public void PlayAnimation(string inName)
     {
-        // An unknown clip is ignored once some clip is playing; the very first request is not
-        // guarded.
-        if (mAnimation.GetClip(inName) == null && !string.IsNullOrEmpty(mAniName))
+        // An unknown clip is ignored.
+        if (mAnimation.GetClip(inName) == null)
         {
             return;
         }
@@ -89,7 +88,7 @@ public class AvatarObject
         }
 
         mCrossTime = 0f;
-        mCrossTimes = 0.2f;
+        mCrossTimes = string.IsNullOrEmpty(mAniName) ? 0f : 0.2f;
         // The previous clip becomes the fade-out source, and the new clip starts looping from 0.
         mCrossAniName = mAniName;
 
@@ -100,7 +99,7 @@ public class AvatarObject
 
     public void Update(float deltaTime)
     {
-        if (mAnimation == null)
+        if (mAnimation == null || string.IsNullOrEmpty(mAniName))
         {
             return;
         }
