@@ -630,6 +630,7 @@ public abstract class BaseModeController : MonoBehaviour
 
         if(GameManager.instance.guild.isInGuild == true)
         {
+            m_PlayerEtcPacketCount++;
             MetaNetworkManager.SendGuildMemberList(OnRecvGuildMemberList, GameManager.instance.guild.guildInfo.guildGUID);
             MetaNetworkManager.SendGetGuildShopList(OnRecvGetGuildShopList, GameManager.instance.guild.guildInfo.guildGUID);
         }
