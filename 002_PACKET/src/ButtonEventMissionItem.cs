@@ -317,10 +317,9 @@ public class ButtonEventMissionItem : MonoBehaviour
 								// weekday a week later.
 								if(1 == _weekDays[(day + i) % 7])
 								{
-									// Only one day is added whatever i is. The reopening is always
-									// placed tomorrow at the earliest window start, even when the
-									// next open weekday is further away.
-									nextEndTime = nextEndTime.AddDays(1);
+									// i days are added, so the reopening is placed on the next
+									// open weekday at the earliest window start.
+									nextEndTime = nextEndTime.AddDays(i);
 
 									DateTime min = _usableTimes[0].Start;
 
@@ -364,7 +363,7 @@ public class ButtonEventMissionItem : MonoBehaviour
 					{
 						if(1 == _weekDays[(day + i) % 7])
 						{
-							nextEndTime = nextEndTime.AddDays(1);
+							nextEndTime = nextEndTime.AddDays(i);
 
 							DateTime min = _usableTimes[0].Start;
 
@@ -411,12 +410,15 @@ public class ButtonEventMissionItem : MonoBehaviour
 
 						for (int i = 1; i < 8; i++)
 						{
-							// This adds a day for every open weekday among the next seven, not
-							// only consecutive ones. The closing time is therefore pushed past
-							// closed gaps.
+							// This adds a day for each consecutive open weekday after today. The
+							// first closed weekday ends the run.
 							if(1 == _weekDays[(day + i) % 7])
 							{
 								totalEndTime = totalEndTime.AddDays(1);
+							}
+							else
+							{
+								break;
 							}
 						}
 
@@ -436,7 +438,7 @@ public class ButtonEventMissionItem : MonoBehaviour
 					{
 						if(1 == _weekDays[(day + i) % 7])
 						{
-							nextEndTime = nextEndTime.AddDays(1);
+							nextEndTime = nextEndTime.AddDays(i);
 
 							if(minimum > nextEndTime.Ticks)
 							{
