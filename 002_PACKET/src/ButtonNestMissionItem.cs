@@ -276,9 +276,9 @@ public class ButtonNestMissionItem : MonoBehaviour
 							{
 								if(1 == _weekDays[(day + i) % 7])
 								{
-									// The reopening is placed one day ahead no matter how many
-									// weekdays the scan skipped.
-									nextEndTime = nextEndTime.AddDays(1);
+									// The reopening is placed as many days ahead as the scan
+									// reached.
+									nextEndTime = nextEndTime.AddDays(i);
 									
 									DateTime min = _usableTimes[0].Start;
 									
@@ -321,7 +321,7 @@ public class ButtonNestMissionItem : MonoBehaviour
 					{
 						if(1 == _weekDays[(day + i) % 7])
 						{
-							nextEndTime = nextEndTime.AddDays(1);
+							nextEndTime = nextEndTime.AddDays(i);
 							
 							DateTime min = _usableTimes[0].Start;
 							
@@ -366,11 +366,15 @@ public class ButtonNestMissionItem : MonoBehaviour
 						
 						for (int i = 1; i < 8; i++)
 						{
-							// Every open weekday in the coming week adds a day, including ones
-							// after a closed gap.
+							// Each open weekday directly after today adds a day, up to the
+							// first closed one.
 							if(1 == _weekDays[(day + i) % 7])
 							{
 								totalEndTime = totalEndTime.AddDays(1);
+							}
+							else
+							{
+								break;
 							}
 						}
 						
@@ -390,7 +394,7 @@ public class ButtonNestMissionItem : MonoBehaviour
 					{
 						if(1 == _weekDays[(day + i) % 7])
 						{
-							nextEndTime = nextEndTime.AddDays(1);
+							nextEndTime = nextEndTime.AddDays(i);
 							
 							// A reopening is shown only if it comes before the event ends.
 							// Otherwise next stays 0 and the timer is hidden.
