@@ -355,16 +355,19 @@ public class CharTeamSelectCtrl : MonoBehaviour
 
         if (teamSelectType == WindowTeam.TeamSelectType.NOMAL)
         {
+            for (int i = 0; i < _charSelectItemList.Count; ++i) { _charSelectItemList[i].gameObject.SetActive(false); }
             SetCharacterList();
             _leaderSkillBoxObj.SetActive(true);
         }
         else if (teamSelectType == WindowTeam.TeamSelectType.DARK_LAIR)
         {
+            for (int i = 0; i < _charSelectItemList.Count; ++i) { _charSelectItemList[i].gameObject.SetActive(false); }
             SetDarkLairCharacterList();
             _leaderSkillBoxObj.SetActive(false);
         }
         else if (teamSelectType == WindowTeam.TeamSelectType.COLOSSEUM)
         {
+            for (int i = 0; i < _charSelectItemList.Count; ++i) { _charSelectItemList[i].gameObject.SetActive(false); }
             SetCharacterList();
             _leaderSkillBoxObj.SetActive(false);
         }
@@ -784,22 +787,25 @@ public class CharTeamSelectCtrl : MonoBehaviour
     {
         CharSelectItem obj = null;
 
-		// With null data the count argument picks an existing item by position for reuse as a
-		// placeholder; otherwise items match by guid. A new item is made only when none matches.
+		// With null data an existing hidden item is reused as a placeholder; otherwise items
+		// match by guid. A new item is made only when none matches.
 		if(charData == null)
         {
-			if(_charSelectItemList.Count > count) 
-            {
-				obj = _charSelectItemList[count];
+			for (int i = 0; i < _charSelectItemList.Count; ++i)
+			{
+				if (_charSelectItemList[i].gameObject.activeSelf == false)
+				{
+					obj = _charSelectItemList[i];
+					break;
+				}
 			}
 		}
 		else
         {
 			for (int i = 0; i < _charSelectItemList.Count; ++i)
 			{
-				// Placeholder items must return non-null data from GetCharData here, or this
-				// throws.
-				if (_charSelectItemList[i].GetCharData().guid != charData.guid) 
+				// Placeholder items with no data are skipped.
+				if (_charSelectItemList[i].GetCharData() == null || _charSelectItemList[i].GetCharData().guid != charData.guid) 
                 {
 					continue;
 				}
@@ -958,7 +964,7 @@ public class CharTeamSelectCtrl : MonoBehaviour
     {
         for (int i = 0; i < _charSelectItemList.Count; ++i)
         {
-            if (_charSelectItemList[i].GetCharData().guid != charData.guid) continue;
+            if (_charSelectItemList[i].GetCharData() == null || _charSelectItemList[i].GetCharData().guid != charData.guid) continue;
 
             _charSelectItemList[i].SetSelect(isSelect);
             break;
@@ -1207,6 +1213,7 @@ public class CharTeamSelectCtrl : MonoBehaviour
 
             // The preview updates later, in the load callback; the accompany fields are set right
             // away.
+            HideSelectedFriendCharacter();
             FriendManager.instance.LoadFriendCharacter(info.userID, UpdatePreviewFriendCharacter);
 
             FriendManager.instance.accompanyFriendID = info.userID;
@@ -1317,7 +1324,7 @@ public class CharTeamSelectCtrl : MonoBehaviour
                         // that is not in the list stays selectable.
                         for (int j = 0; j < _charSelectItemList.Count; ++j)
                         {
-                            if (_charSelectItemList[j].GetCharData().guid != charData.guid)
+                            if (_charSelectItemList[j].GetCharData() == null || _charSelectItemList[j].GetCharData().guid != charData.guid)
                             {
                                 continue;
                             }
