@@ -1502,6 +1502,10 @@ public class CharacterData : ITeamListData
 		nodeAttrLevel.Value = _level.ToString();
 		xmlNode.Attributes.Append(nodeAttrLevel);
 
+		XmlAttribute nodeAttrPromotionLevel = xmlDoc.CreateAttribute("PromotionLevel");
+		nodeAttrPromotionLevel.Value = _promotionLevel.ToString();
+		xmlNode.Attributes.Append(nodeAttrPromotionLevel);
+
 		XmlAttribute nodeAttrExp = xmlDoc.CreateAttribute("EXP");
 		nodeAttrExp.Value = _exp.ToString();
 		xmlNode.Attributes.Append(nodeAttrExp);
