@@ -49,10 +49,13 @@ public class DirectingTexture : MonoBehaviour
 	        height = RotationManager.Instance.uirootHeight;
             // The size follows the current UI root, so the texture matches the screen after a
             // rotation.
+            RenderTexture previousTexture = renderTexture;
             renderTexture = RenderTexture.GetTemporary(width, height, 16, RenderTextureFormat.ARGB32, RenderTextureReadWrite.Default, antiAliasing);
             renderCamera = GetComponentInChildren<Camera>();
             renderCamera.targetTexture = renderTexture;
             uiTexture.mainTexture = renderTexture;
+            if (previousTexture != null && previousTexture != renderTexture)
+                RenderTexture.ReleaseTemporary(previousTexture);
             uiTexture.width = width;
             uiTexture.height = height;
             // The UITexture must have a BoxCollider, resized here so touches cover the whole
