@@ -92,6 +92,10 @@ public class EmoticonWindow : MonoBehaviour
 		// Toggles visibility, but the list is reloaded and rebuilt on both open and close.
 		base.gameObject.SetActive(!base.gameObject.activeSelf);
 		this._emoticonItemList = GameManager.instance.playerData.GetPermanentItemTypeList(PermanentItemType.EmoticonItem);
+		if (this._selectPageIndex < 0 || this._emoticonItemList == null || this._selectPageIndex >= this._emoticonItemList.Count)
+		{
+			this._selectPageIndex = 0;
+		}
 		this.SetEmoticonData();
 	}
 
