@@ -71,6 +71,10 @@ public class EquipSetBox : MonoBehaviour
     {
         GameObject centeredObject = null;
         CharacterData data = GameManager.instance.playerData.GetCharacterData(guid);
+        for (int i = 0; i < _equipSetBoxList.Count; ++i)
+        {
+            _equipSetBoxList[i].SetActive(i < data.equipItemSetData.Count);
+        }
         // A character with more sets than MaxCharacterEquipItemSet would index past the box list.
         for (int i = 0; i < data.equipItemSetData.Count; ++i)
         {
