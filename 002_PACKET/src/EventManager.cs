@@ -1019,7 +1019,7 @@ public class EventManager : MonoBehaviour
     private void SaveEvent(E_EVENT_TYPE eventType, int eventValue)
     {
         m_SavedEvents[(int)eventType].Add(eventValue);
-        m_LastEventSaveTime = Time.timeSinceLevelLoad;
+        m_LastEventSaveTime = Time.unscaledTime;
     }
 
     public bool IsEventTriggered(E_EVENT_TYPE eventType, int eventValue)
@@ -1039,7 +1039,7 @@ public class EventManager : MonoBehaviour
     private void ClearSavedEvents()
     {
         if (m_LastEventSaveTime > 0f &&
-            m_LastEventSaveTime < Time.timeSinceLevelLoad)
+            m_LastEventSaveTime < Time.unscaledTime)
         {
             m_LastEventSaveTime = 0f;
 
