@@ -118,9 +118,9 @@ public class EventMonsterTable : Table
 
         while (index < sArray.Length)
         {
-            // Trimming removes surrounding whitespace, including leading or trailing tabs, which
-            // shifts columns if the first or last field is empty.
-            line = sArray[index++].Trim();
+            // Trimming removes surrounding spaces and line breaks only; tabs are kept so that
+            // empty first or last fields still count as columns.
+            line = sArray[index++].Trim(' ', '\r', '\n');
             string[] lines = line.Split('\t');
 
             // Without an END row the loop runs to the last element, and a trailing empty line then
