@@ -297,6 +297,8 @@ public class GachaResult : MonoBehaviour
         {
             case Phase.PREPARE:
             {
+                if (_equipDatas.Count == 0 && _avatarDatas.Count == 0 && _pandoraBoxData != null)
+                    break;
                 StartCoroutine(TransitionToOpenGacha());
                 break;
             }
