@@ -339,10 +339,10 @@ public class Game3DObject : Camera3D
 			//ポジションに対しての光線判定（ちょっと上から急落下状態
 			RaycastHit hit;
 			// The ray starts 10 units above the offset point and looks only at the PropGround
-			// layer. The offset is a direction from TransformDirection, not a world point, so the
-			// ray is cast near the world origin and not at the character. When nothing is hit, the
+			// layer. The offset is a direction from TransformDirection, so it is added to the base
+			// position to cast the ray under the character. When nothing is hit, the
 			// Y stays as the rotated offset.
-			if (Physics.Raycast (anker + new Vector3(0, 10, 0), -Vector3.up, out hit, float.PositiveInfinity, mask)) 
+			if (Physics.Raycast (form.position + anker + new Vector3(0, 10, 0), -Vector3.up, out hit, float.PositiveInfinity, mask)) 
 			{
 				// The height offset is added back after snapping, so the effect floats pos.y units
 				// above the surface that was found.
