@@ -148,8 +148,6 @@ public class GhostImage : MonoBehaviour
             else
             {
                 _unitAnimation.OnMove(deltaTime);
-                // The ghost keeps following the source actor's position while it fades.
-                transform.position = _actorGo.transform.position;
             }
         }
     }
