@@ -30,8 +30,11 @@ public class GuildEmblemItem : MonoBehaviour
 	{
 		this.guildEmblemData = emblemData;
 		emblem.spriteName = emblemData.iconName;
-        // This throws if the prefab has no EventIcon child, because eventIcon is then null.
-        eventIcon.SetActive(emblemData.isEvent);
+        // The prefab may have no EventIcon child, in which case eventIcon is null and is skipped.
+        if (eventIcon != null)
+        {
+            eventIcon.SetActive(emblemData.isEvent);
+        }
 	}
 
 	public void SetSelect(bool select)
