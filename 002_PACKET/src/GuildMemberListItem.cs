@@ -70,18 +70,18 @@ public class GuildMemberInfoItem : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Uses strict greater-than, so exactly 1 day falls to hours and exactly 1 hour falls to
-	/// minutes. Under 2 minutes always shows 1 minute. Example: 1 day 5 hours shows 5 hours.
+	/// Uses greater-or-equal for days and hours, so exactly 1 day shows 1 day and exactly 1 hour
+	/// shows 1 hour. Under 2 minutes always shows 1 minute. Example: 1 day 5 hours shows 1 day.
 	/// </summary>
 	protected string GetTime(DateTime pTime)
 	{
 		TimeSpan dateSpan = TimerManager.instance.GetServerTime() - pTime;
 
-		if (dateSpan.Days > 1 )
+		if (dateSpan.Days >= 1 )
 		{
 			return string.Format(TableManager.instance.GetStringData("GameUI_WindowFriend_Day"), dateSpan.Days);
 		}
-		else if (dateSpan.Hours > 1)
+		else if (dateSpan.Hours >= 1)
 		{
 			return string.Format(TableManager.instance.GetStringData("GameUI_WindowFriend_Hour"), dateSpan.Hours);
 		}

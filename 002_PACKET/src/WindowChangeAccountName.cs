@@ -123,18 +123,18 @@ public class WindowChangeAccountName : BaseSubWindow {
 
                 // The time left is last change plus cooldown days minus server time. For example,
                 // with a 30-day cooldown and a change made 28.5 days ago, diff is 1 day 12 hours,
-                // which is not more than 1, so the Hours branch shows 12.
+                // so the Days branch shows 1.
                 nameChangedAt = nameChangedAt.AddDays( TableManager.instance.GetTable<GeneralSetting>().change_nickname_cooltime );
                 TimeSpan diff = nameChangedAt - TimerManager.instance.GetServerTime();
                 string timeStr = string.Empty;
                 
-                // Each unit is used only when it is strictly greater than 1. Anything smaller
-                // falls through, and the final case always shows 1 minute.
-                if (diff.Days > 1)
+                // Days and hours are used from 1, minutes only above 1. Anything smaller falls
+                // through, and the final case always shows 1 minute.
+                if (diff.Days >= 1)
                 {                   
                     timeStr = string.Format(TableManager.instance.GetStringData("GameUI_Popup_CannotChangeNicknameNotYet_D"), diff.Days);
                 }
-                else if(diff.Hours > 1)
+                else if(diff.Hours >= 1)
                 {
                     timeStr = string.Format(TableManager.instance.GetStringData("GameUI_Popup_CannotChangeNicknameNotYet_H"), diff.Hours);
                 }
