@@ -239,7 +239,8 @@ public class GuildRoomHud : MonoBehaviour {
             return;
         }
         RotationManager.Instance.OnOrientationChanged -= OnOrientationChanged;
-        instance = null;
+        if (instance == this)
+            instance = null;
     }
 
     public void OnClickHome() {
