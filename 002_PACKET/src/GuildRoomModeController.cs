@@ -335,6 +335,8 @@ public class GuildRoomModeController : BaseModeController
         GuildRoomUserPositionInfo info = _listGuildRoomUserPositionInfo.Find(x => x.owner != null &&
                                                                                   x.owner.user_guid == guid);
 
+        _loadedGuildMemberList.RemoveAll(x => x.created == false && x.memberData.PlayerData.guid == guid);
+
         if (info != null)
         {
             teamManager.RemoveActor(info.owner);
