@@ -491,8 +491,7 @@ public class InventoryDiffItem : MonoBehaviour
             if (index == SOCKET_COUNT)
                 break;
 
-            // Visibility and default text use slot i, but the jewel icon and text are written at
-            // index.
+            // Visibility, default text, jewel icon and jewel text all use slot i.
             socketObject[i].SetActive(true);
             socketJewelSprite[i].gameObject.SetActive(false);
             socketJewelLabel[i].SetTextByLocalizedString("Option_Socket");
@@ -503,9 +502,9 @@ public class InventoryDiffItem : MonoBehaviour
 
             // The sprite name is built from the jewel's item id, for example item 12 gives
             // "icon_socket_12".
-            _socketJewelSprite[index].spriteName = string.Format("icon_socket_{0}", socket.itemId);
-            _socketJewelSprite[index].gameObject.SetActive(true);
-            socket.SetStringData(_socketJewelLabel[index]);
+            _socketJewelSprite[i].spriteName = string.Format("icon_socket_{0}", socket.itemId);
+            _socketJewelSprite[i].gameObject.SetActive(true);
+            socket.SetStringData(_socketJewelLabel[i]);
 
             ++index;
         }
