@@ -608,8 +608,8 @@ public class InventoryEquipInfoPopupWindow : MonoBehaviour {
     {
 		var optionCount = 0;
         // Every socket up to the item's count is shown as empty first and filled only when a gem
-        // is present. An empty socket does not advance optionCount, so while the sprite and label
-        // are filled at optionCount, the socket objects are shown at i.
+        // is present. An empty socket does not advance optionCount; the sprite, label and socket
+        // object are all set at i.
         for (var i = 0; i < _equipData.GetGemSocketCount() ; ++i)
         {
             if (optionCount == SOCKET_COUNT) break;
@@ -620,9 +620,9 @@ public class InventoryEquipInfoPopupWindow : MonoBehaviour {
             var socket = _equipData.GetGemSocket(i);
             if (socket == null) continue;
             
-            socketJewelSprite[optionCount].spriteName = string.Format("icon_socket_{0}", socket.itemId);
-            socketJewelSprite[optionCount].gameObject.SetActive(true);                 
-            socket.SetStringData(socketJewelLabel[optionCount], false);
+            socketJewelSprite[i].spriteName = string.Format("icon_socket_{0}", socket.itemId);
+            socketJewelSprite[i].gameObject.SetActive(true);                 
+            socket.SetStringData(socketJewelLabel[i], false);
 
 			++optionCount;
 		}
