@@ -205,6 +205,7 @@ public class ItemTableList : Table
         LoadEquipExpTableList();
         LoadEtcItemTable();
         LoadLvXpTable();
+        LoadRarityIngredientTable();
         LoadAvatarTable();
         LoadComposeTable();
 	}
