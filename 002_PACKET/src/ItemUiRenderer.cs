@@ -19,6 +19,7 @@ public class ItemUiRenderer
 	private ItemUiRotator _itemUiRotator = null;
 	private GameObject _itemPrefab = null;
 	private bool _itemUiRotatorActive = true;
+	private bool _destroyed = false;
 
 	public static Manager manager
 	{
@@ -150,6 +151,8 @@ public class ItemUiRenderer
 		{
 			ABDownloader.LoadAssetCompleteListener<GameObject> onLoadComplete = (GameObject obj) =>
 			{
+				if (_destroyed)
+					return;
 				SetItem2(obj, size, index);
 				setItemTexture(renderTexture);
 			};
@@ -302,6 +305,7 @@ public class ItemUiRenderer
 	/// </summary>
 	private void Destroy()
 	{
+		_destroyed = true;
 		if (_itemUiRotator != null)
 		{
 			UnityEngine.Object.Destroy(_itemUiRotator.gameObject);
