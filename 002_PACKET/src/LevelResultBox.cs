@@ -213,9 +213,8 @@ public class LevelResultBox
 					// cards.
 					for(int burnIndex = 0; burnIndex < expCardList[i]._equipOptions.Count; burnIndex++)
 					{
-						// A null option slot in the copy would throw here, because OptionId is
-						// read without a null check.
-						if(tempEquipData._equipOptions[j].OptionId == expCardList[i]._equipOptions[burnIndex].OptionId)
+						// A null option slot in the copy is skipped before OptionId is read.
+						if(tempEquipData._equipOptions[j] != null && tempEquipData._equipOptions[j].OptionId == expCardList[i]._equipOptions[burnIndex].OptionId)
 						{
 							if(expCardList[i]._equipOptions[burnIndex].Burning == false)
 							{
