@@ -23,6 +23,9 @@ public class LoadedAssetBundle {
             // Reload blocks the caller until the bundle is read; isReloading guards against
             // re-entry while it runs.
             using (UnityEngine.WWW download = UnityEngine.WWW.LoadFromCacheOrDownload(url, hash)) {
+                while (!download.isDone) {
+                    System.Threading.Thread.Sleep(1);
+                }
                 assetBundle = download.assetBundle;
                 download.Dispose();
                 if (!noError) {
