@@ -110,7 +110,7 @@ public class MainMenuScrollView : MonoBehaviour
             // Takes the absolute distance from the centre, plus 1 so the centred item is never
             // exactly zero. Example: cellHeight 100 and y = -49 give offset 0.5, scale 0.85, alpha
             // 0.5.
-            itemPosY = 0.0f < itemPosY ? -itemPosY : itemPosY;
+            itemPosY = 0.0f > itemPosY ? -itemPosY : itemPosY;
             itemPosY += 1.0f;
 
             float _offset = itemPosY / _grid.cellHeight;
