@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class MinimapTable : Table
 {
@@ -12,11 +13,11 @@ public class MinimapTable : Table
 
 		public void ReadData(ByteReader br)
 		{
-			// Each line is name, offsetX and offsetZ. float.Parse uses the current culture.
+			// Each line is name, offsetX and offsetZ. float.Parse uses the invariant culture.
 			string[]	words = br.ReadLine().Split('\t');
 			name = words[0];
-			offsetX = float.Parse(words[1]);
-			offsetZ = float.Parse(words[2]);
+			offsetX = float.Parse(words[1], CultureInfo.InvariantCulture);
+			offsetZ = float.Parse(words[2], CultureInfo.InvariantCulture);
 		}
 	}
 
