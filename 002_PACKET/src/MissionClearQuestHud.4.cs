@@ -106,10 +106,10 @@ public partial class MissionClearQuestHud : BattleHud
 		{
 			// The combo effect box is hidden on every call, so a previously running effect does
 			// not reappear when the combo panel is shown again.
-			GameObject effectBoxGameObj = screenComboUi.transform.Find("EffectBox").gameObject;
-			if(effectBoxGameObj != null)
+			Transform effectBoxTrans = screenComboUi.transform.Find("EffectBox");
+			if(effectBoxTrans != null)
 			{
-				effectBoxGameObj.SetActive(false);
+				effectBoxTrans.gameObject.SetActive(false);
 			}
 			screenComboUi.gameObject.SetActive(show);
 		}
