@@ -537,9 +537,9 @@ public partial class MissionClearQuestHud : BattleHud {
 	
 	public void ShowDisplaySpeechBubbleID(Actor actor, string stringId, float displayAiTime)
 	{
-		// An active bubble is reused if there is one. A new one is created and pooled only when
-		// none is active.
-		GameBubbleText gameBubbleText = _bubbleTextList.Find(x=>x.gameObject.activeSelf);
+		// An inactive bubble is reused if there is one. A new one is created and pooled only when
+		// none is inactive.
+		GameBubbleText gameBubbleText = _bubbleTextList.Find(x=>!x.gameObject.activeSelf);
 		if (null == gameBubbleText)
 		{
 			gameBubbleText = LoadBubbleText().GetComponent<GameBubbleText>();
