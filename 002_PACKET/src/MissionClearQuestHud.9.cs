@@ -154,10 +154,10 @@ public partial class MissionClearQuestHud : BattleHud {
                     flag = true;
                 }
             }
-            if (flag) {
+            if (flag && (UnityEngine.Object)screenRestartUi != (UnityEngine.Object)null) {
                 _screenRestartUi.Find("Window/RequestRewardBox").localPosition = new UnityEngine.Vector3(-315f, -245f, 0f);
                 _screenRestartUi.Find("Window/StarRewardBox").localPosition = new UnityEngine.Vector3(315f, -245f, 0f);
-            } else {
+            } else if ((UnityEngine.Object)screenRestartUi != (UnityEngine.Object)null) {
                 _screenRestartUi.Find("Window/RequestRewardBox").localPosition = new UnityEngine.Vector3(0f, -245f, 0f);
             }
         } else {
