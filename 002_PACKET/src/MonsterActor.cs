@@ -796,8 +796,8 @@ public class MonsterActor : Actor
 
 		if (GetMaxStunValue() > 0 && GameManager.instance.currentGameMode == GameManager.GameMode.MISSION_CLEAR_QUEST)
 		{
-			// The timer is added once per actor and reused after later InitStat calls;
-			// EnterDeadAnimation removes it but keeps the id, so it is not added again.
+			// The timer is added once per life and reused after later InitStat calls;
+			// EnterDeadAnimation removes it and clears the id, so a reused actor adds it again.
 			if (_per100msSecTimerId <= 0) // NOTE : 현재 Per100msSecTimer는 InitStat 된 후 단 1번만 추가시 제대로 동작 안 함. 1초 타이머의 연장으로 사용되나 싶음.
 			{
 				_per100msSecTimerId = TimerManager.instance.AddTimer(TimerManager.TimerType.SCALED_TIMER, false, 0.1f, true, Per100msSecTimer);
@@ -849,6 +849,7 @@ public class MonsterActor : Actor
 
 		// NOTE : 타이머 제거
 		TimerManager.instance.RemoveTimer(_per100msSecTimerId);
+		_per100msSecTimerId = 0;
 
 		// NOTE : 몬스터 HP바
 		if (null != MissionClearQuestHud.instance)
