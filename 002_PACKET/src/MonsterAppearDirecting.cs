@@ -138,9 +138,9 @@ public class MonsterAppearDirecting
                 
                 if(this._monsterAppearUi != null)
                 {
-                    // Needs MissionClearQuestHud.instance; unlike the calls above, this line does
-                    // not check it for null.
-                    this._monsterAppearUi.transform.parent = MissionClearQuestHud.instance.transform;
+                    // Parented under MissionClearQuestHud.instance when it exists; otherwise the
+                    // UI stays at the scene root.
+                    this._monsterAppearUi.transform.parent = (null != MissionClearQuestHud.instance) ? MissionClearQuestHud.instance.transform : null;
                     this._monsterAppearUi.transform.localRotation = Quaternion.identity;
                     this._monsterAppearUi.transform.localPosition = Vector3.zero;
                     this._monsterAppearUi.transform.localScale = Vector3.one;
