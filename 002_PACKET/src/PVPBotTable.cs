@@ -90,6 +90,11 @@ public class PvpBotTable : Table
             int botID = int.Parse(dataList[dataOffset++]);
 
 			PvpBotData newPvpBotData = new PvpBotData();
+			newPvpBotData.BotID = botID;
+			newPvpBotData.BotNameString = dataList[dataOffset++];
+			dataOffset += 2; // BattlePowerRankMin, BattlePowerRankMax (PvpBotTableManifest)
+			newPvpBotData.BotTier = int.Parse(dataList[dataOffset++]);
+			newPvpBotData.BotDataBattlePoint = int.Parse(dataList[dataOffset++]);
 
 			// A repeated BotID throws from Dictionary.Add.
 			_pvpBotList.Add(botID, newPvpBotData);
