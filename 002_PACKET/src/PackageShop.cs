@@ -272,9 +272,9 @@ public class PackageShop : MonoBehaviour
         _buyPriceLabel.text = string.Format("{0:N0}", packageShopTable.BuyPrice);
         _packageTexture.mainTexture = jRes.LoadData_UI<Texture>("Textures/M4_Textures/UITextures/EventImg/" + packageShopTable.IllustName);
 
-        // With Buylimit 0 this compares BuyProductCnt >= 0, which holds for any nonnegative count,
-        // so an unlimited bundle gets a disabled button and the end message.
-        _buyPriceBtn.isEnabled = (packageShopTable.BuyProductCnt >= packageShopTable.Buylimit) ? false : true;
+        // Buylimit 0 means unlimited, so only a positive limit disables the button and shows the
+        // end message.
+        _buyPriceBtn.isEnabled = (packageShopTable.Buylimit > 0 && packageShopTable.BuyProductCnt >= packageShopTable.Buylimit) ? false : true;
 
         string iconName = string.Empty;
         switch (packageShopTable.MoneyType)
@@ -293,7 +293,7 @@ public class PackageShop : MonoBehaviour
 
         UpdatePackageInfo(packageShopTable);
 
-        _endMsgObj.SetActive(packageShopTable.BuyProductCnt >= packageShopTable.Buylimit);
+        _endMsgObj.SetActive(packageShopTable.Buylimit > 0 && packageShopTable.BuyProductCnt >= packageShopTable.Buylimit);
     }
 
     /// <summary>
@@ -607,19 +607,23 @@ public class PackageShop : MonoBehaviour
                 // value, so the next list response reapplies the same page.
                 PackageShop._reservedPageType = PACKAGE_TYPE.None;
 
-                // selectPackage is dereferenced without a null check, while SelectPageIndex leaves
-                // it null when no entry has the reserved GroupType.
-                if (PackageShop.instance.selectPackage.packageType == PACKAGE_TYPE.LoginPackage)
+                // SelectPageIndex leaves selectPackage null when no entry has the reserved GroupType.
+                PackageShopTable reservedPackage = PackageShop.instance.selectPackage;
+                if (reservedPackage != null && reservedPackage.packageType == PACKAGE_TYPE.LoginPackage)
                 {
                     PackageShop.instance._categoryCheckBoxGroup.SetCheckBoxState(3, false); // Login
                 }
-                else if (PackageShop.instance.selectPackage.packageType == PACKAGE_TYPE.LevelupPackage)
+                else if (reservedPackage != null && reservedPackage.packageType == PACKAGE_TYPE.LevelupPackage)
                 {
                     PackageShop.instance._categoryCheckBoxGroup.SetCheckBoxState(4, false); // Level
                 }
                 // The category box is set with its second argument false and the list is then
                 // refreshed explicitly, so the grid follows the chosen category.
                 PackageShop.instance.OnChangeCheckBox();
+                if (reservedPackage != null)
+                {
+                    PackageShop.instance.OnSelectGridItem(reservedPackage);
+                }
             }
             else
             {
