@@ -52,7 +52,7 @@ public class PatchManager : MonoBehaviour
 
     List<RelayStatusData> m_RelayServerStatus = new List<RelayStatusData>();
 	
-    static DelegateLog Log;
+    static DelegateLog Log = (logMsg) => { };
 
     /// <summary>
     /// Default asset-bundle cache limit of 3 GiB (3 × 1024³ bytes); the config's "ab_size" can
@@ -99,7 +99,7 @@ public class PatchManager : MonoBehaviour
 
     public static void EnableLog()
     {
-        // Log stays null until this runs, and the config loading code calls it with no null check.
+        // Log does nothing until this runs.
         Log = (logMsg) => { Debug.Log(logMsg); };
     }
 
