@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 using Newtonsoft.Json;
 
@@ -23,10 +24,10 @@ public class PktCreateCharacter : APIRequest
         param["HairColor1"] = string.Format("#{0}", ColorUtility.ToHtmlStringRGBA(data.hairColor1));
         param["HairColor2"] = string.Format("#{0}", ColorUtility.ToHtmlStringRGBA(data.hairColor2));
         param["HairColor3"] = string.Format("#{0}", ColorUtility.ToHtmlStringRGBA(data.hairColor3));
-        // float.ToString() uses the current culture, so the decimal separator can differ between
-        // devices.
-        param["HairShininess"] = data.hairShininess.ToString();
-        param["HairIntensity"] = data.hairIntensity.ToString();
+        // Floats are formatted with the invariant culture, so the decimal separator is the same on
+        // every device.
+        param["HairShininess"] = data.hairShininess.ToString(CultureInfo.InvariantCulture);
+        param["HairIntensity"] = data.hairIntensity.ToString(CultureInfo.InvariantCulture);
         param["FaceType"] = data.facePrefab;
         param["HairType"] = data.hairPrefab;
 	}
