@@ -1437,9 +1437,8 @@ public class PlayerActor : Actor
     }
     public override List< CachedTrustStatusEffect > GetStunBreakStatusEffectList_Debuff()
     {
-        // This returns the per-damage debuff list, not a stun-break one, so stun-break debuffs
-        // follow the per-damage cache.
-        return characterData.GetCachedPerDamageStatusEffectList_Debuff();
+        // This returns the stun-break debuff list from the stun-break cache.
+        return characterData.GetCachedStunBreakStatusEffectList_Debuff();
     }
 
     public override List< CachedTrustStatusEffect > GetPartsBreakStatusEffectList_Buff()
