@@ -61,7 +61,7 @@ public class StatType
         FloatStatType floatType = FindFloatStatType(type);
         if (floatType != FloatStatType.None)
         {
-            float result = float.Parse(value);
+            float result = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
             floatStatType.Add(floatType, result);
             // The caller's string is rewritten as a percentage; for example "0.15" becomes "15".
             value = (result * 100f).ToString();
@@ -94,7 +94,7 @@ public class StatType
         FloatStatType floatType = FindFloatStatType(type);
         if (floatType != FloatStatType.None)
         {
-            float result = float.Parse(value);
+            float result = float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
             if (floatStatType.ContainsKey(floatType))
             {                
                 floatStatType[floatType] += result;
