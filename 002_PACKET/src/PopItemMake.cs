@@ -553,6 +553,7 @@ public class PopItemMake : MonoBehaviour
 
     private void SetStatInfo(AvatarData avatarData)
     {
+        InitStatInfo();
         SetAvatarOptionStat(avatarData);
         SetItemDescInfo(null, avatarData);
     }
