@@ -160,10 +160,10 @@ public class PopUpStageInfo : MonoBehaviour
         }
     }
     /// <summary>
-    /// Which set of check icons is cached depends on the category at first access. A popup reused
-    /// across normal and hard stages keeps the first set.
+    /// Both sets of check icons are cached. The returned set follows the current category on every call.
     /// </summary>
     private GameObject[] _starObjList;
+    private GameObject[] _hardStarObjList;
     public GameObject[] starObjList
     {
         get
@@ -171,20 +171,22 @@ public class PopUpStageInfo : MonoBehaviour
             if (_starObjList == null)
             {
                 _starObjList = new GameObject[3];
-
-				if (QuestManager.instance.currentQuestCategory == QuestCategory.HARD)
-				{
-					_starObjList[0] = transform.Find("StarIconBox/HardInfo/Info1/CheckIcon").gameObject;
-					_starObjList[1] = transform.Find("StarIconBox/HardInfo/Info2/CheckIcon").gameObject;
-					_starObjList[2] = transform.Find("StarIconBox/HardInfo/Info3/CheckIcon").gameObject;
-				}
-				else
-				{
-					_starObjList[0] = transform.Find("StarIconBox/Info/Info1/CheckIcon").gameObject;
-					_starObjList[1] = transform.Find("StarIconBox/Info/Info2/CheckIcon").gameObject;
-					_starObjList[2] = transform.Find("StarIconBox/Info/Info3/CheckIcon").gameObject;
-				}
+				_starObjList[0] = transform.Find("StarIconBox/Info/Info1/CheckIcon").gameObject;
+				_starObjList[1] = transform.Find("StarIconBox/Info/Info2/CheckIcon").gameObject;
+				_starObjList[2] = transform.Find("StarIconBox/Info/Info3/CheckIcon").gameObject;
             }
+
+			if (_hardStarObjList == null)
+			{
+				_hardStarObjList = new GameObject[3];
+				_hardStarObjList[0] = transform.Find("StarIconBox/HardInfo/Info1/CheckIcon").gameObject;
+				_hardStarObjList[1] = transform.Find("StarIconBox/HardInfo/Info2/CheckIcon").gameObject;
+				_hardStarObjList[2] = transform.Find("StarIconBox/HardInfo/Info3/CheckIcon").gameObject;
+			}
+			if (QuestManager.instance.currentQuestCategory == QuestCategory.HARD)
+			{
+				return _hardStarObjList;
+			}
             return _starObjList;
         }
     }
@@ -326,8 +328,8 @@ public class PopUpStageInfo : MonoBehaviour
 	}
 
 	/// <summary>
-	/// In normal mode the array stays empty with null entries and is still cached. A later hard
-	/// stage on the same popup would then index nulls.
+	/// The hard panel's toggles are cached whatever the category at first access, so a popup
+	/// reused from a normal stage for a hard one finds them.
 	/// </summary>
 	private UIToggle[] _hardModeEffectList;
 	public UIToggle[] hardModeEffectList
@@ -337,12 +339,9 @@ public class PopUpStageInfo : MonoBehaviour
 			if (_hardModeEffectList == null)
 			{
 				_hardModeEffectList = new UIToggle[3];
-				if (QuestManager.instance.currentQuestCategory == QuestCategory.HARD)
-				{
-					_hardModeEffectList[0] = transform.Find("StarIconBox/HardInfo/Info1").GetComponent<UIToggle>();
-					_hardModeEffectList[1] = transform.Find("StarIconBox/HardInfo/Info2").GetComponent<UIToggle>();
-					_hardModeEffectList[2] = transform.Find("StarIconBox/HardInfo/Info3").GetComponent<UIToggle>();
-				}
+				_hardModeEffectList[0] = transform.Find("StarIconBox/HardInfo/Info1").GetComponent<UIToggle>();
+				_hardModeEffectList[1] = transform.Find("StarIconBox/HardInfo/Info2").GetComponent<UIToggle>();
+				_hardModeEffectList[2] = transform.Find("StarIconBox/HardInfo/Info3").GetComponent<UIToggle>();
 			}
 			return _hardModeEffectList;
 		}
@@ -355,12 +354,9 @@ public class PopUpStageInfo : MonoBehaviour
 			if (_hardModeIconList == null)
 			{
 				_hardModeIconList = new UISprite[3];
-				if (QuestManager.instance.currentQuestCategory == QuestCategory.HARD)
-				{
-					_hardModeIconList[0] = transform.Find("StarIconBox/HardInfo/Info1/StageBuff/Icon").GetComponent<UISprite>();
-					_hardModeIconList[1] = transform.Find("StarIconBox/HardInfo/Info2/StageBuff/Icon").GetComponent<UISprite>();
-					_hardModeIconList[2] = transform.Find("StarIconBox/HardInfo/Info3/StageBuff/Icon").GetComponent<UISprite>();
-				}
+				_hardModeIconList[0] = transform.Find("StarIconBox/HardInfo/Info1/StageBuff/Icon").GetComponent<UISprite>();
+				_hardModeIconList[1] = transform.Find("StarIconBox/HardInfo/Info2/StageBuff/Icon").GetComponent<UISprite>();
+				_hardModeIconList[2] = transform.Find("StarIconBox/HardInfo/Info3/StageBuff/Icon").GetComponent<UISprite>();
 			}
 			return _hardModeIconList;
 		}

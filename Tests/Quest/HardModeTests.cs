@@ -94,6 +94,21 @@ namespace Tests.Quest
                 int hardHit = FirstHits();
                 Assert.True(hardHit > normalHit, "five goblin hits on the hero: normal " + normalHit + ", hard " + hardHit);
             });
+            // Hard 1-1's popup, then normal 1-1's in the same stage window: each checks its cleared goals on its own
+            // panel.
+            QuestSteps.OpenMap(_s);
+            QuestSteps.OpenStage(_s, 1);
+            Assert.NotNull(Player.Program.Find(Hard + "Info1/CheckIcon"));
+            Assert.NotNull(Player.Program.Find(Hard + "Info2/CheckIcon"));
+            for (int i = 0; i < 4 && Player.Program.Find(QuestSteps.Chapter) == null; i++)
+            {
+                _s.Command("back");
+                _s.Frames(10);
+            }
+            _s.Tap(QuestSteps.Map + "MenuBox/Bottom/ButtonNormal");
+            _s.Frames(300);
+            QuestSteps.OpenStage(_s, 1);
+            Assert.NotNull(Player.Program.Find(Stage + "PopUpStageInfo/StarIconBox/Info/Info1/CheckIcon"));
             string start = _s.ServerLog.ToString().Split('\n').Single(l => l.StartsWith("GameServer: /quest/start ") && l.Contains("8111"));
             Assert.Contains("\"HardEffectData\":\"SE_HardAttack,SE_HardDefense\"", start);
             Assert.Contains("\"QuestScore\":\"1,1,0\"", _s.ServerLog.ToString().Split('\n').Single(l => l.StartsWith("GameServer: /quest/clear ") && l.Contains("8111")));
