@@ -101,6 +101,7 @@ public class PopupEtcItemInfo : MonoBehaviour
 
 	private bool _bLoadedDirecting;
 	private bool _bUnloadingDirecting;
+	private bool _bLoadingDirecting;
 
     private int _itemUseCount;
     private GameObject _cardEffectObject;
@@ -118,6 +119,15 @@ public class PopupEtcItemInfo : MonoBehaviour
         if (gachaResult == null)
         {
             gachaResult = transform.Find("Directing/Texture").GetComponent<GachaResult>();
+        }
+    }
+
+    void OnDisable()
+    {
+        if (_bLoadingDirecting)
+        {
+            _bLoadingDirecting = false;
+            Overlay.instance.ActivateLoadingIndicator(false, "LoadDirecting");
         }
     }
 
@@ -422,10 +432,14 @@ public class PopupEtcItemInfo : MonoBehaviour
 
     private IEnumerator LoadDirecting()
     {
-		// Set before the first yield, so a second call started during loading returns at once
-		// instead of loading twice.
+		// A second call started during loading waits for the first one instead of loading twice.
 		if (_bLoadedDirecting) yield break;
-		_bLoadedDirecting = true;
+		if (_bLoadingDirecting)
+		{
+			yield return new WaitWhile(() => _bLoadingDirecting);
+			yield break;
+		}
+		_bLoadingDirecting = true;
 
 		Overlay.instance.ActivateLoadingIndicator(true, "LoadDirecting");
 
@@ -443,6 +457,8 @@ public class PopupEtcItemInfo : MonoBehaviour
             _pandoraDirectingPrefab = jRes.LoadData<GameObject>(assetBundleName);
 		}
 
+		_bLoadedDirecting = true;
+		_bLoadingDirecting = false;
 		Overlay.instance.ActivateLoadingIndicator(false, "LoadDirecting");
 	}
 
