@@ -786,10 +786,10 @@ public class PopupItemToolTip : MonoBehaviour
 			legendLabel.InitializeFont ();
 		}
 
-		// With no legendary id in the table, no rows are added. The label's current size is still
-		// returned and feeds the background size.
+		// With no legendary id in the table, no rows are added and a zero size is returned, so
+		// nothing is added to the background size.
 		if (equipData.equipBaseTable.legendaryOptionId == 0) {
-			return new Vector2 ((float)legendLabel.width, (float)legendLabel.height);
+			return new Vector2 (0f, 0f);
 		}
 
 		UILabel legendTitle = titleObj.GetComponent<UILabel>();
