@@ -610,6 +610,7 @@ public class Popup_MergedRecover : BasePopup
         {
             PopupManager.instance.ShowOnebuttonPopupLocalized(string.Empty, "GameUI_Popup_Cannot_Revive_Error", "GameUI_Common_Ok", null);
             OnClickCancel();
+            return;
         }
 
         MissionClearQuestModeController missionClearQuestMC = GameManager.instance.currentGameModeController as MissionClearQuestModeController;
