@@ -542,8 +542,8 @@ public class Projectile : MonoBehaviour
 			// _HitCount counts down, so this is the number of hits done, e.g. hitCount 5 with 3
 			// left gives 2, percent 2/4 = 0.5.
 			int currentHitCount = _actorProjectile.hitCount - _HitCount;
-			// With hitCount 1 the divisor is 0; Lerp clamps the resulting infinity or NaN t value.
-			float percent = (float)currentHitCount / (float)(_actorProjectile.hitCount - 1);
+			// With hitCount 1 the divisor would be 0, so the start value is used.
+			float percent = _actorProjectile.hitCount == 1 ? 0.0f : (float)currentHitCount / (float)(_actorProjectile.hitCount - 1);
 			float damagePercent = Mathf.Lerp( _actorProjectile.damageByHitCountStartValue, _actorProjectile.damageByHitCountEndValue, percent );
             ratio += (damagePercent - 1.0f);
 		}
@@ -1178,8 +1178,8 @@ public class Projectile : MonoBehaviour
 
     private void OnTriggerEnter(Collider col)
 	{
-        // A disabled projectile (stalking shot at end of life) must not hit any more.
-        if (enabled == false)
+        // A disabled projectile (stalking shot at end of life) or one with no hits left must not hit any more.
+        if (enabled == false || _HitCount == 0)
             return;
 
         List<Renderer> renderList = null;
