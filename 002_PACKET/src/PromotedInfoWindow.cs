@@ -81,8 +81,8 @@ public class PromotedInfoWindow : BaseWindow
 		// 이전 캐릭터는 숨기고 주어진 직업 타입의 캐릭터 메시만 표시된다.
 		if (m_dicCharacterObj.ContainsKey(keyName) == true)
 		{
-			// Only the cached branch toggles visibility; a freshly loaded model is added without
-			// hiding the ones already shown.
+			// The cached branch toggles visibility; a freshly loaded model hides the ones already
+			// shown before it is added.
 			foreach (var item in m_dicCharacterObj)
 			{
 				if (item.Key.CompareTo(keyName) == 0)
@@ -108,6 +108,11 @@ public class PromotedInfoWindow : BaseWindow
 			{
 				// No resource.
 				return;
+			}
+
+			foreach (var item in m_dicCharacterObj)
+			{
+				item.Value.SetActive(false);
 			}
 
 			// 씬에 캐릭터 프리팹 추가
