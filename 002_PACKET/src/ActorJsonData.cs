@@ -53,8 +53,8 @@ public abstract class ActorJsonData : ISerializable
         if (type == typeof(int)) return Convert.ToInt32(raw);
         if (type == typeof(uint)) return Convert.ToUInt32(raw);
         if (type == typeof(long)) return Convert.ToInt64(raw);
-        if (type == typeof(float)) return Convert.ToSingle(raw);
-        if (type == typeof(double)) return Convert.ToDouble(raw);
+        if (type == typeof(float)) return Convert.ToSingle(raw, System.Globalization.CultureInfo.InvariantCulture);
+        if (type == typeof(double)) return Convert.ToDouble(raw, System.Globalization.CultureInfo.InvariantCulture);
         if (type == typeof(bool))
         {
             if (raw is bool)
@@ -104,7 +104,7 @@ public abstract class ActorJsonData : ISerializable
         if (list != null)
         {
             for (int i = 0; i < count && i < list.Count; ++i)
-                result[i] = Convert.ToSingle(list[i]);
+                result[i] = Convert.ToSingle(list[i], System.Globalization.CultureInfo.InvariantCulture);
             return result;
         }
 
@@ -117,7 +117,7 @@ public abstract class ActorJsonData : ISerializable
             {
                 object value;
                 if (dic.TryGetValue(keys[i], out value) || dic.TryGetValue(colorKeys[i], out value))
-                    result[i] = Convert.ToSingle(value);
+                    result[i] = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
             }
         }
         return result;

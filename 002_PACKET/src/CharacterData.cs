@@ -1822,7 +1822,7 @@ public class CharacterData : ITeamListData
 					}
 					else if (table.IsFloatStatType())
 					{
-                        _cachedStat._floatStatType[(int)table.optionAsFloatStatType] += float.Parse(table.minValue);
+                        _cachedStat._floatStatType[(int)table.optionAsFloatStatType] += float.Parse(table.minValue, System.Globalization.CultureInfo.InvariantCulture);
 					}
 				}
 			}
@@ -1844,7 +1844,7 @@ public class CharacterData : ITeamListData
 					}
 					else if (table.IsFloatStatType())
 					{
-                        _cachedStat._floatStatType[(int)table.optionAsFloatStatType] += float.Parse(table.minValue);
+                        _cachedStat._floatStatType[(int)table.optionAsFloatStatType] += float.Parse(table.minValue, System.Globalization.CultureInfo.InvariantCulture);
 					}
 				}
 			}
@@ -2506,7 +2506,7 @@ public class CharacterData : ITeamListData
 					}
 					else if (table.IsFloatStatType())
 					{
-						_cachedStat._floatStatType[(int)table.optionAsFloatStatType] += float.Parse(table.minValue);
+						_cachedStat._floatStatType[(int)table.optionAsFloatStatType] += float.Parse(table.minValue, System.Globalization.CultureInfo.InvariantCulture);
 					}
 				}
 			}
@@ -2528,7 +2528,7 @@ public class CharacterData : ITeamListData
 					}
 					else if (table.IsFloatStatType())
 					{
-						_cachedStat._floatStatType[(int)table.optionAsFloatStatType] += float.Parse(table.minValue);
+						_cachedStat._floatStatType[(int)table.optionAsFloatStatType] += float.Parse(table.minValue, System.Globalization.CultureInfo.InvariantCulture);
 					}
 				}
 			}
@@ -3019,7 +3019,7 @@ public class CharacterData : ITeamListData
 				{
 					if (_dicAddStatusEffectLifeTimeBySkill.ContainsKey(table.effectValue[0]))
 					{
-						float newEffectValueForSkill = float.Parse(table.effectValue[1]);
+						float newEffectValueForSkill = float.Parse(table.effectValue[1], System.Globalization.CultureInfo.InvariantCulture);
 						if (_dicAddStatusEffectLifeTimeBySkill[table.effectValue[0]] < newEffectValueForSkill)
 						{
 							_dicAddStatusEffectLifeTimeBySkill[table.effectValue[0]] = newEffectValueForSkill;
@@ -3027,7 +3027,7 @@ public class CharacterData : ITeamListData
 					}
 					else
 					{
-						_dicAddStatusEffectLifeTimeBySkill.Add(table.effectValue[0], float.Parse(table.effectValue[1]));
+						_dicAddStatusEffectLifeTimeBySkill.Add(table.effectValue[0], float.Parse(table.effectValue[1], System.Globalization.CultureInfo.InvariantCulture));
 					}
 				}
 				break;

@@ -107,7 +107,7 @@ public class EquipGradeUpTable : Table
             equipGradeUpData.grade = int.Parse(lines[EquipGradeUpDataManifest.Grade]);
             // float.Parse uses the current culture, so a decimal comma locale can misread or
             // reject values such as "1.5".
-            equipGradeUpData.increaseWeight = float.Parse(lines[EquipGradeUpDataManifest.IncreaseWeight]);
+            equipGradeUpData.increaseWeight = float.Parse(lines[EquipGradeUpDataManifest.IncreaseWeight], System.Globalization.CultureInfo.InvariantCulture);
             equipGradeUpData.needGold = int.Parse(lines[EquipGradeUpDataManifest.NeedGold]);
             equipGradeUpData.ratio = int.Parse(lines[EquipGradeUpDataManifest.Ratio]);
             equipGradeUpData.materialItemId = int.Parse(lines[EquipGradeUpDataManifest.MaterialItemId]);

@@ -169,12 +169,12 @@ public class EquipGrowTable : Table
             growTable.rarity = int.Parse(lines[index++]);
             growTable.statusType = lines[index++];
             growTable.growDataType = (GrowDataType)System.Enum.Parse(typeof(GrowDataType), lines[index++], true);
-            growTable.baseWeight = float.Parse(lines[index++]);
+            growTable.baseWeight = float.Parse(lines[index++], System.Globalization.CultureInfo.InvariantCulture);
 
             // Exactly ten ratio columns must follow the base weight, or indexing throws.
             for(int i = 0; i<10;i++)
             {
-                growTable.dicRatio.Add(float.Parse(lines[index++]));
+                growTable.dicRatio.Add(float.Parse(lines[index++], System.Globalization.CultureInfo.InvariantCulture));
             }
 
             List<GrowData> list;

@@ -174,29 +174,29 @@ public class GameSetupTable : Table
 
 			// float.Parse and int.Parse use the current culture, so on a device whose decimal
 			// separator is a comma "0.5" may fail or read differently.
-			SuperArmor_Rim_R = float.Parse( dicData["SuperArmor_Rim_R"] );
-			SuperArmor_Rim_G = float.Parse( dicData["SuperArmor_Rim_G"] );
-			SuperArmor_Rim_B = float.Parse( dicData["SuperArmor_Rim_B"] );
-			SuperArmor_Intensity = float.Parse( dicData["SuperArmor_Intensity"] );
-			SuperArmor_LifeTime = float.Parse( dicData["SuperArmor_LifeTime"] );
-			StaminaRegenDelay = float.Parse( dicData["StaminaRegenDelay"] );
+			SuperArmor_Rim_R = float.Parse( dicData["SuperArmor_Rim_R"], System.Globalization.CultureInfo.InvariantCulture );
+			SuperArmor_Rim_G = float.Parse( dicData["SuperArmor_Rim_G"], System.Globalization.CultureInfo.InvariantCulture );
+			SuperArmor_Rim_B = float.Parse( dicData["SuperArmor_Rim_B"], System.Globalization.CultureInfo.InvariantCulture );
+			SuperArmor_Intensity = float.Parse( dicData["SuperArmor_Intensity"], System.Globalization.CultureInfo.InvariantCulture );
+			SuperArmor_LifeTime = float.Parse( dicData["SuperArmor_LifeTime"], System.Globalization.CultureInfo.InvariantCulture );
+			StaminaRegenDelay = float.Parse( dicData["StaminaRegenDelay"], System.Globalization.CultureInfo.InvariantCulture );
 			MaxCharacterEquipItemSet = int.Parse( dicData["MaxCharacterEquipItemSet"] );
 			MaxCharacterAvatarItemSet = int.Parse( dicData["MaxCharacterAvatarItemSet"] );
 			MaxComradeCount = int.Parse( dicData["MaxComradeCount"] );
             
-            Comrade_AtkPercent = float.Parse( dicData["Comrade_AtkPercent"] );
-            Comrade_DefPercent = float.Parse( dicData["Comrade_DefPercent"] );
+            Comrade_AtkPercent = float.Parse( dicData["Comrade_AtkPercent"], System.Globalization.CultureInfo.InvariantCulture );
+            Comrade_DefPercent = float.Parse( dicData["Comrade_DefPercent"], System.Globalization.CultureInfo.InvariantCulture );
 
             // 무장 행동력 소비 감소 : 테이블에 값이 있을 때만 적용
             if( dicData.ContainsKey("Comrade_StaminaSpendReduce") == true )
             {
                 // Optional key: when absent the property keeps its previous value, which is 0 on a
                 // fresh instance.
-                Comrade_StaminaSpendReduce = float.Parse( dicData["Comrade_StaminaSpendReduce"] );
+                Comrade_StaminaSpendReduce = float.Parse( dicData["Comrade_StaminaSpendReduce"], System.Globalization.CultureInfo.InvariantCulture );
             }
 			
-			SuperArmorDistRate = float.Parse( dicData["SuperArmorDistRate"] );
-			SuperArmorHeightRate = float.Parse( dicData["SuperArmorHeightRate"] );
+			SuperArmorDistRate = float.Parse( dicData["SuperArmorDistRate"], System.Globalization.CultureInfo.InvariantCulture );
+			SuperArmorHeightRate = float.Parse( dicData["SuperArmorHeightRate"], System.Globalization.CultureInfo.InvariantCulture );
 
 			CapBone = dicData["CapBone"];
 			MainWeaponBone = dicData["MainWeaponBone"];
@@ -204,29 +204,29 @@ public class GameSetupTable : Table
 			ClericSubWeaponBone = dicData["ClericSubWeaponBone"];
 			SorceressSubWeaponBone = dicData["SorceressSubWeaponBone"];
 			SPUnitSize = int.Parse( dicData["SPUnitSize"] );
-			PerSec_SpRegen = float.Parse( dicData["PerSec_SpRegen"] );
-			SPUnitFeverTime = float.Parse( dicData["SPUnitFeverTime"] );
+			PerSec_SpRegen = float.Parse( dicData["PerSec_SpRegen"], System.Globalization.CultureInfo.InvariantCulture );
+			SPUnitFeverTime = float.Parse( dicData["SPUnitFeverTime"], System.Globalization.CultureInfo.InvariantCulture );
 			ComboCheckCount = int.Parse( dicData["ComboCheckCount"] );
 			// ComboCheckCount is read separately and not compared with the list length.
 			ComboCheckList = dicData["ComboCheckList"].ToIntList();
 
-			CONTROLLER_RETURN_SPEED = float.Parse( dicData["CONTROLLER_RETURN_SPEED"] );
-			HOLDING_TIME_FOR_ONEHAND_ATTACK_BUTTON = float.Parse( dicData["HOLDING_TIME_FOR_ONEHAND_ATTACK_BUTTON"] );
-			HOLDING_TIME_FOR_SPECIAL_BUTTON = float.Parse( dicData["HOLDING_TIME_FOR_SPECIAL_BUTTON"] );
-			AI_RESUME_TIME = float.Parse( dicData["AI_RESUME_TIME"] );
-			LAST_KILL_TIMESCALE = float.Parse( dicData["LAST_KILL_TIMESCALE"] );
-			LAST_KILL_TIMESCALE_DELAY = float.Parse( dicData["LAST_KILL_TIMESCALE_DELAY"] );
-			LAST_KILL_EVENT_ANIMATION_DELAY = float.Parse( dicData["LAST_KILL_EVENT_ANIMATION_DELAY"] );
+			CONTROLLER_RETURN_SPEED = float.Parse( dicData["CONTROLLER_RETURN_SPEED"], System.Globalization.CultureInfo.InvariantCulture );
+			HOLDING_TIME_FOR_ONEHAND_ATTACK_BUTTON = float.Parse( dicData["HOLDING_TIME_FOR_ONEHAND_ATTACK_BUTTON"], System.Globalization.CultureInfo.InvariantCulture );
+			HOLDING_TIME_FOR_SPECIAL_BUTTON = float.Parse( dicData["HOLDING_TIME_FOR_SPECIAL_BUTTON"], System.Globalization.CultureInfo.InvariantCulture );
+			AI_RESUME_TIME = float.Parse( dicData["AI_RESUME_TIME"], System.Globalization.CultureInfo.InvariantCulture );
+			LAST_KILL_TIMESCALE = float.Parse( dicData["LAST_KILL_TIMESCALE"], System.Globalization.CultureInfo.InvariantCulture );
+			LAST_KILL_TIMESCALE_DELAY = float.Parse( dicData["LAST_KILL_TIMESCALE_DELAY"], System.Globalization.CultureInfo.InvariantCulture );
+			LAST_KILL_EVENT_ANIMATION_DELAY = float.Parse( dicData["LAST_KILL_EVENT_ANIMATION_DELAY"], System.Globalization.CultureInfo.InvariantCulture );
 			// Enum names are case-sensitive; a numeric string is also accepted even if it matches
 			// no defined ActionKind.
 			LAST_KILL_ACTION_TYPE = (ActionKind)System.Enum.Parse( typeof(ActionKind) , dicData["LAST_KILL_ACTION_TYPE"] );
 			// bool.Parse accepts only "True"/"False" in any case, not "1" or "0".
 			CORE_PLAY_SKIP = bool.Parse( dicData["CORE_PLAY_SKIP"] );
 			HOMING_ACTION_TYPE = (ActionKind)System.Enum.Parse( typeof(ActionKind) , dicData["HOMING_ACTION_TYPE"] );
-			HOMING_DURATION = float.Parse( dicData["HOMING_DURATION"] );
-			PORTRAIT_CAMERA_DIS_NORMAL = float.Parse( dicData["PORTRAIT_CAMERA_DIS_NORMAL"] );
-			PORTRAIT_CAMERA_DIS_SPECIAL = float.Parse( dicData["PORTRAIT_CAMERA_DIS_SPECIAL"] );
-			Squad_Battle_Sound = float.Parse( dicData["Squad_Battle_Sound"] );
+			HOMING_DURATION = float.Parse( dicData["HOMING_DURATION"], System.Globalization.CultureInfo.InvariantCulture );
+			PORTRAIT_CAMERA_DIS_NORMAL = float.Parse( dicData["PORTRAIT_CAMERA_DIS_NORMAL"], System.Globalization.CultureInfo.InvariantCulture );
+			PORTRAIT_CAMERA_DIS_SPECIAL = float.Parse( dicData["PORTRAIT_CAMERA_DIS_SPECIAL"], System.Globalization.CultureInfo.InvariantCulture );
+			Squad_Battle_Sound = float.Parse( dicData["Squad_Battle_Sound"], System.Globalization.CultureInfo.InvariantCulture );
 			NESTCHANNEL_DISTRIBUTE_COUNT = int.Parse( dicData["NESTCHANNEL_DISTRIBUTE_COUNT"] );
 			MAX_TOTAL_ATK_POINT = int.Parse( dicData["MAX_TOTAL_ATK_POINT"] );
 		}

@@ -828,7 +828,7 @@ public class ItemTableList : Table
             data.useTypeTargetClass = (CharacterClassType)int.Parse(tokens[EtcItemDataManifest.UseTypeTargetClass]);
             data.useTypeValue = int.Parse(tokens[EtcItemDataManifest.UseTypeValue]);
             data.potionStatusEffectId = tokens[EtcItemDataManifest.PotionStatusEffectID];
-            data.itemCoolTime = float.Parse(tokens[EtcItemDataManifest.ItemCoolTime]);            
+            data.itemCoolTime = float.Parse(tokens[EtcItemDataManifest.ItemCoolTime], System.Globalization.CultureInfo.InvariantCulture);            
             data.socketGoldCost = int.Parse(tokens[EtcItemDataManifest.SocketGoldCost]);
             data.priceType = tokens[EtcItemDataManifest.PriceType];
             data.buyPrice = int.Parse(tokens[EtcItemDataManifest.BuyPrice]);

@@ -229,8 +229,8 @@ public class LevelResultBox
 									continue;
 								}									
 								
-								tempEquipData._equipOptions[j].BurningValue += float.Parse(table.growStep);
-								var maxAvailableValue = float.Parse(table.burningMaxValue) - tempEquipData._equipOptions[j].OptionValue;
+								tempEquipData._equipOptions[j].BurningValue += float.Parse(table.growStep, System.Globalization.CultureInfo.InvariantCulture);
+								var maxAvailableValue = float.Parse(table.burningMaxValue, System.Globalization.CultureInfo.InvariantCulture) - tempEquipData._equipOptions[j].OptionValue;
 								if(tempEquipData._equipOptions[j].BurningValue > maxAvailableValue)
 								{
 									tempEquipData._equipOptions[j].BurningValue = maxAvailableValue;

@@ -2267,7 +2267,7 @@ public class MissionClearQuestModeController : BaseModeController
 			ret.m_BGMName = dataArr[1];
 			ret.m_AMBName = dataArr[2];
 			ret.m_ZoneInfoName = dataArr[3];
-			ret.m_StartCutSceneTime = float.Parse(dataArr[4]);
+			ret.m_StartCutSceneTime = float.Parse(dataArr[4], System.Globalization.CultureInfo.InvariantCulture);
 		}
 		else
 		{

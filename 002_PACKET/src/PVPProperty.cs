@@ -121,42 +121,42 @@ public class PVPProperty : Table
             // Warrior, Archer, Cleric and Sorceress keys are required: a missing key throws
             // KeyNotFoundException. float.Parse uses the current culture, so "1.5" can fail or
             // misread where the decimal separator is a comma.
-            hpRateWarrior = float.Parse(dataDic["hpRateWarrior"]);
-            hpRateArcher = float.Parse(dataDic["hpRateArcher"]);
-            hpRateCleric = float.Parse(dataDic["hpRateCleric"]);
-            hpRateSorceress = float.Parse(dataDic["hpRateSorceress"]);
+            hpRateWarrior = float.Parse(dataDic["hpRateWarrior"], System.Globalization.CultureInfo.InvariantCulture);
+            hpRateArcher = float.Parse(dataDic["hpRateArcher"], System.Globalization.CultureInfo.InvariantCulture);
+            hpRateCleric = float.Parse(dataDic["hpRateCleric"], System.Globalization.CultureInfo.InvariantCulture);
+            hpRateSorceress = float.Parse(dataDic["hpRateSorceress"], System.Globalization.CultureInfo.InvariantCulture);
             // Academic keys are optional and fall back to 1 through GetValue, so older tables
             // without them still load.
             hpRateAcademic = GetValue(dataDic, "hpRateAcademic", 1f);
 
-            staminaRateWarrior = float.Parse(dataDic["staminaRateWarrior"]);
-            staminaRateArcher = float.Parse(dataDic["staminaRateArcher"]);
-            staminaRateCleric = float.Parse(dataDic["staminaRateCleric"]);
-            staminaRateSorceress = float.Parse(dataDic["staminaRateSorceress"]);
+            staminaRateWarrior = float.Parse(dataDic["staminaRateWarrior"], System.Globalization.CultureInfo.InvariantCulture);
+            staminaRateArcher = float.Parse(dataDic["staminaRateArcher"], System.Globalization.CultureInfo.InvariantCulture);
+            staminaRateCleric = float.Parse(dataDic["staminaRateCleric"], System.Globalization.CultureInfo.InvariantCulture);
+            staminaRateSorceress = float.Parse(dataDic["staminaRateSorceress"], System.Globalization.CultureInfo.InvariantCulture);
             staminaRateAcademic = GetValue(dataDic, "staminaRateAcademic", 1f);
 
-            attackSpeedWarrior = float.Parse(dataDic["attackSpeedWarrior"]);
-            attackSpeedArcher = float.Parse(dataDic["attackSpeedArcher"]);
-            attackSpeedCleric = float.Parse(dataDic["attackSpeedCleric"]);
-            attackSpeedSorceress = float.Parse(dataDic["attackSpeedSorceress"]);
+            attackSpeedWarrior = float.Parse(dataDic["attackSpeedWarrior"], System.Globalization.CultureInfo.InvariantCulture);
+            attackSpeedArcher = float.Parse(dataDic["attackSpeedArcher"], System.Globalization.CultureInfo.InvariantCulture);
+            attackSpeedCleric = float.Parse(dataDic["attackSpeedCleric"], System.Globalization.CultureInfo.InvariantCulture);
+            attackSpeedSorceress = float.Parse(dataDic["attackSpeedSorceress"], System.Globalization.CultureInfo.InvariantCulture);
             attackSpeedAcademic = GetValue(dataDic, "attackSpeedAcademic", 1f);
 
-            moveSpeedWarrior = float.Parse(dataDic["moveSpeedWarrior"]);
-            moveSpeedArcher = float.Parse(dataDic["moveSpeedArcher"]);
-            moveSpeedCleric = float.Parse(dataDic["moveSpeedCleric"]);
-            moveSpeedSorceress = float.Parse(dataDic["moveSpeedSorceress"]);
+            moveSpeedWarrior = float.Parse(dataDic["moveSpeedWarrior"], System.Globalization.CultureInfo.InvariantCulture);
+            moveSpeedArcher = float.Parse(dataDic["moveSpeedArcher"], System.Globalization.CultureInfo.InvariantCulture);
+            moveSpeedCleric = float.Parse(dataDic["moveSpeedCleric"], System.Globalization.CultureInfo.InvariantCulture);
+            moveSpeedSorceress = float.Parse(dataDic["moveSpeedSorceress"], System.Globalization.CultureInfo.InvariantCulture);
             moveSpeedAcademic = GetValue(dataDic, "moveSpeedAcademic", 1f);
 
-            physicalDamageWarrior = float.Parse(dataDic["physicalDamageWarrior"]);
-            physicalDamageArcher = float.Parse(dataDic["physicalDamageArcher"]);
-            physicalDamageCleric = float.Parse(dataDic["physicalDamageCleric"]);
-            physicalDamageSorceress = float.Parse(dataDic["physicalDamageSorceress"]);
+            physicalDamageWarrior = float.Parse(dataDic["physicalDamageWarrior"], System.Globalization.CultureInfo.InvariantCulture);
+            physicalDamageArcher = float.Parse(dataDic["physicalDamageArcher"], System.Globalization.CultureInfo.InvariantCulture);
+            physicalDamageCleric = float.Parse(dataDic["physicalDamageCleric"], System.Globalization.CultureInfo.InvariantCulture);
+            physicalDamageSorceress = float.Parse(dataDic["physicalDamageSorceress"], System.Globalization.CultureInfo.InvariantCulture);
             physicalDamageAcademic = GetValue(dataDic, "physicalDamageAcademic", 1f);
 
-            magicalDamageWarrior = float.Parse(dataDic["magicalDamageWarrior"]);
-            magicalDamageArcher = float.Parse(dataDic["magicalDamageArcher"]);
-            magicalDamageCleric = float.Parse(dataDic["magicalDamageCleric"]);
-            magicalDamageSorceress = float.Parse(dataDic["magicalDamageSorceress"]);
+            magicalDamageWarrior = float.Parse(dataDic["magicalDamageWarrior"], System.Globalization.CultureInfo.InvariantCulture);
+            magicalDamageArcher = float.Parse(dataDic["magicalDamageArcher"], System.Globalization.CultureInfo.InvariantCulture);
+            magicalDamageCleric = float.Parse(dataDic["magicalDamageCleric"], System.Globalization.CultureInfo.InvariantCulture);
+            magicalDamageSorceress = float.Parse(dataDic["magicalDamageSorceress"], System.Globalization.CultureInfo.InvariantCulture);
             magicalDamageAcademic = GetValue(dataDic, "magicalDamageAcademic", 1f);
         }
     }
@@ -167,7 +167,7 @@ public class PVPProperty : Table
     /// </summary>
     private float GetValue(Dictionary<string, string> dataDic, string key, float defaultValue)
     {
-        return !dataDic.ContainsKey(key) ? defaultValue : float.Parse(dataDic[key]);
+        return !dataDic.ContainsKey(key) ? defaultValue : float.Parse(dataDic[key], System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public float GetHpRate(CharacterClassType classType)

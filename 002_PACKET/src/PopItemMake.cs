@@ -249,7 +249,7 @@ public class PopItemMake : MonoBehaviour
         }
         else if (optionFloatType != FloatStatType.None)
         {
-            float fValue = float.Parse(_optionTable.minValue);
+            float fValue = float.Parse(_optionTable.minValue, System.Globalization.CultureInfo.InvariantCulture);
             fValue *= 100f;
             if (fValue != 0f)
             {
@@ -698,7 +698,7 @@ public class PopItemMake : MonoBehaviour
                     {
                         // Float options are stored as fractions and shown as percentages with one
                         // decimal. For example, 0.05 and 0.12 display as 5.0～12.0.
-                        string minMax = string.Format("{0:0.0}～{1:0.0}", float.Parse(optionData.minValue) * 100, float.Parse(optionData.maxValue) * 100);
+                        string minMax = string.Format("{0:0.0}～{1:0.0}", float.Parse(optionData.minValue, System.Globalization.CultureInfo.InvariantCulture) * 100, float.Parse(optionData.maxValue, System.Globalization.CultureInfo.InvariantCulture) * 100);
                         addSimbol = minMax;
                     }
 
@@ -803,7 +803,7 @@ public class PopItemMake : MonoBehaviour
 
             if (itemOptionTable != null)
             {
-                minValue = float.Parse(itemOptionTable.minValue);
+                minValue = float.Parse(itemOptionTable.minValue, System.Globalization.CultureInfo.InvariantCulture);
             }
         }
 

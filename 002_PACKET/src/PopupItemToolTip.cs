@@ -807,7 +807,7 @@ public class PopupItemToolTip : MonoBehaviour
 			if( legendaryOption != null ){
 				// Stat options are shown at their table minimum value; skill options are passed as
 				// 0.
-				value = float.Parse( legendaryOption.minValue );
+				value = float.Parse( legendaryOption.minValue, System.Globalization.CultureInfo.InvariantCulture );
 			}
 		}
 		legendLabel.SetTextTag("multiple combined: legendaryOption", StaticFunction.GetOptionString(cachedString,equipData.equipBaseTable.legendaryOptionId,value,equipData.equipBaseTable.equipClass,false) );
@@ -1156,7 +1156,7 @@ public class PopupItemToolTip : MonoBehaviour
 		}
 		else if (itemOption.optionAsFloatStatType != FloatStatType.None)
 		{
-			valueString = string.Format("{0:0.0}～{1:0.0}", float.Parse(itemOption.minValue) * 100, float.Parse(itemOption.maxValue) * 100);
+			valueString = string.Format("{0:0.0}～{1:0.0}", float.Parse(itemOption.minValue, System.Globalization.CultureInfo.InvariantCulture) * 100, float.Parse(itemOption.maxValue, System.Globalization.CultureInfo.InvariantCulture) * 100);
 		}
 
 		string str = TableManager.instance.GetStringData(itemOption.optionNameId);
@@ -1216,7 +1216,7 @@ public class PopupItemToolTip : MonoBehaviour
 				optionValue.InitializeFont();
 			}
 
-			optionString = StaticFunction.GetOptionString(cachedString, setOptionData.setOptionIdList[j], float.Parse(itemOption.minValue), avatarData.avatarTable.equipClass, false);
+			optionString = StaticFunction.GetOptionString(cachedString, setOptionData.setOptionIdList[j], float.Parse(itemOption.minValue, System.Globalization.CultureInfo.InvariantCulture), avatarData.avatarTable.equipClass, false);
 			// Set bonus labels start at two pieces: j = 0 uses GameUI_Common_Set2.
 			optionName.SetTextByLocalizedString(string.Format("GameUI_Common_Set{0}", (j+2)));
 			optionValue.SetTextTag("multiple combined: setOption", optionString);

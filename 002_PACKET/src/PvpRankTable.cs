@@ -147,9 +147,9 @@ public class PvpRankTable : Table
             }
 
 			if( !StringExtensions.IsNoneOrEmpty (dataList [PvpRankDataManifest.RewardRange_Max_Float]) ) {
-                // float.Parse uses the current culture, so "0.5" may fail on a device whose locale
-                // uses a comma decimal separator.
-                newPvpRankData.RewardRange_Max_Float = float.Parse(dataList[PvpRankDataManifest.RewardRange_Max_Float]);
+                // float.Parse uses the invariant culture, so "0.5" parses the same on a device whose
+                // locale uses a comma decimal separator.
+                newPvpRankData.RewardRange_Max_Float = float.Parse(dataList[PvpRankDataManifest.RewardRange_Max_Float], System.Globalization.CultureInfo.InvariantCulture);
             }
 
 			if( !StringExtensions.IsNoneOrEmpty (dataList [PvpRankDataManifest.CheckRewardRange]) ) {

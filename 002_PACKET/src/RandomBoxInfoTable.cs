@@ -295,7 +295,7 @@ public class RandomBoxInfoTable : Table
 			data.pickUpType = (PickUpType)Enum.Parse(typeof(PickUpType), split[parser++]);
             parser++; // SortSlot Column
 
-			data.Rate = float.Parse(split[parser++]);
+			data.Rate = float.Parse(split[parser++], System.Globalization.CultureInfo.InvariantCulture);
 			randomItemList.Add(data);
 		}
 

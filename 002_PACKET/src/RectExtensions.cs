@@ -17,13 +17,13 @@ public static class RectExtensions
 
         object value;
         if (dic.TryGetValue("x", out value))
-            rect.x = Convert.ToSingle(value);
+            rect.x = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
         if (dic.TryGetValue("y", out value))
-            rect.y = Convert.ToSingle(value);
+            rect.y = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
         if (dic.TryGetValue("width", out value))
-            rect.width = Convert.ToSingle(value);
+            rect.width = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
         if (dic.TryGetValue("height", out value))
-            rect.height = Convert.ToSingle(value);
+            rect.height = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
         return rect;
     }
 }

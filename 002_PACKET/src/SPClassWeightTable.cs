@@ -116,7 +116,7 @@ public class SPClassWeightTable : Table
             ComboBonusRatioInfo comboBonusInfo = new ComboBonusRatioInfo();
             for (int i = 0; i < gameSetupTable.ComboCheckCount; i++)
             {
-                comboBonusInfo.ComboBonusRatioList.Add(float.Parse(split[parser++]));
+                comboBonusInfo.ComboBonusRatioList.Add(float.Parse(split[parser++], System.Globalization.CultureInfo.InvariantCulture));
             }
 
             _comboBonusInfoList.Add(id, comboBonusInfo);

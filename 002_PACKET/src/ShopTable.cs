@@ -194,8 +194,8 @@ public class ShopTable : Table
 			diaShopTable.ShopIcon = tokens[DiaShopDataManifest.ShopIcon];
 			diaShopTable.CashCount = int.Parse(tokens[DiaShopDataManifest.CashCount]);
 			diaShopTable.BonusCashCount = int.Parse(tokens[DiaShopDataManifest.BonusCashCount]);
-			diaShopTable.ViewPrice = float.Parse(tokens[DiaShopDataManifest.ViewPrice]);
-			diaShopTable.BuyPrice = float.Parse(tokens[DiaShopDataManifest.BuyPrice]);
+			diaShopTable.ViewPrice = float.Parse(tokens[DiaShopDataManifest.ViewPrice], System.Globalization.CultureInfo.InvariantCulture);
+			diaShopTable.BuyPrice = float.Parse(tokens[DiaShopDataManifest.BuyPrice], System.Globalization.CultureInfo.InvariantCulture);
 			// Cell matching is case-insensitive, and an unknown enum name throws.
 			diaShopTable.MoneyType = (MoneyType)Enum.Parse(typeof(MoneyType), (tokens[DiaShopDataManifest.MoneyType] as string).ToUpper(), true);
 			// Boolean.Parse accepts only "True"/"False" in any casing; values such as "1" or empty

@@ -565,7 +565,7 @@ public class SkillTable : Table
 			{
 				if (!string.IsNullOrEmpty(aniKindArray[i]))
 				{
-					baseSkillTableData.previewBreakTimeList.Add(float.Parse(aniKindArray[i]));
+					baseSkillTableData.previewBreakTimeList.Add(float.Parse(aniKindArray[i], System.Globalization.CultureInfo.InvariantCulture));
 				}
 			}
 			
@@ -723,7 +723,7 @@ public class SkillTable : Table
 			{
 				if (!string.IsNullOrEmpty(aniKindArray[i]))
 				{
-					attributeSkillTableData.previewBreakTimeList.Add(float.Parse(aniKindArray[i]));
+					attributeSkillTableData.previewBreakTimeList.Add(float.Parse(aniKindArray[i], System.Globalization.CultureInfo.InvariantCulture));
 				}
 			}
 			
@@ -736,12 +736,12 @@ public class SkillTable : Table
 			attributeSkillTableData.perHitStatusEffect			= part[AttributeSkillDataManifest.PerHitStatusEffect];
 			// Unlike the base table, ratio columns use float.Parse with no empty check, so a blank
 			// cell throws.
-			attributeSkillTableData.perHitStatusEffectRatio		= float.Parse(part[AttributeSkillDataManifest.PerHitStatusEffectRatio]); 
+			attributeSkillTableData.perHitStatusEffectRatio		= float.Parse(part[AttributeSkillDataManifest.PerHitStatusEffectRatio], System.Globalization.CultureInfo.InvariantCulture); 
 
 			attributeSkillTableData.perKillStatusEffect			= part[AttributeSkillDataManifest.PerKillStatusEffect];
 
 			attributeSkillTableData.perDamageStatusEffect			= part[AttributeSkillDataManifest.PerDamageStatusEffect];
-			attributeSkillTableData.perDamageStatusEffectRatio		= float.Parse(part[AttributeSkillDataManifest.PerDamageStatusEffectRatio]); 
+			attributeSkillTableData.perDamageStatusEffectRatio		= float.Parse(part[AttributeSkillDataManifest.PerDamageStatusEffectRatio], System.Globalization.CultureInfo.InvariantCulture); 
 
 			attributeSkillTableData.skillIconImg			= part[AttributeSkillDataManifest.Icon_Img];
 
@@ -836,7 +836,7 @@ public class SkillTable : Table
 			{
 				if (!string.IsNullOrEmpty(aniKindArray[i]))
 				{
-					specialSkillTableData.previewBreakTimeList.Add(float.Parse(aniKindArray[i]));
+					specialSkillTableData.previewBreakTimeList.Add(float.Parse(aniKindArray[i], System.Globalization.CultureInfo.InvariantCulture));
 				}
 			}
 			
@@ -852,7 +852,7 @@ public class SkillTable : Table
 			specialSkillTableData.faceMat1					= part[SpecialSkillDataManifest.FaceMat1];
 			// A blank FaceTime1 cell throws; the field default of -1 only survives when no row is
 			// parsed.
-			specialSkillTableData.faceTime1					= float.Parse(part[SpecialSkillDataManifest.FaceTime1]);
+			specialSkillTableData.faceTime1					= float.Parse(part[SpecialSkillDataManifest.FaceTime1], System.Globalization.CultureInfo.InvariantCulture);
 			specialSkillTableData.faceMat2					= part[SpecialSkillDataManifest.FaceMat2];
 
 			List<SpecialSkillData> dataList = null;
@@ -929,9 +929,9 @@ public class SkillTable : Table
 			// A blank or non-numeric condition column leaves conditionId at 0 instead of throwing,
 			// unlike the float columns below.
 			int.TryParse(part[idx++], out conditionalSkillTableData.conditionId);
-			conditionalSkillTableData.criticalRate = float.Parse(part[idx++]);
-			conditionalSkillTableData.elementalDamageRate = float.Parse(part[idx++]);
-			conditionalSkillTableData.skillDamageRate = float.Parse(part[idx++]);
+			conditionalSkillTableData.criticalRate = float.Parse(part[idx++], System.Globalization.CultureInfo.InvariantCulture);
+			conditionalSkillTableData.elementalDamageRate = float.Parse(part[idx++], System.Globalization.CultureInfo.InvariantCulture);
+			conditionalSkillTableData.skillDamageRate = float.Parse(part[idx++], System.Globalization.CultureInfo.InvariantCulture);
 			conditionalSkillTableData.buffStatusEffect = part[idx++];
 			conditionalSkillTableData.debuffStatusEffect = part[idx++];
 

@@ -985,7 +985,7 @@ public static class StaticFunction
                 if( isBurningOptionItem )
                 {
                     // Burning-option items show the table's growStep in place of the rolled value.
-                    valueString = string.Format( "{0}", float.Parse( optionTable.growStep ) );
+                    valueString = string.Format( "{0}", float.Parse( optionTable.growStep, System.Globalization.CultureInfo.InvariantCulture ) );
                 }
                 else
                 {
@@ -996,7 +996,7 @@ public static class StaticFunction
             {
                 if( isBurningOptionItem )
                 {
-                    float floatValue = float.Parse( optionTable.growStep ) * 100f;
+                    float floatValue = float.Parse( optionTable.growStep, System.Globalization.CultureInfo.InvariantCulture ) * 100f;
                     valueString = string.Format( "{0}", floatValue );
                 }
                 else

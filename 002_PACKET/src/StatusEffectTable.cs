@@ -157,9 +157,9 @@ public class StatusEffectTable : Table
 				item.statusEffectLevelInGroup = int.Parse(splitLine[StatusEffectDataManifest.StatusEffect_Group_LV]);
 			item.buffType = (ActorStatusEffect.BuffType)int.Parse(splitLine[StatusEffectDataManifest.Type_Alignment]);
 			item.casterType = (ActorStatusEffect.CasterType)int.Parse(splitLine[StatusEffectDataManifest.Type_Caster]);
-			item.lifeTime = float.Parse(splitLine[StatusEffectDataManifest.Duration]);
-			item.maxLifeTimeWhenDuplicating = float.Parse(splitLine[StatusEffectDataManifest.Duration_MaxOverlap]);
-			item.coolTime = float.Parse(splitLine[StatusEffectDataManifest.CoolTime]);
+			item.lifeTime = float.Parse(splitLine[StatusEffectDataManifest.Duration], System.Globalization.CultureInfo.InvariantCulture);
+			item.maxLifeTimeWhenDuplicating = float.Parse(splitLine[StatusEffectDataManifest.Duration_MaxOverlap], System.Globalization.CultureInfo.InvariantCulture);
+			item.coolTime = float.Parse(splitLine[StatusEffectDataManifest.CoolTime], System.Globalization.CultureInfo.InvariantCulture);
 			item.nameStringId = splitLine[StatusEffectDataManifest.Text_NameID];
 			item.descriptionStringId = splitLine[StatusEffectDataManifest.Text_DescID];
 			item.textParam1 = splitLine[StatusEffectDataManifest.Text_Param1];
@@ -173,7 +173,7 @@ public class StatusEffectTable : Table
 			item.effectBoneName1 = splitLine[StatusEffectDataManifest.BoneName_1];
 			item.effectBoneName2 = splitLine[StatusEffectDataManifest.BoneName_2];
 			item.effectBoneName3 = splitLine[StatusEffectDataManifest.BoneName_3];
-			item.effectOffsetY = float.Parse(splitLine[StatusEffectDataManifest.EffectOffsetY]);
+			item.effectOffsetY = float.Parse(splitLine[StatusEffectDataManifest.EffectOffsetY], System.Globalization.CultureInfo.InvariantCulture);
 			item.loopEffect = int.Parse(splitLine[StatusEffectDataManifest.LoopEffect]) == 1;
 			item.applyEffectRotation = int.Parse(splitLine[StatusEffectDataManifest.WithRotation]) == 1;
 			item.destroyOnHitAction = int.Parse(splitLine[StatusEffectDataManifest.DestroyOnHitAction]) == 1;

@@ -33,11 +33,11 @@ public static class Vector3Extensions
 
         object value;
         if (dic.TryGetValue("x", out value))
-            vector.x = Convert.ToSingle(value);
+            vector.x = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
         if (dic.TryGetValue("y", out value))
-            vector.y = Convert.ToSingle(value);
+            vector.y = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
         if (dic.TryGetValue("z", out value))
-            vector.z = Convert.ToSingle(value);
+            vector.z = Convert.ToSingle(value, System.Globalization.CultureInfo.InvariantCulture);
         return vector;
     }
 }

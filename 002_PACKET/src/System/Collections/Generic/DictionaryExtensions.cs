@@ -59,7 +59,7 @@ namespace System.Collections.Generic
 			if (dic.ContainsKey(key) == false)
 				return defaultValue;
 			
-			return Convert.ToSingle(dic[key]);
+			return Convert.ToSingle(dic[key], System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		public static float GetFloat(this Dictionary<string, object> dic, string key)
@@ -67,7 +67,7 @@ namespace System.Collections.Generic
 			if (dic.ContainsKey(key) == false)
 				return 0f;
 			
-			return Convert.ToSingle(dic[key]);
+			return Convert.ToSingle(dic[key], System.Globalization.CultureInfo.InvariantCulture);
 		}
 
 		public static T GetObject<T>(this Dictionary<string, object> dic, string key) where T : ISerializable, new()
