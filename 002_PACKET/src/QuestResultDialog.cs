@@ -472,7 +472,7 @@ public class QuestResultDialog : MonoBehaviour
 	/// </summary>
 	public void OnFinishRankUpEff()
 	{
-		_step1++;
+		_step1 = REWARD_STEP1.CHANGE_MAX_AP;
 
 		_tickTime = 0;
 		if (_beforeInfo.maxAp < TableManager.instance.GetTable<AccountLvTable>().GetCurAccountLvInfo().maxAp)
