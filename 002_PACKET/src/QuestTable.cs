@@ -862,7 +862,7 @@ public class QuestTable : Table
         int tryIndex = 1;
         if (QuestManager.instance.currQuestSeason == QuestSeason.SEASON_2)
         {
-            if (_hardChapterList.Count > 13)
+            if (_hardChapterList.Count >= 13)
             {
                 tryIndex = 13;
             }
@@ -939,7 +939,7 @@ public class QuestTable : Table
 
             if (this._questInfoList[i].openType != QuestOpenType.AccountLv) continue;
 
-            if (this._questInfoList[i].openTypeValue1 < inAccountLevel) continue;
+            if (this._questInfoList[i].openTypeValue1 > inAccountLevel) continue;
 
             this._questInfoList[i].questProcess = QuestProcess.ABLE;
         }
@@ -1492,9 +1492,13 @@ public class QuestTable : Table
             questClearRank.rewardCash               = 0;
             promotionQuestInfo.questClearRankList.Add(questClearRank);
 
+            questClearRank                          = new QuestClearRankData();
             questClearRank.type                     = QuestRankType.None;
             questClearRank.rewardCash               = 0;
             promotionQuestInfo.questClearRankList.Add(questClearRank);
+            questClearRank                          = new QuestClearRankData();
+            questClearRank.type                     = QuestRankType.None;
+            questClearRank.rewardCash               = 0;
             promotionQuestInfo.questClearRankList.Add(questClearRank);
             
             // Promotion quests also go into the general quest list, so GetQuestInfo, the unlock
@@ -1622,9 +1626,13 @@ public class QuestTable : Table
             questClearRank.rewardCash               = 0;
             nestQuestInfo.questClearRankList.Add(questClearRank);
 
+            questClearRank                          = new QuestClearRankData();
             questClearRank.type                     = QuestRankType.None;
             questClearRank.rewardCash               = 0;
             nestQuestInfo.questClearRankList.Add(questClearRank);
+            questClearRank                          = new QuestClearRankData();
+            questClearRank.type                     = QuestRankType.None;
+            questClearRank.rewardCash               = 0;
             nestQuestInfo.questClearRankList.Add(questClearRank);
 
             // Nest quests are in the general list as well as _nestQuestList, so lookups by quest

@@ -51,6 +51,8 @@ namespace Tests.Quest
             Assert.Equal("Skill points +3", QuestSteps.Label(Result + "ResultQuestBox/MissionList/Reward01/Label"));
             Assert.Equal("Diamonds +20", QuestSteps.Label(Result + "ResultQuestBox/MissionList/Reward02/Label"));
             Assert.Contains("\"PromotionLevel\":2", _s.ServerLog.ToString().Split('\n').Single(l => l.StartsWith("GameServer: /quest/clear ")));
+            // The quest's first rank is its stage clear, reached by the win; the other two are none.
+            Assert.Contains("\"QuestScore\":\"1,0,0\"", _s.ServerLog.ToString().Split('\n').Single(l => l.StartsWith("GameServer: /quest/clear ")));
 
             _s.Tap(Result + "BtnExit");
             Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun()
