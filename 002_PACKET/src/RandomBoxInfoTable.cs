@@ -228,8 +228,8 @@ public class RandomBoxInfoTable : Table
 			}
 		}
 
-		// Runs after the whole box list is built, so GetGachaBox can find every kept box when the
-		// item tables arrive.
+		// Runs after the whole box list is built, so every kept box is found when the item tables
+		// arrive.
 		LoadGachaTables();
 	}
 	public IEnumerator LoadGachaTablesAsync(string tableName)
@@ -301,17 +301,24 @@ public class RandomBoxInfoTable : Table
 
 		if (_gachaTableNameList.Contains(firstline))
 		{
-			GachaBoxData item = GetGachaBox(firstline);
-			// Replaces the pool, but previews are appended, so parsing the same table twice
-			// duplicates the preview entries.
-			item.randomBoxItemData = randomItemList;
+			foreach (List<GachaBoxData> boxlist in _gachaBoxList.Values)
+			{
+				foreach (GachaBoxData item in boxlist)
+				{
+					if (item.gachaTable != firstline)
+						continue;
+					// Replaces the pool, but previews are appended, so parsing the same table twice
+					// duplicates the preview entries.
+					item.randomBoxItemData = randomItemList;
 
-			for (int i = 0; i < randomItemList.Count; i++)
-            {
-				if (randomItemList[i].IsPreview == true )
-                {
-					item.previewItemData.Add( randomItemList[i] );
-                }
+					for (int i = 0; i < randomItemList.Count; i++)
+					{
+						if (randomItemList[i].IsPreview == true )
+						{
+							item.previewItemData.Add( randomItemList[i] );
+						}
+					}
+				}
 			}
 		}
 	}
