@@ -437,8 +437,8 @@ public class RelayClient
                     // For a created nest, the channel comes from the packet body, not the header
                     // index.
                     joindChannel = res.CHANNEL.ToString();
-                    SimulationManager.instance.JoinMe(res.DATA, uint.Parse(joindChannel), res.QUESTID);
                     SimulationManager.instance.joinedPrivate = res.PRIVATE;
+                    SimulationManager.instance.JoinMe(res.DATA, uint.Parse(joindChannel), res.QUESTID);
 
                     // The creating player's own slot 0 is marked open locally. The server sends no
                     // slot list for a newly created nest.
@@ -1192,8 +1192,9 @@ public class RelayClient
         }
 
         // joindChannel must be set even for guild sends, because this check comes before the
-        // guild/user choice below.
-        if( true == string.IsNullOrEmpty( joindChannel ) )
+        // guild/user choice below; a guild send also needs joindGuildChannel.
+        if( ( true == string.IsNullOrEmpty( joindChannel ) ) ||
+            ( ( true == is_guild ) && ( true == string.IsNullOrEmpty( joindGuildChannel ) ) ) )
         {
             log("can't send. not joined channel.");
             return;
