@@ -417,6 +417,7 @@ public class ResultCharacterNest : MonoBehaviour
         if (_updateAccountExp >= _rewardAccountExp)
         {
             SetNextStep();
+            addExp = 0;
             // The gold delta and booster flag are set here, before GET_GOLD runs, because
             // UpdateGold reads them on its first frame.
             _rewardGold     = _pRewardInfo.nowGold - _pRewardInfo.preGold;
