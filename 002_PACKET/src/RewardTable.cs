@@ -16,14 +16,13 @@ public class RewardTable : Table
     }
 
     /// <summary>
-    /// Substring match: the first row whose ID contains the given text wins, so a short ID can
-    /// match a longer one earlier in the table.
+    /// Exact match: returns the first row whose ID equals the given ID.
     /// </summary>
     public RewardData GetRewardData(string rewardId)
     {   
         for (int i = 0; i < rewardList.Count; i++)
         {
-            if (rewardList[i].rewardId.Contains(rewardId))
+            if (rewardList[i].rewardId == rewardId)
             {
                 return rewardList[i];
             }
