@@ -127,6 +127,7 @@ public class ScenarioControlMgr : MonoBehaviour
                 ActiveScenarioIndex = i;
                 ScenarioEventIndex = 0;
                 StoryQuestScenarioPlay = isStoryQuest;
+                ActiveScenarioPause = true;
 
                 StartCoroutine(CrtDownloadVoiceAndPlayScenario());
                 return true;
@@ -837,7 +838,7 @@ public class ScenarioControlMgr : MonoBehaviour
 
             if (dataset.Length > 6)
             {
-                info.VectorType1.x = float.Parse(dataset[6].ToString());
+                info.VectorType1.x = float.Parse(dataset[6].ToString(), CultureInfo.InvariantCulture);
             }
 
             ScenarioUIMgr.Instance.ActiveText(info);
@@ -877,7 +878,7 @@ public class ScenarioControlMgr : MonoBehaviour
     void ActiveImgFadeTime(string data)
     {
         string[] dataset = data.ToString().Split('\t');
-        ScenarioScript_Image.SetFadeTime(float.Parse(dataset[1].ToString()));
+        ScenarioScript_Image.SetFadeTime(float.Parse(dataset[1].ToString(), CultureInfo.InvariantCulture));
     }
 
     void ActiveImgOn(string data)
@@ -961,12 +962,12 @@ public class ScenarioControlMgr : MonoBehaviour
         info.Text = dataset[3].ToString();
         if (dataset.Length > 4)
         {
-            info.VectorType1.x = float.Parse(dataset[4]);
+            info.VectorType1.x = float.Parse(dataset[4], CultureInfo.InvariantCulture);
         }
 
         if (dataset.Length > 5)
         {
-            SetDelayTime(float.Parse(dataset[5].ToString()));
+            SetDelayTime(float.Parse(dataset[5].ToString(), CultureInfo.InvariantCulture));
         }
 
         ScenarioUIMgr.Instance.ActiveText(info);
@@ -989,7 +990,7 @@ public class ScenarioControlMgr : MonoBehaviour
         float power = -1.0f;
         if (dataset.Length > 1)
         {
-            power = float.Parse(dataset[1].ToString());
+            power = float.Parse(dataset[1].ToString(), CultureInfo.InvariantCulture);
         }
 
         ScenarioUIMgr.Instance.ActiveTextShakeOn(power);
@@ -1018,15 +1019,15 @@ public class ScenarioControlMgr : MonoBehaviour
     {
         string[] dataset = data.ToString().Split('\t');
 
-        _voiceVolume = float.Parse(dataset[1].ToString());
+        _voiceVolume = float.Parse(dataset[1].ToString(), CultureInfo.InvariantCulture);
     }
 
     void ActiveSoundBG(string data)
     {
         string[] dataset = data.ToString().Split('\t');
 
-        float fadeInDuration = float.Parse(dataset[2]);
-        float keepingDuration = float.Parse(dataset[3]);
+        float fadeInDuration = float.Parse(dataset[2], CultureInfo.InvariantCulture);
+        float keepingDuration = float.Parse(dataset[3], CultureInfo.InvariantCulture);
         SoundManager.instance.PlayBgm(dataset[1], fadeInDuration, keepingDuration, true);
     }
 
@@ -1039,7 +1040,7 @@ public class ScenarioControlMgr : MonoBehaviour
     {
         string[] dataset = data.ToString().Split('\t');
 
-        DelayTime = float.Parse(dataset[1].ToString());
+        DelayTime = float.Parse(dataset[1].ToString(), CultureInfo.InvariantCulture);
     }
 
     void ActiveTweenOn(string data)
@@ -1165,7 +1166,7 @@ public class ScenarioControlMgr : MonoBehaviour
         info.TargetID = dataset[1].ToString();
         if (dataset.Length > 2)
         {
-            info.VectorType1.x = float.Parse(dataset[2]);
+            info.VectorType1.x = float.Parse(dataset[2], CultureInfo.InvariantCulture);
         }
         if (dataset.Length > 3)
         {
@@ -1182,7 +1183,7 @@ public class ScenarioControlMgr : MonoBehaviour
         sDataInfo info = new sDataInfo();
         if (dataset.Length > 1)
         {
-            info.VectorType1.x = float.Parse(dataset[1]);
+            info.VectorType1.x = float.Parse(dataset[1], CultureInfo.InvariantCulture);
         }
 
         ScenarioUIMgr.Instance.ActiveScenesOff(info);
@@ -1206,11 +1207,11 @@ public class ScenarioControlMgr : MonoBehaviour
         info.TargetID = dataset[1].ToString();
         if (dataset.Length > 2)
         {
-            info.VectorType1.x = float.Parse(dataset[2]);
+            info.VectorType1.x = float.Parse(dataset[2], CultureInfo.InvariantCulture);
         }
         if (dataset.Length > 3)
         {
-            info.VectorType1.y = float.Parse(dataset[3]);
+            info.VectorType1.y = float.Parse(dataset[3], CultureInfo.InvariantCulture);
         }
 
         ScenarioUIMgr.Instance.ActiveCenterItemOn(info);
@@ -1223,7 +1224,7 @@ public class ScenarioControlMgr : MonoBehaviour
         sDataInfo info = new sDataInfo();
         if (dataset.Length > 1)
         {
-            info.VectorType1.x = float.Parse(dataset[1]);
+            info.VectorType1.x = float.Parse(dataset[1], CultureInfo.InvariantCulture);
         }
 
         ScenarioUIMgr.Instance.ActiveCenterItemOff(info);
@@ -1236,15 +1237,15 @@ public class ScenarioControlMgr : MonoBehaviour
         sDataInfo info = new sDataInfo();
         if (dataset.Length > 1)
         {
-            info.VectorType1.x = float.Parse(dataset[1]);
+            info.VectorType1.x = float.Parse(dataset[1], CultureInfo.InvariantCulture);
         }
         if (dataset.Length > 2)
         {
-            info.VectorType1.y = float.Parse(dataset[2]);
+            info.VectorType1.y = float.Parse(dataset[2], CultureInfo.InvariantCulture);
         }
         if (dataset.Length > 3)
         {
-            info.VectorType1.z = float.Parse(dataset[3]);
+            info.VectorType1.z = float.Parse(dataset[3], CultureInfo.InvariantCulture);
         }
 
         ScenarioUIMgr.Instance.ActiveScenesFlash(info);

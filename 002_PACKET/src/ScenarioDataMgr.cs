@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using System.IO;
+using System.Globalization;
 
 /// <summary>
 /// Persistent singleton that parses the character data set and every unread scenario file into
@@ -187,7 +188,7 @@ public class ScenarioDataMgr : MonoBehaviour
 
                         // Each line is parsed as a float and passed on in turn, so with several
                         // lines the last one is the speed left set.
-                        float speed = float.Parse(data[0]);
+                        float speed = float.Parse(data[0], CultureInfo.InvariantCulture);
                         ScenarioScript_Text.SetTextSpeed(speed);
                     }
                 }
@@ -289,7 +290,7 @@ public class ScenarioDataMgr : MonoBehaviour
                                 scenarioInfo.CutSceneMission = int.Parse(strCutScene[0]); //컷씬 어셋번호
 
                             if (strCutScene.Length > 1)
-                                scenarioInfo.CutSceneDuration = float.Parse(strCutScene[1]);
+                                scenarioInfo.CutSceneDuration = float.Parse(strCutScene[1], CultureInfo.InvariantCulture);
                         }
                         else if (data[0] == "[TRIGGER]")
                         {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System;
+using System.Globalization;
 
 public class ScenarioScript_Tween : ScriptableObject
 {
@@ -49,8 +50,8 @@ public class ScenarioScript_Tween : ScriptableObject
 				case "z":
 				case "time":
 				case "delay":
-					// float.Parse uses the current culture and throws on bad input.
-					args.Add(tweenData[i], float.Parse(tweenData[i + 1]));
+					// Parsed with the invariant culture, so a dot is the decimal point; bad input throws.
+					args.Add(tweenData[i], float.Parse(tweenData[i + 1], CultureInfo.InvariantCulture));
 					break;
 
 				case "onupdate":
@@ -70,8 +71,8 @@ public class ScenarioScript_Tween : ScriptableObject
 					// zero.
 					Vector3[] position = new Vector3[2];
 
-					position[0] = new Vector3(float.Parse(str_split[0]), float.Parse(str_split[1]));
-					position[1] = new Vector3(float.Parse(str_split[2]), float.Parse(str_split[3]));
+					position[0] = new Vector3(float.Parse(str_split[0], CultureInfo.InvariantCulture), float.Parse(str_split[1], CultureInfo.InvariantCulture));
+					position[1] = new Vector3(float.Parse(str_split[2], CultureInfo.InvariantCulture), float.Parse(str_split[3], CultureInfo.InvariantCulture));
 
 					args.Add(tweenData[i], position);
 					break;
@@ -80,8 +81,8 @@ public class ScenarioScript_Tween : ScriptableObject
 					string[] str_split1 = tweenData[i + 1].ToString().Split(',');
 					// Turns an absolute target into an offset from the current local position, so
 					// x and y here are relative amounts.
-					args.Add("x", float.Parse(str_split1[0]) - goSubCenter_Move.transform.localPosition.x);
-					args.Add("y", float.Parse(str_split1[1]) - goSubCenter_Move.transform.localPosition.y);
+					args.Add("x", float.Parse(str_split1[0], CultureInfo.InvariantCulture) - goSubCenter_Move.transform.localPosition.x);
+					args.Add("y", float.Parse(str_split1[1], CultureInfo.InvariantCulture) - goSubCenter_Move.transform.localPosition.y);
 					break;
 			} // switch
 		} // for
