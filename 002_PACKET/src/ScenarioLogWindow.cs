@@ -140,8 +140,8 @@ public class ScenarioLogWindow : MonoBehaviour
         }
 
         // At least five columns are read below (tag, character, ..., text in index 4), so rows
-        // with three or fewer are skipped.
-        if (strBuffer.Length <= 3)
+        // with four or fewer are skipped.
+        if (strBuffer.Length <= 4)
         {
             return;
         }
