@@ -234,10 +234,23 @@ public class ScenarioScript_Image : ScriptableObject
 				}
 			}
 			
-			// A reused portrait is already visible, so it skips the fade-in.
+			// A reused portrait is already visible, so it skips the fade-in; one still fading out
+			// fades back in from its current alpha.
 			if ( FadeTime == 0.0f || CheckPrefabName )
 			{
-				uiSprite.alpha = 1.0f;
+				TweenAlpha fadingOut = uiSprite.GetComponent<TweenAlpha>();
+				if ( CheckPrefabName && FadeTime > 0.0f && fadingOut != null && fadingOut.enabled && fadingOut.to == 0.0f )
+				{
+					fadingOut.duration = FadeTime;
+					fadingOut.from = uiSprite.alpha;
+					fadingOut.to = 1.0f;
+					fadingOut.ResetToBeginning();
+					fadingOut.enabled = true;
+				}
+				else
+				{
+					uiSprite.alpha = 1.0f;
+				}
 			}
 			else
 			{
