@@ -1,13 +1,13 @@
 using UnityEngine;
 
 /// <summary>
-/// Plays voice clips. Only the AudioSource passed to ActiveSoundVC plays them; StopSoundVC stops
-/// the static source field.
+/// Plays voice clips on the AudioSource passed to ActiveSoundVC, which is kept so that
+/// StopSoundVC stops the last voice started.
 /// </summary>
 public class ScenarioScript_SoundVC : ScriptableObject
 {
 	static AudioClip clip;
-	static private AudioSource source = new AudioSource();
+	static private AudioSource source = null;
 	static string beforeName = "";
 	
 	public static string GetbeforeName()
@@ -34,6 +34,7 @@ public class ScenarioScript_SoundVC : ScriptableObject
 	{
 
         StopSoundVC();
+        ScenarioScript_SoundVC.source = source;
 
 		// Looks in Resources first; if the clip is not found there, the sound bundle file is also
 		// opened.
@@ -44,6 +45,7 @@ public class ScenarioScript_SoundVC : ScriptableObject
 			var assetBundle = AssetBundle.LoadFromFile(Application.persistentDataPath + "/SOUND.unity3d");
 			if (assetBundle != null)
 			{
+				clip = assetBundle.LoadAsset<AudioClip>(fileName);
 				assetBundle.Unload(false);
 				
 			}
