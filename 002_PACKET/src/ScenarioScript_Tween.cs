@@ -60,8 +60,8 @@ public class ScenarioScript_Tween : ScriptableObject
 					break;
 
 				case "islocal":
-					// Only "1" means true; a duplicate key, including "islocal" added again below,
-					// makes Hashtable.Add throw.
+					// Only "1" means true; a duplicate key makes Hashtable.Add throw, and this value
+					// takes precedence over the default "islocal" added below.
 					args.Add(tweenData[i], (int.Parse(tweenData[i + 1]) == 1 ? true : false));
 					break;
 
@@ -92,51 +92,51 @@ public class ScenarioScript_Tween : ScriptableObject
 		switch ( tweenData[1] )
 		{
 			case "MoveTo":
-				args.Add("islocal", true);
+				if (!args.ContainsKey("islocal")) args.Add("islocal", true);
 				iTween.MoveTo(goSubCenter_Move.gameObject, args);
 				break;
 			case "MoveFrom":
-				args.Add("islocal", true);
+				if (!args.ContainsKey("islocal")) args.Add("islocal", true);
 				iTween.MoveFrom(goSubCenter_Move.gameObject, args);
 				break;
 			case "MoveUpdate":
-				args.Add("islocal", true);
+				if (!args.ContainsKey("islocal")) args.Add("islocal", true);
 				iTween.MoveUpdate(goSubCenter_Move.gameObject, args);
 				break;
 			case "RotateFrom":
-				args.Add("islocal", true);
+				if (!args.ContainsKey("islocal")) args.Add("islocal", true);
 				iTween.RotateFrom(goSubCenter_Move.gameObject, args);
 				break;
 			case "RotateTo":
-				args.Add("islocal", true);
+				if (!args.ContainsKey("islocal")) args.Add("islocal", true);
 				iTween.RotateTo(goSubCenter_Move.gameObject, args);
 				break;
 			case "RotateUpdate":
-				args.Add("islocal", true);
+				if (!args.ContainsKey("islocal")) args.Add("islocal", true);
 				iTween.RotateUpdate(goSubCenter_Move.gameObject, args);
 				break;
 			case "ScaleTo":
-				args.Add("islocal", true);
+				if (!args.ContainsKey("islocal")) args.Add("islocal", true);
 				iTween.ScaleTo(goSubCenter_Move.gameObject, args);
 				break;
 			case "ScaleFrom":
-				args.Add("islocal", true);
+				if (!args.ContainsKey("islocal")) args.Add("islocal", true);
 				iTween.ScaleFrom(goSubCenter_Move.gameObject, args);
 				break;
 			case "ScaleUpdate":
-				args.Add("islocal", true);
+				if (!args.ContainsKey("islocal")) args.Add("islocal", true);
 				iTween.ScaleUpdate(goSubCenter_Move.gameObject, args);
 				break;
 			case "ShakePosition":
-				args.Add("islocal", true);
+				if (!args.ContainsKey("islocal")) args.Add("islocal", true);
 				iTween.ShakePosition(goSubCenter_Move.gameObject, args);
 				break;
 			case "ShakeRotation":
-				args.Add("islocal", true);
+				if (!args.ContainsKey("islocal")) args.Add("islocal", true);
 				iTween.ShakeRotation(goSubCenter_Move.gameObject, args);
 				break;
 			case "ShakeScale":
-				args.Add("islocal", true);
+				if (!args.ContainsKey("islocal")) args.Add("islocal", true);
 				iTween.ShakeScale(goSubCenter_Move.gameObject, args);
 				break;
 		} // switch
