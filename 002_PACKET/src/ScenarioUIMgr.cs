@@ -717,9 +717,9 @@ public class ScenarioUIMgr : MonoBehaviour
 			_goScenario.transform.Find("Anchor_CT").transform.localPosition = new Vector3(0.0f, -(uiHeight * 0.5f), 0.0f);
 			
 			_windowBTSprite.height = 220;
-			// The prefab's landscape line count is only captured on the first landscape pass,
-			// while it is still 0. Later passes reuse it, because the portrait branch has
-			// overwritten the label's own value with 11 by then.
+			// The prefab's landscape line count is captured on the first pass in either
+			// orientation, while it is still 0. Later passes reuse it, because the portrait branch
+			// has overwritten the label's own value with 11 by then.
 			if(_textLineCount_Landscape == 0)
 			{
 				_textLineCount_Landscape = smallText.maxLineCount;
@@ -733,6 +733,10 @@ public class ScenarioUIMgr : MonoBehaviour
 			_goScenario.transform.Find("Anchor_CT").transform.localPosition = new Vector3(0.0f, -(uiHeight * 0.2f), 0.0f);
 	
 			_windowBTSprite.height = 550;
+			if(_textLineCount_Landscape == 0)
+			{
+				_textLineCount_Landscape = smallText.maxLineCount;
+			}
 			smallText.maxLineCount = _textLineCount_Portrait;
 		}
 
