@@ -12,6 +12,8 @@ public class ScreenFlash : MonoBehaviour {
 
     private Color m_Color = Color.white;
 
+    private float m_StartAlpha = 1.0f;
+
     private Vector3 m_vScale = Vector3.one;
 
     private int m_Style = -1;
@@ -48,9 +50,9 @@ public class ScreenFlash : MonoBehaviour {
                 m_Style = 0;
                 gameObject.SetActive(false);
             } else {
-                // Linear fade: with m_FadeTimes 0.5 and 0.25 seconds left, alpha is 0.5. A fade
-                // time of zero divides by zero here.
-                m_Color.a = m_FadeTime / m_FadeTimes;
+                // Linear fade: with m_FadeTimes 0.5 and 0.25 seconds left, alpha is half the starting
+                // alpha. A fade time of zero divides by zero here.
+                m_Color.a = m_StartAlpha * m_FadeTime / m_FadeTimes;
                 m_Renderer.material.SetColor("_Color", m_Color);
             }
             break;
@@ -72,6 +74,7 @@ public class ScreenFlash : MonoBehaviour {
         m_Style = 1;
         m_FadeTimes = fFadeTime;
         m_FadeTime = m_FadeTimes;
+        m_StartAlpha = color.a;
         // Two units are added to the UI height so the quad overlaps the edges. Width follows the
         // screen aspect: with a height of 720, 722 on a 16:9 screen gives about 1283 by 722.
         float fRotScale_ = RotationManager.Instance.uirootHeight + 2;
