@@ -60,10 +60,10 @@ public class ScreenTouchEffect : MonoBehaviour {
 		}
 	}
     /// <summary>
-    /// Resolved once when the class is first used. NameToLayer returns -1 if no layer is named
+    /// Resolved in Initialize. NameToLayer returns -1 if no layer is named
     /// "UI".
     /// </summary>
-    private static readonly int LAYER_UI = LayerMask.NameToLayer("UI");
+    private static int LAYER_UI = -1;
     
     void Update () {
         if (!IsEnabled) {
@@ -163,6 +163,7 @@ public class ScreenTouchEffect : MonoBehaviour {
         _movesubResource = jRes.LoadData_FX<GameObject>("FX/FX_Prefab/UI/FX_Screen_touchmove_sub");
 
         // Change Layer.
+        LAYER_UI = LayerMask.NameToLayer("UI");
         StaticFunction.SetLayerRecursively(_touchResource, LAYER_UI);
         StaticFunction.SetLayerRecursively(_loaderResource, LAYER_UI);
         StaticFunction.SetLayerRecursively(_moveResource, LAYER_UI);
