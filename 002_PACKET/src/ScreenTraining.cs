@@ -687,10 +687,10 @@ public class ScreenTraining : MonoBehaviour
 		Overlay.instance.DeactivateLoadingIndicatorReq( req );
 		PktClearSkillTraining _request = req as PktClearSkillTraining;
 
-		// A failed claim returns before the queue entry is removed, so its id stays at the front
-		// of the queue.
+		// A failed claim removes its queue entry and returns, so the next reply matches the next id.
 		if (_request.response.success == false) 
 		{
+			m_rewardUniqueIDList.RemoveAt(0);
 			return ;
 		}
 
