@@ -93,6 +93,9 @@ public class SkillBox : MonoBehaviour {
 	/// the ones it described.
 	/// </summary>
 	public void ChangeSkillTab() {
+		for (int i = 0; i < 5; ++i) {
+			_skillList[i].SetActive(false);
+		}
 		SetSkillList();
 		
 		var windowCharacterSkill = WindowManager.instance.GetWindow<WindowCharacterSkill>();
