@@ -96,7 +96,7 @@ public class SkillInfoPopup : MonoBehaviour
 		// This searches the base skill's owned attribute entries for one with the same default id
 		// as the viewed skill. If the owned level is at or above the viewed level, there is
 		// nothing left to buy and the popup shows only a close button.
-		for (int i = 0; i < baseSkillData.attributeSkillData.Count; i++) {
+		for (int i = 0; baseSkillData != null && i < baseSkillData.attributeSkillData.Count; i++) {
 
 			if (baseSkillData.attributeSkillData [i].GetDefaultID () == attTable.GetDefaultID ()) {
 
@@ -116,7 +116,7 @@ public class SkillInfoPopup : MonoBehaviour
 		}
 	
 		SetSkillNameText (attTable.skillName);
-		SetAttributeIcon (attTable.skillId, attTable.GetSkillLevel(), charData, 0);
+		SetAttributeIcon (attTable.skillId, requireSkillID, charData, 0);
 
 		GameObject getLevelBox = this.transform.Find ("GetLevelBox").gameObject;
 		GameObject nextLevelBox = this.transform.Find ("NextLevelBox").gameObject;
@@ -231,7 +231,7 @@ public class SkillInfoPopup : MonoBehaviour
 				// An owned id of 0 means that slot is not learned yet, so the icon falls back to
 				// the table's id for that slot. This indexes the owned list by the same slot, so
 				// it assumes the owned list is at least as long as the table list.
-				int curSkillID = baseSkillData.attributeSkillData [i].attributeSkillId == 0 ? AttributeSkillList [i] : baseSkillData.attributeSkillData [i].attributeSkillId;
+				int curSkillID = (baseSkillData == null || baseSkillData.attributeSkillData [i].attributeSkillId == 0) ? AttributeSkillList [i] : baseSkillData.attributeSkillData [i].attributeSkillId;
 
 				SetAttributeIcon (AttributeSkillList [i], curSkillID, charData, i);
 			}
@@ -531,14 +531,15 @@ public class SkillInfoPopup : MonoBehaviour
 
 				
 				CharacterData charData = GameManager.instance.playerData.GetSelectedCharacterData ();		
-				// The confirm text is looked up in the attribute table even for base skills, using
-				// the selected id.
+				// The confirm text is looked up in the attribute table by the selected id, and in the
+				// base table when the id has no attribute row.
 				AttributeSkillTableData attTable = TableManager.instance.GetTable<SkillTable> ().GetAttributeSkillData (charData.classType, CurrentSelectSkillID);
+				string skillName = attTable != null ? attTable.skillName : TableManager.instance.GetTable<SkillTable> ().GetBaseSkillData (charData.classType, CurrentSelectSkillID).skillName;
 
 				// The purchase is sent only after the player confirms. The method returns here, so
 				// no failure toast or sound is played.
 				PopupManager.instance.ShowTwobuttonPopup (
-					string.Format (TableManager.instance.GetStringData ("GameUI_Popup_YesNo_Skill_Lern_Repeat"), TableManager.instance.GetStringData (attTable.skillName)),
+					string.Format (TableManager.instance.GetStringData ("GameUI_Popup_YesNo_Skill_Lern_Repeat"), TableManager.instance.GetStringData (skillName)),
 					TableManager.instance.GetStringData ("GameUI_Common_Ok"),
 					delegate() {						
 						MetaNetworkManager.SendBuySkill (OnRevBuySkill, currentSelectID);
