@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
+using System.Globalization;
 
 public class SkillOptionData
 {
@@ -105,13 +106,13 @@ public class SkillOptionTable : Table
             // Name matching ignores case but the value is not upper-cased; a name not in
             // SkillOptionType throws.
             skillOptionData.optionType = (SkillOptionType)Enum.Parse(typeof(SkillOptionType), (tokens[cnt++]), true);
-            skillOptionData.minValue = float.Parse(tokens[cnt++]);
-            skillOptionData.maxValue = float.Parse(tokens[cnt++]);
-            skillOptionData.burningMaxValue = float.Parse(tokens[cnt++]);
+            skillOptionData.minValue = float.Parse(tokens[cnt++], CultureInfo.InvariantCulture);
+            skillOptionData.maxValue = float.Parse(tokens[cnt++], CultureInfo.InvariantCulture);
+            skillOptionData.burningMaxValue = float.Parse(tokens[cnt++], CultureInfo.InvariantCulture);
             // One column between burningMaxValue and growStep is skipped; e.g. tokens 0 to 5 are
             // read, 6 is skipped, and 7 is growStep.
             cnt++;
-            skillOptionData.growStep = float.Parse(tokens[cnt++]);
+            skillOptionData.growStep = float.Parse(tokens[cnt++], CultureInfo.InvariantCulture);
 
             
 
