@@ -57,7 +57,8 @@ public class TextBalloon : MonoBehaviour
 		}
 		this.m_Talk = text3;
 		this.m_TalkUpdate = true;
-		// Calling this again while text is typing starts a second coroutine alongside the first.
+		// Calling this again while text is typing replaces the text being typed.
+		base.StopAllCoroutines();
 		base.StartCoroutine(this.TalkUpdate());
 	}
 
