@@ -151,9 +151,16 @@ public class UIAvatarCard : MonoBehaviour
 			return;
 		}
 
-		WindowEquipInfo windowEquipInfo = WindowManager.instance.GetWindow<WindowEquipInfo>();
 		// Reads UIEquipCard from obj. A card carrying only UIAvatarCard gives null here.
-		windowEquipInfo.Init(obj.GetComponent<UIEquipCard>().GetEquipData());
+		UIEquipCard equipCard = obj.GetComponent<UIEquipCard>();
+		if (equipCard == null)
+		{
+			GLog.Debug.Log("OnHoldBtn obj has no UIEquipCard");
+			return;
+		}
+
+		WindowEquipInfo windowEquipInfo = WindowManager.instance.GetWindow<WindowEquipInfo>();
+		windowEquipInfo.Init(equipCard.GetEquipData());
 		windowEquipInfo.SetWindowActive(true);
 	}
 
