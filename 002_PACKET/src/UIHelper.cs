@@ -1575,22 +1575,22 @@ public class UIHelper
 
                     if (count == 0)
                     {
-                        label01.SetTextByLocalizedString(StaticFunction.GetStatStringID(intStat));
-                        stat01Value.SetText("{0:N0}", version_1_BeforeValue);
+                        label01.SetTextByLocalizedString(StaticFunction.GetStatStringID(floatStat));
+                        stat01Value.SetText("{0:0.0}%", version_1_BeforeValue_float * 100f);
 
                         if (stat01AfterValue != null)
                         {
-                            if (version_1_AfterValue == 0 || version_1_BeforeValue_float == version_1_AfterValue_float)
+                            if (version_1_AfterValue_float == 0 || version_1_BeforeValue_float == version_1_AfterValue_float)
                             {
                                 stat01AfterValue.SetText(string.Empty);
                             }
                             else if (version_1_BeforeValue_float > version_1_AfterValue_float)
                             {
-                                stat01AfterValue.SetText("[{0}]▶{1:0.0}%", "FF0000FF", version_1_AfterValue_float);
+                                stat01AfterValue.SetText("[{0}]▶{1:0.0}%", "FF0000FF", version_1_AfterValue_float * 100f);
                             }
                             else
                             {
-                                stat01AfterValue.SetText("[{0}]▶{1:0.0}%", "5DFF00FF", version_1_AfterValue_float);
+                                stat01AfterValue.SetText("[{0}]▶{1:0.0}%", "5DFF00FF", version_1_AfterValue_float * 100f);
                             }
                         }
                     }
@@ -1653,8 +1653,8 @@ public class UIHelper
 
                         if (count == 0)
                         {
-                            label01.SetTextByLocalizedString(StaticFunction.GetStatStringID(intStat));
-                            stat01Value.SetText("{0:N0}", version_1_BeforeValue);
+                            label01.SetTextByLocalizedString(StaticFunction.GetStatStringID(floatStat));
+                            stat01Value.SetText("{0:0.0}%", version_2_diffValue_float * 100f);
                         }
                         else
                         {
