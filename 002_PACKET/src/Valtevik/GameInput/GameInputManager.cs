@@ -54,6 +54,10 @@ namespace Valtevik.GameInput
 			}
 
 			Type type = typeof(T);
+			BaseGameInput oldInput;
+			if (dicInputs.TryGetValue(type, out oldInput)) {
+				oldInput.Destroy();
+			}
 			BaseGameInput input = new T ();
 			input.gameInputManager = this;
 			input.actor = newActor;
