@@ -928,8 +928,8 @@ namespace Valtevik.GameInput
                     }
 
                     // A short drag (under 70) that is made after the one-handed hold time has
-                    // passed still counts as an attack, as long as no run is pressed.
-                    if (!_pressedRun && 70f > dis && GameManager.instance.gameSetupTable.HOLDING_TIME_FOR_ONEHAND_ATTACK_BUTTON <= _pressedTimeAttackKey)
+                    // passed still counts as an attack while the stick is held.
+                    if (_pressedRun && 70f > dis && GameManager.instance.gameSetupTable.HOLDING_TIME_FOR_ONEHAND_ATTACK_BUTTON <= _pressedTimeAttackKey)
                     {
                         _isAttackKeyNeededToRelease = false;
                         OnAttackBegin();
@@ -1458,7 +1458,7 @@ namespace Valtevik.GameInput
             {
 
                 var missionClearHud = currentBattleHud as MissionClearQuestHud;
-                if (null == _camera)
+                if (null == _camera && null != missionClearHud)
                 {
                     _camera = missionClearHud.uiCamera.gameObject.GetComponent<Camera>();
                 }
@@ -1508,7 +1508,7 @@ namespace Valtevik.GameInput
                             OnAttackEnd();
 
                             // Evasion
-                            if (0.3f > _pressedTimeMoveKey && 150f < _dragMoveDis)
+                            if (null != missionClearHud && 0.3f > _pressedTimeMoveKey && 150f < _dragMoveDis)
                             {
                                 OnEvasionBegin();
                                 missionClearHud.StartCoroutine(CrtEvasionEnd());
@@ -1553,7 +1553,7 @@ namespace Valtevik.GameInput
                         OnAttackEnd();
 
                         // Evasion
-                        if (0.3f > _pressedTimeMoveKey && 150f < _dragMoveDis)
+                        if (null != missionClearHud && 0.3f > _pressedTimeMoveKey && 150f < _dragMoveDis)
                         {
                             OnEvasionBegin();
                             missionClearHud.StartCoroutine(CrtEvasionEnd());
@@ -1572,7 +1572,9 @@ namespace Valtevik.GameInput
                 #endregion
             }
 
+            bool wasPressedRun = _pressedRun;
             _pressedRun = false;
+            _pressedRunSecond = false;
             _pressedTimeMoveKey = 0.0f;
             _dragMoveDis = 0f;
 
@@ -1591,7 +1593,7 @@ namespace Valtevik.GameInput
             // point.
             if (GameManager.instance.currentGameMode == GameManager.GameMode.VILLAGE)
             {
-                if (false == _isSwipe)
+                if (wasPressedRun && false == _isSwipe)
                 {
                     CalcNavMovePosition();
                 }
