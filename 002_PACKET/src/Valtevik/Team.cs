@@ -715,6 +715,9 @@ namespace Valtevik
 
         public void StartAllAiExcept( Actor ignoreActor )
         {
+            if ( MissionClearQuestHud.instance == null )
+                return;
+
             Dictionary<int, Team>.Enumerator item = _teamList.GetEnumerator();
 
             while ( item.MoveNext() )
