@@ -271,11 +271,15 @@ public class VillageHudUI : MonoBehaviour
 			{
 				Transform transform = base.transform.Find("TopButton");
 				// TopButtonHud is added and initialised only when the object has none. If one
-				// already exists the field stays null and this property returns null.
+				// already exists it is used as it is.
 				if (transform != null && transform.GetComponent<TopButtonHud>() == null)
 				{
 					_topBtnHud = transform.gameObject.AddComponent<TopButtonHud>();
 					_topBtnHud.Init();
+				}
+				else if (transform != null)
+				{
+					_topBtnHud = transform.GetComponent<TopButtonHud>();
 				}
 			}
 			return _topBtnHud;
