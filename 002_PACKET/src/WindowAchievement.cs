@@ -832,7 +832,7 @@ public class WindowAchievement : BaseMainWindow
         {
             WindowAchievement windowAchievement = WindowManager.instance.PeekWindow<WindowAchievement>();
 
-            if (windowAchievement != null)
+            if (windowAchievement != null && packet.IsError() == false)
             {
                 windowAchievement.ProcessAchievementComplete(packet.response, packet.achivementIds);
             }
