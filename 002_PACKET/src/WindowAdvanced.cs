@@ -603,11 +603,15 @@ public class WindowAdvanced : BaseSubWindow
 			_view2.Find ("SpecialSkillBox/SpecialSkill/StarBox/Star2").gameObject.SetActive (currentPromotionLevel >= 2);
 			_view2.Find ("SpecialSkillBox/SpecialSkill/StarBox/Star3").gameObject.SetActive (currentPromotionLevel >= 3);
 
-			// A zero openBaseSkillID hides the base skill box. Nothing here shows it again for a
-			// later promotion with a non-zero ID.
+			// A zero openBaseSkillID hides the base skill box. A later promotion with a non-zero ID
+			// shows it again.
 			if ( currentPromotionData.openBaseSkillID == 0 )
 			{
 				_view2.Find ("BaseSkillBox").gameObject.SetActive (false);
+			}
+			else
+			{
+				_view2.Find ("BaseSkillBox").gameObject.SetActive (true);
 			}
 		}
 	}
