@@ -283,7 +283,7 @@ public class InventoryAvatarInfoPopupWindow : MonoBehaviour
 
 					// Rows are indexed by position in setOptionIdList, so skipped ids leave that
 					// row hidden, and the list must not exceed SETOPTION_COUNT entries.
-					setOptionLabel[i].SetTextTag("multiple combined: setOption", StaticFunction.GetOptionString(cachedString, setOptionData.setOptionIdList[i], float.Parse(itemOptionTable.minValue), classType,
+					setOptionLabel[i].SetTextTag("multiple combined: setOption", StaticFunction.GetOptionString(cachedString, setOptionData.setOptionIdList[i], float.Parse(itemOptionTable.minValue, System.Globalization.CultureInfo.InvariantCulture), classType,
 									 false, 0f, false, false));
 					// Row i needs i + 2 worn pieces: with 3 pieces worn rows 0 and 1 are white and
 					// rows 2 and 3 grey.

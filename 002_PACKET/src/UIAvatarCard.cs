@@ -339,7 +339,7 @@ public class UIAvatarCard : MonoBehaviour
 					// _setOptionLabel is indexed by the list position i, so setOptionIdList needs
 					// at most 4 entries. Entries with id 0 or no table row leave their slot
 					// hidden.
-					_setOptionLabel[i].SetTextTag("multiple combined: setOption", StaticFunction.GetOptionString(cachedString, setOptionData.setOptionIdList[i], float.Parse(itemOptionTable.minValue), classType, false));
+					_setOptionLabel[i].SetTextTag("multiple combined: setOption", StaticFunction.GetOptionString(cachedString, setOptionData.setOptionIdList[i], float.Parse(itemOptionTable.minValue, System.Globalization.CultureInfo.InvariantCulture), classType, false));
 					
 					// Entry i needs i + 2 equipped set pieces. For example, with 3 pieces, entries
 					// 0 and 1 are white and entry 2 onward are grey.

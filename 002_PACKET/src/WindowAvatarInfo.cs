@@ -263,7 +263,7 @@ public class WindowAvatarInfo : BaseSubWindow
 					}
 
 					_setOptionLabel[n].SetTextTag("multiple combined: setOption",
-						StaticFunction.GetOptionString(cachedString, data.setOptionIdList[n], float.Parse(itemTable.minValue), classType, false));
+						StaticFunction.GetOptionString(cachedString, data.setOptionIdList[n], float.Parse(itemTable.minValue, System.Globalization.CultureInfo.InvariantCulture), classType, false));
 					// Row n needs n + 2 equipped pieces: row 0 needs 2 pieces and row 3 needs 5.
 					// Rows below that count are drawn grey.
 					Color color = equipCount < (n + 2) ? new Color(0.5f, 0.5f, 0.5f) : Color.white;

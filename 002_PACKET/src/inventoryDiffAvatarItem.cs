@@ -309,7 +309,7 @@ public class inventoryDiffAvatarItem : MonoBehaviour
 						{
 							// Set options show their table minimum value, parsed from text; a
 							// value that is not a number throws here.
-							this.setOptionLabel[num3].SetTextTag("multiple combined: setOption", StaticFunction.GetOptionString(this.cachedString, setOptionData.setOptionIdList[num3], float.Parse(itemOption.minValue), classType, false, 0f, false, false), new object[0]);
+							this.setOptionLabel[num3].SetTextTag("multiple combined: setOption", StaticFunction.GetOptionString(this.cachedString, setOptionData.setOptionIdList[num3], float.Parse(itemOption.minValue, System.Globalization.CultureInfo.InvariantCulture), classType, false, 0f, false, false), new object[0]);
 							// Slot k needs k+2 worn pieces to be active. For example, with 3
 							// pieces slots 0 and 1 are white and slots 2 and 3 are greyed.
 							this.setOptionLabel[num3].color = ((num2 < num3 + 2) ? new Color(0.5f, 0.5f, 0.5f) : Color.white);
