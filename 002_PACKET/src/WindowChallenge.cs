@@ -254,8 +254,9 @@ public class WindowChallenge : BaseMainWindow
         _weeklyGrid.Reposition();
 
 
-        while (listIndex + 1 < _weeklyMissionItemList.Count)
+        while (listIndex < _weeklyMissionItemList.Count)
         {
+            NGUITools.Destroy(_weeklyMissionItemList[_weeklyMissionItemList.Count - 1].gameObject);
             _weeklyMissionItemList.RemoveAt(_weeklyMissionItemList.Count - 1);
         }
     }
