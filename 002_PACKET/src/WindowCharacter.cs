@@ -158,6 +158,8 @@ public class WindowCharacter : BaseWindow
             GameObject obj = NGUITools.AddChild(_checkBoxGroupGrid.gameObject, _pageIconObj);
             _checkBoxGroup.checkBoxGroupList.Add(obj.GetComponent<UI_CheckBox>());
         }
+
+        _checkBoxGroupGrid.Reposition();
     }
 
     public void OnChangeLeader()
