@@ -1273,12 +1273,14 @@ public class WindowCharacterSkill_New : BaseMainWindow
         MetaNetworkManager.Log.Invoke(client.debugLogString);
         PktSkillReset pkt = (PktSkillReset)req;
 
-        // The success popup shows only when there is no error. The state update below runs either
-        // way.
-        if (!pkt.IsError())
+        // The success popup shows only when there is no error. On an error the state update below
+        // is skipped.
+        if (pkt.IsError())
         {
-            PopupManager.instance.ShowOnebuttonPopupLocalized(string.Empty, "GameUI_Popup_Ok_SkillPointReset", "GameUI_Common_Ok");
+            Overlay.instance.DeactivateLoadingIndicatorReq(req);
+            return;
         }
+        PopupManager.instance.ShowOnebuttonPopupLocalized(string.Empty, "GameUI_Popup_Ok_SkillPointReset", "GameUI_Common_Ok");
 
         CharacterData selectedCharacterData = _characterData;
         if( selectedCharacterData != null )
