@@ -339,7 +339,7 @@ public class WindowColosseum : BaseMainWindow
 			int num = 0;
 			for (int i = 0; i < this._playerActorList.Count; i++)
 			{
-				if (this._playerActorList[i].playerActor.characterData.GetActorBody().IsLoadComplate())
+				if (this._playerActorList[i].playerActor == null || this._playerActorList[i].playerActor.characterData.GetActorBody().IsLoadComplate())
 				{
 					num++;
 				}
@@ -349,7 +349,10 @@ public class WindowColosseum : BaseMainWindow
 				this._checkLoadedPlayer = false;
 				for (int j = 0; j < this._playerActorList.Count; j++)
 				{
-					((Component)this._playerActorList[j].playerActor.actorController).gameObject.SetActive(true);
+					if (this._playerActorList[j].playerActor != null)
+					{
+						((Component)this._playerActorList[j].playerActor.actorController).gameObject.SetActive(true);
+					}
 				}
 				Overlay.instance.ActivateLoadingIndicator(false, "LOAD_PLAYER");
 			}
@@ -650,6 +653,10 @@ public class WindowColosseum : BaseMainWindow
 	private void UpdateMatchInfo(List<PvpTargetPlayerData> targetPlayerList)
 	{
 		this._matchListEmptyObj.SetActive(targetPlayerList == null || (targetPlayerList != null && targetPlayerList.Count == 0));
+		if (targetPlayerList == null)
+		{
+			targetPlayerList = new List<PvpTargetPlayerData>();
+		}
 		targetPlayerList.Sort(new Comparison<PvpTargetPlayerData>(this.SortTargetPlayerList));
 		for (int j = 0; j < targetPlayerList.Count; j++)
 		{
@@ -959,10 +966,10 @@ public class WindowColosseum : BaseMainWindow
     {
         WindowColosseum.playerActorInfo playerActorInfo = new WindowColosseum.playerActorInfo();
         playerActorInfo.playerActor = StaticFunction.CreateActorByNeighborData(inJsonNeighbor, true);
-        GameManager.instance.currentGameModeController.teamManager.AddActor(0, playerActorInfo.playerActor);
 
         if (playerActorInfo.playerActor != null)
         {
+            GameManager.instance.currentGameModeController.teamManager.AddActor(0, playerActorInfo.playerActor);
             playerActorInfo.playerActor.actorController.gameObject.SetActive(false);
             playerActorInfo.playerActor.actorController.navMeshAgent.enabled = false;
             playerActorInfo.playerActor.transform.rotation = Quaternion.identity;
@@ -979,6 +986,10 @@ public class WindowColosseum : BaseMainWindow
 	private void UpdatePreviewCharactorPos(Transform trans, JsonNeighbor inJsonNeighbor)
 	{
         WindowColosseum.playerActorInfo playerActorInfo = this.GetPlayerActorInfo(inJsonNeighbor);
+        if (playerActorInfo.playerActor == null)
+        {
+            return;
+        }
         playerActorInfo.playerActor.transform.position = trans.position;
         playerActorInfo.playerActor.transform.rotation = trans.rotation;
 	}
@@ -1000,7 +1011,10 @@ public class WindowColosseum : BaseMainWindow
 		{
 			return;
 		}
-		GameManager.instance.currentGameModeController.teamManager.RemoveActor(actorInfo.playerActor);
+		if (actorInfo.playerActor != null)
+		{
+			GameManager.instance.currentGameModeController.teamManager.RemoveActor(actorInfo.playerActor);
+		}
 		actorInfo.playerActor = null;
         _playerActorList.Remove(actorInfo);
 	}
