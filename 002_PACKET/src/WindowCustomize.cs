@@ -369,6 +369,14 @@ public class WindowCustomize : BaseMainWindow
 			hairAtlas = atlasObject.GetComponent<UIAtlas>();
 		}
 
+        if (hairAtlas != null)
+        {
+            for (int i = 0; i < hairSprite.Length; i++)
+            {
+                hairSprite[i].atlas = hairAtlas;
+            }
+        }
+
         hairToggleButton[_selectHairIndex].value = true;
         hairColorToggleButton[_selectHairColorIndex].value = true;
         eyeColorToggleButton[_selectEyeIndex].value = true;
