@@ -431,6 +431,10 @@ public class WindowDailyMission : BaseSubWindow
         PktDailyFinalMissionClear packet = (PktDailyFinalMissionClear)req;
         Overlay.instance.DeactivateLoadingIndicatorReq( req );
 
+        if ( !packet.baseRecvData.success ) {
+            return;
+        }
+
         for ( int i = 0; i < packet.response.ClearedFinalMissionIDs.Count; ++ i ) {
             // Each returned id is read as the number after its first underscore; an id with no
             // underscore is parsed whole, and text that is not a number throws.
@@ -488,6 +492,10 @@ public class WindowDailyMission : BaseSubWindow
         MetaNetworkManager.Log( client.debugLogString );
         PktDailyMissionClear packet = (PktDailyMissionClear)req;
         Overlay.instance.DeactivateLoadingIndicatorReq( req );
+
+        if ( !packet.baseRecvData.success ) {
+            return;
+        }
 
         // Level is kept from before the reply is applied so a level-up popup can be shown when the
         // reward raises it.
