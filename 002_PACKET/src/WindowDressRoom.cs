@@ -722,7 +722,11 @@ public class WindowDressRoom : BaseMainWindow
             avatarIcon.gameObject.SetActive(!roomData.equipItem);
 
             // check show
-            var checkShow = playerActor.characterData.GetActorBody().IsShowItem(roomData.listItemId[i], roomData.equipItem);
+            bool checkShow = false;
+            if (playerActor != null)
+            {
+                checkShow = playerActor.characterData.GetActorBody().IsShowItem(roomData.listItemId[i], roomData.equipItem);
+            }
             checkActive.SetActive(checkShow);
 
             var selectObj = new SelectedObj();
@@ -758,9 +762,8 @@ public class WindowDressRoom : BaseMainWindow
         var checkActive = !selectedObj.CheckObj.activeSelf;
         selectedObj.CheckObj.SetActive(checkActive);
 
-        // checkObjectList keeps only checked parts, so OnClickReset can revisit them.
-        if (checkActive) { checkObjectList.Add(selectedObj); }
-        else { checkObjectList.Remove(selectedObj); }
+        // checkObjectList keeps every toggled part, so OnClickReset can revisit them.
+        if (!checkObjectList.Contains(selectedObj)) { checkObjectList.Add(selectedObj); }
 
         if (selectedObj.IsEquipItem)
         {

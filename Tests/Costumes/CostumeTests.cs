@@ -80,6 +80,14 @@ namespace Tests.Costumes
             _s.Command("tap Screen2D/SalonHud/MenuBox/ButtonDressRoom");
             _s.Frames(10);
             Assert.NotNull(Player.Program.Find("Screen2D/WindowList/WindowDressRoom/RightBox/EquipScrollBox/Scroll View/DressRoomListItem_0"));
+            // A shown part switched off in the set's details is shown again, its check on, by the reset (the reset
+            // button's inspector wiring).
+            string part = "Screen2D/WindowList/WindowDressRoom/RightBox/InfoScrollBox/Scroll View/Child0(Clone)/BtnPreview";
+            _s.Command("tap Screen2D/WindowList/WindowDressRoom/RightBox/EquipScrollBox/Scroll View/DressRoomListItem_0/BtnItemInfo");
+            _s.Command("tap " + part);
+            Assert.Null(Player.Program.Find(part + "/IconChack"));
+            WindowManager.instance.GetWindow<WindowDressRoom>().OnClickReset();
+            Assert.NotNull(Player.Program.Find(part + "/IconChack"));
             _s.Command("tap Screen2D/SalonHud/Home");
             Assert.True(_s.FramesUntil(() => StartSession.VillageBegun() && StartSession.HudBegun(), 3000), "the village\n" + StartSession.Tree());
             Assert.Null(SalonHud.instance);
