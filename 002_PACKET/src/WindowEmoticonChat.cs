@@ -79,9 +79,9 @@ public class WindowEmoticonChat : MonoBehaviour
 				uiButton.onClick.Add(new EventDelegate(this, "OnEmoticonClick"));
 			}
 
-			// The emoticon name from the table is written into the handler's first parameter, even
-			// though OnEmoticonClick takes an int.
-			uiButton.onClick[0].parameters[0].value = tableList[iIndex];
+			// The emoticon's table index is written into the handler's first parameter, which
+			// OnEmoticonClick takes as an int.
+			uiButton.onClick[0].parameters[0].value = iIndex;
 
 			targetInstance.transform.Find("Icon").GetComponent<UISprite>().spriteName = tableList[iIndex];
 		}
