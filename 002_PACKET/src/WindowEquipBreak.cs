@@ -372,7 +372,7 @@ public class WindowEquipBreak : BaseMainWindow
 
 					// The main character is refreshed only when it differs from the selected one,
 					// so one character is never refreshed twice.
-					if (currentMainCharData != null && currentMainCharData.GUID != currentSelCharData.GUID && currentMainCharData.GUID == changedCharacterList[i])
+					if (currentMainCharData != null && (currentSelCharData == null || currentMainCharData.GUID != currentSelCharData.GUID) && currentMainCharData.GUID == changedCharacterList[i])
 					{
 						currentMainCharData.OnChangedEquip();
 					}
