@@ -373,9 +373,9 @@ public class WindowEquipInfo : BaseSubWindow
         Init(data2);
 
         _levelLabel.text = data2.level.ToString();
-        // Unlike Init, this does not subtract GetSumExp, so above level 1 the bar uses cumulative
-        // exp.
-        _expSlider.value = data2.exp / (float)data2.GetNextExp(data2.level);
+        // Like Init, this subtracts GetSumExp above level 1, so the bar shows progress within the
+        // level, and shows 0 at max level.
+        _expSlider.value = data2.IsMaxLevel() ? 0f : (data2.level > 1 ? data2.exp - data2.GetSumExp(data2.level - 1) : data2.exp) / (float)data2.GetNextExp(data2.level);
         _expLabel.text = string.Format("{0}%", (int)(_expSlider.value * 100));
 
         UIHelper.instance.UpdateEquipStatInfo(_statusBox, data1, data2);        
@@ -400,7 +400,7 @@ public class WindowEquipInfo : BaseSubWindow
         else
         {
             _levelLabel.text = data2.IsMaxLevel() ? TableManager.instance.GetTable<String2Table>().GetStringData("GameUI_Common_Max") : data2.level.ToString();
-            _expSlider.value = data2.exp / (float)data2.GetNextExp(data2.level);
+            _expSlider.value = data2.IsMaxLevel() ? 0f : (data2.level > 1 ? data2.exp - data2.GetSumExp(data2.level - 1) : data2.exp) / (float)data2.GetNextExp(data2.level);
             _expLabel.text = string.Format("{0}%", (int)(_expSlider.value * 100));
         }
 
