@@ -193,6 +193,7 @@ public class WindowEquipMakeList : BaseMainWindow
 
     public void OnChangeView()
     {
+        _view1 = !_view1;
         for (int count = 0; count < _grid.transform.childCount; count++)
         {
             Transform child = _grid.transform.GetChild(count);
