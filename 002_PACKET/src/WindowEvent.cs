@@ -241,7 +241,10 @@ public class WindowEvent : BaseSubWindow
 		}
 		else
 		{
-			this.CrtRefreshEventList(eventData);
+			IEnumerator enumerator = this.CrtRefreshEventList(eventData);
+			while (enumerator.MoveNext())
+			{
+			}
 		}
 	}
 
@@ -435,6 +438,12 @@ public class WindowEvent : BaseSubWindow
 				GameManager.instance.playerData.AddAvatarData(response.AvatarData[k]);
 				NavigatorManager.Instance.AddNewAvatarItem(response.AvatarData[k].guid);
 			}
+		}
+		if (!pktEventInfoClear.baseRecvData.success)
+		{
+			this._lastEventClearData = null;
+			this._lastListItemObject = null;
+			return;
 		}
 		// Marking the task claimed locally lets GetNavigatorIconState and later list rebuilds see
 		// the claim without reloading event data.
