@@ -479,6 +479,7 @@ public class WindowFriend : BaseMainWindow
 		_myFriendGameObject.SetActive(true);
 		_inboundGameObject.SetActive(false);
 		_searchBoxGameObject.SetActive(false);
+		_blackListObject.SetActive(false);
 
 		MetaNetworkManager.SendRelayBroadcastFriends(null);
 		// The loads run as a chain, each request starting in the previous one's callback: friends,
