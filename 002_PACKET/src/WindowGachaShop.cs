@@ -785,7 +785,7 @@ public class WindowGachaShop : BaseMainWindow
                 string[] strData = TableManager.instance.GetTable<String2Table>().GetItemStringData(table.nameStringId);
                 nameLabel.SetTextTag(table.nameStringId + "(name)", strData[0]);
 
-                optionObject.SetActive(true);
+                optionObject.SetActive(table.legendaryOptionId != 0);
                 setOptionObject.SetActive(false);
                 avatarFixOptionObject.SetActive(false);
                 if (table.legendaryOptionId != 0)
