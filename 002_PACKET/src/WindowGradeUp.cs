@@ -667,11 +667,12 @@ public class WindowGradeUp : BaseMainWindow
             {
                 ItemData itemData = GameManager.instance.playerData.GetEtcItemData(11201);
                 int itemCount = (null == itemData) ? 0 : itemData.itemCount;
-                // itemData can be null here when the count is 0, and the name lookup goes through
-                // it.
+                // itemData can be null here when the count is 0, so the name lookup falls back to
+                // an empty item 11201.
                 if (itemCount < data.jellyCount)
                 {
-                    string itemName = TableManager.instance.GetItemStringData(itemData.GetItemTable().nameStringID);
+                    ItemData nameItemData = (null == itemData) ? new ItemData(11201, 0) : itemData;
+                    string itemName = TableManager.instance.GetItemStringData(nameItemData.GetItemTable().nameStringID);
                     Overlay.instance.ActivateToastMessage(string.Format(TableManager.instance.GetStringData("GameUI_Popup_Toast_NotEnoughItem2"), itemName));
                     return;
                 }
