@@ -647,7 +647,8 @@ public class WindowGuildLobby : BaseMainWindow
 
 		if (!packet.response.success)
 		{
-			var banTime = System.DateTime.Parse(packet.response.ban_time);
+			System.DateTime banTime;
+			System.DateTime.TryParse(packet.response.ban_time, out banTime);
 			PopupManager.instance.ShowOnebuttonPopup(string.Empty, TableManager.instance.GetStringData("GameUI_Popup_Guild_BanTime"), TableManager.instance.GetStringData("GameUI_Common_Yes"));
 
 			return;
