@@ -974,7 +974,7 @@ public class WindowGuildMenu : BaseWindow
         PopupManager.instance.ShowOnebuttonPopup(string.Empty, string.Format(TableManager.instance.GetStringData("GameUI_Popup_Guild_KickMember"), selectedMemberData.nickName), TableManager.instance.GetStringData("GameUI_Common_Yes"), null);
         ChangeCategory();
         // The member info popup is closed because the kicked member is no longer in the guild.
-        manageGuildMemberInfoPopupObj.SetActive(false);
+        OnClickCloseMemberInfoPopup();
     }
 
     void OnRecvAppointViceMaster(object req, ApiClient client)
