@@ -149,7 +149,7 @@ public class WindowLoginBonus : BaseSubWindow
 		_dailyRewardGrid.Reposition();
 
 		// Show the pop-up window
-		if (rewardInfo.RewardDataList.Count > attendanceCount - 1)
+		if (attendanceCount > 0 && rewardInfo.RewardDataList.Count > attendanceCount - 1)
 		{
 			_attendanceReward.Show(rewardInfo.RewardDataList[attendanceCount - 1]);
 		}
