@@ -342,9 +342,13 @@ public class WindowNestQuest : BaseMainWindow
         // val must be an integer or its text form; int.Parse throws on anything else, including
         // the empty string left by ResetUtilWindowOpenState.
         int index = int.Parse(val.ToString());
-        // The chapter is looked up by selectedChapterId only, not by the fallback chapter SetQuest
-        // may have used, so the index must refer to that chapter's questList.
+        // The chapter is looked up by selectedChapterId, then by the same fallback chapter SetQuest
+        // uses, so the index refers to the questList the list was built from.
         var chapterData = TableManager.instance.GetTable<QuestTable>().GetNestChapterData(selectedChapterId);
+        if (chapterData == null)
+        {
+            chapterData = TableManager.instance.GetTable<QuestTable>().GetNestChapterData(QuestManager.instance.selectedNestInfo.chapterID);
+        }
         var info = TableManager.instance.GetTable<QuestTable>().nestQuestList.Find(x => x.questID == chapterData.questList[index].questID);
         QuestManager.instance.selectedNestInfo = info;
 
