@@ -1149,7 +1149,10 @@ public class WindowRanking : BaseMainWindow
         }
 
         // At most three class icons are set; further entries are ignored. Icons whose slot has no
-        // entry keep their previous sprite.
+        // entry are cleared.
+        _selectedPvpClassIconSprite1.spriteName = string.Empty;
+        _selectedPvpClassIconSprite2.spriteName = string.Empty;
+        _selectedPvpClassIconSprite3.spriteName = string.Empty;
         for (int i = 0; i < selectedRankingData.CharacterData.Count; i++)
         {
             CharacterClassType type = (CharacterClassType)selectedRankingData.CharacterData[i];
