@@ -318,12 +318,12 @@ public class WindowRarityUp : BaseMainWindow
 		if (_equipData == null)
 			return;
 
-		// Builds a preview of the upgraded item: same equipment and grade, rarity plus one, level
-		// reset to 1.
+		// Builds a preview of the upgraded item: same equipment and grade, rarity plus one (kept
+		// as is at max rarity), level reset to 1.
 		EquipData resultEquip			= new EquipData(_equipData.equipmentId);
 		resultEquip.grade				= _equipData.grade;
 		resultEquip.level				= 1;
-		resultEquip.rarity				= _equipData.rarity + 1;
+		resultEquip.rarity				= _equipData.IsMaxRarity() ? _equipData.rarity : _equipData.rarity + 1;
 		resultEquip._equipOptions		= new List<JsonEquipOptions>();
 
 
