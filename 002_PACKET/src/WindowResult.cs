@@ -299,6 +299,7 @@ public class WindowResult : BaseWindow
         _tickTime = 0f;
         _nextSetpTime = 0f;
         _isStepStart = false;
+        _isStepEnd = false;
 
         _stepObj[0].SetActive(false);
         _stepObj[1].SetActive(false);
@@ -1110,8 +1111,9 @@ public class WindowResult : BaseWindow
                         // an empty window.
                         if (0 == QuestManager.instance.processQuestRecvItemData.firstClearRewardData.EquipmentData.Count &&
                             0 == QuestManager.instance.processQuestRecvItemData.firstClearRewardData.ItemData.Count &&
-                            0 == QuestManager.instance.processQuestRecvItemData.firstClearRewardData.Player.Cash &&
-                            0 == QuestManager.instance.processQuestRecvItemData.firstClearRewardData.Player.Gold)
+                            (null == QuestManager.instance.processQuestRecvItemData.firstClearRewardData.Player ||
+                            (0 == QuestManager.instance.processQuestRecvItemData.firstClearRewardData.Player.Cash &&
+                            0 == QuestManager.instance.processQuestRecvItemData.firstClearRewardData.Player.Gold)))
                         {
                             _tickTime = 0f;
                             ++_step1;
@@ -1357,6 +1359,10 @@ public class WindowResult : BaseWindow
         if (null != _resultButtonObj)
         {
             _resultButtonObj.SetActive(true);
+        }
+        else
+        {
+            return;
         }
 
         var bottomContainer = _resultButtonObj.transform.FindChild("Container");
