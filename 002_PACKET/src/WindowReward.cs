@@ -275,15 +275,15 @@ public class WindowReward : BaseSubWindow
 		}
 		
 		// 22 and 72 are the counts of int and float stat slots walked here.
+		int rowIndex = totalRewardList.Count;
 		for (int i = 0; i < 22; ++i)
 		{
 			int statValue = statReward.GetIntStat((IntStatType)i);
 			if (statValue == 0)
 				continue;
 			
-			// Rows are fetched by the stat index i, not after the reward rows, so a stat row can
-			// reuse and overwrite a reward row with the same index.
-			GetRewardListItem(out rewardListItem, i);
+			// Stat rows are appended after the reward rows and after each other.
+			GetRewardListItem(out rewardListItem, rowIndex++);
 			
 			string name = BaseStat.GetStatText((IntStatType)i);
 
@@ -297,7 +297,7 @@ public class WindowReward : BaseSubWindow
 			if (statValue == 0)
 				continue;
 			
-			GetRewardListItem(out rewardListItem, i);
+			GetRewardListItem(out rewardListItem, rowIndex++);
 			
 			string name = BaseStat.GetStatText((FloatStatType)i);
 
