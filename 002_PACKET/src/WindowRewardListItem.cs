@@ -77,7 +77,7 @@ public class WindowRewardListItem : MonoBehaviour {
 	{
 		get
 		{
-			if(_equipItemIconTexture == null)
+			if(_equipItemIconTexture == null && this != null)
 				_equipItemIconTexture = transform.Find("EquipItem/Frame/Icon").GetComponent<UITexture>();
 			return _equipItemIconTexture;
 		}
