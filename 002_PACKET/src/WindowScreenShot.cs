@@ -23,8 +23,11 @@ public class ExtraCameraParameter
     {
         if (extraCameraProperty != null)
         {
-            float heightRate = 1;
-            extraParameter.TryGetValue("heightRate", out heightRate);
+            float heightRate;
+            if (!extraParameter.TryGetValue("heightRate", out heightRate))
+            {
+                heightRate = 1;
+            }
 
             // The extra offset is reset first so that a missing prefResolution leaves no value
             // from an earlier call.
@@ -48,8 +51,8 @@ public class ExtraCameraParameter
 
     public void SetFloatValue(string name, float value)
     {
-        // Rounds toward zero, so 2.7 is stored as 2 and -2.7 as -2.
-        extraParameter[name] = value>0? Mathf.FloorToInt(value): Mathf.CeilToInt(value);
+        // Stores the value as given, so fractional values such as 0.85 are kept.
+        extraParameter[name] = value;
     }
 
     /// <summary>
@@ -565,6 +568,10 @@ public class WindowScreenShot : BaseSubWindow
 
         // RGB24 has no alpha channel, so the PNG is opaque. The texture is sized to the whole
         // screen at the moment of capture.
+        if (m_screenTex != null)
+        {
+            Destroy(m_screenTex);
+        }
         m_screenTex = new Texture2D(width, height, TextureFormat.RGB24, false);
         m_screenTex.ReadPixels(new Rect(0, 0, width, height), 0, 0);
         m_screenTex.Apply();
