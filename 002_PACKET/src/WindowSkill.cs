@@ -80,7 +80,7 @@ public class WindowSkill : BaseWindow
         int buyCost = 0;
         if(skillData == null && GameResource.CheckBuyBaseSkill(skillId, ref buyCost) == ECONFIRM_BTN.LEARN)
         {
-            MetaNetworkManager.SendBuySkill(OnRevBuySkill,buyCost);
+            MetaNetworkManager.SendBuySkill(OnRevBuySkill,skillId);
         }
         else
         {
