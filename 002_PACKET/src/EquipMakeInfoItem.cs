@@ -212,7 +212,7 @@ public class EquipMakeInfoItem : ListItem
         }
         else if (floatStat != FloatStatType.None)
         {
-            float val = float.Parse(fixedOP.minValue);
+            float val = float.Parse(fixedOP.minValue, System.Globalization.CultureInfo.InvariantCulture);
             // Scales a fraction to a percentage, e.g. 0.05 shows as 5.
             val *= 100f;
             if (val != 0)

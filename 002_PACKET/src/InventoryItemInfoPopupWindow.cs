@@ -988,7 +988,7 @@ public class InventoryItemInfoPopupWindow : MonoBehaviour
             {
                 // Float stats are stored as fractions and shown as percentages with one decimal,
                 // e.g. "0.05" becomes 5.0.
-                value = string.Format("{0:0.0}～{1:0.0}", (float.Parse(itemOptionTable.minValue) * 100f), (float.Parse(itemOptionTable.maxValue) * 100f));
+                value = string.Format("{0:0.0}～{1:0.0}", (float.Parse(itemOptionTable.minValue, System.Globalization.CultureInfo.InvariantCulture) * 100f), (float.Parse(itemOptionTable.maxValue, System.Globalization.CultureInfo.InvariantCulture) * 100f));
             }
 
             string data = TableManager.instance.GetStringData(itemOptionTable.optionNameId);
@@ -1160,7 +1160,7 @@ public class InventoryItemInfoPopupWindow : MonoBehaviour
             ItemStatInfoListItem setOption = setObj.GetComponent<ItemStatInfoListItem>();
             // The shown value is the table minimum parsed as a float; it throws if minValue is not
             // numeric.
-            string valueStr = StaticFunction.GetOptionString(cachedString, setOptionData.setOptionIdList[i], float.Parse(itemOptionTable.minValue), classType);
+            string valueStr = StaticFunction.GetOptionString(cachedString, setOptionData.setOptionIdList[i], float.Parse(itemOptionTable.minValue, System.Globalization.CultureInfo.InvariantCulture), classType);
 
             setOption.SetSetOptionInfo(i + 2, valueStr, (setItemCount >= (i + 2)));
 

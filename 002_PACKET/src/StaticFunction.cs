@@ -893,7 +893,7 @@ public static class StaticFunction
                     {
                         // Float stats are stored as fractions and shown as percentages. For
                         // example min 0.05 and max 0.1 display as 5.0～10.0.
-                        valueString = string.Format( "{0:0.0}～{1:0.0}", float.Parse( optionTable.minValue ) * 100f, float.Parse( optionTable.maxValue ) * 100f );
+                        valueString = string.Format( "{0:0.0}～{1:0.0}", float.Parse( optionTable.minValue, System.Globalization.CultureInfo.InvariantCulture ) * 100f, float.Parse( optionTable.maxValue, System.Globalization.CultureInfo.InvariantCulture ) * 100f );
                     }
 
                     string formattingText = TableManager.instance.GetStringData( optionTable.optionNameId );

@@ -905,7 +905,7 @@ public class WindowGachaShop : BaseMainWindow
         }
         else if (optionTable.optionAsFloatStatType != FloatStatType.None)
         {
-            optionValue = string.Format("{0:0.0}～{1:0.0}", float.Parse(optionTable.minValue) * 100, float.Parse(optionTable.maxValue) * 100);
+            optionValue = string.Format("{0:0.0}～{1:0.0}", float.Parse(optionTable.minValue, System.Globalization.CultureInfo.InvariantCulture) * 100, float.Parse(optionTable.maxValue, System.Globalization.CultureInfo.InvariantCulture) * 100);
         }
 
         string optionString = TableManager.instance.GetStringData(optionTable.optionNameId);

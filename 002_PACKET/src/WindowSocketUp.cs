@@ -854,7 +854,7 @@ public class WindowSocketUp : BaseMainWindow
                     strName = TableManager.instance.GetStringData(itemOption.optionNameId);
 
                     // The preview uses the option's minValue, which is parsed as a float here.
-                    _optionValue = StaticFunction.GetOptionString(cachedString, itemOption.optionId, float.Parse(itemOption.minValue), _equipData.equipBaseTable.equipClass, false, 0, false, false);
+                    _optionValue = StaticFunction.GetOptionString(cachedString, itemOption.optionId, float.Parse(itemOption.minValue, System.Globalization.CultureInfo.InvariantCulture), _equipData.equipBaseTable.equipClass, false, 0, false, false);
 
                     sprite.spriteName = string.Format("icon_socket_{0}", runeInfo.itemId);
                     sprite.gameObject.SetActive(true);
