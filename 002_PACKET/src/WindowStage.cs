@@ -250,8 +250,8 @@ public class WindowStage : BaseMainWindow
 
 		ChapterDownloader Loader;
 		// In bundle mode the chapter downloader is attached once per cached stage object. It is
-		// attached before the null check, so obj must not be null when bundles are used.
-		if (GameManager.IsUsingBundle())
+		// attached only when a stage object was loaded.
+		if (GameManager.IsUsingBundle() && obj != null)
 		{
 			Loader = obj.GetComponent<ChapterDownloader>();
 			if (Loader == null)
