@@ -674,7 +674,7 @@ public class WindowTeam : BaseUtilWindow
         {
             _charTeamSelectCtrl.SaveSelectedPlayerData();
 
-            bool isLimitChecked = _missionInfo.IsUseLimitMissionBy(MISSION_OPTION.ITEM_USE_LIMIT);
+            bool isLimitChecked = _missionInfo != null && _missionInfo.IsUseLimitMissionBy(MISSION_OPTION.ITEM_USE_LIMIT);
 
             // This can never be true here, because NormalGameStart only runs for NOMAL.
             if (_selectType == TeamSelectType.DARK_LAIR)
@@ -741,7 +741,7 @@ public class WindowTeam : BaseUtilWindow
 
         _charTeamSelectCtrl.SaveSelectedPlayerData();
 
-        bool isLimitChecked = _missionInfo.IsUseLimitMissionBy(MISSION_OPTION.ITEM_USE_LIMIT);
+        bool isLimitChecked = _missionInfo != null && _missionInfo.IsUseLimitMissionBy(MISSION_OPTION.ITEM_USE_LIMIT);
 
         // This is always true on this path, so potions are never saved for the dark lair.
         if (_selectType == TeamSelectType.DARK_LAIR)
