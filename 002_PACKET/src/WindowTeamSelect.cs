@@ -187,13 +187,13 @@ public class WindowTeamSelect : BaseUtilWindow
     //상대ID리스트에 추가, 나의 ID는 해제되어야 한다.
     public void SetFriendList(CharacterIcon inData)
     {
-        // When the friend tab is already active, only the stored icon's character is deselected;
+        // When the friend tab is already active, only the passed icon's character is deselected;
         // otherwise the icon is stored and friend data is loaded before switching tabs.
         if (_teamListBox.IsSelectedType(TeamSelectType.FRIEND) && inData != null)
         {
-            PlayerKeyType characterKey = (PlayerKeyType)pTempCharacterIcon.guid.ToString();
+            PlayerKeyType characterKey = (PlayerKeyType)inData.guid.ToString();
             // 나의 ID는 해제되어야 한다.
-            _teamListBox.OnMyCharacterDeSelect( pTempCharacterIcon.guid );
+            _teamListBox.OnMyCharacterDeSelect( inData.guid );
         }
         else
         {
