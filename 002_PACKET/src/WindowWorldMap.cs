@@ -669,8 +669,8 @@ public class WindowWorldMap : BaseMainWindow
             return;
         }
         
-        // Season 2 is blocked with a toast until it opens. If hard mode is selected and not yet
-        // open, the category falls back to MAIN.
+        // Season 2 is blocked with a toast until it opens. If hard mode is selected, the category
+        // falls back to MAIN, because season 2 is shown only in MAIN.
         if (season == QuestSeason.SEASON_2)
         {
             if (!TableManager.instance.GetTable<QuestTable>().IsSeason2ChapterOpen())
@@ -684,11 +684,7 @@ public class WindowWorldMap : BaseMainWindow
                 if(QuestManager.instance.currentQuestCategory == QuestCategory.HARD)
                 {
                     QuestManager.instance.currQuestSeason = season;
-                            
-                    if (!TableManager.instance.GetTable<QuestTable>().IsHardChapterOpen())
-                    {
-                        QuestManager.instance.currentQuestCategory = QuestCategory.MAIN;
-                    }
+                    QuestManager.instance.currentQuestCategory = QuestCategory.MAIN;
                 }
             }
         }
