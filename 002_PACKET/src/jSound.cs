@@ -52,6 +52,7 @@ public class jSound : MonoBehaviour {
 		// A non-positive delay sets the volume at once, so the fade path never divides by zero.
 		if( 0 >= fDelay )
 		{
+			m_bRun = false;
 			GetComponent<AudioSource>().volume = m_fVolumes;
 			return;
 		}
