@@ -19,6 +19,7 @@ public class UI_TweenOnOff : MonoBehaviour
 
     public void PlayOn()
     {
+        StopAllCoroutines();
         // Activates first so the On tweens can run on an active object.
         gameObject.SetActive(true);
         for (int i = 0; i < On.Length; i++)
