@@ -57,6 +57,7 @@ public class UI_TweensReset : MonoBehaviour
         //all tween finish
         if (FinishTweens >= mUITweens.Length)
         {
+            FinishTweens = 0;
             PlayCount++;
             if (RepeatCount > PlayCount)
             {
