@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the calls of costumes and customising (job 22): putting avatar items (costumes) on
+// Stand-in for the game's server: the calls of costumes and customising: putting avatar items (costumes) on
 // a character's avatar set and taking them off, the show flags of its avatar and equipment slots, and the look
 // (hair, hair colour, eye colour...) chosen from CharacterCustomizingTable.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the calls of the crafting, compose and consumables jobs (issue 17, jobs 20 and 21):
+// Stand-in for the game's server: the calls of the crafting, compose and consumables jobs:
 // equipment made from EquipMake's recipes, EtcItems composed by ComposeTable, tickets and exp books used.
 using System;
 using System.Collections.Generic;
@@ -201,7 +201,7 @@ internal sealed partial class Api
         return o;
     }
 
-    // ---- a locked look bought (issue 17: the customise window's buy button) ----
+    // ---- a locked look bought (the customise window's buy button) ----
 
     /// <summary>
     /// Opens the character's (GUID) CharacterCustomizingTable choices named in CustomizeID (comma separated) for their

@@ -86,7 +86,7 @@ internal sealed partial class Api
         return o;
     }
 
-    // ---- promotion (issue 15, job 11) -------------------------------------------------------
+    // ---- promotion --------------------------------------------------------------------------
 
     // The character that each player's running promotion quest was started with.
     private readonly Dictionary<PlayerState, string> _promoteCharacters = new Dictionary<PlayerState, string>();
@@ -189,7 +189,7 @@ internal sealed partial class Api
         return null;
     }
 
-    // ---- hard mode (issue 15, job 13) -------------------------------------------------------
+    // ---- hard mode --------------------------------------------------------------------------
 
     // The hard-mode effects: StatusEffectList's rows named SE_Hard..., in table order. The first commit gives no rule
     // for which effects a hard stage gets, so every hard stage gets these, one per clear rank (the stage's three

@@ -566,7 +566,7 @@ internal sealed partial class Api
         return o;
     }
 
-    // ---- key shop (items, issue 17) ------------------------------------------------------------
+    // ---- key shop (items) ----------------------------------------------------------------------
 
     /// <summary>The game's key recharge ticket (StaticFunction.KeyRechargeTicket).</summary>
     private const int KeyRechargeTicket = 11002;

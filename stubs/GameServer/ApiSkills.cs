@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the calls of the skills and skill training job (issue 18, job 23).
+// Stand-in for the game's server: the calls of the skills and skill training job.
 // Skills: BaseSkill rows (BaseSkillData) are a class's skills, each with up to two attribute skills; AttributeSkill
 // rows (AttributeSkillData) are the levels of an attribute skill, each with its Require_Level, Consume_Gold and
 // Consume_SP; an id's last digit is its level (0 the first), as CharacterData and SkillTable.GetBaseSkillData_Attr read

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: the story stage's remaining calls (job 9): a fallen party revived in a running quest
+// Stand-in for the game's server: the story stage's remaining calls: a fallen party revived in a running quest
 // (/quest/revivecharacter), and the energy's cool time: one point back each AdventurePointCoolSeconds below the maximum
 // (/player/ap tells the client, whose village counts it down; /quest/start takes the refilled energy); the fellow taken
 // into a chapter's nest stage (/friend/fellowupdate records it, /friend/fellowrecord lists the record).

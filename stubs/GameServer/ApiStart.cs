@@ -354,7 +354,7 @@ internal sealed partial class Api
             {
                 p.AdventurePointMax = maxAp;
             }
-            // shop (issue 18): a new account starts with crystals and period medals to buy with (diamonds come from the QA popup).
+            // shop: a new account starts with crystals and period medals to buy with (diamonds come from the QA popup).
             p.Crystal = 300;
             p.AddItem(PeriodShopPriceItem, 10);
             p.AdventurePoint = p.AdventurePointMax;
@@ -362,9 +362,9 @@ internal sealed partial class Api
             p.TutorialSteps = "[NONE]";
             // A new account finds one welcome mail waiting (1000 gold).
             AddMail(p, "Gold", 0, 1000);
-            // skills (issue 18): a new account starts with one skill reset ticket.
+            // skills: a new account starts with one skill reset ticket.
             p.AddItem(SkillResetItemId, 1);
-            // crafting (issue 17): steel ingots and Mether to make and compose with.
+            // crafting: steel ingots and Mether to make and compose with.
             AddCraftingStart(p);
         }
         return p.MyDataJson();
@@ -486,7 +486,7 @@ internal sealed partial class Api
             c.Class = cls;
             c.PartyPos = p.Characters.Count == 0 ? 0 : -1;
             p.Characters.Add(c);
-            GiveBaseSkills(c); // skills (issue 18): the class's base skills
+            GiveBaseSkills(c); // skills: the class's base skills
 
             List<int> parts;
             if (_tables.DefaultParts.TryGetValue(cls, out parts))

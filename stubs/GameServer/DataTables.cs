@@ -322,7 +322,7 @@ internal sealed class DataTables
         return new List<Row>(Named(file, sheet));
     }
 
-    // ---- shop (issue 18: gacha, shops, packages) ------------------------------------------
+    // ---- shop (gacha, shops, packages) ----------------------------------------------------
 
     /// <summary>Data rows of a table read by position (no manifest entry), as their cells.</summary>
     public List<string[]> Cells(string file)

@@ -32,7 +32,7 @@ internal sealed class PlayerState
         public float HairIntensity;
         public string FaceType = string.Empty;
         public string HairType = string.Empty;
-        // ---- skills (issue 18, job 23) ----
+        // ---- skills ----
         /// <summary>The base skills known (BaseSkill Skill_ID), each with its two attribute slots: the attribute
         /// skill level's id learned in the slot, 0 for none.</summary>
         public readonly SortedDictionary<int, int[]> Skills = new SortedDictionary<int, int[]>();
@@ -237,7 +237,7 @@ internal sealed class PlayerState
         public int Reported;
     }
 
-    // ---- skills (issue 18, job 23) ----
+    // ---- skills ----
     /// <summary>Skill training state per SkillTrainingTable UniqueID: { completed, rewarded }.</summary>
     public readonly Dictionary<int, bool[]> Trainings = new Dictionary<int, bool[]>();
 
