@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Costumes
 {
-    // Job 22: costumes and customising, from the README's start; a created warrior owns its class's costumes
+    // Costumes and customising, from the README's start; a created warrior owns its class's costumes
     // (AvatarTable 4901 hat, 4902 coat).
     public class CostumeTests : VillageTest
     {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests.Crafting
 {
-    // Job 21 (consumables and tickets), from the item inventory: books of experience (EtcItemTable 8621, 500 exp each for
+    // Consumables and tickets, from the item inventory: books of experience (EtcItemTable 8621, 500 exp each for
     // the warrior; a new account holds 3) used on the warrior, the count held bounding the use; a choice box (8631)
     // opened into the reward chosen; a weapon ticket (8641) exchanged for a gacha ticket (8642).
     public class ConsumableTests : VillageTest

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.Crafting
 {
-    // Job 20 (crafting and compose): equipment made from EquipMake's recipes in the item menu's make window, Mether
+    // Crafting and compose: equipment made from EquipMake's recipes in the item menu's make window, Mether
     // composed by ComposeTable in its compose window. A new account holds 4 steel ingots (8601) and 6 Mether I (8611).
     public class CraftingTests : VillageTest
     {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests.Items
 {
-    // Job 20 (dismantle): two pieces broken from the item menu's break window into what EquipBreakRewardTable gives.
+    // Dismantling: two pieces broken from the item menu's break window into what EquipBreakRewardTable gives.
     public class BreakTests : VillageTest
     {
         private const string Break = "Screen2D/WindowList/WindowEquipBreak/";

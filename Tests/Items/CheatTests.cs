@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Items
 {
-    // Job 36: the QA cheat popup from the village's top bar gives gold, levels and skill points through the server.
+    // The QA cheat popup from the village's top bar gives gold, levels and skill points through the server.
     public class CheatTests : VillageTest
     {
         private const string Popup = "Screen2D/PopupList/PopupCheat4QA/";

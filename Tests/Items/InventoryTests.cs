@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Items
 {
-    // Job 18: pieces taken off and put on in the character's equipment window, one locked (its sale refused), two sold
+    // Pieces taken off and put on in the character's equipment window, one locked (its sale refused), two sold
     // from the character menu's equipment sale for their table price, the item and equipment bags expanded for their price.
     public class InventoryTests : VillageTest
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Items
 {
-    // Job 19's jewel mix as the game offers it: the item menu's jewel mix button (ButtonSocketMix, OnJewelMix) opens
+    // The jewel mix as the game offers it: the item menu's jewel mix button (ButtonSocketMix, OnJewelMix) opens
     // WindowCompose, whose first tab is the jewels (ComposeTable's Jewel rows: two rubies and 300 gold make a great ruby,
     // as JewelMixTable says). Two pieces broken give four rubies; they make two great rubies; with no ruby left the
     // game's toast, nothing sent.

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests.Items
 {
-    // The jewel mix's rule (job 19), as the game's client sends it (/new/item/stone/composite; no window of the game opens
+    // The jewel mix's rule, as the game's client sends it (/new/item/stone/composite; no window of the game opens
     // WindowJewelMix): JewelMixTable's great ruby takes two rubies and 300 gold; without them it is refused.
     public class JewelMixTests : VillageTest
     {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.Items
 {
-    // Job 21's key shop (/shop/keyshop): after a stage has spent energy, the village HUD's energy box offers a recharge for
+    // The key shop (/shop/keyshop): after a stage has spent energy, the village HUD's energy box offers a recharge for
     // GeneralSetting's key_shop_price (10 diamonds); without them the game offers the diamond shop and sends nothing; with
     // them the energy is filled to its cap and the diamonds taken; at full energy the game's toast, nothing sent.
     public class KeyShopTests : VillageTest

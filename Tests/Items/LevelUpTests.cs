@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Items
 {
-    // Job 19: a free piece levelled up with two others as materials, for EquipLevelUpTable's gold; then graded up with
+    // A free piece levelled up with two others as materials, for EquipLevelUpTable's gold; then graded up with
     // EquipGradeUpTable's material items (refused without them; a fourth piece broken gives them), by its grade-1 step's
     // chance of 1000 tenths of a percent (sure).
     public class LevelUpTests : VillageTest

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests.Items
 {
-    // Job 19: the warrior's helmet, at its highest rarity and level, promoted into its PromotionTargetID with
+    // The warrior's helmet, at its highest rarity and level, promoted into its PromotionTargetID with
     // EquipPromotionTable's iron ore and gold; below them the game refuses it as the base.
     public class PromotionTests : VillageTest
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Items
 {
-    // Job 19: a free piece's rarity raised with RarityIngredient's Dranium and fire Mether and EquipRarityUpTable's gold
+    // A free piece's rarity raised with RarityIngredient's Dranium and fire Mether and EquipRarityUpTable's gold
     // (refused without them; a piece broken gives them).
     public class RarityUpTests : VillageTest
     {

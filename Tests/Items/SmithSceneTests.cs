@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Items
 {
-    // Job 19's smith scene: each upgrade's scene ends with its skip button and shows the piece, the second one too (the
+    // The smith scene: each upgrade's scene ends with its skip button and shows the piece, the second one too (the
     // result script hides its object, the smith texture, after its card; the next upgrade shows the texture again).
     public class SmithSceneTests : VillageTest
     {

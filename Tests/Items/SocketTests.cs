@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Items
 {
-    // Job 19: a jewel set into a piece's socket (EquipRankInfo's socket count) for its SocketGoldCost, then removed for
+    // A jewel set into a piece's socket (EquipRankInfo's socket count) for its SocketGoldCost, then removed for
     // one iron ore (the jewel comes back); with no jewel chosen nothing is sent.
     public class SocketTests : VillageTest
     {

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests.Realtime
 {
-    // Job 34: two players in the village's chat channel exchange lines and an emoticon. This player is the game from
+    // Two players in the village's chat channel exchange lines and an emoticon. This player is the game from
     // the README's start (its chat dials the relay on 1997); the other is the game's own RelayClient in the same channel.
     public class ChatTests : VillageTest
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Realtime
 {
-    // Job 16: the PVP colosseum with another player's record as the opponent.
+    // The PVP colosseum with another player's record as the opponent.
     public class ColosseumTests : VillageTest
     {
         private const string Window = "Screen2D/WindowList/WindowColosseum/";

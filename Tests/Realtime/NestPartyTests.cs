@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Realtime
 {
-    // Job 15 and 34 in a nest room: a party line shows over the sender's slot in the waiting room, and in the nest map
+    // Raid and chat in a nest room: a party line shows over the sender's slot in the waiting room, and in the nest map
     // the guest stands in on the host's side and its hits on the boss count there.
     public class NestPartyTests : IDisposable
     {

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Realtime
 {
-    // Job 15: nest raids. This player is the game from the README's start (it creates the room, or joins Bob's); the second
+    // Nest raids. This player is the game from the README's start (it creates the room, or joins Bob's); the second
     // is Bob, an account on the same server whose client joins the room, or makes one, on the relay (NestPeer).
     public class NestTests : VillageTest
     {
@@ -63,7 +63,7 @@ namespace Tests.Realtime
             _peer.Join((int)SimulationManager.instance.joinedChannel);
             Assert.True(_s.FramesUntil(() => _peer.Got(PACKET_S2C.JOIN_NEST_AFTER) && Player.Program.Find(Hud + "UserSlotBox/UserSlot2/UserNameBox/UserName") != null
                 && QuestSteps.Label(Hud + "UserSlotBox/UserSlot2/UserNameBox/UserName") == "Bob", 600), "Bob joins\n" + StartSession.Tree());
-            // Party chat in the room (job 34), as the chat window's party mode sends it (SimulationManager.SendPartyMsg):
+            // Party chat in the room, as the chat window's party mode sends it (SimulationManager.SendPartyMsg):
             // the host's line reaches Bob, Bob's reaches the host's chat messages (the chat window is not open in the
             // waiting room).
             SimulationManager.instance.SendPartyMsg(GameManager.instance.playerData.guid, "Host", "ready?", string.Empty);

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Realtime
 {
-    // Job 17: the ranking window from the village HUD lists the server stand-in's players' characters in the order of
+    // The ranking window from the village HUD lists the server stand-in's players' characters in the order of
     // their records (attack x defence), per class, and shows a listed character's details.
     public class RankingTests : VillageTest
     {

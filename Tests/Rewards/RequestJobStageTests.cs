@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Rewards
 {
-    // Request jobs (job 31) completed by the game's own report: the elder's job (clear a stage) and the jester's
+    // Request jobs completed by the game's own report: the elder's job (clear a stage) and the jester's
     // accepted, the jester's cancelled, stage 1-1 played (the mission's end reports Target_Stage_Clear through
     // /requestjob/update), then the elder's job cleared for its gold and honor medals.
     public class RequestJobStageTests : VillageTest

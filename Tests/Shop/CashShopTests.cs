@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Shop
 {
-    // Job 25: the shop menu from the HUD menu's shop button; crystal and event shops sell for the player's currencies,
+    // The shop menu from the HUD menu's shop button; crystal and event shops sell for the player's currencies,
     // the diamond packs go through PaymentKitManager to the billing stand-in, which takes no payment.
     public class CashShopTests : VillageTest
     {

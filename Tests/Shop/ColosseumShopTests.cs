@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Shop
 {
-    // Job 26: the colosseum shop from the colosseum's shop button, paid with honor medals (the village elder's request
+    // The colosseum shop from the colosseum's shop button, paid with honor medals (the village elder's request
     // job gives them); its goods are mailed. The level package's reward is refused (the package is never bought).
     public class ColosseumShopTests : VillageTest
     {

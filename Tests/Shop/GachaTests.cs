@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Shop
 {
-    // Job 24: the gacha shop from the HUD menu's gacha button; the server draws from the box's table.
+    // The gacha shop from the HUD menu's gacha button; the server draws from the box's table.
     public class GachaTests : VillageTest
     {
         private const string Shop = "Screen2D/WindowList/WindowGachaShop/";

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Tests.Shop
 {
-    // Job 26: the period shop from the HUD's period shop button, paid with its item (period medals).
+    // The period shop from the HUD's period shop button, paid with its item (period medals).
     public class PeriodShopTests : VillageTest
     {
         private const string Shop = "Screen2D/WindowList/WindowPeriodShop/";

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Skills
 {
-    // Skills (issue 18, job 23) from the README's start: the character menu's skill window, its attribute skill popups
+    // Skills from the README's start: the character menu's skill window, its attribute skill popups
     // bought with skill points and gold, the reset ticket, the level refusal.
     public class SkillTests : VillageTest
     {

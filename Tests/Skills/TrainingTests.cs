@@ -6,9 +6,9 @@ using Xunit;
 
 namespace Tests.Skills
 {
-    // Skill training (issue 18, job 23): the character menu's training button, the training area's WindowTraining, a
+    // Skill training: the character menu's training button, the training area's WindowTraining, a
     // training started, completed by its skill (the battle HUD's special button) and its reward taken; Whirlwind's by a
-    // held attack and the special (issue 27).
+    // held attack and the special.
     public class TrainingTests : VillageTest
     {
         private const string Window = "Screen2D/WindowList/WindowTraining/Window/RightBox/";
@@ -62,7 +62,7 @@ namespace Tests.Skills
             _s.Frames(30);
             Assert.Contains("\"UniqueID\":902,\"IsCompleted\":true", _s.ServerLog.ToString());
             // The monster button: the goblin stands (AI_Idle) until it attacks (AI_Monster_Basic: its hits land, the training
-            // heals the hero within frames); a second tap makes it stand again (issue 33).
+            // heals the hero within frames); a second tap makes it stand again.
             Actor hero = GameManager.instance.currentGameModeController.teamManager.GetPlayerControllerActor();
             _s.Command("tap Screen2D/Screen_Training/Screen_Option/ButtonMonster");
             Assert.True(_s.FramesUntil(() => hero.GetHp() < hero.GetMaxHp(), 300));

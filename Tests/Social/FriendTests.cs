@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.Social
 {
-    // Job 32: friends and the blacklist, with other players signed in to the same server stand-in.
+    // Friends and the blacklist, with other players signed in to the same server stand-in.
     public class FriendTests : VillageTest
     {
         private const string Window = "Screen2D/WindowList/WindowFriend/Window/";

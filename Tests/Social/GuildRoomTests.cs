@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Social
 {
-    // Job 33 (the guild room) and job 34 (guild chat): two members of a guild meet in its room through the relay, on 1997
+    // The guild room and guild chat: two members of a guild meet in its room through the relay, on 1997
     // where the game's chat client dials it.
     public class GuildRoomTests : VillageTest
     {

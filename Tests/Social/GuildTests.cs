@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Social
 {
-    // Job 33 (its first part): the guild lobby lists the guilds, and one is created from it, its name checked.
+    // The guild lobby lists the guilds, and one is created from it, its name checked.
     public class GuildTests : VillageTest
     {
         private const string Make = "Screen2D/WindowList/WindowGuildLobby/Window/CategoryItem/ScrollGuildMake/";

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Tests.Social
 {
-    // Job 35's smaller parts: the end of service, support inquiries, the full-screen ad, the options.
+    // The service's smaller parts: the end of service, support inquiries, the full-screen ad, the options.
     public class ServiceTests : VillageTest
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests.Tutorial
 {
-    // Job 35, tutorial and scenario: a new account's first village step (event script Tutorial_8001) and the scenario
+    // Tutorial and scenario: a new account's first village step (event script Tutorial_8001) and the scenario
     // scene it opens, with the step kept on the server through /player/savetutorial.
     public class TutorialTests : VillageTest
     {
