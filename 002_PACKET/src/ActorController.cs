@@ -2900,8 +2900,8 @@ public class ActorController : MonoBehaviour
             if (GameUtility.IsFrameRange(curFrame, keyAction.frameStart, keyAction.frameEnd) == false)
                 continue;
 
-            // 8 is the evasion bit set by EvasionBegin.
-            uint keyId = (uint)keyAction.keyId & (uint)8; // KeyId.EVASION
+            // The evasion bit is set by EvasionBegin.
+            uint keyId = (uint)keyAction.keyId & (uint)KeyId.EVASION;
             if(  keyId != 0 )
             {
                 // Relies on the evasion kinds being contiguous in ActionKind from EVASION_FRONT to

@@ -128,7 +128,7 @@ public class CreateCharacterScript : MonoBehaviour
         {
             // The loop value i + 1 becomes the class, so the array slot i always holds class i +
             // 1. Presets are simulated, and their AI is switched off so they only play idle.
-            PlayerActor actor = PlayerActor.CreatePreset((int)1, (CharacterClassType)(i + 1), string.Empty, CharacterControllerType.SIMULATE);
+            PlayerActor actor = PlayerActor.CreatePreset((int)TeamID.ALLY, (CharacterClassType)(i + 1), string.Empty, CharacterControllerType.SIMULATE);
             actor.transform.localPosition = Vector3.zero;
             actor.transform.localRotation = Quaternion.identity;
             actor.actorAi.DeactiveAI(true);
