@@ -690,7 +690,7 @@ public class WindowAchievement : BaseMainWindow
                     string statName = BaseStat.GetStatText((FloatStatType)i);
 
                     m_CachedString.Remove(0, m_CachedString.Length);
-                    m_CachedString.AppendFormat(TableManager.instance.GetTable<String2Table>().GetStringData("GameUI_WindowAchievement_RewardStat_float"), statName, floatStatValue * (float)100);
+                    m_CachedString.AppendFormat(TableManager.instance.GetTable<String2Table>().GetStringData("GameUI_WindowAchievement_RewardStat_float"), statName, floatStatValue * 100f);
 
                     label.SetTextTag("multiple combined: statReward", m_CachedString.ToString());
 

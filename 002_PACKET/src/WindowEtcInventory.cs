@@ -895,8 +895,8 @@ public class WindowEtcInventory : BaseUtilWindow
         }
         else
         {
-            _backGroundTexture.width = (int)1280;
-            _backGroundTexture.height = (int)720;
+            _backGroundTexture.width = 1280;
+            _backGroundTexture.height = 720;
 
             _titleObj.transform.localPosition = RotationManager.Instance.CalcPosScreenRatio(-112f, 605);
             _backGroundTexture.transform.localPosition = RotationManager.Instance.CalcPosScreenRatio(0f, 278f);

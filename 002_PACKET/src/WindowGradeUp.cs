@@ -545,7 +545,7 @@ public class WindowGradeUp : BaseMainWindow
             _meterialItem.GetItemCountLabel().gameObject.SetActive(false);
 
             // The table ratio is stored in tenths of a percent, so a value of 750 shows as 75%.
-            float ratio = data.ratio / (float)10;            
+            float ratio = data.ratio / 10f;            
             for (int loopCount = 0; loopCount < GameManager.instance.playerData.eventBuffList.Count; loopCount++)
             {
                 if (EventQuestOpenTime.IsEventBuffOpen(TimerManager.instance.GetServerTime(), GameManager.instance.playerData.eventBuffList[loopCount]))
@@ -557,7 +557,7 @@ public class WindowGradeUp : BaseMainWindow
                         // and Rate 0.2 this gives 500 * 1.2 / 10 = 60%. Each matching buff
                         // recomputes from the table ratio, so buffs do not stack and the last
                         // match wins.
-                        ratio = data.ratio * (1f + GameManager.instance.playerData.eventBuffList[loopCount].Rate) / (float)10;
+                        ratio = data.ratio * (1f + GameManager.instance.playerData.eventBuffList[loopCount].Rate) / 10f;
                     }
                 }
             }
