@@ -175,12 +175,12 @@ public class GuildTreasureBox
 			{
 				// Ticks are 100 ns, so dividing by 10,000,000 gives whole seconds; e.g. 3725 s
 				// shows as 01:02:05. Hours are not capped at 24.
-				int num = (int)((this._nextBoxDate.Ticks - serverTime.Ticks) / 10000000L);
-				int num2 = num % 60;
-				int num3 = num / 60;
-				int num4 = num3 / 60;
-				num3 %= 60;
-				string text = string.Format("{0:00}:{1:00}:{2:00}", num4, num3, num2);
+				int secondsLeft = (int)((this._nextBoxDate.Ticks - serverTime.Ticks) / 10000000L);
+				int seconds = secondsLeft % 60;
+				int minutes = secondsLeft / 60;
+				int hours = minutes / 60;
+				minutes %= 60;
+				string text = string.Format("{0:00}:{1:00}:{2:00}", hours, minutes, seconds);
 				if (timeLeftLabel != null)
 				{
 					timeLeftLabel.gameObject.SetActive(true);

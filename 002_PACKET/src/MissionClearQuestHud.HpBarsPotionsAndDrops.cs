@@ -172,22 +172,22 @@ public partial class MissionClearQuestHud : BattleHud
 		{
 			return;
 		}
-		bool flag = false;
+		bool isLockOnBone = false;
 		// The indicator is only created when the bone is the actor's lock-on bone or one of its
 		// sub lock-on bones.
 		for (int i = 0; i < partsInfo._actor.actorController.subLockOnBones.Length; i++)
 		{
 			if (partsInfo._actor.actorController.subLockOnBones[i] == boneTransform)
 			{
-				flag = true;
+				isLockOnBone = true;
 				break;
 			}
 		}
 		if (partsInfo._actor.actorController.lockOnBone == boneTransform)
 		{
-			flag = true;
+			isLockOnBone = true;
 		}
-		if (!flag)
+		if (!isLockOnBone)
 		{
 			return;
 		}
@@ -254,14 +254,14 @@ public partial class MissionClearQuestHud : BattleHud
 			{
                 if ( CameraController.camera3d != null && CameraController.camera3d.gameObject.activeSelf ) {
                     Vector3 v = CameraController.camera3d.valtevikCamera.WorldToViewportPoint(monsterPartsIndicatorInfo.boneTransform.position);
-                    bool flag = monsterPartsIndicatorInfo.boneTransform.position.y > monsterPartsIndicatorInfo.partsInfo._actor.actorController.GetGroundHeight();
+                    bool isAboveGround = monsterPartsIndicatorInfo.boneTransform.position.y > monsterPartsIndicatorInfo.partsInfo._actor.actorController.GetGroundHeight();
                     // Bones farther than 70 units from the 3D camera hide their marker even when
                     // they fall inside the viewport.
-                    bool flag2 = Vector3.Distance(monsterPartsIndicatorInfo.boneTransform.position, CameraController.camera3d.transform.position) < 70f;
+                    bool isNearCamera = Vector3.Distance(monsterPartsIndicatorInfo.boneTransform.position, CameraController.camera3d.transform.position) < 70f;
                     // Markers are hidden by moving them off screen rather than deactivating them.
                     // A bone below the actor's ground height, off screen, too far away or on a
                     // part with ignoreHit parks the marker there.
-                    if ( this.IsInsideScreen(v) && flag && flag2 && !monsterPartsIndicatorInfo.partsInfo.ignoreHit )
+                    if ( this.IsInsideScreen(v) && isAboveGround && isNearCamera && !monsterPartsIndicatorInfo.partsInfo.ignoreHit )
                     {
                         // Viewport coordinates run from 0 to 1 and are scaled to UI-root units.
                         // For example (0.5, 0.25) on a 1280x720 root becomes (640, 180). z is
@@ -296,14 +296,14 @@ public partial class MissionClearQuestHud : BattleHud
 		{
 			return;
 		}
-		bool flag = false;
+		bool lockEmptySlots = false;
 		if (QuestManager.instance.GetMissionMode() == QuestManager.EMissionMode.UserPVP)
 		{
-			flag = true;
+			lockEmptySlots = true;
 		}
 		else if (QuestManager.instance.processMissionInfo != null)
 		{
-			flag = QuestManager.instance.processMissionInfo.IsUseLimitMissionBy(MISSION_OPTION.ITEM_USE_LIMIT);
+			lockEmptySlots = QuestManager.instance.processMissionInfo.IsUseLimitMissionBy(MISSION_OPTION.ITEM_USE_LIMIT);
 		}
 		else
 		{
@@ -335,7 +335,7 @@ public partial class MissionClearQuestHud : BattleHud
 			}
 			else
 			{
-				transform.Find("LockIcon").gameObject.SetActive(flag);
+				transform.Find("LockIcon").gameObject.SetActive(lockEmptySlots);
 			}
 		}
 		this._initializedBattlePotion = true;
@@ -764,19 +764,19 @@ public partial class MissionClearQuestHud : BattleHud
 	{
 		while (this.m_bUpdateGold)
 		{
-			float num = 0.04f;
+			float catchUpRate = 0.04f;
 			if (MissionClearQuestHud.s_currentDropGold > MissionClearQuestHud.s_displayDropGold)
 			{
 				// Each frame closes 4% of the remaining gap. From 0 toward 1000 the shown value
 				// goes 40, 78.4, and so on. A step below 0.01 snaps to the exact value.
-				float num2 = (MissionClearQuestHud.s_currentDropGold - MissionClearQuestHud.s_displayDropGold) * num;
-				if (num2 < 0.01f)
+				float step = (MissionClearQuestHud.s_currentDropGold - MissionClearQuestHud.s_displayDropGold) * catchUpRate;
+				if (step < 0.01f)
 				{
 					MissionClearQuestHud.s_displayDropGold = MissionClearQuestHud.s_currentDropGold;
 				}
 				else
 				{
-					MissionClearQuestHud.s_displayDropGold += num2;
+					MissionClearQuestHud.s_displayDropGold += step;
 				}
 				this._dropGoldLabel.text = ((int)MissionClearQuestHud.s_displayDropGold).ToString("#,##0");
 			}

@@ -145,16 +145,16 @@ public class PopupUseExpBook : BasePopup
 		}
 		_data = data;
 		ItemData itemData = data as ItemData;
-		int num = 0;
+		int itemId = 0;
 		if (itemData != null)
 		{
-			_etcItemId = (num = itemData.itemId);
+			_etcItemId = (itemId = itemData.itemId);
 			string[] itemStringData = TableManager.instance.GetTable<String2Table>().GetItemStringData(itemData.GetItemTable().nameStringID);
 			itemNameLabel.SetText(itemStringData[0]);
 			_classType = itemData.GetItemTable().useTypeTargetClass;
 			_expBookValue = itemData.GetItemTable().useTypeValue;
 			portraitSprite.spriteName = string.Format("portrait_{0}", _classType.ToString().ToLower());
-			int num2 = itemData.itemCount;
+			int bookCount = itemData.itemCount;
 			CharacterData characterDataByClassType = GameManager.instance.playerData.GetCharacterDataByClassType(_classType);
 			if (characterDataByClassType != null)
 			{
@@ -180,20 +180,20 @@ public class PopupUseExpBook : BasePopup
 				LvXpTable lvXp = TableManager.instance.GetTable<ItemTableList>().GetLvXp(promotionData.maxLevel);
 				// Experience still needed to reach the promotion's level cap limits the slider.
 				// Example: 950 needed at 100 per book gives ceil(9.5) = 10 books.
-				int num3 = lvXp.sumCharacterExp - _tempCharacterdata.realExp;
-				if (num2 > Mathf.CeilToInt((float)num3 / (float)_expBookValue))
+				int expToCap = lvXp.sumCharacterExp - _tempCharacterdata.realExp;
+				if (bookCount > Mathf.CeilToInt((float)expToCap / (float)_expBookValue))
 				{
-					num2 = Mathf.CeilToInt((float)num3 / (float)_expBookValue);
+					bookCount = Mathf.CeilToInt((float)expToCap / (float)_expBookValue);
 				}
 				// At the cap the count would be 0, so it is kept at least 1 for the slider.
-				if (num2 == 0)
+				if (bookCount == 0)
 				{
-					num2 = 1;
+					bookCount = 1;
 				}
 			}
-			_sliderBox.UpdateSliderBox(num2, 1);
+			_sliderBox.UpdateSliderBox(bookCount, 1);
 		}
-		if (num != 0)
+		if (itemId != 0)
 		{
 			base.gameObject.SetActive(true);
 		}
@@ -259,13 +259,13 @@ public class PopupUseExpBook : BasePopup
 			VillageHud.instance.GetVillageHudUI().RefreshBanner();
 		}
 		TableManager.instance.GetTable<QuestTable>().UpdateQuestByCharacterLevelUp(characterDataByClassType.classType, characterDataByClassType.level);
-		bool flag = false;
+		bool levelledUp = false;
 		// Copied before Show, because Show resets _initLevel and _targetLevel to the new level.
 		int initLevel = _initLevel;
 		int targetLevel = _targetLevel;
 		if (_initLevel < _targetLevel)
 		{
-			flag = true;
+			levelledUp = true;
 		}
 		ItemData etcItemData = GameManager.instance.playerData.GetEtcItemData(_etcItemId);
 		if (etcItemData != null)
@@ -277,12 +277,12 @@ public class PopupUseExpBook : BasePopup
 		{
 			OnClosePopup();
 			// The empty-books toast is skipped when the level-up popup will be shown instead.
-			if (!flag)
+			if (!levelledUp)
 			{
 				Overlay.instance.ActivateToastMessageLocalized("GameUI_Popup_Toast_ExpBook_Empty");
 			}
 		}
-		if (flag)
+		if (levelledUp)
 		{
 			levelupPopupParam = new PopupCharacterLevelUp.ParamObject(characterDataByClassType.classType, initLevel, targetLevel, characterDataByClassType.promotionLevel);
 			PopupManager.instance.Enqueue<PopupCharacterLevelUp>(levelupPopupParam);
@@ -324,15 +324,15 @@ public class PopupUseExpBook : BasePopup
 		}
 		// Preview restarts from the initial values each time, and added experience is clamped to
 		// what remains below the level cap.
-		int num = _sliderBox.GetMakeCount() * _expBookValue;
+		int addedExp = _sliderBox.GetMakeCount() * _expBookValue;
 		_tempCharacterdata.SetCheatLevelExp(_initLevel, _initExp);
 		PromotionData promotionData = TableManager.instance.GetTable<PromotionTable>().GetPromotionData(_tempCharacterdata.classType, _tempCharacterdata.promotionLevel);
 		LvXpTable lvXp = TableManager.instance.GetTable<ItemTableList>().GetLvXp(promotionData.maxLevel);
-		if (num > lvXp.sumCharacterExp - _initExp)
+		if (addedExp > lvXp.sumCharacterExp - _initExp)
 		{
-			num = lvXp.sumCharacterExp - _initExp;
+			addedExp = lvXp.sumCharacterExp - _initExp;
 		}
-		_tempCharacterdata.AddCharacterExp(num);
+		_tempCharacterdata.AddCharacterExp(addedExp);
 		_targetLevel = _tempCharacterdata.level;
 		_targetExp = _tempCharacterdata.realExp;
 		// Starts the per-frame animation toward the new target.
@@ -357,14 +357,14 @@ public class PopupUseExpBook : BasePopup
 		}
 		// Moves 1.3 times the remaining gap per second, so it eases out. Example: a gap of 1000 at
 		// 0.016s moves 20.
-		int num = _targetExp - _currentExp;
-		int num2 = (int)((float)num * Time.deltaTime * 1.3f);
+		int expGap = _targetExp - _currentExp;
+		int step = (int)((float)expGap * Time.deltaTime * 1.3f);
 		// Once a step truncates to 0 the rest is added at once, so the loop always ends.
-		if (num2 == 0)
+		if (step == 0)
 		{
-			num2 = num;
+			step = expGap;
 		}
-		_currentExp += num2;
+		_currentExp += step;
 		_tempCharacterdata.SetCheatLevelExp(_currentLevel, _currentExp);
 		// Adding 0 lets the character recompute level from the new total experience.
 		_tempCharacterdata.AddCharacterExp(0);

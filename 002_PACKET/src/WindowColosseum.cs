@@ -336,15 +336,15 @@ public class WindowColosseum : BaseMainWindow
 		// opened in CreateMatchPlayer is closed here.
 		if (this._checkLoadedPlayer && this._playerActorList != null && this._playerActorList.Count != 0)
 		{
-			int num = 0;
+			int loadedCount = 0;
 			for (int i = 0; i < this._playerActorList.Count; i++)
 			{
 				if (this._playerActorList[i].playerActor == null || this._playerActorList[i].playerActor.characterData.GetActorBody().IsLoadComplate())
 				{
-					num++;
+					loadedCount++;
 				}
 			}
-			if (num == this._playerActorList.Count)
+			if (loadedCount == this._playerActorList.Count)
 			{
 				this._checkLoadedPlayer = false;
 				for (int j = 0; j < this._playerActorList.Count; j++)
@@ -775,9 +775,9 @@ public class WindowColosseum : BaseMainWindow
 				{
 					if (playerActor != FriendManager.instance.accompanyFriend)
 					{
-						int num = UIHelper.instance.RefreshTotalDef(playerActor, null, null, stringBuilder);
-						int num2 = UIHelper.instance.RefreshTotalAtk(playerActor, null, null, stringBuilder);
-						if (num < 0 || num > maxPoint || num2 < 0 || num2 > maxPoint)
+						int totalDef = UIHelper.instance.RefreshTotalDef(playerActor, null, null, stringBuilder);
+						int totalAtk = UIHelper.instance.RefreshTotalAtk(playerActor, null, null, stringBuilder);
+						if (totalDef < 0 || totalDef > maxPoint || totalAtk < 0 || totalAtk > maxPoint)
 						{
 							return false;
 						}
@@ -1369,8 +1369,8 @@ public class WindowColosseum : BaseMainWindow
 			this._resultLabel.effectStyle = UILabel.Effect.Outline;
 			// Anything other than the exact string "WIN" is styled as a loss, and its point gain
 			// and arrow are hidden.
-			bool flag = historyData.battleResult.CompareTo("WIN") == 0;
-			if (flag)
+			bool isWin = historyData.battleResult.CompareTo("WIN") == 0;
+			if (isWin)
 			{
 				this._resultLabel.gradientTop = default(Color).SetFromHex("42e5fd");
 				this._resultLabel.gradientBottom = default(Color).SetFromHex("05d9ff");
@@ -1382,8 +1382,8 @@ public class WindowColosseum : BaseMainWindow
 				this._resultLabel.gradientBottom = default(Color).SetFromHex("e00606");
 				this._resultLabel.effectColor = default(Color).SetFromHex("74002c");
 			}
-			this._rankingPointLabel.gameObject.SetActive(flag);
-			this._arrowIconObj.SetActive(flag);
+			this._rankingPointLabel.gameObject.SetActive(isWin);
+			this._arrowIconObj.SetActive(isWin);
 			this._rankingPointLabel.SetTextByLocalizedString("GameUI_WindowColosseum_RankPoint", new object[]
 			{
 				historyData.earnPoint.ToString("N0")

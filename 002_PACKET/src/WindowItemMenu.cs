@@ -447,12 +447,12 @@ public class WindowItemMenu : BaseMainWindow
     {
       float scrollViewBaseY = this._scrollViewBaseY;
       float num1 = this._scrollViewTf.localPosition.y;
-      float num2 = 110f;
-      float num3 = (float) this._scrollViewTf.Find("Grid").childCount;
+      float buttonHeight = 110f;
+      float buttonCount = (float) this._scrollViewTf.Find("Grid").childCount;
       // Example: 8 buttons give (8-5)*110 = 330 units of travel, so index 6 clamps to base+330.
       // With 5 or fewer buttons the clamp upper bound goes negative.
-      float num4 = Mathf.Clamp(num3 - 5f, 0.0f, num3 - 5f) * num2;
-      float localPositionY = Mathf.Clamp(scrollViewBaseY + (float) index * num2, scrollViewBaseY, scrollViewBaseY + num4);
+      float maxScroll = Mathf.Clamp(buttonCount - 5f, 0.0f, buttonCount - 5f) * buttonHeight;
+      float localPositionY = Mathf.Clamp(scrollViewBaseY + (float) index * buttonHeight, scrollViewBaseY, scrollViewBaseY + maxScroll);
       // Moves by the difference from the current position, because MoveRelative takes an offset
       // and not a target.
       this._scrollViewTf.GetComponent<UIScrollView>().MoveRelative(new Vector3(0.0f, localPositionY - this._scrollViewTf.localPosition.y, 0.0f));

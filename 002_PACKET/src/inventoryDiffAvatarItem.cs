@@ -251,18 +251,18 @@ public class inventoryDiffAvatarItem : MonoBehaviour
 		}
 		// Counts the labels filled so far; options with id 0 are skipped and do not use up a slot,
 		// and after three the rest are dropped.
-		int num = 0;
+		int fixOptionCount = 0;
 		for (int n = 0; n < equipOptions.Count; n++)
 		{
-			if (num == 3)
+			if (fixOptionCount == 3)
 			{
 				break;
 			}
 			if (equipOptions[n].OptionId != 0)
 			{
-				this.fixOptionLabel[num].SetTextTag("multiple combined: fixOption", StaticFunction.GetOptionString(this.cachedString, equipOptions[n].OptionId, equipOptions[n].OptionValue, classType, false, 0f, false, false), new object[0]);
-				this.fixOptionLabel[num].gameObject.SetActive(true);
-				num++;
+				this.fixOptionLabel[fixOptionCount].SetTextTag("multiple combined: fixOption", StaticFunction.GetOptionString(this.cachedString, equipOptions[n].OptionId, equipOptions[n].OptionValue, classType, false, 0f, false, false), new object[0]);
+				this.fixOptionLabel[fixOptionCount].gameObject.SetActive(true);
+				fixOptionCount++;
 			}
 		}
 		Dictionary<string, List<CharacterAvatarParts>> dictionary = null;
@@ -293,41 +293,41 @@ public class inventoryDiffAvatarItem : MonoBehaviour
 			if (setOptionData != null)
 			{
 				this.setNameLabel.SetTextByLocalizedString(setOptionData.setOptionNameStringId, new object[0]);
-				int num2 = 0;
+				int wornSetPieceCount = 0;
 				if (dictionary != null && dictionary.ContainsKey(this.avatarData.avatarTable.setOptionType))
 				{
-					num2 = dictionary[this.avatarData.avatarTable.setOptionType].Count;
+					wornSetPieceCount = dictionary[this.avatarData.avatarTable.setOptionType].Count;
 				}
 				// setOptionIdList is indexed straight into setOptionLabel, so it must hold no more
 				// than four entries.
-				for (int num3 = 0; num3 < setOptionData.setOptionIdList.Count; num3++)
+				for (int slot = 0; slot < setOptionData.setOptionIdList.Count; slot++)
 				{
-					if (setOptionData.setOptionIdList[num3] != 0)
+					if (setOptionData.setOptionIdList[slot] != 0)
 					{
-						ItemOptionTable itemOption = TableManager.instance.GetTable<ItemTableList>().GetItemOption(setOptionData.setOptionIdList[num3]);
+						ItemOptionTable itemOption = TableManager.instance.GetTable<ItemTableList>().GetItemOption(setOptionData.setOptionIdList[slot]);
 						if (itemOption != null)
 						{
 							// Set options show their table minimum value, parsed from text; a
 							// value that is not a number throws here.
-							this.setOptionLabel[num3].SetTextTag("multiple combined: setOption", StaticFunction.GetOptionString(this.cachedString, setOptionData.setOptionIdList[num3], float.Parse(itemOption.minValue, System.Globalization.CultureInfo.InvariantCulture), classType, false, 0f, false, false), new object[0]);
+							this.setOptionLabel[slot].SetTextTag("multiple combined: setOption", StaticFunction.GetOptionString(this.cachedString, setOptionData.setOptionIdList[slot], float.Parse(itemOption.minValue, System.Globalization.CultureInfo.InvariantCulture), classType, false, 0f, false, false), new object[0]);
 							// Slot k needs k+2 worn pieces to be active. For example, with 3
 							// pieces slots 0 and 1 are white and slots 2 and 3 are greyed.
-							this.setOptionLabel[num3].color = ((num2 < num3 + 2) ? new Color(0.5f, 0.5f, 0.5f) : Color.white);
-							this.setOptionSetLabel[num3].color = this.setOptionLabel[num3].color;
-							this.setOptionLabel[num3].gameObject.SetActive(true);
-							this.setOptionSetLabel[num3].gameObject.SetActive(true);
+							this.setOptionLabel[slot].color = ((wornSetPieceCount < slot + 2) ? new Color(0.5f, 0.5f, 0.5f) : Color.white);
+							this.setOptionSetLabel[slot].color = this.setOptionLabel[slot].color;
+							this.setOptionLabel[slot].gameObject.SetActive(true);
+							this.setOptionSetLabel[slot].gameObject.SetActive(true);
 						}
 					}
 				}
-				for (int num4 = 0; num4 < this._setSymbolSpriteOn.Length; num4++)
+				for (int part = 0; part < this._setSymbolSpriteOn.Length; part++)
 				{
-					bool flag = false;
-					if (dictionary != null && dictionary.ContainsKey(this.avatarData.avatarTable.setOptionType) && dictionary[this.avatarData.avatarTable.setOptionType].Contains((CharacterAvatarParts)(num4 + 1)))
+					bool isWorn = false;
+					if (dictionary != null && dictionary.ContainsKey(this.avatarData.avatarTable.setOptionType) && dictionary[this.avatarData.avatarTable.setOptionType].Contains((CharacterAvatarParts)(part + 1)))
 					{
-						flag = true;
+						isWorn = true;
 					}
-					this._setSymbolSpriteOn[num4].gameObject.SetActive(flag);
-					this._setSymbolSpriteOff[num4].gameObject.SetActive(!flag);
+					this._setSymbolSpriteOn[part].gameObject.SetActive(isWorn);
+					this._setSymbolSpriteOff[part].gameObject.SetActive(!isWorn);
 				}
 			}
 		}
