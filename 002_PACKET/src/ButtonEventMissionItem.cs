@@ -211,7 +211,7 @@ public class ButtonEventMissionItem : MonoBehaviour
 			
 			// DateTime ticks are 100 ns, so dividing by 10,000,000 gives whole seconds. Example:
 			// 36,000,000,000 ticks -> 3600 s. A gap of more than about 68 years overflows int.
-			int remain = (int)((_startTime.Ticks - serverTime.Ticks) / 10000000);
+			int remain = (int)((_startTime.Ticks - serverTime.Ticks) / TimeSpan.TicksPerSecond);
 			
 			SetRemainTimeText(remain, _strNext);
 		}
@@ -458,7 +458,7 @@ public class ButtonEventMissionItem : MonoBehaviour
 				{
 					EnableClick();
 
-					int remain = (int)((minimum - serverTime.Ticks) / 10000000);
+					int remain = (int)((minimum - serverTime.Ticks) / TimeSpan.TicksPerSecond);
 
 					SetRemainTimeText(remain, _strRemain);
 				}
@@ -468,7 +468,7 @@ public class ButtonEventMissionItem : MonoBehaviour
 
 					if(0 != next)
 					{
-						int remain = (int)((next - serverTime.Ticks) / 10000000);
+						int remain = (int)((next - serverTime.Ticks) / TimeSpan.TicksPerSecond);
 
 						SetRemainTimeText(remain, _strNext);
 					}

@@ -181,7 +181,7 @@ public class ButtonNestMissionItem : MonoBehaviour
 			
 			// Divide ticks by 10,000,000 to get whole seconds. Example: 864,000,000,000 ticks ->
 			// 86400 s, shown as 24:00:00.
-			int remain = (int)((_startTime.Ticks - serverTime.Ticks) / 10000000);
+			int remain = (int)((_startTime.Ticks - serverTime.Ticks) / TimeSpan.TicksPerSecond);
 			
 			SetRemainTimeText(remain, _strNext);
 		}
@@ -419,7 +419,7 @@ public class ButtonNestMissionItem : MonoBehaviour
 					_lockObject.SetActive(false);
 					_commingSoonObject.SetActive(false);
 					
-					int remain = (int)((minimum - serverTime.Ticks) / 10000000);
+					int remain = (int)((minimum - serverTime.Ticks) / TimeSpan.TicksPerSecond);
 					
 					SetRemainTimeText(remain, _strRemain);
 				}
@@ -432,7 +432,7 @@ public class ButtonNestMissionItem : MonoBehaviour
 					
 					if(0 != next)
 					{
-						int remain = (int)((next - serverTime.Ticks) / 10000000);
+						int remain = (int)((next - serverTime.Ticks) / TimeSpan.TicksPerSecond);
 						
 						SetRemainTimeText(remain, _strNext);
 					}

@@ -175,7 +175,7 @@ public class GuildTreasureBox
 			{
 				// Ticks are 100 ns, so dividing by 10,000,000 gives whole seconds; e.g. 3725 s
 				// shows as 01:02:05. Hours are not capped at 24.
-				int secondsLeft = (int)((this._nextBoxDate.Ticks - serverTime.Ticks) / 10000000L);
+				int secondsLeft = (int)((this._nextBoxDate.Ticks - serverTime.Ticks) / TimeSpan.TicksPerSecond);
 				int seconds = secondsLeft % 60;
 				int minutes = secondsLeft / 60;
 				int hours = minutes / 60;
