@@ -353,21 +353,20 @@ public class CharTeamSelectCtrl : MonoBehaviour
             _charSlotObjList[i].SetActive((_CharacterSlotType == (WindowTeam.CharacterSlotType)i));
         }
 
+        for (int i = 0; i < _charSelectItemList.Count; ++i) { _charSelectItemList[i].gameObject.SetActive(false); }
+
         if (teamSelectType == WindowTeam.TeamSelectType.NOMAL)
         {
-            for (int i = 0; i < _charSelectItemList.Count; ++i) { _charSelectItemList[i].gameObject.SetActive(false); }
             SetCharacterList();
             _leaderSkillBoxObj.SetActive(true);
         }
         else if (teamSelectType == WindowTeam.TeamSelectType.DARK_LAIR)
         {
-            for (int i = 0; i < _charSelectItemList.Count; ++i) { _charSelectItemList[i].gameObject.SetActive(false); }
             SetDarkLairCharacterList();
             _leaderSkillBoxObj.SetActive(false);
         }
         else if (teamSelectType == WindowTeam.TeamSelectType.COLOSSEUM)
         {
-            for (int i = 0; i < _charSelectItemList.Count; ++i) { _charSelectItemList[i].gameObject.SetActive(false); }
             SetCharacterList();
             _leaderSkillBoxObj.SetActive(false);
         }
