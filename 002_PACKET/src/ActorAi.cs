@@ -410,22 +410,23 @@ public class ActorAi
 			// Data is fetched by this.id rather than the id argument; both are equal when called
 			// from SetAI.
 			aiDataSet.Add(id, GameResource.GetAi(this.id));
-            // Transition commands are rebuilt only for a newly added set; a repeated id keeps the
-            // previous list.
-            _transitionAiList = new List<AICommand_Transition>();
-            Dictionary<int, BaseAiData>.Enumerator enumerator = aiDataSet[id].GetEnumerator();
-            while (enumerator.MoveNext())
-            {
-                TransitionAiData transitionData = enumerator.Current.Value as TransitionAiData;
-                if (transitionData != null)
-                {
-                    AICommand_Transition commandTransition = new AICommand_Transition();
-                    commandTransition.InitCommand(actor);
-                    commandTransition.aiData = transitionData;
-                    _transitionAiList.Add(commandTransition);
-                }
-            }
 		}
+
+        // Transition commands are rebuilt for this id on every call, also when its set was
+        // loaded earlier, so those of the previous AI do not stay active.
+        _transitionAiList = new List<AICommand_Transition>();
+        Dictionary<int, BaseAiData>.Enumerator enumerator = aiDataSet[id].GetEnumerator();
+        while (enumerator.MoveNext())
+        {
+            TransitionAiData transitionData = enumerator.Current.Value as TransitionAiData;
+            if (transitionData != null)
+            {
+                AICommand_Transition commandTransition = new AICommand_Transition();
+                commandTransition.InitCommand(actor);
+                commandTransition.aiData = transitionData;
+                _transitionAiList.Add(commandTransition);
+            }
+        }
     }
 
     public void ActiveAI()

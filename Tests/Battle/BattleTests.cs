@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -72,6 +74,47 @@ namespace Tests.Battle
             Assert.True(hero.statusEffect.FindStatusEffect("T_Slow"));
             EngineLoop.RunFrames(18);
             Assert.False(hero.statusEffect.FindStatusEffect("T_Slow"));
+        }
+
+        // Two AI graphs whose transition node (3) jumps to node 2 on its own command word.
+        private static string TransitionGraph(string command)
+        {
+            return "[{\"dataType\":\"RootAiData\",\"id\":0,\"connections\":[1,1,1,1,1,1,-1]},"
+                + "{\"dataType\":\"DisplayAiData\",\"id\":1,\"connections\":[0,0]},"
+                + "{\"dataType\":\"DisplayAiData\",\"id\":2,\"connections\":[0,0]},"
+                + "{\"dataType\":\"TransitionAiData\",\"id\":3,\"connections\":[2],\"condition\":\"TransitionCommand\",\"sValue\":\"" + command + "\"}]";
+        }
+
+        [Fact]
+        public void AiSwitchedBackToAnEarlierIdAnswersOnlyItsOwnTransitionCommands()
+        {
+            PlayerActor hero;
+            MonsterActor goblin;
+            Field(out hero, out goblin);
+            string dir = Path.Combine(AppContext.BaseDirectory, "Resources", "Xmls", "Ai");
+            string a = "T_AiA_" + Guid.NewGuid().ToString("N"), b = "T_AiB_" + Guid.NewGuid().ToString("N");
+            File.WriteAllText(Path.Combine(dir, a + ".json"), TransitionGraph("goA"));
+            File.WriteAllText(Path.Combine(dir, b + ".json"), TransitionGraph("goB"));
+            try
+            {
+                ActorAi ai = goblin.actorAi;
+                ai.SetAI(goblin, a);
+                ai.SetAI(goblin, b);
+                ai.SetAI(goblin, a);
+                ai.active = true;
+                ai.Execute(1, true);
+                Assert.Equal(1, ai.currentAiCommand.aiData.id);
+
+                ai.CheckTransitionCommand("goB");
+                Assert.Equal(1, ai.currentAiCommand.aiData.id);
+                ai.CheckTransitionCommand("goA");
+                Assert.Equal(2, ai.currentAiCommand.aiData.id);
+            }
+            finally
+            {
+                File.Delete(Path.Combine(dir, a + ".json"));
+                File.Delete(Path.Combine(dir, b + ".json"));
+            }
         }
     }
 }
