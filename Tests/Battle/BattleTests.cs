@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Ai;
 using UnityEngine;
 using Xunit;
 
@@ -114,6 +115,23 @@ namespace Tests.Battle
             {
                 File.Delete(Path.Combine(dir, a + ".json"));
                 File.Delete(Path.Combine(dir, b + ".json"));
+            }
+        }
+
+        [Fact]
+        public void StackOnAMissingOrNonVariableNodeReportsInterrupt()
+        {
+            PlayerActor hero;
+            MonsterActor goblin;
+            Field(out hero, out goblin);
+            goblin.actorAi.SetAI(goblin, "AI_Idle"); // node 0 the root, node 1 an animation; no variable node
+            var stack = new AICommandStack();
+            stack.InitCommand(goblin);
+
+            foreach (int target in new[] { 5, 1 })
+            {
+                stack.aiData = new StackAiData { id = 2, targetVariousId = target, value = 1, isSet = true };
+                Assert.Equal(AiState.Interrupt, stack.StartCommand());
             }
         }
     }
