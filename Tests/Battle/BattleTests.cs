@@ -119,7 +119,7 @@ namespace Tests.Battle
         }
 
         [Fact]
-        public void StackOnAMissingOrNonVariableNodeReportsInterrupt()
+        public void StackAndSwitchOnAMissingOrNonVariableNodeReportInterrupt()
         {
             PlayerActor hero;
             MonsterActor goblin;
@@ -127,11 +127,15 @@ namespace Tests.Battle
             goblin.actorAi.SetAI(goblin, "AI_Idle"); // node 0 the root, node 1 an animation; no variable node
             var stack = new AICommandStack();
             stack.InitCommand(goblin);
+            var toggle = new AICommandSwitch();
+            toggle.InitCommand(goblin);
 
             foreach (int target in new[] { 5, 1 })
             {
                 stack.aiData = new StackAiData { id = 2, targetVariousId = target, value = 1, isSet = true };
                 Assert.Equal(AiState.Interrupt, stack.StartCommand());
+                toggle.aiData = new SwitchAiData { id = 3, targetVariousId = target, value = 1 };
+                Assert.Equal(AiState.Interrupt, toggle.StartCommand());
             }
         }
     }

@@ -22,8 +22,8 @@ namespace Ai
 
 		public override AiState StartCommand()
 		{
-			// Switch command: sets or adds a switch on a variable entry; the result is always
-			// Success, the Interrupt states are overwritten.
+			// Switch command: sets or adds a switch on a variable entry and reports Success;
+			// a target that is missing or not a variable entry reports Interrupt.
 			if (_actor.actorAi.aiDataList.ContainsKey(_aiData.targetVariousId))
 			{
 				if (_actor.actorAi.aiDataList[_aiData.targetVariousId].dataType == AiDataType.VariableAiData)
@@ -38,6 +38,8 @@ namespace Ai
 					{
 						variableCommand.AddSwitch(_aiData.targetVariousId, _aiData.value, _aiData.id);
 					}
+
+					aiData.currentAiState = AiState.Success;
 				}
 				else
 				{
@@ -48,8 +50,6 @@ namespace Ai
 			{
 				aiData.currentAiState = AiState.Interrupt;
 			}
-
-			aiData.currentAiState = AiState.Success;
 
 			return aiData.currentAiState;
 		}
