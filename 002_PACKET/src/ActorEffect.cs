@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
 /// Drives one pooled effect instance: scales and plays its particles, follows the 3D camera's
@@ -14,6 +15,12 @@ public class ActorEffect : MonoBehaviour {
     NcCurveAnimation[]  mCurveAnimationList;
     NcSpriteAnimation[] mSpriteAnimationList;
     ChildrenDelayScript[] mChildrenDelayList;
+
+    // Each particle system's start size, start speed and local position as first played; every
+    // play scales from these, so a reused effect does not grow or drift.
+    Dictionary<ParticleSystem, float> m_BaseStartSize = new Dictionary<ParticleSystem, float>();
+    Dictionary<ParticleSystem, float> m_BaseStartSpeed = new Dictionary<ParticleSystem, float>();
+    Dictionary<ParticleSystem, Vector3> m_BaseLocalPosition = new Dictionary<ParticleSystem, Vector3>();
 
     float m_LifeTimes;
     bool m_IsPlayCancel = false;
@@ -149,8 +156,9 @@ public class ActorEffect : MonoBehaviour {
     }
 
     /// <summary>
-    /// Child component lists are gathered anew on each play, so the scales below multiply into the
-    /// existing start values again.
+    /// Child component lists are gathered anew on each play; the scales below apply to each
+    /// particle system's values as first played, so playing a reused effect again does not
+    /// compound them.
     /// </summary>
     public void Play(float dataScale, float formScale)
     {
@@ -164,17 +172,24 @@ public class ActorEffect : MonoBehaviour {
         {
             for (int i = m_psList.Length - 1; 0 <= i; i--)
             {
+                if (m_BaseStartSize.ContainsKey(m_psList[i]) == false)
+                {
+                    m_BaseStartSize[m_psList[i]] = m_psList[i].startSize;
+                    m_BaseStartSpeed[m_psList[i]] = m_psList[i].startSpeed;
+                    m_BaseLocalPosition[m_psList[i]] = m_psList[i].transform.localPosition;
+                }
+
                 // Size and speed are multiplied by both scales; for example dataScale 2 and
                 // formScale 1.5 make a start size of 1 become 3.
-                m_psList[i].startSize *= dataScale * formScale;
-                m_psList[i].startSpeed *= dataScale * formScale;
+                m_psList[i].startSize = m_BaseStartSize[m_psList[i]] * dataScale * formScale;
+                m_psList[i].startSpeed = m_BaseStartSpeed[m_psList[i]] * dataScale * formScale;
 
                 // Index 0 is kept in place; the other children are pulled in by formScale so a
                 // larger effect stays centred.
                 if (i != 0)
                 {
                     //주인공의 variation 효과가 커지며 중심에서 벗어나지 않도록 하기 위한 패치
-                    m_psList[i].transform.localPosition /= formScale;
+                    m_psList[i].transform.localPosition = m_BaseLocalPosition[m_psList[i]] / formScale;
                 }
 
                 // Stopping before Play restarts a system that is already running.

@@ -138,5 +138,26 @@ namespace Tests.Battle
                 Assert.Equal(AiState.Interrupt, toggle.StartCommand());
             }
         }
+
+        [Fact]
+        public void EffectPlayedAgainScalesFromItsFirstSizeSpeedAndOffset()
+        {
+            GameWorld.Open();
+            var fx = new GameObject("fx");
+            fx.AddComponent<ParticleSystem>();
+            var sparkObject = new GameObject("spark");
+            sparkObject.transform.parent = fx.transform;
+            sparkObject.transform.localPosition = new Vector3(0f, 0f, 3f);
+            ParticleSystem spark = sparkObject.AddComponent<ParticleSystem>(); // start size 1, start speed 5
+            ActorEffect effect = fx.AddComponent<ActorEffect>();
+
+            for (int play = 0; play < 2; play++)
+            {
+                effect.Play(2f, 1.5f);
+                Assert.Equal(3f, spark.startSize, 3);
+                Assert.Equal(15f, spark.startSpeed, 3);
+                Assert.Equal(2f, sparkObject.transform.localPosition.z, 3);
+            }
+        }
     }
 }
