@@ -979,7 +979,7 @@ public class Game3DObject : Camera3D
 					}
 					else
 					{
-						string trailName = GameTestProperty.GetTrailPrefabName ( ac.actor.GetElementalType() );
+						string trailName = data.name;
 						
 						string prefabPath = string.Format("FX/FX_Prefab/Player/share/trail/{0}", trailName);
 

@@ -159,5 +159,21 @@ namespace Tests.Battle
                 Assert.Equal(2f, sparkObject.transform.localPosition.z, 3);
             }
         }
+
+        [Fact]
+        public void ATrailOnAModelWithoutAnActorComesOnByItsOwnName()
+        {
+            GameWorld.OpenWithTables();
+            Game3DObject game3d = new GameObject("Game3D").AddComponent<Game3DObject>();
+            GameObject model = new GameObject("Model");
+            GameObject trail = new GameObject("FX_Trail_Fire");
+            trail.transform.parent = model.transform;
+            trail.AddComponent<Xft.XWeaponTrail>();
+            trail.SetActive(false);
+            var data = new ActorTrail { action = AniIdKind.TRAIL, name = "FX_Trail_Fire", frameStart = 2, frameEnd = 5 };
+
+            game3d.OnActiveTrail(model.transform, data, 1, 2);
+            Assert.True(trail.activeSelf);
+        }
     }
 }
