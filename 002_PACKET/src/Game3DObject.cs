@@ -1035,7 +1035,7 @@ public class Game3DObject : Camera3D
 			}
 			else
 			{
-				string trailName = GameTestProperty.GetTrailPrefabName ( ac.actor.GetElementalType() );
+				string trailName = data.name;
 				Transform target = FindChildByName ( trailName, form );
 				if ( target == null )
 				{

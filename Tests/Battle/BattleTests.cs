@@ -161,7 +161,7 @@ namespace Tests.Battle
         }
 
         [Fact]
-        public void ATrailOnAModelWithoutAnActorComesOnByItsOwnName()
+        public void ATrailOnAModelWithoutAnActorComesOnAndOffByItsOwnName()
         {
             GameWorld.OpenWithTables();
             Game3DObject game3d = new GameObject("Game3D").AddComponent<Game3DObject>();
@@ -174,6 +174,8 @@ namespace Tests.Battle
 
             game3d.OnActiveTrail(model.transform, data, 1, 2);
             Assert.True(trail.activeSelf);
+            game3d.OnActiveTrail(model.transform, data, 4, 5);
+            Assert.False(trail.activeSelf);
         }
     }
 }
