@@ -463,9 +463,6 @@ public class GuildRoomModeController : BaseModeController
         GuildRoomHud.instance.UpdateChatBoxActor(guildRoomUserPositionInfo.index, pc);
 
         GameManager.instance.currentGameModeController.teamManager.AddActor(teamId, pc);
-        // This call follows AddActor for every member hero, so the last hero created becomes the
-        // team's player controller actor.
-        GameManager.instance.currentGameModeController.teamManager.SetPlayerControllerActor(pc);
 
         // Every list entry with this guid is marked, not just the first.
         for (int i = 0; i < _loadedGuildMemberList.Count; ++i)

@@ -69,6 +69,8 @@ namespace Tests.Social
             _peer.EnterRoom();
             Assert.True(_s.FramesUntil(() => Player.Program.Find("Actors/pfArcherNormal") != null && _peer.Got(PACKET_S2C.GUILD_ROOM_JOIN).Count > 0, 600), StartSession.Tree());
             Assert.Contains("/search/character/main {\"UserID\":\"master\"}", _s.ServerLog.ToString());
+            // The seated member's hero does not take over from this player's own.
+            Assert.Equal(GameManager.instance.playerData.guid, GameManager.instance.currentGameModeController.teamManager.GetPlayerControllerActor().user_guid);
             var join = PACKET.RES_JOIN.GetRootAsRES_JOIN(new FlatBuffers.ByteBuffer(_peer.Got(PACKET_S2C.GUILD_ROOM_JOIN).Single()));
             Assert.Equal(new[] { (string)GameManager.instance.playerData.guid, masterGuid },
                 Enumerable.Range(0, join.PLAYERDATASLength).Select(i => join.GetPLAYERDATAS(i).ID));
