@@ -3693,11 +3693,11 @@ public class SimulationManager : MonoBehaviour
 
         if(string.IsNullOrEmpty(inBoostJsonEquip))
         {
-            inInfo.rewardBoostItemList = new List<JsonRewardItem>();
+            inInfo.rewardBoostEquipList = new List<JsonRewardEquipment>();
         }
         else
         {
-            inInfo.rewardBoostItemList = JsonConvert.DeserializeObject<List<JsonRewardItem>>(inBoostJsonEquip);
+            inInfo.rewardBoostEquipList = JsonConvert.DeserializeObject<List<JsonRewardEquipment>>(inBoostJsonEquip);
         }
 
         AddRewardInfo(inInfo);

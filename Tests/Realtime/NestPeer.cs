@@ -64,6 +64,15 @@ namespace Tests.Realtime
             _client.Send((uint)PACKET_C2S.ATTACK, b.SizedByteArray(), _channel);
         }
 
+        // Its rewards after a clear, as its client sends them (SimulationManager.SendRewardInfo): the lists as JSON.
+        public void Reward(string etc, string etcBoost, string equip, string equipBoost)
+        {
+            FlatBufferBuilder b = new FlatBufferBuilder(1);
+            b.Finish(PACKET.RES_REWARD.CreateRES_REWARD(b, b.CreateString(_guid), 0, 0, 0, 0, 0, 0, 1, 1, 0, 0, false, false,
+                b.CreateString(equip), b.CreateString(equipBoost), b.CreateString(etc), b.CreateString(etcBoost)).Value);
+            _client.Send((uint)PACKET_C2S.NEST_REWARD, b.SizedByteArray(), _channel);
+        }
+
         /// <summary>Reads what has arrived; whether a packet of that id is among all received.</summary>
         public bool Got(PACKET_S2C id)
         {

@@ -91,6 +91,13 @@ namespace Tests.Realtime
             Assert.True(_s.FramesUntil(() => _peer.Got(PACKET_S2C.REWARD), 300), "Bob receives the reward");
             // The host's own reward (the nest's item, RewardTable 8401) shows in its slot.
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Result + "ResultBox/NormalInfo/Character1/Step1/ItemRewardBox/Scroll View/ItemGrid/EtcIcon12001") != null, 600), "the host's reward\n" + StartSession.Tree());
+            // Bob's reward, a boosted potion and a boosted helmet, shows in his slot with both marked as boosted.
+            _peer.Reward("[{\"ItemID\":12001,\"ItemCount\":1}]", "[{\"ItemID\":12001,\"ItemCount\":1}]",
+                Newtonsoft.Json.JsonConvert.SerializeObject(new[] { new EquipData(101001) }), "[{\"EquipmentID\":101001,\"Level\":1,\"Rarity\":0,\"Grade\":1}]");
+            const string BobsItems = Result + "ResultBox/NormalInfo/Character2/Step1/ItemRewardBox/Scroll View/ItemGrid/";
+            Assert.True(_s.FramesUntil(() => Player.Program.Find(BobsItems + "EtcIcon12001") != null, 600), "Bob's reward\n" + StartSession.Tree());
+            Assert.True(Player.Program.Find(BobsItems + "EquipIcon101001").GetComponent<UIEquipIcon>().boosterIconObj.activeSelf);
+            Assert.True(Player.Program.Find(BobsItems + "EtcIcon12001").GetComponent<UIEtcItemIcon>().boosterIconObj.activeSelf);
             Assert.Empty(EngineLoop.Exceptions);
             // Every slot ended: the exit goes back to the village with one play fewer.
             Assert.True(_s.FramesUntil(() => Player.Program.Find(Result + "ResultButton/Container/ExitButton") != null, 600), "the exit\n" + StartSession.Tree());
