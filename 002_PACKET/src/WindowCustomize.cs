@@ -356,6 +356,25 @@ public class WindowCustomize : BaseMainWindow
         // The current hair toggle is cleared before the stored selections are switched on below.
         hairToggleButton[_selectHairIndex].Set(false);
 
+        // The character's own hair, hair colour and eye colour are both the selection and what
+        // cancel goes back to; a kind that no row of the class matches keeps its earlier index.
+        foreach (CharacterCustomizingData data in TableManager.instance.GetTable<CharacterCustomizingTable>().GetCharacterCustomizingData(_characterData.classType))
+        {
+            Color color;
+            if (data.type == CustomizingType.HairStyle && data.hairPrefab == _characterData.hairPrefab)
+            {
+                _origHairIndex = _selectHairIndex = data.index;
+            }
+            else if (data.type == CustomizingType.HairColor && ColorUtility.TryParseHtmlString(data.hairColor[0], out color) && color == _characterData.hairColor1)
+            {
+                _origHairColorIndex = _selectHairColorIndex = data.index;
+            }
+            else if (data.type == CustomizingType.EyesColor && ColorUtility.TryParseHtmlString(data.eyeColor, out color) && color == _characterData.eyeColor)
+            {
+                _origEyeIndex = _selectEyeIndex = data.index;
+            }
+        }
+
         UIAtlas hairAtlas = null;
 
         cachedString.Remove(0, cachedString.Length);

@@ -94,6 +94,22 @@ namespace Tests.Costumes
             Assert.Empty(EngineLoop.Exceptions);
         }
 
+        // The customise window (no button of the game opens it: pushed by its type) starts on the character's look.
+        [Fact]
+        public void TheCustomiseWindowStartsOnTheLook()
+        {
+            const string Window = "Screen2D/WindowList/WindowCustomize/";
+            ToVillageWithWarrior();
+            WindowManager.instance.PushWindow<WindowCustomize>();
+            _s.Frames(10);
+
+            // Created with the second hair colour and eye colour (index 1): their toggles are on.
+            Assert.True(Player.Program.Find(Window + "hairColorToggleButton1").GetComponent<UIToggle>().value);
+            Assert.False(Player.Program.Find(Window + "hairColorToggleButton0").GetComponent<UIToggle>().value);
+            Assert.True(Player.Program.Find(Window + "eyeColorToggleButton1").GetComponent<UIToggle>().value);
+            Assert.Empty(EngineLoop.Exceptions);
+        }
+
         // The server's own refusals (the screens never send these): a locked look, a costume on a slot not its own.
         [Fact]
         public void TheServerRefusesALockedLookAndACostumeOnAnotherSlot()
