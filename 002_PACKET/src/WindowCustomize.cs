@@ -576,7 +576,14 @@ public class WindowCustomize : BaseMainWindow
 
     private void DecorateCharacter(CharacterData data)
     {
-        PktDecorateCharacter pkt = new PktDecorateCharacter(data, 0, 0, 0, 0, 0);
+        // The chosen hair, hair colour and eye colour are sent by their table ids; a choice that no
+        // row of the class holds sends 0, which leaves that kind as it is.
+        CharacterCustomizingTable table = TableManager.instance.GetTable<CharacterCustomizingTable>();
+        CharacterCustomizingData hair = table.GetCharacterCustomizingData(selectedClass, CustomizingType.HairStyle, _selectHairIndex);
+        CharacterCustomizingData hairColor = table.GetCharacterCustomizingData(selectedClass, CustomizingType.HairColor, _selectHairColorIndex);
+        CharacterCustomizingData eyeColor = table.GetCharacterCustomizingData(selectedClass, CustomizingType.EyesColor, _selectEyeIndex);
+        PktDecorateCharacter pkt = new PktDecorateCharacter(data, hair != null ? hair.uniqueId : 0,
+            hairColor != null ? hairColor.uniqueId : 0, eyeColor != null ? eyeColor.uniqueId : 0, 0, 0);
 
         ApiClient client = ApiClient.instance;
 
@@ -595,6 +602,12 @@ public class WindowCustomize : BaseMainWindow
     {
         Overlay.instance.DeactivateLoadingIndicatorReq(req);
 
+        // A refused look (a locked one) shows no success and the window stays open.
+        PktDecorateCharacter pkt = (PktDecorateCharacter)req;
+        if (pkt.IsError())
+        {
+            return;
+        }
         PopupManager.instance.ShowOnebuttonPopup(string.Empty,
 		TableManager.instance.GetTable<String2Table> ().GetStringData ("GameUI_Popup_Ok_Customize"), 
 		TableManager.instance.GetTable<String2Table> ().GetStringData ("GameUI_Common_Ok"), () =>

@@ -94,9 +94,10 @@ namespace Tests.Costumes
             Assert.Empty(EngineLoop.Exceptions);
         }
 
-        // The customise window (no button of the game opens it: pushed by its type) starts on the character's look.
+        // The customise window (no button of the game opens it: pushed by its type) starts on the character's look and
+        // sends the chosen one.
         [Fact]
-        public void TheCustomiseWindowStartsOnTheLook()
+        public void TheCustomiseWindowStartsOnTheLookAndSendsTheChosenOne()
         {
             const string Window = "Screen2D/WindowList/WindowCustomize/";
             ToVillageWithWarrior();
@@ -107,10 +108,31 @@ namespace Tests.Costumes
             Assert.True(Player.Program.Find(Window + "hairColorToggleButton1").GetComponent<UIToggle>().value);
             Assert.False(Player.Program.Find(Window + "hairColorToggleButton0").GetComponent<UIToggle>().value);
             Assert.True(Player.Program.Find(Window + "eyeColorToggleButton1").GetComponent<UIToggle>().value);
+
+            // The priced third hair colour is refused by the server: not worn, no success shown.
+            CharacterData brann = GameManager.instance.playerData.GetSelectedCharacterData();
+            string hair = brann.hairColor1.ToString();
+            _s.Tap(Window + "hairColorToggleButton2");
+            _s.Tap(Window + "customizeOKButton");
+            _s.Frames(10);
+            _s.Tap("Screen2D/PopupList/PopupYesNo/button1");
+            Assert.True(Answered("/new/character/decorate", 1));
+            Assert.Contains("\"CustomizeIDs\":\"1,4901,102,0,0\"", _s.ServerLog.ToString());
+            Assert.Equal(hair, brann.hairColor1.ToString());
+            Assert.Null(Player.Program.Find("Screen2D/PopupList/PopupWindow0"));
+
+            // The first hair colour chosen and confirmed: sent by its table id, and its success shown.
+            _s.Tap(Window + "hairColorToggleButton0");
+            _s.Tap(Window + "customizeOKButton");
+            _s.Frames(10);
+            _s.Tap("Screen2D/PopupList/PopupYesNo/button1");
+            Assert.True(Answered("/new/character/decorate", 2));
+            Assert.Contains("\"CustomizeIDs\":\"1,2,102,0,0\"", _s.ServerLog.ToString());
+            Assert.NotNull(Player.Program.Find("Screen2D/PopupList/PopupWindow0"));
             Assert.Empty(EngineLoop.Exceptions);
         }
 
-        // The server's own refusals (the screens never send these): a locked look, a costume on a slot not its own.
+        // The server's own refusals (no screen that a button opens sends these): a locked look, a costume on a slot not its own.
         [Fact]
         public void TheServerRefusesALockedLookAndACostumeOnAnotherSlot()
         {
