@@ -1427,8 +1427,8 @@ public class InventoryBox : MonoBehaviour
 						{
 							newAvatarData.isAvatarInSet[j] = false;
 						}
-						newAvatarData.isAvatarInSet[characterData.selectAvatarItemSetIndex] = true;
 					}
+					newAvatarData.isAvatarInSet[characterData.selectAvatarItemSetIndex] = true;
 				}
 				else
 				{
