@@ -234,6 +234,17 @@ public class WindowTierUp : BaseWindow
         
         var fixedOptionData = TableManager.instance.GetTable<ItemTableList>().GetItemOption(_equipData.equipBaseTable.fixedOptionID);
 
+        // The fixed option stays through a tier-up, so both sides show it; an item without one
+        // (id 0) shows neither.
+        bool hasFixedOption = _equipData.equipBaseTable.fixedOptionID != 0;
+        _currentFixOptionLabel.gameObject.SetActive(hasFixedOption);
+        _afterFixOptionLabel.gameObject.SetActive(hasFixedOption);
+        if (hasFixedOption)
+        {
+            fixedOptionData.SetStringData(_currentFixOptionLabel, false);
+            fixedOptionData.SetStringData(_afterFixOptionLabel, false);
+        }
+
         // A tier 1 item has no known options yet, so only the placeholder slot is left visible.
         if (_equipData.tier == 1)
             return;
