@@ -24,5 +24,21 @@ namespace Tests.Crafting
             Assert.Equal(0, (int)bought["Free_cash"]);
             Assert.Contains(4901, bought["OpenCustomizeIDs"].Select(t => (int)t));
         }
+
+        // The window (pushed by its type) sends the chosen look by its table ids when it is confirmed.
+        [Fact]
+        public void TheChosenLookIsSent()
+        {
+            const string Window = "Screen2D/WindowList/WindowCustomizeR/";
+            ToVillageWithWarrior();
+            WindowManager.instance.PushWindow<WindowCustomizeR>();
+            _s.Frames(10);
+            UICamera.Tap(Player.Program.Find(Window + "hairColorGrid").transform.GetChild(0).gameObject);
+            _s.Tap(Window + "customizeOKButton");
+            _s.Frames(10);
+            _s.Tap("Screen2D/PopupList/PopupYesNo/button1");
+            Assert.True(_s.FramesUntil(() => _s.ServerLog.ToString().Contains("/new/character/decorate {\"GUID\":"), 600));
+            Assert.Contains("\"CustomizeIDs\":\"1,2,102,0,0\"} -> {\"GUID\"", _s.ServerLog.ToString());
+        }
     }
 }
