@@ -452,6 +452,8 @@ public class PatchManager : MonoBehaviour
             // login type and server fields are left as they were.
             if (storeType == PlatformManager.EStoreType.STORE_GOOGLE || storeType == PlatformManager.EStoreType.STORE_APPLE)
             {
+                // The live setup's versions decide review and update; a forced server reads its own setup's below.
+                LoadVersionConfig(json["jpnreal_setup"]);
                 if (GameManager.instance.cdnSetting.CDNConfigServerSelection == CDNConfigServerType.Force_QA)
                 {
                     m_LogInServerType = ELogInServerType.QA;

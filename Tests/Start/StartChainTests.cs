@@ -72,5 +72,24 @@ namespace Tests.Start
             Assert.DoesNotContain("unknown api", _session.ServerLog.ToString());
             Assert.Empty(EngineLoop.Exceptions);
         }
+
+        [Fact]
+        public void ConfigFileVersionsOfTheLiveSetupMarkAnOutdatedAppAndRouteAReviewBuild()
+        {
+            // The app is version 1; the config's live setup asks for 2, then names 1 as the review version.
+            string dir = Path.Combine(Path.GetTempPath(), "cdn-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            foreach (string versions in new[] { "\"version_min\":2,\"version_review\":0", "\"version_min\":1,\"version_review\":1" })
+            {
+                File.WriteAllText(Path.Combine(dir, "cdnconfig.json"), "{\"jpnreal_setup\":{" + versions + ",\"server_state\":\"1\"},\"review_setup\":{\"server_state\":\"1\"}}");
+                var www = new WWW(new Uri(Path.Combine(dir, "cdnconfig.json")).AbsoluteUri);
+                Assert.True(_session.FramesUntil(() => www.isDone, 60), "the config is read");
+                System.Collections.IEnumerator load = PatchManager.Instance.StartDownLoadConfig(www, false);
+                while (load.MoveNext())
+                {
+                }
+                Assert.Equal(versions.EndsWith("0") ? PatchManager.ELogInServerType.NeedUpdate : PatchManager.ELogInServerType.Review, PatchManager.Instance.GetLogInServerType());
+            }
+        }
     }
 }
