@@ -119,6 +119,7 @@ public class UITutorial : MonoBehaviour
 		
 
 		m_ToolTipParent     = transform.Find("tool_tip_dialog");
+		m_ToolTipObj        = transform.Find("tool_tip_dialog").gameObject;
 
 		m_DimBox            = transform.Find("dim_box").gameObject;
 		m_DimScreen			= transform.Find("dim_screen").gameObject;

@@ -30,6 +30,7 @@ namespace Tests.Tutorial
             _s.ToVillage(false);
             Assert.True(_s.FramesUntil(() => Player.Program.Find("ScreenTutorial/touch_box") != null, 300), StartSession.Tree());
             Assert.Contains(Saves(), l => l.Contains("Tutorial_8001"));
+            Assert.False(UITutorial.Instance.IsTutorialToolTipActive()); // the step shows no tool tip
             _s.Tap("ScreenTutorial/touch_box");
             // The tap ends the step's first script; the record names the next one (the scene's) in its place.
             Assert.True(_s.FramesUntil(() => Saves().Last().Contains("Tutorial_8002"), 30), string.Join("\n", Saves()));
