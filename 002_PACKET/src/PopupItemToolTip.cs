@@ -1040,9 +1040,9 @@ public class PopupItemToolTip : MonoBehaviour
 		WindowDarkLairMission darkLairMission = WindowManager.instance.PeekWindow<WindowDarkLairMission>();
 		WindowCashShop cashShop = WindowManager.instance.PeekWindow<WindowCashShop>();
 
-		// Set options are listed only when none of the three shop and mission windows is open: each
-		// is missing or inactive.
-		if((gachaShopWindow == null || gachaShopWindow.IsWindowActive() == false) && (darkLairMission == null || darkLairMission.IsWindowActive() == false) && (cashShop == null || cashShop.IsWindowActive() == false))
+		// Set options are listed only for a costume of a set in SetOptionTable, and when none of the
+		// three shop and mission windows is open: each is missing or inactive.
+		if(TableManager.instance.GetTable<SetOptionTable>().GetSetOptionData(avatarData.avatarTable.setOptionType) != null && (gachaShopWindow == null || gachaShopWindow.IsWindowActive() == false) && (darkLairMission == null || darkLairMission.IsWindowActive() == false) && (cashShop == null || cashShop.IsWindowActive() == false))
 		{
 			//세트 옵션
 			SetOptionData setOptionData = TableManager.instance.GetTable<SetOptionTable>().GetSetOptionData(avatarData.avatarTable.setOptionType);

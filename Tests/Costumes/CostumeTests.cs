@@ -40,6 +40,15 @@ namespace Tests.Costumes
             Assert.True(Answered("/new/character/avatarshowflags", 5));
             Assert.Equal(1, brann.GetSelectAvatarShowFlagSet().flagList[1]);
             Assert.NotNull(Player.Program.Find(Window + "AvatarShow/Dress/Check"));
+
+            // A costume's icon held (the hold handler an inventory list's long press calls) shows its tool tip; the
+            // hat is of no set (SetOptionTable has no row for it), so no set option is listed.
+            UIAvatarIcon hat = Player.Program.Find(Box + "Scroll View").GetComponentsInChildren<InventoryAvatarListItem>()
+                .First(i => i.avatarIcon.GetAvatarData() != null && i.avatarIcon.GetAvatarData().avatartId == 4901).avatarIcon;
+            hat.OnHoldBtn(hat.gameObject);
+            PopupItemToolTip tip = UnityEngine.Object.FindObjectOfType<PopupItemToolTip>();
+            Assert.Contains("Festival Hat", tip.transform.Find("AvatarItem/ItemName").GetComponent<UILabel>().text);
+            Assert.False(tip.transform.Find("AvatarItem/StatusBox/SetOption_Title").gameObject.activeSelf);
         }
 
         [Fact]
