@@ -1040,12 +1040,12 @@ public class PopupItemToolTip : MonoBehaviour
 		WindowDarkLairMission darkLairMission = WindowManager.instance.PeekWindow<WindowDarkLairMission>();
 		WindowCashShop cashShop = WindowManager.instance.PeekWindow<WindowCashShop>();
 
+		SetOptionData setOptionData = TableManager.instance.GetTable<SetOptionTable>().GetSetOptionData(avatarData.avatarTable.setOptionType);
 		// Set options are listed only for a costume of a set in SetOptionTable, and when none of the
 		// three shop and mission windows is open: each is missing or inactive.
-		if(TableManager.instance.GetTable<SetOptionTable>().GetSetOptionData(avatarData.avatarTable.setOptionType) != null && (gachaShopWindow == null || gachaShopWindow.IsWindowActive() == false) && (darkLairMission == null || darkLairMission.IsWindowActive() == false) && (cashShop == null || cashShop.IsWindowActive() == false))
+		if(setOptionData != null && (gachaShopWindow == null || gachaShopWindow.IsWindowActive() == false) && (darkLairMission == null || darkLairMission.IsWindowActive() == false) && (cashShop == null || cashShop.IsWindowActive() == false))
 		{
 			//세트 옵션
-			SetOptionData setOptionData = TableManager.instance.GetTable<SetOptionTable>().GetSetOptionData(avatarData.avatarTable.setOptionType);
 			UILabel setOptionTitle = avatarSetOptionTitleObj.GetComponent<UILabel>();
 			if (setOptionTitle.trueTypeFont == null)
 			{
