@@ -100,6 +100,15 @@ public class CharacterCustomizingTable : Table
         return null;
     }
 
+    /// <summary>
+    /// The table id of a class's choice of one kind; 0 where no row holds it.
+    /// </summary>
+    public int GetUniqueId(CharacterClassType classType, CustomizingType type, int index)
+    {
+        CharacterCustomizingData item = GetCharacterCustomizingData(classType, type, index);
+        return item != null ? item.uniqueId : 0;
+    }
+
     public CharacterCustomizingData GetDefaultCustomizingData(CharacterClassType classType, CustomizingType type)
     {
         return GetCharacterCustomizingData(classType, type, 0);

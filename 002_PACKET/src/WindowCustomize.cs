@@ -579,11 +579,9 @@ public class WindowCustomize : BaseMainWindow
         // The chosen hair, hair colour and eye colour are sent by their table ids; a choice that no
         // row of the class holds sends 0, which leaves that kind as it is.
         CharacterCustomizingTable table = TableManager.instance.GetTable<CharacterCustomizingTable>();
-        CharacterCustomizingData hair = table.GetCharacterCustomizingData(selectedClass, CustomizingType.HairStyle, _selectHairIndex);
-        CharacterCustomizingData hairColor = table.GetCharacterCustomizingData(selectedClass, CustomizingType.HairColor, _selectHairColorIndex);
-        CharacterCustomizingData eyeColor = table.GetCharacterCustomizingData(selectedClass, CustomizingType.EyesColor, _selectEyeIndex);
-        PktDecorateCharacter pkt = new PktDecorateCharacter(data, hair != null ? hair.uniqueId : 0,
-            hairColor != null ? hairColor.uniqueId : 0, eyeColor != null ? eyeColor.uniqueId : 0, 0, 0);
+        PktDecorateCharacter pkt = new PktDecorateCharacter(data, table.GetUniqueId(selectedClass, CustomizingType.HairStyle, _selectHairIndex),
+            table.GetUniqueId(selectedClass, CustomizingType.HairColor, _selectHairColorIndex),
+            table.GetUniqueId(selectedClass, CustomizingType.EyesColor, _selectEyeIndex), 0, 0);
 
         ApiClient client = ApiClient.instance;
 
